@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds no members; all behaviour is inherited from InstantSkill.
+/// </summary>
+public class AdvancedAim : InstantSkill
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds nothing to QuestBase; all behaviour is inherited.
+/// </summary>
+public class BuildBranch25Quest : QuestBase
+{
+}

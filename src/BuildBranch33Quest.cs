@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds nothing to QuestBase; the type alone tells it apart.
+/// </summary>
+public class BuildBranch33Quest : QuestBase
+{
+}

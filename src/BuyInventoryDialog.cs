@@ -1,0 +1,9 @@
+/// <summary>
+/// Adds nothing to BuyDialog; all behaviour is inherited.
+/// </summary>
+public class BuyInventoryDialog : BuyDialog
+{
+	public BuyInventoryDialog()
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using Pathfinding;
+using Pathfinding.Util;
+
+/// <summary>
+/// Values start at 0 in declaration order.
+/// </summary>
+public enum ConnectionType {
+	Connection,
+	ModifyNode
+}

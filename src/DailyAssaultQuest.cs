@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds nothing to DailyQuestBase; all behaviour is inherited.
+/// </summary>
+public class DailyAssaultQuest : DailyQuestBase
+{
+}

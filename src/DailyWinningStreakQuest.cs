@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds nothing to DailyQuestBase; the type alone tells it apart.
+/// </summary>
+public class DailyWinningStreakQuest : DailyQuestBase
+{
+}

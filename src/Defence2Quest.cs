@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds nothing to EventQuestBase; the type alone tells it apart.
+/// </summary>
+public class Defence2Quest : EventQuestBase
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; all behaviour comes from BonusObjectBase.
+/// </summary>
+public class Derbis2 : BonusObjectBase {
+
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Adds no members; all behaviour is inherited from AuraSkill.
+/// </summary>
+public class DvastationScrollSkill : AuraSkill
+{
+
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using JsonFx.Json;
+
+public class EditorMoveTool : NMoveTool {
+
+	public EditorMoveTool(){
+	}
+
+	protected override void end_move( ){
+
+		// 添加对象：主要目的是为了将残留的 object 物体删除
+		field.add_object( _last_obj, AddObjectDlag.CHECH_BUILD_ZONE );
+	}
+
+	protected override bool is_success_select( ObjectBase obj ){
+
+		return obj.execute_editor_tool();
+	}
+}

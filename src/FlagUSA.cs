@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; all behaviour comes from FlagBase.
+/// </summary>
+public class FlagUSA : FlagBase {}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; all behaviour comes from SkillScrollBase.
+/// </summary>
+public class FogScroll : SkillScrollBase {
+}

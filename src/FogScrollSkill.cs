@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds no members; all behaviour is inherited from InstantSkill.
+/// </summary>
+public class FogScrollSkill : InstantSkill
+{
+    
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; all behaviour comes from SkillScrollBase.
+/// </summary>
+public class GaitSpiritsScrollLevel2 : SkillScrollBase { }

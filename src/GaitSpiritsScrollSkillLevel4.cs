@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds no members; all behaviour is inherited from AuraSkill.
+/// </summary>
+public class GaitSpiritsScrollSkillLevel4 : AuraSkill
+{
+}

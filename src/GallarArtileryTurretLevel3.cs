@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; behaviour comes from GallarArtilleryTurretControlerBase.
+/// </summary>
+public class GallarArtileryTurretLevel3 : GallarArtilleryTurretControlerBase {
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Construction stage; uses plain BuildingBase behaviour only.
+/// </summary>
+public class GallarBarraksBuildsite : BuildingBase {
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; all behaviour comes from BuildingBase.
+/// </summary>
+public class GallarCacheLevel5 : BuildingBase {
+
+}

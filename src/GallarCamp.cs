@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; behaviour comes from GallarCampControlerBase.
+/// </summary>
+public class GallarCamp : GallarCampControlerBase {
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; behaviour comes from UpgradesLaboratoryBase.
+/// </summary>
+public class GallarClanHallLevel5 : UpgradesLaboratoryBase {
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Tutorial variant; adds nothing over GallarExtractorControlerBase.
+/// </summary>
+public class GallarExtractorTutorial : GallarExtractorControlerBase {
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; all behaviour comes from MeleeUnitBase.
+/// </summary>
+public class GallarGolem : MeleeUnitBase {
+
+}

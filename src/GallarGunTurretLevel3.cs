@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; behaviour comes from GallarTurretBase.
+/// </summary>
+public class GallarGunTurretLevel3 : GallarTurretBase {
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Tutorial variant; adds nothing over GallarTurretBase.
+/// </summary>
+public class GallarGunTurretTutorial : GallarTurretBase {
+
+}

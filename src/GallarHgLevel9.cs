@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; behaviour comes from GallarHqControlerBase.
+/// </summary>
+public class GallarHgLevel9 : GallarHqControlerBase {
+
+}

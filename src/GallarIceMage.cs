@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; all behaviour comes from RangeUnitBase.
+/// </summary>
+public class GallarIceMage : RangeUnitBase {}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Only the base level sets a custom shadow; levels 2 to 7 do not.
+/// </summary>
+public class GallarLab : UpgradesLaboratoryBase {
+
+    /// <summary>
+    /// Depth is 0.6 of the footprint; width 3 gives a margin of 2.1.
+    /// </summary>
+    public override Vector3 shadow_size {
+        get {
+            return new Vector3(width * Config.CELL_SIZE, 0, height * Config.CELL_SIZE * 0.6f);
+        }
+    }
+
+    public override Vector2 shadow_margin {
+        get {
+            return new Vector2(width * 0.7f, -4);
+        }
+    }
+}

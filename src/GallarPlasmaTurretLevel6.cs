@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; behaviour comes from GallarPlasmaTurretControlerBase.
+/// </summary>
+public class GallarPlasmaTurretLevel6 : GallarPlasmaTurretControlerBase {
+
+}

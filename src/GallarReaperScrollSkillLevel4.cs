@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds no members; all behaviour is inherited from SummonSkill.
+/// </summary>
+public class GallarReaperScrollSkillLevel4 : SummonSkill
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; all behaviour comes from MeleeUnitBase.
+/// </summary>
+public class GallarServant : MeleeUnitBase {}

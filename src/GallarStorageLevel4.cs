@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; behaviour comes from GallarStorageControlerBase.
+/// </summary>
+public class GallarStorageLevel4 : GallarStorageControlerBase {
+
+}

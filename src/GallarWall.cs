@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; all behaviour comes from WallBase.
+/// </summary>
+public class GallarWall : WallBase {
+}

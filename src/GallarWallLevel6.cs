@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; all behaviour comes from WallBase.
+/// </summary>
+public class GallarWallLevel6 : WallBase {}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Hero scroll type. It adds nothing to ScrollBase but gives heroes their own type.
+/// </summary>
+public class HeroScrollBase : ScrollBase
+{
+
+}

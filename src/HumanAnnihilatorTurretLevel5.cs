@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; behaviour comes from AnnihilatorTurretBase.
+/// </summary>
+public class HumanAnnihilatorTurretLevel5 : AnnihilatorTurretBase {}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; behaviour comes from HumanArtileryControllerBase.
+/// </summary>
+public class HumanArtileryTurret : HumanArtileryControllerBase {}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Construction-site stage of the artillery turret; all behaviour comes from BuildingBase
+/// unchanged.
+/// </summary>
+public class HumanArtileryTurretBuildsite : BuildingBase
+{
+}

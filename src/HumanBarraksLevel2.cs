@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 2 barracks; no overrides.
+/// </summary>
+public class HumanBarraksLevel2 : HumanBarrakControllerBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 3 barracks; no overrides.
+/// </summary>
+public class HumanBarraksLevel3 : HumanBarrakControllerBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 6 barracks; no overrides.
+/// </summary>
+public class HumanBarraksLevel6 : HumanBarrakControllerBase
+{
+}

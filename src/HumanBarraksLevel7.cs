@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 7 barracks; no overrides.
+/// </summary>
+public class HumanBarraksLevel7 : HumanBarrakControllerBase
+{
+}

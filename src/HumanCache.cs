@@ -1,0 +1,6 @@
+/// <summary>
+/// Base-level cache; no overrides.
+/// </summary>
+public class HumanCache : HumanCacheControllerBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Cache construction site; BuildingBase defaults.
+/// </summary>
+public class HumanCacheBuildsite : BuildingBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 2 cache; no overrides.
+/// </summary>
+public class HumanCacheLevel2 : HumanCacheControllerBase
+{
+}

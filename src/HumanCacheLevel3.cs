@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 3 cache; no overrides.
+/// </summary>
+public class HumanCacheLevel3 : HumanCacheControllerBase
+{
+}

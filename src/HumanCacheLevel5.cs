@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 5 cache; no overrides.
+/// </summary>
+public class HumanCacheLevel5 : HumanCacheControllerBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Base-level camp; no overrides.
+/// </summary>
+public class HumanCamp : HumanCampControllerBase
+{
+}

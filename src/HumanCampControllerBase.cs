@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Camp building with no behaviour beyond CampObjectBase.
+/// </summary>
+public class HumanCampControllerBase : CampObjectBase 
+{
+}

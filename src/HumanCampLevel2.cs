@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 2 camp; no overrides.
+/// </summary>
+public class HumanCampLevel2 : HumanCampControllerBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 3 camp; no overrides.
+/// </summary>
+public class HumanCampLevel3 : HumanCampControllerBase
+{
+}

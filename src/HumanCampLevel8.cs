@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 8 camp; no overrides.
+/// </summary>
+public class HumanCampLevel8 : HumanCampControllerBase
+{
+}

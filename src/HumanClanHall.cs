@@ -1,0 +1,6 @@
+/// <summary>
+/// Base-level clan hall; no overrides.
+/// </summary>
+public class HumanClanHall : HumanClanhallControllerBase
+{
+}

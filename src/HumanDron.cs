@@ -1,0 +1,6 @@
+/// <summary>
+/// Human drone; all behaviour comes from DronBase.
+/// </summary>
+public class HumanDron : DronBase
+{
+}

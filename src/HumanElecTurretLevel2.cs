@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 2 electric turret; no overrides.
+/// </summary>
+public class HumanElecTurretLevel2 : ElecTurretBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 7 electric turret; no overrides.
+/// </summary>
+public class HumanElecTurretLevel7 : ElecTurretBase
+{
+}

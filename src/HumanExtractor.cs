@@ -1,0 +1,6 @@
+/// <summary>
+/// Base-level extractor; no overrides.
+/// </summary>
+public class HumanExtractor : HumanExtractorControllerBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Extractor construction site; BuildingBase defaults.
+/// </summary>
+public class HumanExtractorBuildsite : BuildingBase
+{
+}

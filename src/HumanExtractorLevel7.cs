@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 7 extractor; no overrides.
+/// </summary>
+public class HumanExtractorLevel7 : HumanExtractorControllerBase
+{
+}

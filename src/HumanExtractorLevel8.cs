@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 8 extractor; no overrides.
+/// </summary>
+public class HumanExtractorLevel8 : HumanExtractorControllerBase
+{
+}

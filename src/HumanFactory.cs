@@ -1,0 +1,6 @@
+/// <summary>
+/// Base-level factory; no overrides.
+/// </summary>
+public class HumanFactory : HumanFactoryControllerBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 2 factory; no overrides.
+/// </summary>
+public class HumanFactoryLevel2 : HumanFactoryControllerBase
+{
+}

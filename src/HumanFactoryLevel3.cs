@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 3 factory; no overrides.
+/// </summary>
+public class HumanFactoryLevel3 : HumanFactoryControllerBase
+{
+}

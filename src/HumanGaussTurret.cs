@@ -1,0 +1,6 @@
+/// <summary>
+/// Base-level gauss turret; no overrides.
+/// </summary>
+public class HumanGaussTurret : HumanGaussControllerBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Base-level gun turret; no overrides.
+/// </summary>
+public class HumanGunTurret : GunTurretBase
+{
+}

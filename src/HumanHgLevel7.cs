@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 7 headquarters; keeps the base is_hq value.
+/// </summary>
+public class HumanHgLevel7 : HeadquarterBase
+{
+}

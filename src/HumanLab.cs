@@ -1,0 +1,6 @@
+/// <summary>
+/// Base-level lab; no overrides.
+/// </summary>
+public class HumanLab : HumanLabControllerBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 2 lab; no overrides.
+/// </summary>
+public class HumanLabLevel2 : HumanLabControllerBase
+{
+}

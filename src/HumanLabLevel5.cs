@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 5 lab; no overrides.
+/// </summary>
+public class HumanLabLevel5 : HumanLabControllerBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Base-level plasma turret; no overrides.
+/// </summary>
+public class HumanPlasmaTurret : HumanPlasmaControllerBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 2 plasma turret; no overrides.
+/// </summary>
+public class HumanPlasmaTurretLevel2 : HumanPlasmaControllerBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 4 plasma turret; no overrides.
+/// </summary>
+public class HumanPlasmaTurretLevel4 : HumanPlasmaControllerBase
+{
+}

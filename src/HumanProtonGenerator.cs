@@ -1,0 +1,6 @@
+/// <summary>
+/// Base-level proton generator; no overrides.
+/// </summary>
+public class HumanProtonGenerator : ProtonGeneratorBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Proton generator construction site; BuildingBase defaults.
+/// </summary>
+public class HumanProtonGeneratorBuildsite : BuildingBase
+{
+}

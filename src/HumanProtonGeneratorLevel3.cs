@@ -1,0 +1,6 @@
+/// <summary>
+/// Level 3 proton generator; no overrides.
+/// </summary>
+public class HumanProtonGeneratorLevel3 : ProtonGeneratorBase
+{
+}

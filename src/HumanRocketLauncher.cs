@@ -1,0 +1,6 @@
+/// <summary>
+/// Base-level rocket launcher; no overrides.
+/// </summary>
+public class HumanRocketLauncher : HumanRocketLauncherControllerBase
+{
+}

@@ -1,0 +1,13 @@
+using System.Collections;
+
+/// <summary>
+/// Rocket launcher construction site; the upgrade preview shows the next class's capacity as
+/// "output".
+/// </summary>
+public class HumanRocketLauncherBuildsite : BuildingBase
+{
+    protected override void update_on_upgrade(Hashtable data, Baseclass new_class)
+    {
+        data[(object) "output"] = (object) new_class.capacity;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds no members; all behaviour comes from HumanStorageControllerBase.
+/// </summary>
+public class HumanStorageLevel10 : HumanStorageControllerBase
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds no members; all behaviour comes from WallBase.
+/// </summary>
+public class HumanWallLevel4 : WallBase
+{
+}

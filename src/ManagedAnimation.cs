@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Callers may leave out rate, and then it is 1.
+/// </summary>
+public delegate void AnimationChangeDelegate(string name, float rate = 1f);
+
+public interface IManagedAnimation
+{
+    bool should_be_managed{get;}
+    void animate();
+    void init();
+};

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds no members; all behaviour comes from NatureObjectBase.
+/// </summary>
+public class Mushroom2 : NatureObjectBase
+{
+}

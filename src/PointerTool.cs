@@ -1,0 +1,6 @@
+/// <summary>
+/// Has no overrides and behaves exactly as BaseTool.
+/// </summary>
+public class PointerTool : BaseTool
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Holds no members of its own, so all its behaviour comes from EventDialogBaseUI.
+/// </summary>
+public class RelicAbundanceEventItem : EventDialogBaseUI
+{
+}

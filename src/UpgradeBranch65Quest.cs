@@ -1,0 +1,7 @@
+/// <summary>
+/// Adds no members; all behaviour is inherited from QuestBase.
+/// </summary>
+public class UpgradeBranch65Quest : QuestBase
+{
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+using JsonFx.Json;
+using JsonFx.Serialization;
+
+/// <summary>
+/// Adds nothing to BundlesManager; it only gives the type a network-side name.
+/// </summary>
+public class WebBundleManager:BundlesManager
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Adds no members; all behaviour is inherited from EventQuestBase.
+/// </summary>
+public class Win1Quest : EventQuestBase
+{
+    
+}
