@@ -1,4 +1,3 @@
-using Attacks;
 using System.Collections.Generic;
 using System;
 

@@ -9,6 +9,9 @@ public class BaseTool
 
     public string name;
 
+    protected static void Destroy(Object obj) { Object.Destroy(obj); }
+    protected static void DestroyImmediate(Object obj) { Object.DestroyImmediate(obj); }
+
     public virtual void process_click(float x, float y)
     {
     }

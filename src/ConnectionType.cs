@@ -1,5 +1,4 @@
 using Pathfinding;
-using Pathfinding.Util;
 
 /// <summary>
 /// Values start at 0 in declaration order.

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-public delegate void DailyGiftSelected(DailyGiftDialogItem sender);
 
 /// <summary>
 /// Tile for one daily gift; it stays selectable only while its count is above zero.

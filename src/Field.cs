@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using P31;
 using System;
 using RTree;
-using Engine_Controllers;
 using Pathfinding;
 
 public class Field : MonoBehaviour

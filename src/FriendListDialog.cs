@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using socialapi;
 
-public delegate FriendListFilterData FriendListFilterDelegate(SocApiUser user);
 
 public class FriendListFilterData
 {

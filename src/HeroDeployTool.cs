@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using JsonFx.Json;
 
 public class HeroDeployTool : HeroAttackTool {
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using SmartLocalization;
-using YMath;
 using socialapi;
 
 /// <summary>

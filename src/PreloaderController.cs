@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using socialapi;
-using vo;
 using System;
 
 public class PreloaderController : BaseScene

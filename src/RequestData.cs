@@ -1,6 +1,5 @@
 using System.Collections;
 
-public delegate void CommandDelegate(RequestData task);
 
 public class RequestData 
 {

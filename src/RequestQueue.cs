@@ -10,16 +10,6 @@ using System.Reflection;
 using System.Text;
 using UnityEngine;
 
-public interface IRequestQueueListener
-{
-	int server_time{ get; }
-
-	void add_additional_request_data(Hashtable data);
-	void add_additional_turbo_request_data(Hashtable data);
-	void load_json(RequestData task, object resp);
-	void on_connection_lost();
-}
-
 public class RequestQueue : MonoBehaviour
 {
 	private const float SYNC_INTERVAL = 5f;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using JsonFx.Json;
 using UnityEngine;
 
 public class RtsRequestQueue : RequestQueue

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SmartLocalization;
 
 /// <summary>
 /// Screen controls for fullscreen, sound, music, zoom, settings and the rewarded video button.

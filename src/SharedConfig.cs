@@ -25,6 +25,8 @@ public class SharedConfig
     public static int golds_action_start_time = 1389308400;
     public static int golds_action_end_time = 1396213200;
     public static int workers_actions_end_time = 1389128400;
+    public const int SECONDS_IN_MINUTE = 60;
+    public const int SECONDS_IN_DAY = 86400;
 
     /// <summary>
     /// Wraps the table as given, with a null first argument. Keys the table lacks are not checked
@@ -46,6 +48,7 @@ public class SharedConfig
     public static bool development { get { return _bc.get_param<bool>("development");} }
     public static int[] developers { get { return _bc.get_param<int[]>("developers");} }
     public static bool replays { get { return _bc.get_param<bool>("replays");} }
+    public static float TimeScale { get { return _bc.get_param<float>("TimeScale");} }
 
     /// <summary>
     /// Public, but reading this ignores Config.useApproveServer. Use chat_servers to get the list

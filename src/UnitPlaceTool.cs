@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEditor;
 using System.Collections;
-using Myth;
 
 /// <summary>
 /// Editor tool for placing units. It references UnityEditor, so it only builds in the editor.

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using RTSHelpers;
 
 public class UnitsShopDialog : GenericBaseDialog<UnitsShopDialog>
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using JsonFx.Json;
-using JsonFx.Serialization;
 
 /// <summary>
 /// Adds nothing to BundlesManager; it only gives the type a network-side name.

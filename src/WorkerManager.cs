@@ -1,6 +1,6 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
-using JsonFx.Json;
 
 using UnityEngine;
 
