@@ -1,0 +1,191 @@
+// Stand-in for the game's server: a plain HTTP server on 127.0.0.1 that speaks the client's protocol
+// (form POST, `sig`, `<md5><json>` framing with the placeholder salts the client holds) and keeps its state in memory.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public class Server : IDisposable
+	{
+		const string REQUEST_SALT = "REQUEST_SALT_PLACEHOLDER";
+		const string RESPONSE_SALT = "RESPONSE_SALT_PLACEHOLDER";
+
+		readonly string data_folder;
+		readonly HttpListener listener = new HttpListener();
+		readonly Dictionary<string, Func<Dictionary<string, string>, Account, JObject>> commands;
+		readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
+		byte[] package;
+		int next_user = 1;
+
+		public readonly int port;
+		public readonly ChatServer chat;
+		public readonly List<string> log = new List<string>();
+		public string url { get { return "http://127.0.0.1:" + port + "/"; } }
+
+		public class Account
+		{
+			public string auth_key;
+			public JObject user;
+			public JArray field;
+			public int seed;
+			public int next_object_id = 1;
+		}
+
+		public Server(string data_folder, int port, int chat_port)
+		{
+			this.data_folder = data_folder;
+			this.port = port;
+			chat = new ChatServer(chat_port);
+			commands = new Dictionary<string, Func<Dictionary<string, string>, Account, JObject>> {
+				{ "get_binary_data", (f, a) => new JObject { { "hash", md5_hex(package).ToUpperInvariant() }, { "url", url + "package.zip" } } },
+				{ "check_user", check_user },
+				{ "login", login },
+			};
+		}
+
+		public void Start()
+		{
+			package = zip_package();
+			listener.Prefixes.Add(url);
+			listener.Start();
+			new Thread(serve) { IsBackground = true }.Start();
+			chat.Start();
+		}
+
+		public void Dispose()
+		{
+			listener.Close();
+			chat.Dispose();
+		}
+
+		// the data package: the seven json files of data/, as a plain zip
+		byte[] zip_package()
+		{
+			var ms = new MemoryStream();
+			using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+				foreach (var name in new[] { "objects", "skills", "upgrades", "quests", "langs", "shared_config", "pve" })
+					using (var s = zip.CreateEntry(name + ".json").Open())
+					{
+						var bytes = File.ReadAllBytes(Path.Combine(data_folder, name + ".json"));
+						s.Write(bytes, 0, bytes.Length);
+					}
+			return ms.ToArray();
+		}
+
+		void serve()
+		{
+			while (listener.IsListening)
+			{
+				HttpListenerContext ctx;
+				try { ctx = listener.GetContext(); } catch (Exception) { return; }
+				ThreadPool.QueueUserWorkItem(_ => answer(ctx));
+			}
+		}
+
+		void answer(HttpListenerContext ctx)
+		{
+			byte[] body;
+			try
+			{
+				var path = ctx.Request.Url.AbsolutePath;
+				if (path == "/package.zip")
+					body = package;
+				else if (ctx.Request.HttpMethod != "POST")
+					body = new byte[] { 0 };	// a blank asset bundle
+				else
+					body = Encoding.ASCII.GetBytes(handle(Form.read(ctx.Request)));
+			}
+			catch (Exception e)
+			{
+				Console.Error.WriteLine("server: " + e);
+				ctx.Response.StatusCode = 500;
+				body = new byte[0];
+			}
+			ctx.Response.ContentLength64 = body.Length;
+			ctx.Response.OutputStream.Write(body, 0, body.Length);
+			ctx.Response.Close();
+		}
+
+		public string handle(Dictionary<string, string> form)
+		{
+			string command;
+			form.TryGetValue("command", out command);
+			lock (log) log.Add(command);
+			string sig;
+			form.TryGetValue("sig", out sig);
+			var signed = string.Concat(form.Where(p => p.Key != "sig" && p.Key != "binary").OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => p.Key + "=" + p.Value));
+			JObject response;
+			if (sig != md5_hex(Encoding.UTF8.GetBytes(REQUEST_SALT + signed)))
+				response = new JObject { { "error", "bad sig" } };
+			else lock (accounts)
+			{
+				var account = find(form);
+				Func<Dictionary<string, string>, Account, JObject> handler;
+				response = commands.TryGetValue(command ?? "", out handler) ? handler(form, account) : new JObject();
+				if (account != null)
+				{
+					string seed;
+					if (form.TryGetValue("seed", out seed)) account.seed = Math.Max(account.seed, int.Parse(seed));
+					response["seed"] = account.seed;
+				}
+			}
+			response["version"] = 84;
+			response["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			var json = JsonConvert.SerializeObject(response, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii });
+			return md5_hex(Encoding.UTF8.GetBytes(json + RESPONSE_SALT)) + json;
+		}
+
+		Account find(Dictionary<string, string> form)
+		{
+			string user_id, auth_key;
+			Account account;
+			if (form.TryGetValue("user_id", out user_id) && form.TryGetValue("auth_key", out auth_key)
+				&& accounts.TryGetValue(user_id, out account) && account.auth_key == auth_key)
+				return account;
+			return null;
+		}
+
+		// a known device keeps its user; anybody else gets a new player from data/start.json
+		JObject check_user(Dictionary<string, string> form, Account account)
+		{
+			var response = new JObject { { "user_exists", account != null } };
+			if (account == null)
+			{
+				var start = JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "start.json")));
+				var user_id = (next_user++).ToString();
+				account = new Account { auth_key = Guid.NewGuid().ToString("N"), user = (JObject)start["user"], field = (JArray)start["field"] };
+				account.user["id"] = int.Parse(user_id);
+				account.user["user_id"] = user_id;
+				account.user["register_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				foreach (JObject obj in account.field) obj["id"] = account.next_object_id++;
+				accounts[user_id] = account;
+				response["auth_data"] = new JObject { { "user_id", user_id }, { "auth_key", account.auth_key } };
+				response["first_run"] = true;
+			}
+			return response;
+		}
+
+		JObject login(Dictionary<string, string> form, Account account)
+		{
+			if (account == null) return new JObject { { "relogin", true } };
+			return new JObject {
+				{ "user", account.user },
+				{ "field", new JObject { { "width", 52 }, { "height", 52 }, { "content", account.field }, { "all", true } } },
+			};
+		}
+
+		public static string md5_hex(byte[] data)
+		{
+			return BitConverter.ToString(MD5.HashData(data)).Replace("-", "").ToLowerInvariant();
+		}
+	}
+}
