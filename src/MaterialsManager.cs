@@ -58,7 +58,7 @@ public class MaterialsManager
 		set_materials_for_transform(obj.prefab, obj.player);
 	}
 
-	public static void set_materials_for_transform(Transform obj, int player) 
+	public static void set_materials_for_transform(Transform obj, int player = 1) 
 	{
 		Renderer[] renderers = obj.GetComponentsInChildren<Renderer>(true);
 

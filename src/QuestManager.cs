@@ -144,7 +144,7 @@ public class QuestManager
 		events.dispatchEvent(new QuestGoalEvent(type, bc.tag, count, bc.level, inc_type));
 	}
 
-	public static void add_event(string type, string target, int count = 1, int level = 0, string inc_type = "add")
+	public static void add_event(string type, string target = "", int count = 1, int level = 0, string inc_type = "add")
 	{
 		events.dispatchEvent(new QuestGoalEvent(type, target, count, level, inc_type));
 	}

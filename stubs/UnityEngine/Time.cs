@@ -1,0 +1,31 @@
+// Stand-in for the engine (UnityEngine): Time, advanced by the host's frame loop.
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float time { get; private set; }
+		public static float deltaTime { get; private set; }
+		public static float unscaledDeltaTime { get; private set; }
+		public static float realtimeSinceStartup { get; private set; }
+		public static int frameCount { get; private set; }
+		public static float timeScale { get; set; } = 1f;
+		public static float fixedDeltaTime { get; set; } = 0.02f;
+
+		internal static void Advance(float dt)
+		{
+			frameCount++;
+			unscaledDeltaTime = dt;
+			deltaTime = dt * timeScale;
+			time += deltaTime;
+			realtimeSinceStartup += dt;
+		}
+
+		internal static void Reset()
+		{
+			time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+			frameCount = 0;
+			timeScale = 1f;
+			fixedDeltaTime = 0.02f;
+		}
+	}
+}
