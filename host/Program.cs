@@ -1,8 +1,43 @@
 // The program's start: plays the engine's part (scenes, frame loop, input, text screen) and starts the server stand-in.
+using System;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
 public static class Program
 {
 	public static int Main(string[] args)
 	{
+		using (var server = Host.start(Host.find_data_folder(), Path.Combine(Path.GetTempPath(), "game-prefs")))
+		{
+			Host.run_until(() => Host.home_base_loaded, 120);
+			Console.Write(TextScreen.render());
+			string line;
+			while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+			{
+				var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+				if (words.Length == 0) continue;
+				var arg = words.Length > 1 ? words[1] : "";
+				switch (words[0])
+				{
+					case "quit": return 0;
+					case "show": Console.Write(TextScreen.render()); break;
+					case "wait": Host.run_for(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
+					case "click":
+						if (!Host.click(arg)) Console.WriteLine("no such object: " + arg);
+						Host.run_for(0.5f);
+						break;
+					case "key":
+						Host.key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
+						break;
+					case "tap":
+						var xy = arg.Split(' ');
+						Host.tap_cell(int.Parse(xy[0]), int.Parse(xy[1]));
+						break;
+					default: Console.WriteLine("commands: click PATH | key NAME | tap X Y | wait SECONDS | show | quit"); break;
+				}
+			}
+		}
 		return 0;
 	}
 }

@@ -50,7 +50,7 @@ public class AnnihilatorTurretBase : GunTurretBase
 		if (_laser_go.activeSelf)
 		{
 		    _laser_go.SetActive(false);
-			records_event(new ReplayEvent(REV.CUSTOM, "stop_attack"));
+			records_event(new ReplayEvent(ReplayEvent.TYPE_CUSTOM, "stop_attack"));
 		}
 	}
 
@@ -149,7 +149,7 @@ public class AnnihilatorTurretBase : GunTurretBase
 	{
 		switch (ev.type)
 		{
-			case REV.CUSTOM:
+			case ReplayEvent.TYPE_CUSTOM:
 			{
 				if (ev.value_s == "stop_attack")
 				{

@@ -31,7 +31,7 @@ public class AttackClanItem : UnitSelectorItem
 
     protected override void on_use()
     {
-        panel.on_use();
+        panel.on_use(null);
         selected = true;
         Config.field.set_tool("clan_attack_tool", ObjectBase.class_baseclass_from_name("HumanClanHall"));
     }

@@ -39,8 +39,8 @@ public class BomberJetEngine : InstantSkill
         {
             //write replay event for using skill 
             caster_object.records_event(new ReplayEvent(
-                ReplayEventCommands.USE_SKILL,
-                new ReplayUseSkillEvent(base_class.class_id)));
+                ReplayEvent.TYPE_INIT_SKILL,
+                new ReplayUseSkillEvent(base_class.class_id, null)));
         }
 
         // The replay event is written before base initialisation runs.

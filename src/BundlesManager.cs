@@ -121,7 +121,7 @@ public class BundlesManager : MonoBehaviour
     /// </summary>
     /// <param name="asset_request"></param>
     /// <param name="callback"></param>
-    public void request(AssetRequest asset_request, OnBudleLoadDelegate callback)
+    public void request(AssetRequest asset_request, OnBudleLoadDelegate callback = null)
     {
         // Throws for a request that is already cached, so callers check contains or use get_object
         // first.

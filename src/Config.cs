@@ -29,6 +29,8 @@ public class Config {
 	public static string DEFAULT_LANG = "en";
     public static int FIELD_LAYER = 8;
     public static int CELL_SIZE = 5;
+    // indexes into SharedConfig.priorities
+    public enum PRIORITIES { SQUAD = 4 }
     /// <summary>
     /// Worked out once at static init, in float: with 2 unit cells per field cell this is 2.5.
     /// Changing CELL_SIZE later does not update it.

@@ -513,7 +513,7 @@ public class DailyQuestChainItem : BaseGuiElement
         Config.gui_manager.spawn_float_text(
             LanguageManager.get_key("daily_quests_dialog_league_required", LanguageManager.get_key("leagues_dialog_item_" + min_league)),
             position: Vector3.zero,
-            color: Color.red,
-            font_size: 18);
+            c: Color.red,
+            size: 18);
     }
 }

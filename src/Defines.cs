@@ -8,6 +8,7 @@ public enum DamageType : byte
     SPELL,
     ANTI_ARMOR_MINE,
     ANTI_ARMOR_TURRET,
+    INSTA_LASER,
 };
 
 public enum HitType : byte

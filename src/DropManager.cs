@@ -22,7 +22,7 @@ public class DropManager
         {
             Hashtable table = SharedConfig.items_drop_config["levels"] as Hashtable;
             RewardData reward_data = table["reward"] as RewardData;
-            Hashtable reward = Config.reward_manager.process_reward("pick", reward_data);
+            Hashtable reward = Config.reward_manager.process_reward("pick", reward_data, null, 1, false);
             foreach (DictionaryEntry de in reward)
             {
                 return int.Parse(de.Key.ToString());

@@ -53,7 +53,7 @@ public class DummyObject : UnitBase {
 	/// Live path: registers for replay and records event 15 before event 16, which play_event needs
 	/// in order to recast the skill.
 	/// </summary>
-	public void use_skill(SkillBase skill, ObjectBase target) {
+	public void use_skill(SkillBase skill, ObjectBase target = null) {
 		if (!_replay_mode) {
 			MonoSingleton<ReplayManager>.Instance.register_object_replay(this);
 		}

@@ -95,7 +95,7 @@ public class FriendListPanel : BaseGuiElement
         var invite_prefab = ResourcesManager.GetPrefab("UIItems/InviteFriendCell") as GameObject;
         var invite_item = NGUITools.AddChild(m_secondaryAnchor.gameObject, invite_prefab);
         var invite_btn = invite_item.GetComponent<InviteFriendCell>();
-        invite_btn.init();
+        invite_btn.init(null);
         setup_button(invite_btn.visit_button, "on_invite");
         // The invite cell is entry 0 of _friends, so it scrolls with the friends. This position is
         // overwritten by refresh_position().

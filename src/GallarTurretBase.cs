@@ -50,7 +50,7 @@ public class GallarTurretBase : TurretBase
         if (_laser_go.activeSelf)
         {
             _laser_go.SetActive(false);
-            records_event(new ReplayEvent((sbyte)ReplayEventTypes.STOP_ATTACK, "stop_attack"));
+            records_event(new ReplayEvent(ReplayEvent.TYPE_CUSTOM, "stop_attack"));
         }
     }
 

@@ -122,7 +122,7 @@ public class GunTurretBase : TurretBase
     {
         switch (ev.type)
         {
-            case (sbyte)ReplayEventTypes.ROTATE:
+            case ReplayEvent.TYPE_SPAWN_BULLET:
                 _replay_idle = false;
                 _replay_target = ev.value_v;
                 break;

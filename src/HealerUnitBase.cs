@@ -45,7 +45,7 @@ public class HealerUnitBase : RangeUnitBase
 			_attack_sound_timer = float.PositiveInfinity;
 			if(object_transform)
 			{
-				records_event(new ReplayEvent(EventTypeV2.UNIT_ATTACK));
+				records_event(new ReplayEvent(ReplayEvent.TYPE_ATTACK_SOUND));
 				play_attack_sound();
 			}
 		}
@@ -64,7 +64,7 @@ public class HealerUnitBase : RangeUnitBase
 
 	public override void play_event(ReplayEvent ev)
 	{
-		if(ev.type == EventTypeV2.HEAL_EFFECT)
+		if(ev.type == ReplayEvent.TYPE_SPAWN_BULLET)
 		{
 			heal_effect(ev.value_v);
 			return;
@@ -97,7 +97,7 @@ public class HealerUnitBase : RangeUnitBase
 		ObjectBase target = _ai.current_target;
 		if(target)
 		{
-			records_event(new ReplayEvent(EventTypeV2.HEAL_EFFECT, target.model_center));
+			records_event(new ReplayEvent(ReplayEvent.TYPE_SPAWN_BULLET, target.model_center));
 			heal_effect(target.model_center);
 		}
 	}

@@ -155,11 +155,11 @@ public class HeroBase : MeleeUnitBase
 	{
 		base.play_replay_animation(ev);
 
-		AnimationEvent av = ev.value_anim;
+		ReplayAnimationEvent av = ev.value_anim;
 
 		switch(av.type)
 		{
-			case AnimationEvent.DIE:
+			case ReplayAnimationEvent.TYPE_DIE:
 			{
 				is_dead = true;
 				break;

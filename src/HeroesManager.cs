@@ -52,7 +52,7 @@ public class HeroesManager
 	}
 
 	//----------------------------------------------------------------------
-	public static IEnumerable user_heroes(){
+	public static IEnumerable<HeroItem> user_heroes(){
 		// Lazy over the live list, so adding or removing heroes while the caller iterates throws
 		// InvalidOperationException.
 		foreach( HeroItem hero in  user_heros){
@@ -61,7 +61,7 @@ public class HeroesManager
 	}
 
 	//-------------------------------------------------------
-	public static IEnumerable current_user_heroes(){
+	public static IEnumerable<HeroItem> current_user_heroes(){
 		foreach( HeroItem hero in  current_heros){
 			yield return hero;
 		}

@@ -52,7 +52,7 @@ public class HumanPlasmaControllerBase : GunTurretBase
 	{
 		switch(ev.type)
 		{
-		case EventTypeV2.UNIT_ATTACK:
+		case ReplayEvent.TYPE_ATTACK_SOUND:
 		{
 			// Replayed attacks flip the barrel too, and the event still reaches the base.
 			start_attack_animation();

@@ -70,7 +70,7 @@ public class HumanRocketLauncherControllerBase : GunTurretBase
 	{
 		switch(ev.type)
 		{
-		case EventTypeV2.UNIT_ATTACK:
+		case ReplayEvent.TYPE_SPAWN_BULLET:
 			// A replayed attack launches a rocket at the recorded point itself and does not pass
 			// the event to the base.
 			_replay_idle = false;

@@ -39,7 +39,7 @@ public class HumanTeleTrapControllerBase : TrapControllerBase
 				ef.cachedTransform.position = squad[i].object_transform.position;
 				
 				// The position is recorded so a replay can redraw the undeploy effect there.
-				records_event(new ReplayEvent(EventTypeV2.UNIT_DIE,squad[i].object_transform.position));
+				records_event(new ReplayEvent(ReplayEvent.TYPE_TELEPORT,squad[i].object_transform.position));
 				
 				((squad[i]) as UnitBase).RemoveFromField();
 			}else 
@@ -60,7 +60,7 @@ public class HumanTeleTrapControllerBase : TrapControllerBase
 	{
 		switch(ev.type)
 		{
-			case EventTypeV2.UNIT_DIE:
+			case ReplayEvent.TYPE_TELEPORT:
 			{
 				// On replay only the effect is shown and nothing is removed.
 				AutoDestroyEffect ef = (AutoDestroyEffect)MonoSingleton<EffectsManager>.Instance.spawn_effect("Prefubs/Misc/undeploy_effect",2);		

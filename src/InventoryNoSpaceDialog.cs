@@ -136,7 +136,7 @@ public class InventoryNoSpaceDialog : GenericBaseDialog<InventoryNoSpaceDialog>
 		RewardData rd = ((Hashtable)SharedConfig.inventory_slots["inventory_" + Config.app_user.inventory_size])["reward"] as RewardData;
 		Hashtable reward = Config.reward_manager.get_drop("create", rd, 1f);
 		int reward_gold = -(int)reward["gold"]; 
-		Config.gui_manager.show_dialog(DialogType.INCREASE_INVENTORY, new Hashtable(){
+		Config.gui_manager.show_dialog(DialogType.BUY_INVENTORY_SLOTS_DIALOG, new Hashtable(){
 			{"description", 		LanguageManager.get_key("increase_inventory_size_desc_rewarded")},
 			{"title", 				LanguageManager.get_key("increase_inventory_size_title")},
 			{"callback", 			new SimpleDelegate(on_buy_callback)},

@@ -75,7 +75,7 @@ public class MissileSkill : SkillBase {
 			}
 		}
 		
-		caster_object.records_event(new ReplayEvent(ReplayEvent.EventType.USE_SKILL,
+		caster_object.records_event(new ReplayEvent(ReplayEvent.TYPE_USE_SKILL,
 			new ReplayUseSkillEvent(base_class.class_id, target_positions)));
 	}
 	

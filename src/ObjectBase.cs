@@ -68,6 +68,7 @@ public class ObjectBase : MonoBehaviour, ILightListItem, IReplayable
 
 	public int[] priorities;
 	public int priority_tag;
+	public const int MASK_SELF = ObjectsInRadiusManager.TARGET_ME;
 	
 	private bool _show_health_bar;
 	private Healthbar _health_bar;
@@ -344,7 +345,7 @@ public class ObjectBase : MonoBehaviour, ILightListItem, IReplayable
 		recalc_attributes();
 	}
 
-	public IEnumerable effects()
+	public IEnumerable<ISkillEffect> effects()
 	{
 		// Walks backwards so an effect that removes itself during tick does not shift the ones
 		// still to visit; stops as soon as the object dies.
@@ -439,7 +440,7 @@ public class ObjectBase : MonoBehaviour, ILightListItem, IReplayable
 			// fill 0.25.
 			if (_hp_event_timer < Time.time)
 			{
-				records_event(new ReplayEvent(ReplayEvent.HP_PERCENT, fill));
+				records_event(new ReplayEvent(ReplayEvent.TYPE_HP_CHANGE, fill));
 				
 				_hp_event_timer = Time.time + 0.25f;
 			}
@@ -481,7 +482,7 @@ public class ObjectBase : MonoBehaviour, ILightListItem, IReplayable
 			_damage_taken = 0;
 			
 			// The recorded colour is always white, whatever colour is shown live.
-			records_event(new ReplayEvent(ReplayEvent.FLOAT_TEXT, new FloatTextEvent(text, Color.white.GetIntColor())));
+			records_event(new ReplayEvent(ReplayEvent.TYPE_FLOAT_TEXT, new FloatTextEvent(text, Color.white.GetIntColor())));
 		}
 		
 		if (_damage_taken_magic > 0)
@@ -493,7 +494,7 @@ public class ObjectBase : MonoBehaviour, ILightListItem, IReplayable
 			
 			_damage_taken_magic = 0;
 			
-			records_event(new ReplayEvent(ReplayEvent.FLOAT_TEXT, new FloatTextEvent(text, Color.yellow.GetIntColor())));
+			records_event(new ReplayEvent(ReplayEvent.TYPE_FLOAT_TEXT, new FloatTextEvent(text, Color.yellow.GetIntColor())));
 		}
 	}
 	
@@ -972,7 +973,7 @@ public class ObjectBase : MonoBehaviour, ILightListItem, IReplayable
 			if (object_transform)
 			{
 				//play sound
-				records_event(new ReplayEvent(ReplayEvent.ATTACK_SOUND));
+				records_event(new ReplayEvent(ReplayEvent.TYPE_ATTACK_SOUND));
 				
 				play_attack_sound();
 			}
@@ -985,7 +986,7 @@ public class ObjectBase : MonoBehaviour, ILightListItem, IReplayable
 			
 			if (target != null)
 			{
-				records_event(new ReplayEvent(ReplayEvent.BULLET, target.object_transform.position));
+				records_event(new ReplayEvent(ReplayEvent.TYPE_SPAWN_BULLET, target.object_transform.position));
 				
 				spawn_bullet(target);
 			}
@@ -1004,7 +1005,7 @@ public class ObjectBase : MonoBehaviour, ILightListItem, IReplayable
 	
 	public virtual void play_deploy_sound()
 	{
-		records_event(new ReplayEvent(ReplayEvent.DEPLOY_SOUND));
+		records_event(new ReplayEvent(ReplayEvent.TYPE_DEPLOY_SOUND));
 	}
 	
 	public virtual void stop_attack()
@@ -1777,22 +1778,22 @@ public class ObjectBase : MonoBehaviour, ILightListItem, IReplayable
 		
 		switch (ev.type)
 		{
-		case ReplayEvent.ATTACK_SOUND:
+		case ReplayEvent.TYPE_ATTACK_SOUND:
 			play_attack_sound();
 			break;
 			
-		case ReplayEvent.BULLET:
+		case ReplayEvent.TYPE_SPAWN_BULLET:
 			spawn_bullet(null, ev.value_v);
 			break;
 			
-		case ReplayEvent.FLOAT_TEXT:
+		case ReplayEvent.TYPE_FLOAT_TEXT:
 			if (object_transform)
 			{
 				Config.gui_manager.spawn_float_text_world(ev.value_ftext.text, object_transform.position + _health_bar_shift, ev.value_ftext.color.FromIntColor(), 16);
 			}
 			break;
 			
-		case ReplayEvent.HP_PERCENT:
+		case ReplayEvent.TYPE_HP_CHANGE:
 			_lastTimeHit = Time.time;
 		
 			_show_health_bar = true;
@@ -1800,18 +1801,18 @@ public class ObjectBase : MonoBehaviour, ILightListItem, IReplayable
 			attributes.hitpoints = attributes.max_hitpoints.value * ev.value_f;
 			break;
 			
-		case ReplayEvent.DEPLOY_EFFECT:
+		case ReplayEvent.TYPE_DEPLOY:
 			Config.field.play_deploy_effect(object_transform.position);
 			play_deploy_sound();
 			break;
 			
-		case ReplayEvent.ADD_OBJECT:
+		case ReplayEvent.TYPE_INIT:
 			// The level stored at record time is restored before the object is added.
 			level = _r_obj.level;
 			Config.field.add_object(this, AddObjectDlag.FORCE_ADD);
 			break;
 			
-		case ReplayEvent.USE_SKILL:
+		case ReplayEvent.TYPE_USE_SKILL:
 			// A skill not yet on the object is created so the replay can still play its use.
 			skill = _skills.Find(s => s.base_class.class_id == ev.value_use_skill.skill_id);
 			
@@ -1828,7 +1829,7 @@ public class ObjectBase : MonoBehaviour, ILightListItem, IReplayable
 			skill.fake_use(ev.value_use_skill.targets);
 			break;
 			
-		case ReplayEvent.ADD_SKILL:
+		case ReplayEvent.TYPE_INIT_SKILL:
 			skill = _skills.Find(s => s.base_class.class_id == ev.value_use_skill.skill_id);
 			
 			if (skill == null)

@@ -83,15 +83,17 @@ public class ObjectsInRadiusManager {
 		return target_lst.ToArray();
 	}
 
-	static public IEnumerable objects_in_radius_physics_mask(Vector3 center, float radius, int mask = -1) {
+	static public ObjectBase[] objects_in_radius_physics_mask(Vector3 center, float radius, int mask = -1) {
 		Collider[] colliders = Physics.OverlapSphere(center, radius, mask);
+		List<ObjectBase> in_radius = new List<ObjectBase>();
 
 		foreach (Collider collider in colliders) {
 			ObjectBase obj = collider.GetComponent<ObjectBase>();
 			if (obj != null) {
-				yield return obj;
+				in_radius.Add(obj);
 			}
 		}
+		return in_radius.ToArray();
 	}
 
 	static public IEnumerable objects_in_radius_with_higher_hp(Vector3 center, float radius, int mask = -1) {
@@ -123,7 +125,7 @@ public class ObjectsInRadiusManager {
 		return ret_value;
 	}
 
-	static public IEnumerable objects_in_radius_target_mask(ObjectBase seacher, float radius, int target_mask = -1) {
+	static public IEnumerable<ObjectBase> objects_in_radius_target_mask(ObjectBase seacher, float radius, int target_mask = -1) {
 		// A mask of exactly TARGET_ME yields the searcher itself, with no physics query.
 		if (target_mask == TARGET_ME) {
 			yield return seacher;
@@ -134,7 +136,7 @@ public class ObjectsInRadiusManager {
 		}
 	}
 
-	static public IEnumerable objects_in_radius_target_mask(int player, Vector3 center, float radius, int target_mask = -1) {
+	static public IEnumerable<ObjectBase> objects_in_radius_target_mask(int player, Vector3 center, float radius, int target_mask = -1) {
 		// The layer mask only narrows the query to own and/or opponent layers; object_mask then
 		// filters by exact target kind.
 		Collider[] colliders = Physics.OverlapSphere(center, radius, get_physics_mask(player, target_mask));

@@ -50,7 +50,7 @@ public class QuestGoalTactician : DailyQuestGoalBase
 		if(ae != null && ae.type == event_name && ae.is_pvp && ae.is_win)
 		{
 			string unit_name = (quest as DailyQuestBase).data["unit"] as string;
-			Baseclass baseclass = class_baseclass_from_name(unit_name);
+			Baseclass baseclass = ObjectBase.class_baseclass_from_name(unit_name);
 			
 			DailyQuestBase dqb = QuestManager.active_daily_quest as DailyQuestBase;
 			Dictionary<Baseclass, int> attacked_units = AttackManager.Instance.GetAttackedUnits();
@@ -106,7 +106,7 @@ public class QuestGoalTactician : DailyQuestGoalBase
 		string unit = random_unit_name;
 		data["unit"] = unit;
 		
-		Baseclass uni = class_baseclass_from_name(unit);
+		Baseclass uni = ObjectBase.class_baseclass_from_name(unit);
 		// Capacity is how many of the unit fit, scaled by difficulty and unit-tag factors, rounded
 		// up; e.g. 100/4=25, ×0.5×1.2=15.
 		int capacity = Mathf.CeilToInt((LimitationManager.get_max_capacity()/uni.size)*(float)multiplier[(difficutly+1).ToString()]*(float)unit_multiplier[uni.tag]);
@@ -131,7 +131,7 @@ public class QuestGoalTactician : DailyQuestGoalBase
 				return string.Empty;
 			
 			string unit_name = data["unit"] as string;
-			Baseclass baseclass = class_baseclass_from_name(unit_name);
+			Baseclass baseclass = ObjectBase.class_baseclass_from_name(unit_name);
 			return LanguageManager.get_key(baseclass.name);
 		}
 	}

@@ -40,6 +40,26 @@ public partial class RatingTopPanel : BaseGuiElement
         StartCoroutine(start_load_players(json));
     }
 
+    IEnumerator start_load_players(Hashtable json)
+    {
+        parent_dialog.is_loading = false;
+        GameObject prefab = ResourcesManager.GetPrefab("UIItems/RatingItem") as GameObject;
+        // Rows are keyed by position; one row is added a frame.
+        for (int position = 1; json != null && json.ContainsKey(position.ToString()); position++)
+        {
+            Hashtable user = json[position.ToString()] as Hashtable;
+            NGUITools.AddChild(grid.gameObject, prefab).GetComponent<RatingItem>().init(user, position);
+            if (user.get_string("user_id", "") == Config.viewer_id)
+            {
+                player_item.gameObject.SetActive(true);
+                player_item.init(user, position);
+            }
+            yield return null;
+        }
+        grid.gameObject.SetActive(true);
+        reset_position();
+    }
+
     void reset_position()
     {
         // Items are laid out before the scroll position resets, so the reset sees the final size.

@@ -32,7 +32,7 @@ public class RecyclableMatSkill : InstantSkill {
 		add_effects(caster_object);
 		spawn_effect(building.object_transform.position, 1);
 
-		this.caster_object.records_event(new ReplayEvent(ReplayEvent.EventType.USE_SKILL, 
+		this.caster_object.records_event(new ReplayEvent(ReplayEvent.TYPE_USE_SKILL, 
 			new ReplayUseSkillEvent(base.base_class.class_id, 
 				new List<Vector3>() { building.object_transform.position })));
 

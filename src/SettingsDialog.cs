@@ -303,6 +303,15 @@ public class SettingsDialog : GenericBaseDialog<SettingsDialog>
         m_support.enabled = true;
     }
     
+    void show_restart_dialog()
+    {
+        Hashtable data = new Hashtable();
+        data.Add("title", LanguageManager.get_key("restart_dialog_title"));
+        data.Add("text", LanguageManager.get_key("restart_dialog_text"));
+        data.Add("on_ok", new SimpleDelegate(Config.scene.restart_game));
+        GenericBaseDialog<AlertDialog>.show_dialog(data);
+    }
+
     public void close()
     {
         save();        

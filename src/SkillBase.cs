@@ -484,7 +484,7 @@ public class SkillBase
 		return use_skill();
 	}
 
-	public static IEnumerable get_targets_for_effect(ISkillEffect effect, ObjectBase target_object, Vector3 target_position)
+	public static IEnumerable<ObjectBase> get_targets_for_effect(ISkillEffect effect, ObjectBase target_object, Vector3 target_position)
 	{
 		// In replay mode effects find no targets.
 		if (Config.mode == StageMode.MODE_REPLAY)

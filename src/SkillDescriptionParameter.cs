@@ -65,7 +65,7 @@ public class SkillDescriptionParameter
 		parameter_color = dictionary;
 	}
 
-	public SkillDescriptionParameter(string name, string value, ParameterType type = ParameterType.Netural, bool hide = false)
+	public SkillDescriptionParameter(string name, string value = "", ParameterType type = ParameterType.Netural, bool hide = false)
 	{
 		this.name = name;
 		this.value = value;

@@ -271,3 +271,11 @@ public class SkillEffectBase<T> : ISkillEffect where T : new() {
         return return_list;
     }
 }
+
+// The effect types that the data's "type" holds; NORMAL adds flat, MULTIPLYER adds a percent.
+public class SkillEffectBase {
+	public class EffectType {
+		public const int NORMAL = 0;
+		public const int MULTIPLYER = 1;
+	}
+}

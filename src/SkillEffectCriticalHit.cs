@@ -20,7 +20,7 @@ public class SkillEffectCriticalHit : SkillEffectBase<SkillEffectCriticalHit> {
                 Config.gui_manager.spawn_float_text_world(txt, skill.caster_object.object_transform.position + skill.caster_object.health_bar_shift, Color.red);
 
                 skill.caster_object.records_event(new ReplayEvent(
-                    ReplayEvent.Action.FloatTextEvent,
+                    ReplayEvent.TYPE_FLOAT_TEXT,
                     new FloatTextEvent(
                         txt,
                         Color.red.GetIntColor()

@@ -13,7 +13,7 @@ public class SkillProjectile : ProjectileBase
         {
             for (int i = 0; i < effects.Length; i++)
             {
-                ObjectBase[] list = SkillBase.get_targets_for_effect(effects[i], _target, _last_target_position);
+                ObjectBase[] list = System.Linq.Enumerable.ToArray(SkillBase.get_targets_for_effect(effects[i], _target, _last_target_position));
                 foreach (ObjectBase ob in list)
                 {
                     // Instant effects are shared across targets; others get a separate copy for

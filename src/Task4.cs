@@ -81,7 +81,7 @@ public class Task4 : TutorialTask {
             // Removing with a new delegate works because C# delegate equality compares target and
             // method, not instance.
             Config.gui_manager.on_dialog_open -= new OnDialogOpen(on_dialog_opened);
-            dlg.on_close += new OnCloseDelegate(on_dialog_closed);
+            dlg.on_close += new BaseDialog.OnCloseDelegate(on_dialog_closed);
 
             StatisticsManager.track_tutorial_step("Step 20 (shop_storage_init)");
         }
@@ -89,7 +89,7 @@ public class Task4 : TutorialTask {
 
     void on_dialog_closed(BaseDialog dlg) {
         if(dlg is BuildingShopDialog) {
-            dlg.on_close -= new OnCloseDelegate(on_dialog_closed);
+            dlg.on_close -= new BaseDialog.OnCloseDelegate(on_dialog_closed);
 
             // These coordinates must match the highlighted cells and the build lock below, or the
             // arrow points away from the only allowed spot.
@@ -294,7 +294,7 @@ public class Task4 : TutorialTask {
         TutorialManager.highlight_object(item.gameObject, new Rect(0, 0, 450, 500));
 
         Config.gui_manager.on_dialog_open += new OnDialogOpen(on_worker_confirm_dialog_opened);
-        golds_shop_dialog.on_close += new OnCloseDelegate(on_worker_dialog_closed);
+        golds_shop_dialog.on_close += new BaseDialog.OnCloseDelegate(on_worker_dialog_closed);
     }
 
     /// <summary>
@@ -308,7 +308,7 @@ public class Task4 : TutorialTask {
 
     void on_worker_dialog_closed(BaseDialog dlg) {
         if(dlg is GoldsShopDialog) {
-            dlg.on_close -= new OnCloseDelegate(on_worker_dialog_closed);
+            dlg.on_close -= new BaseDialog.OnCloseDelegate(on_worker_dialog_closed);
             // After the shop closes, the worker button stays disabled for the rest of this task.
             Config.gui_manager.top_panel.buy_worker.enabled = false;
             TutorialArraowManager.hide_arrow();

@@ -170,12 +170,12 @@ public class UnitBase : ObjectBase
 					AutoDestroyEffect effect = MonoSingleton<EffectsManager>.Instance.spawn_effect("Prefubs/Misc/teleport_in", .5f);
 					effect.cachedTransform.position = _current_path_position;
 					
-					records_event(new ReplayEvent(ReplayEventType.UNIT_TELEPORT, _current_path_position));
+					records_event(new ReplayEvent(ReplayEvent.TYPE_TELEPORT, _current_path_position));
 					
 					effect = MonoSingleton<EffectsManager>.Instance.spawn_effect("Prefubs/Misc/teleport_out", .5f);
 					effect.cachedTransform.position = target;
 					
-					records_event(new ReplayEvent(ReplayEventType.UNIT_TELEPORT, target));
+					records_event(new ReplayEvent(ReplayEvent.TYPE_TELEPORT, target));
 					
 					object_transform.position = target;
 					_current_path_position = target;
@@ -942,16 +942,16 @@ public class UnitBase : ObjectBase
 		base.play_event (ev);
 		switch(ev.type)
 		{
-			case ReplayEventType.OBJECT_ANIMATION:
+			case ReplayEvent.TYPE_ANIMATION:
 			if(_animation_controler)
 			{
 				play_replay_animation(ev);
 			}
 			break;
-			case ReplayEventType.OBJECT_DIE:
+			case ReplayEvent.TYPE_DESTROY:
 			RemoveFromField();
 			break;
-			case ReplayEventType.UNIT_TELEPORT:
+			case ReplayEvent.TYPE_TELEPORT:
 			AutoDestroyEffect effect = MonoSingleton<EffectsManager>.Instance.spawn_effect("Prefubs/Misc/teleport_in", .5f);
 			effect.cachedTransform.position = ev.value_v;
 			break;
@@ -1009,6 +1009,6 @@ public class UnitBase : ObjectBase
 			break;
 		}
 		if(type != AnimationUnitType.NONE)
-			records_event(new ReplayEvent(ReplayEventType.OBJECT_ANIMATION, new ReplayAnimationEvent((sbyte)type,rate)));
+			records_event(new ReplayEvent(ReplayEvent.TYPE_ANIMATION, new ReplayAnimationEvent((sbyte)type,rate)));
 	}
 }

@@ -24,7 +24,7 @@ public class UserUpgrade
 	public UserUpgrade(int upgrade_id)
 	{
 		this.upgrade_id = upgrade_id;
-		baseclass = SkillsList.get_by_id(upgrade_id);
+		baseclass = UpgradesList.get_by_id(upgrade_id);
 	}
 
 	public Hashtable to_json_data()

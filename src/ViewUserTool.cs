@@ -12,7 +12,7 @@ public class ViewUserTool : ObjectSelectTool
     public override void process_click(float x, float y){
         unselect_object();
         
-        var obj = field.get_unit_at_mouse();
+        ObjectBase obj = field.get_unit_at_mouse();
         
         if (obj == null)
             obj = field.get_object_at(x, y, true);

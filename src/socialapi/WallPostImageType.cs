@@ -64,7 +64,7 @@ public class WallPostImageType
     
   }
 
-  public void process_wall_text(object[] prms)
+  public void process_wall_text(params object[] prms)
   {
     _processed_wall_text = LanguageManager.get_key(_wall_text, prms);
   }

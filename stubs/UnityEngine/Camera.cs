@@ -28,6 +28,8 @@ namespace UnityEngine
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
+		// kept as set; the screen math above works from the projection values
+		public Matrix4x4 projectionMatrix { get; set; }
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
 		public float aspect { get { return _aspect > 0f ? _aspect : (float)Screen.width / Mathf.Max(1, Screen.height); } set { _aspect = value; } }

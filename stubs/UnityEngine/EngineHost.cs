@@ -44,6 +44,8 @@ namespace UnityEngine
 			PlayerPrefs.Reset();
 			SystemInfo.Reset();
 			Caching.Reset();
+			QualitySettings.SetQualityLevel(3, false);
+			GUIUtility.hotControl = 0;
 			PrefsFolder = ResourcesFolder = null;
 			HostMap.Clear();
 		}

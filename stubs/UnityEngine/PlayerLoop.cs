@@ -21,7 +21,7 @@ namespace UnityEngine
 		static float fixedTime;
 
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		static readonly Dictionary<string, MethodInfo[]> methodCache = new Dictionary<string, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
 		static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
 
 		// ---- one frame ----
@@ -188,7 +188,7 @@ namespace UnityEngine
 
 		static MethodInfo[] Methods(Type type, string name)
 		{
-			string key = type.FullName + ":" + name;
+			var key = (type, name);
 			MethodInfo[] found;
 			if (methodCache.TryGetValue(key, out found)) return found;
 			List<MethodInfo> list = new List<MethodInfo>();
@@ -393,10 +393,11 @@ namespace UnityEngine
 		static void CopyFields(object src, object dst, Type type, Dictionary<Object, Object> map, int depth)
 		{
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType) {
-				bool engine = t.Assembly == typeof(Object).Assembly;
+				// The engine's and the plug-ins' own types keep all their state; the game's classes their serialized fields.
+				bool engine = t.Assembly == typeof(Object).Assembly, plugin = t.Assembly.GetName().Name == "Plugins";
 				foreach (FieldInfo f in t.GetFields(All)) {
 					if (f.IsStatic || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
-					if (!engine && (!(Serialized(f) || f.Name.EndsWith("k__BackingField")) || !CanSerialize(f.FieldType, 0))) continue;
+					if (!engine && (!(plugin || Serialized(f) || f.Name.EndsWith("k__BackingField")) || !CanSerialize(f.FieldType, 0))) continue;
 					f.SetValue(dst, Clone(f.GetValue(src), map, depth));
 				}
 			}

@@ -1,0 +1,135 @@
+// The program's start: builds the two scenes' root objects with the game's own classes and runs the frame loop.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+
+public static class Host
+{
+	public const int SERVER_PORT = 18080;
+	public const int CHAT_PORT = 18081;
+	const float MAX_STEP = 0.1f;
+	static readonly Stopwatch clock = Stopwatch.StartNew();
+	static double last_frame;
+
+	// the data package folder: data/ of the repository
+	public static string find_data_folder()
+	{
+		for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+			if (File.Exists(Path.Combine(dir.FullName, "data", "objects.json")))
+				return Path.Combine(dir.FullName, "data");
+		throw new DirectoryNotFoundException("data/");
+	}
+
+	// starts the server stand-in, points the engine at it and loads the preloader
+	public static GameServer.Server start(string data_folder, string prefs_folder)
+	{
+		var server = new GameServer.Server(data_folder, SERVER_PORT, CHAT_PORT);
+		server.Start();
+		EngineHost.Reset();
+		EngineHost.HostMap["sb.gameserver.example"] = "127.0.0.1:" + SERVER_PORT;
+		EngineHost.PrefsFolder = prefs_folder;
+		EngineHost.ResourcesFolder = Path.Combine(data_folder, "Resources");
+		EngineHost.SetScreen(1280, 720);
+		EngineHost.RegisterScene(0, build_preloader);
+		EngineHost.RegisterScene(1, build_main);
+		Application.LoadLevel(0);
+		last_frame = clock.Elapsed.TotalSeconds;
+		return server;
+	}
+
+	// scene 0: the preloader fetches the data package, checks the user and loads scene 1
+	static void build_preloader()
+	{
+		var root = EngineHost.SceneObject("Preloader");
+		root.AddComponent<RequestQueue>();
+		root.AddComponent<PreloaderController>();
+	}
+
+	// scene 1: the main scene logs in and loads the base on the field
+	static void build_main()
+	{
+		var camera = EngineHost.SceneObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		var camera_manager = EngineHost.SceneObject("Cameras").AddComponent<CameraManager>();
+		camera_manager.cameras = new[] { camera.AddComponent<CameraController>() };
+		EngineHost.SceneObject("A*").AddComponent<AstarPath>();
+		var scene = EngineHost.SceneObject("Scene");
+		scene.AddComponent<Scene>();
+		scene.AddComponent<RtsRequestQueue>();
+		EngineHost.SceneObject("GUI").AddComponent<GuiManager>();
+		EngineHost.SceneObject("GUI3D").AddComponent<Gui3DManager>();
+		EngineHost.SceneObject("Field").AddComponent<Field>();
+		var managers = EngineHost.SceneObject("Managers");
+		managers.AddComponent<ImageLoadManager>();
+		managers.AddComponent<WallManager>();
+		managers.AddComponent<BuildingShadowManager>();
+		managers.AddComponent<BuildingSubstrateManager>();
+		managers.AddComponent<SafeZoneManager>();
+	}
+
+	public static bool home_base_loaded
+	{
+		get { return Config.scene != null && Config.scene.is_connected && Config.field != null && !Config.field.is_loading && Config.field._id_to_object.Count > 0; }
+	}
+
+	// runs frames at the real clock's pace, so the server's answers and the game's timers agree
+	public static void frame()
+	{
+		Thread.Sleep(5);
+		var now = clock.Elapsed.TotalSeconds;
+		EngineHost.Frame(Math.Min(MAX_STEP, (float)(now - last_frame)));
+		last_frame = now;
+	}
+
+	public static void run_for(float seconds)
+	{
+		var end = clock.Elapsed.TotalSeconds + seconds;
+		while (clock.Elapsed.TotalSeconds < end && !EngineHost.QuitRequested) frame();
+	}
+
+	public static bool run_until(Func<bool> done, float seconds)
+	{
+		var end = clock.Elapsed.TotalSeconds + seconds;
+		while (!done())
+		{
+			if (clock.Elapsed.TotalSeconds > end || EngineHost.QuitRequested) return false;
+			frame();
+		}
+		return true;
+	}
+
+	public static GameObject find(string path)
+	{
+		return EngineHost.AllObjects.FirstOrDefault(o => o.activeInHierarchy && TextScreen.path(o) == path);
+	}
+
+	public static bool click(string path)
+	{
+		var target = find(path);
+		if (target == null) return false;
+		UICamera.HostClick(target);
+		return true;
+	}
+
+	public static void key(KeyCode key)
+	{
+		EngineHost.SetKey(key, true);
+		frame();
+		EngineHost.SetKey(key, false);
+		frame();
+	}
+
+	// a tap on the field at a cell: the cell's centre through the main camera onto the screen
+	public static void tap_cell(int x, int y)
+	{
+		var screen = Camera.main.WorldToScreenPoint(new Vector3((x + 0.5f) * Config.CELL_SIZE, 0, (y + 0.5f) * Config.CELL_SIZE));
+		EngineHost.SetMouse(screen, true);
+		frame();
+		EngineHost.SetMouse(screen, false);
+		frame();
+	}
+}

@@ -1,0 +1,34 @@
+// The program's start: prints the screen as text, the active UI objects by path with their labels, and the field's objects.
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+public static class TextScreen
+{
+	public static string path(GameObject obj)
+	{
+		var t = obj.transform;
+		var p = t.name;
+		for (t = t.parent; t != null; t = t.parent) p = t.name + "/" + p;
+		return p;
+	}
+
+	public static string render()
+	{
+		var screen = new StringBuilder("== screen ==\n");
+		foreach (var obj in EngineHost.AllObjects.Where(o => o.activeInHierarchy))
+		{
+			var label = obj.GetComponent<UILabel>();
+			var clickable = obj.GetComponent<UIButtonMessage>() != null || obj.GetComponent<UIButton>() != null;
+			if ((label == null || string.IsNullOrEmpty(label.text)) && !clickable) continue;
+			screen.Append(clickable ? "[click] " : "        ").Append(path(obj));
+			if (label != null && !string.IsNullOrEmpty(label.text)) screen.Append(": ").Append(label.text.Replace("\n", " "));
+			screen.Append('\n');
+		}
+		if (Config.field != null && Config.field._id_to_object != null)
+			foreach (var pair in Config.field._id_to_object)
+				screen.Append("field: ").Append(pair.Value.GetType().Name).Append(" #").Append(pair.Key)
+					.Append(" at ").Append(pair.Value.x).Append(',').Append(pair.Value.y).Append('\n');
+		return screen.ToString();
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Tooltip kinds; TooltipList maps each to its prefab.
+/// </summary>
+public enum TooltipType
+{
+	String,
+	ScrollDescription
+}

@@ -1,0 +1,3 @@
+using System.Collections;
+
+public delegate Hashtable TurboObjectDelegate(ObjectBase obj);

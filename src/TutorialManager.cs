@@ -1,0 +1,208 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Runs the tutorial: the first-run chain (started by "start_tutorial" in the first response) and
+/// single tasks started by the game, each gated by its tutorial_flag bit.
+/// </summary>
+public class TutorialManager
+{
+	// Minutes after the tutorial during which time events are tracked.
+	private const int AFTER_TUTORIAL_MINUTES = 60;
+
+	public static bool tutorial_active;
+	public static bool first_tutorial_started;
+	public static bool single_task_active;
+	public static bool sound_played;
+	public static bool use_boost;
+	public static event System.Action on_tutorial_ended;
+
+	private static List<TutorialTask> _chain = new List<TutorialTask>();
+	private static TutorialTask _task;
+	private static TutorialTask _single;
+	private static float _start_time;
+	private static float _end_time = -1f;
+
+	public static TutorialTask current_task
+	{
+		get { return _task != null ? _task : _single; }
+	}
+
+	public static bool is_first_war_task
+	{
+		get { return _task is WarTask1; }
+	}
+
+	// Units of the scripted first battle get all their skills.
+	public static bool ForceAddSkills
+	{
+		get { return is_first_war_task; }
+	}
+
+	public static bool is_after_tutorial_time
+	{
+		get { return _end_time >= 0f && after_tutorial_minute <= AFTER_TUTORIAL_MINUTES; }
+	}
+
+	public static int after_tutorial_minute
+	{
+		get { return (int)((Time.realtimeSinceStartup - _end_time) / 60f) + 1; }
+	}
+
+	public static void reset()
+	{
+		_chain.Clear();
+		_task = null;
+		_single = null;
+		tutorial_active = false;
+		single_task_active = false;
+		sound_played = false;
+		use_boost = false;
+	}
+
+	public static void start_tutorial()
+	{
+		tutorial_active = true;
+		first_tutorial_started = true;
+		_start_time = Time.realtimeSinceStartup;
+		_chain = new List<TutorialTask> { new WarTask1(), new Task1(), new Task2(), new Task3(), new Task4(), new Task5() };
+		start_next();
+	}
+
+	private static void start_next()
+	{
+		hide_hightlight();
+		TutorialArraowManager.hide_arrow();
+		if (_chain.Count == 0)
+		{
+			end_tutorial();
+			return;
+		}
+		_task = _chain[0];
+		_chain.RemoveAt(0);
+		_task.prepare();
+		_task.start();
+	}
+
+	public static void task_complete(TutorialTask task)
+	{
+		if (task.Equals(_task)) start_next();
+	}
+
+	private static void end_tutorial()
+	{
+		_task = null;
+		tutorial_active = false;
+		Config.field.unlock_cam();
+		Config.field.unlock_field();
+		Config.gui_manager.refresh_mode();
+		StatisticsManager.track_tutorial_finished((int)(Time.realtimeSinceStartup - _start_time));
+		_end_time = Time.realtimeSinceStartup;
+		Config.scene.StartCoroutine(Config.scene.track_user_in_game());
+		if (on_tutorial_ended != null) on_tutorial_ended();
+	}
+
+	/// <summary>
+	/// Skips what is left of the tutorial (dev button).
+	/// </summary>
+	public static void end_all_tasks()
+	{
+		_chain.Clear();
+		_single = null;
+		single_task_active = false;
+		hide_hightlight();
+		TutorialArraowManager.hide_arrow();
+		Config.gui_manager.close_all_dialogs();
+		if (tutorial_active) end_tutorial();
+	}
+
+	public static void start_single_task(TutorialTask task)
+	{
+		if (_single != null) return;
+		_single = task;
+		single_task_active = true;
+		tutorial_active = true;
+		task.prepare();
+		task.start();
+	}
+
+	public static void end_single_task(TutorialTask task)
+	{
+		if (!task.Equals(_single)) return;
+		_single = null;
+		single_task_active = false;
+		hide_hightlight();
+		TutorialArraowManager.hide_arrow();
+		if (_task != null) return;
+		tutorial_active = false;
+		Config.gui_manager.refresh_mode();
+		if (on_tutorial_ended != null) on_tutorial_ended();
+	}
+
+	public static void AddTutorialEventListeners()
+	{
+		Config.scene.global_dispatcher.removeEventListener(Events.HERO_DEPLOYED, on_hero_deployed);
+		Config.scene.global_dispatcher.addEventListener(Events.HERO_DEPLOYED, on_hero_deployed);
+	}
+
+	private static void on_hero_deployed(SimpleEvent e)
+	{
+		if ((Config.app_user.tutorial_flag & SharedConfig.tutorial_hero_control_flag) == 0 && !tutorial_active)
+		{
+			start_single_task(new HeroControlTutorial());
+		}
+	}
+
+	public static void highlight_object(GameObject target, Rect size)
+	{
+		Config.gui_manager.overlay_panel.highlight_object(target, size);
+	}
+
+	public static void highlight_object(Component target, Rect size)
+	{
+		highlight_object(target.gameObject, size);
+	}
+
+	public static void hide_hightlight()
+	{
+		if (Config.gui_manager.overlay_panel.gameObject.activeSelf) Config.gui_manager.overlay_panel.hide_hightlight();
+	}
+
+	public static void toggle_home_gui(bool show)
+	{
+		GuiManager gui = Config.gui_manager;
+		gui.player_panel.gameObject.SetActive(show);
+		gui.top_panel.gameObject.SetActive(show);
+		gui.shop_panel.gameObject.SetActive(show);
+		gui.quest_panel.gameObject.SetActive(show);
+		gui.chat_panel.gameObject.SetActive(show);
+		gui.bottom_right_panel.gameObject.SetActive(show);
+	}
+
+	public static void toggle_battle_gui(bool show)
+	{
+		GuiManager gui = Config.gui_manager;
+		gui.attack_rb_panel.gameObject.SetActive(show);
+		gui.attack_units_panel.gameObject.SetActive(show);
+		gui.attack_top_panel.gameObject.SetActive(show);
+		gui.attack_player_panel.gameObject.SetActive(show);
+	}
+
+	/// <summary>
+	/// The screen panel's buttons except the fullscreen one.
+	/// </summary>
+	public static void toggle_screen_panel(bool show)
+	{
+		ScreenPanel panel = Config.gui_manager.screen_panel;
+		panel.sound_toggle.gameObject.SetActive(show);
+		panel.music_toggle.gameObject.SetActive(show);
+		panel.zoom_in.gameObject.SetActive(show);
+		panel.zoom_out.gameObject.SetActive(show);
+		panel.settings.gameObject.SetActive(show);
+	}
+
+	public static void show_fullscreen_button(bool show)
+	{
+		Config.gui_manager.screen_panel.fullscreen_btn.gameObject.SetActive(show);
+	}
+}

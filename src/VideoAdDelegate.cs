@@ -1,0 +1,1 @@
+public delegate void VideoAdDelegate(VideoAdProvider provider);

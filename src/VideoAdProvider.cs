@@ -1,0 +1,8 @@
+/// <summary>
+/// The rewarded-video networks.
+/// </summary>
+public enum VideoAdProvider
+{
+	FUSESDK,
+	TAPJOY
+}

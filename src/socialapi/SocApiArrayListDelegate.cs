@@ -1,0 +1,5 @@
+using System.Collections;
+
+namespace socialapi {
+	public delegate void SocApiArrayListDelegate(ArrayList data);
+}

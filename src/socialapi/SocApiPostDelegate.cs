@@ -1,0 +1,3 @@
+namespace socialapi {
+	public delegate void SocApiPostDelegate(bool saved);
+}

@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The game runs once for all tests: the engine stand-in is one per process, like the engine.
+public class GameFixture : IDisposable
+{
+	public readonly GameServer.Server server;
+	public readonly bool loaded;
+
+	public GameFixture()
+	{
+		var prefs = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		server = Host.start(Host.find_data_folder(), prefs);
+		loaded = Host.run_until(() => Host.home_base_loaded, 120);
+	}
+
+	public void Dispose()
+	{
+		server.Dispose();
+	}
+}
+
+[CollectionDefinition("game")]
+public class GameCollection : ICollectionFixture<GameFixture> { }
+
+[Collection("game")]
+public class StartTests
+{
+	readonly GameFixture game;
+
+	public StartTests(GameFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void start_logs_in_to_the_home_base_with_its_headquarters()
+	{
+		Assert.True(game.loaded, TextScreen.render());
+		Assert.Equal(new[] { "get_binary_data", "check_user", "login" }, game.server.log.Where(c => c != "sync" && c != "flush").Take(3));
+		Assert.Contains(Config.field._id_to_object.Values, o => o is HumanHg);
+		var screen = TextScreen.render();
+		Assert.Contains("Commander", screen);
+		Assert.Contains("5000", screen);
+	}
+}
