@@ -51,6 +51,11 @@ public static class Host
 	// scene 1: the main scene logs in and loads the base on the field
 	static void build_main()
 	{
+		var gui = EngineHost.SceneObject("GUI");
+		gui.AddComponent<UIRoot>();
+		gui.AddComponent<GuiManager>();
+		EngineHost.SceneObject("temp");
+		EngineHost.SceneObject("objects");
 		var camera = EngineHost.SceneObject("Main Camera");
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
@@ -60,14 +65,17 @@ public static class Host
 		var scene = EngineHost.SceneObject("Scene");
 		scene.AddComponent<Scene>();
 		scene.AddComponent<RtsRequestQueue>();
-		EngineHost.SceneObject("GUI").AddComponent<GuiManager>();
 		EngineHost.SceneObject("GUI3D").AddComponent<Gui3DManager>();
 		EngineHost.SceneObject("Field").AddComponent<Field>();
 		var managers = EngineHost.SceneObject("Managers");
 		managers.AddComponent<ImageLoadManager>();
 		managers.AddComponent<WallManager>();
-		managers.AddComponent<BuildingShadowManager>();
-		managers.AddComponent<BuildingSubstrateManager>();
+		var shadows = EngineHost.SceneObject("Shadows");
+		shadows.AddComponent<MeshRenderer>();
+		shadows.AddComponent<BuildingShadowManager>();
+		var substrates = EngineHost.SceneObject("Substrates");
+		substrates.AddComponent<MeshRenderer>();
+		substrates.AddComponent<BuildingSubstrateManager>();
 		managers.AddComponent<SafeZoneManager>();
 	}
 

@@ -20,7 +20,7 @@ public static class Program
 				var arg = words.Length > 1 ? words[1] : "";
 				switch (words[0])
 				{
-					case "quit": return 0;
+					case "quit": EngineHost.Reset(); return 0;
 					case "show": Console.Write(TextScreen.render()); break;
 					case "wait": Host.run_for(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
 					case "click":
@@ -37,6 +37,7 @@ public static class Program
 					default: Console.WriteLine("commands: click PATH | key NAME | tap X Y | wait SECONDS | show | quit"); break;
 				}
 			}
+			EngineHost.Reset();
 		}
 		return 0;
 	}

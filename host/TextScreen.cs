@@ -18,8 +18,9 @@ public static class TextScreen
 		var screen = new StringBuilder("== screen ==\n");
 		foreach (var obj in EngineHost.AllObjects.Where(o => o.activeInHierarchy))
 		{
-			var label = obj.GetComponent<UILabel>();
-			var clickable = obj.GetComponent<UIButtonMessage>() != null || obj.GetComponent<UIButton>() != null;
+			// GetComponents, not GetComponent: a lookup must not add a component to a placeholder
+			var label = obj.GetComponents<UILabel>().FirstOrDefault();
+			var clickable = obj.GetComponents<UIButtonMessage>().Length > 0;
 			if ((label == null || string.IsNullOrEmpty(label.text)) && !clickable) continue;
 			screen.Append(clickable ? "[click] " : "        ").Append(path(obj));
 			if (label != null && !string.IsNullOrEmpty(label.text)) screen.Append(": ").Append(label.text.Replace("\n", " "));

@@ -24,7 +24,6 @@ public class StatisticsManager
 		foreach (StatisticalService s in _services)
 		{
 			s.Init();
-			if (s.inited) s.debug = Config.is_dev;
 		}
 	}
 

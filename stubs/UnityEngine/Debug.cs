@@ -13,7 +13,12 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { Write(message, "", LogType.Warning); }
 		public static void LogError(object message) { Write(message, "", LogType.Error); }
 		public static void LogError(object message, Object context) { Write(message, "", LogType.Error); }
-		public static void LogException(Exception exception) { Write(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception); }
+		public static void LogException(Exception exception)
+		{
+			Exception inner = exception;
+			while (inner.InnerException != null) inner = inner.InnerException;
+			Write(inner.GetType().Name + ": " + inner.Message, inner.StackTrace ?? "", LogType.Exception);
+		}
 
 		// Draws into the editor's scene view only.
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }

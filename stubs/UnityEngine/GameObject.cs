@@ -112,7 +112,12 @@ namespace UnityEngine
 		{
 			foreach (Component c in _components)
 				if (!c._destroyed && type.IsInstanceOfType(c)) return c;
-			if (_blank && typeof(MonoBehaviour).IsAssignableFrom(type) && !type.IsAbstract) return AddComponent(type);
+			// a placeholder stands in for a prefab, which has the components that are asked of it
+			if (_blank && type != typeof(Transform) && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) {
+				Component added = AddComponent(type);
+				if (added is Renderer r) r.sharedMaterial = new Material((Shader)null) { name = name };
+				return added;
+			}
 			return null;
 		}
 
@@ -144,6 +149,7 @@ namespace UnityEngine
 		{
 			List<T> list = new List<T>();
 			Collect(transform, includeInactive, list);
+			if (list.Count == 0 && _blank && GetComponent(typeof(T)) is T added) list.Add(added);
 			return list.ToArray();
 		}
 
