@@ -51,9 +51,6 @@ public static class Host
 	// scene 1: the main scene logs in and loads the base on the field
 	static void build_main()
 	{
-		var gui = EngineHost.SceneObject("GUI");
-		gui.AddComponent<UIRoot>();
-		gui.AddComponent<GuiManager>();
 		EngineHost.SceneObject("temp");
 		EngineHost.SceneObject("objects");
 		var camera = EngineHost.SceneObject("Main Camera");
@@ -65,6 +62,9 @@ public static class Host
 		var scene = EngineHost.SceneObject("Scene");
 		scene.AddComponent<Scene>();
 		scene.AddComponent<RtsRequestQueue>();
+		var gui = EngineHost.SceneObject("GUI");
+		gui.AddComponent<UIRoot>();
+		gui.AddComponent<GuiManager>();
 		EngineHost.SceneObject("GUI3D").AddComponent<Gui3DManager>();
 		EngineHost.SceneObject("Field").AddComponent<Field>();
 		var managers = EngineHost.SceneObject("Managers");

@@ -1,5 +1,6 @@
 // The program's start: plays the engine's part (scenes, frame loop, input, text screen) and starts the server stand-in.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Threading;
 using UnityEngine;
@@ -12,9 +13,13 @@ public static class Program
 		{
 			Host.run_until(() => Host.home_base_loaded, 120);
 			Console.Write(TextScreen.render());
-			string line;
-			while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+			// the frames go on while input is awaited; end of input ends the run
+			var lines = new BlockingCollection<string>();
+			new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
+			while (!EngineHost.QuitRequested && !lines.IsCompleted)
 			{
+				string line;
+				if (!lines.TryTake(out line)) { Host.frame(); continue; }
 				var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
 				if (words.Length == 0) continue;
 				var arg = words.Length > 1 ? words[1] : "";

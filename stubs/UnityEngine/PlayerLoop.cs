@@ -335,6 +335,7 @@ namespace UnityEngine
 				if (t.Assembly.GetName().Name == "Plugins") continue;
 				foreach (FieldInfo f in t.GetFields(All)) {
 					Type ft = f.FieldType;
+					if (Serialized(f) && ft.IsArray && f.GetValue(c) == null) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
 					if (!Serialized(f) || ft.IsAbstract || ft.IsAssignableFrom(c.GetType())) continue;
 					if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 					if (f.GetValue(c) is Object o && !o._destroyed) continue;

@@ -81,6 +81,11 @@ namespace UnityEngine
 			foreach (string part in name.Split('/')) {
 				Transform found = null;
 				foreach (Transform c in t._children) if (c.name == part) { found = c; break; }
+				if ((object)found == null && t._go._blank) {
+					// a placeholder stands in for a prefab, which has the children asked of it
+					found = new GameObject(part) { _blank = true, _depth = t._go._depth + 1 }.transform;
+					found.SetParent(t, false);
+				}
 				if ((object)found == null) return null;
 				t = found;
 			}

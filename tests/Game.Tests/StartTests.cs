@@ -44,8 +44,8 @@ public class StartTests
 		Assert.True(game.loaded, TextScreen.render());
 		Assert.Equal(new[] { "get_binary_data", "check_user", "login" }, game.server.log.Where(c => c != "sync" && c != "flush").Take(3));
 		Assert.Contains(Config.field._id_to_object.Values, o => o is HumanHg);
-		var screen = TextScreen.render();
-		Assert.Contains("Commander", screen);
-		Assert.Contains("5000", screen);
+		// the resource counter runs up to the player's money over some frames
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("resource1: 5 000"), 10), TextScreen.render());
+		Assert.Contains("player_name: Commander", TextScreen.render());
 	}
 }
