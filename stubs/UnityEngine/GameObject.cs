@@ -113,8 +113,10 @@ namespace UnityEngine
 			foreach (Component c in _components)
 				if (!c._destroyed && type.IsInstanceOfType(c)) return c;
 			// a placeholder stands in for a prefab, which has the components that are asked of it
-			if (_blank && type != typeof(Transform) && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) {
-				Component added = AddComponent(type);
+			if (_blank && type != typeof(Transform) && typeof(Component).IsAssignableFrom(type)) {
+				Type pick = typeof(MonoBehaviour).IsAssignableFrom(type) ? PlayerLoop.PrefabType(name, type) : type;
+				if (pick.IsAbstract) return null;
+				Component added = AddComponent(pick);
 				if (added is Renderer r) r.sharedMaterial = new Material((Shader)null) { name = name };
 				return added;
 			}

@@ -252,6 +252,30 @@ namespace UnityEngine
 			return typeCache[name] = found;
 		}
 
+		static Dictionary<string, Type> behaviourTypes;
+
+		// A prefab's component of a kind is the one named like the prefab (longest such name first):
+		// "Dialogs/SettingsDialogMobile(Clone)" asked for a BaseDialog gives SettingsDialog.
+		internal static Type PrefabType(string name, Type asked)
+		{
+			if (behaviourTypes == null) {
+				behaviourTypes = new Dictionary<string, Type>();
+				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
+					Type[] types;
+					try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
+					foreach (Type t in types)
+						if (t != null && !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(t)) behaviourTypes[t.Name] = t;
+				}
+			}
+			string n = name.Replace("(Clone)", "");
+			n = n.Substring(n.LastIndexOf('/') + 1);
+			for (int len = n.Length; len > 0; len--) {
+				Type t;
+				if (behaviourTypes.TryGetValue(n.Substring(0, len), out t) && asked.IsAssignableFrom(t)) return t;
+			}
+			return asked;
+		}
+
 		// ---- coroutines ----
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
