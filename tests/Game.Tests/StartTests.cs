@@ -11,16 +11,21 @@ public class GameFixture : IDisposable
 {
 	public readonly GameServer.Server server;
 	public readonly bool loaded;
+	public readonly string start_screen;
 
 	public GameFixture()
 	{
 		var prefs = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		server = Host.start(Host.find_data_folder(), prefs);
 		loaded = Host.run_until(() => Host.home_base_loaded, 120);
+		// the resource counter runs up to the player's money over some frames
+		Host.run_until(() => TextScreen.render().Contains("resource1: 5 000"), 10);
+		start_screen = TextScreen.render();
 	}
 
 	public void Dispose()
 	{
+		EngineHost.Reset();
 		server.Dispose();
 	}
 }
@@ -44,8 +49,7 @@ public class StartTests
 		Assert.True(game.loaded, TextScreen.render());
 		Assert.Equal(new[] { "get_binary_data", "check_user", "login" }, game.server.log.Where(c => c != "sync" && c != "flush").Take(3));
 		Assert.Contains(Config.field._id_to_object.Values, o => o is HumanHg);
-		// the resource counter runs up to the player's money over some frames
-		Assert.True(Host.run_until(() => TextScreen.render().Contains("resource1: 5 000"), 10), TextScreen.render());
-		Assert.Contains("player_name: Commander", TextScreen.render());
+		Assert.Contains("player_name: Commander", game.start_screen);
+		Assert.Contains("resource1: 5 000", game.start_screen);
 	}
 }
