@@ -22,9 +22,6 @@ public class ResourcesManager
 		return prefab;
 	}
 
-	/// <summary>
-	/// A new copy of the prefab, or null when there is none.
-	/// </summary>
 	public static GameObject GetInstatinatedPrefab(string path)
 	{
 		Object prefab = GetPrefab(path);

@@ -73,11 +73,17 @@ namespace GameServer
 			var ms = new MemoryStream();
 			using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
 				foreach (var name in new[] { "objects", "skills", "upgrades", "quests", "langs", "shared_config", "pve" })
-					using (var s = zip.CreateEntry(name + ".json").Open())
+				{
+					var path = Path.Combine(data_folder, name + ".json");
+					var entry = zip.CreateEntry(name + ".json");
+					// the file's own time, so the same data gives the same package and the client's cache holds
+					entry.LastWriteTime = File.GetLastWriteTime(path);
+					using (var s = entry.Open())
 					{
-						var bytes = File.ReadAllBytes(Path.Combine(data_folder, name + ".json"));
+						var bytes = File.ReadAllBytes(path);
 						s.Write(bytes, 0, bytes.Length);
 					}
+				}
 			return ms.ToArray();
 		}
 
@@ -98,7 +104,10 @@ namespace GameServer
 			{
 				var path = ctx.Request.Url.AbsolutePath;
 				if (path == "/package.zip")
+				{
+					lock (log) log.Add("package.zip");
 					body = package;
+				}
 				else if (ctx.Request.HttpMethod != "POST")
 					body = new byte[] { 0 };	// a blank asset bundle
 				else

@@ -8,7 +8,6 @@ namespace UnityEngine
 	public class AnimationState
 	{
 		public AnimationClip clip { get; internal set; }
-		public string name { get { return clip.name; } }
 		public float speed { get; set; } = 1f;
 	}
 
@@ -19,9 +18,6 @@ namespace UnityEngine
 
 		public AnimationClip clip { get; set; }
 		AnimationState playing;
-
-		public bool isPlaying { get { return playing != null; } }
-		public bool IsPlaying(string name) { return playing != null && playing.name == name; }
 
 		public AnimationState this[string name]
 		{

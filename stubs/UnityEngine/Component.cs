@@ -9,7 +9,6 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return _go; } }
 		public Transform transform { get { return _go?.transform; } }
-		public string tag { get { return _go.tag; } set { _go.tag = value; } }
 
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
@@ -20,8 +19,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 
 		public T GetComponent<T>() where T : Component { return _go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return _go.GetComponent(type); }
-		public Component GetComponent(string type) { return _go.GetComponent(type); }
 		public T[] GetComponents<T>() where T : Component { return _go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return _go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return _go.GetComponentsInChildren<T>(false); }
@@ -35,16 +32,6 @@ namespace UnityEngine
 		}
 
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { _go.BroadcastMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			_go.BroadcastMessage(methodName, value, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			_go.SendMessageUpwards(methodName, value, options);
-		}
 	}
 
 	public class Behaviour : Component

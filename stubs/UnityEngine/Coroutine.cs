@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour _owner;
 		internal IEnumerator _routine;
-		internal string _method;
 		internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		internal object _wait;
 		internal float _until;

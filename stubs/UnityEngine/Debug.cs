@@ -12,7 +12,6 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Write(message, "", LogType.Warning); }
 		public static void LogWarning(object message, Object context) { Write(message, "", LogType.Warning); }
 		public static void LogError(object message) { Write(message, "", LogType.Error); }
-		public static void LogError(object message, Object context) { Write(message, "", LogType.Error); }
 		public static void LogException(Exception exception)
 		{
 			Exception inner = exception;

@@ -80,8 +80,6 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-		public Component AddComponent(string className) { return AddComponent(PlayerLoop.FindType(className)); }
-
 		public Component AddComponent(Type type)
 		{
 			if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type == typeof(Transform)) {
@@ -123,13 +121,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in _components)
-				if (!c._destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-			return null;
-		}
-
 		public T[] GetComponents<T>() where T : Component
 		{
 			List<T> list = new List<T>();
@@ -163,11 +154,6 @@ namespace UnityEngine
 			foreach (Transform child in t._children.ToArray()) Collect(child, includeInactive, list);
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			PlayerLoop.Require(PlayerLoop.Send(this, methodName, value), methodName, options);
@@ -182,13 +168,6 @@ namespace UnityEngine
 		{
 			bool got = false;
 			foreach (Transform t in GetComponentsInChildren<Transform>()) got |= PlayerLoop.Send(t._go, methodName, value);
-			PlayerLoop.Require(got, methodName, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool got = false;
-			for (Transform t = transform; (object)t != null; t = t._parent) got |= PlayerLoop.Send(t._go, methodName, value);
 			PlayerLoop.Require(got, methodName, options);
 		}
 	}

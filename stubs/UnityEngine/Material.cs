@@ -46,7 +46,6 @@ namespace UnityEngine
 		public void SetColor(string property, Color c) { colors[property] = c; }
 		public Color GetColor(string property) { Color c; return colors.TryGetValue(property, out c) ? c : Color.white; }
 		public void SetFloat(string property, float f) { floats[property] = f; }
-		public float GetFloat(string property) { float f; return floats.TryGetValue(property, out f) ? f : 0f; }
 		public void SetInt(string property, int i) { SetFloat(property, i); }
 		public void SetTexture(string property, Texture t) { textures[property] = t; }
 		public Texture GetTexture(string property) { Texture t; return textures.TryGetValue(property, out t) ? t : null; }

@@ -7,17 +7,15 @@ namespace UnityEngine
 	{
 		internal bool _awake, _onEnabled, _started;
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartCoroutine(this, routine); }
 
 		public Coroutine StartCoroutine(string methodName, object value = null)
 		{
 			object r = PlayerLoop.Call(this, methodName, value, true);
-			return r is IEnumerator e ? PlayerLoop.StartCoroutine(this, e, methodName) : null;
+			return r is IEnumerator e ? PlayerLoop.StartCoroutine(this, e) : null;
 		}
 
 		public void StopCoroutine(IEnumerator routine) { PlayerLoop.StopCoroutines(this, c => c._routine == routine); }
-		public void StopCoroutine(string methodName) { PlayerLoop.StopCoroutines(this, c => c._method == methodName); }
-		public void StopCoroutine(Coroutine routine) { PlayerLoop.StopCoroutines(this, c => c == routine); }
 		public void StopAllCoroutines() { PlayerLoop.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
@@ -28,7 +26,5 @@ namespace UnityEngine
 		}
 
 		public void CancelInvoke() { PlayerLoop.invokes.RemoveAll(i => ReferenceEquals(i.owner, this)); }
-		public void CancelInvoke(string methodName) { PlayerLoop.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return PlayerLoop.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
 	}
 }

@@ -40,8 +40,6 @@ namespace UnityEngine
 
 		public static void DestroyImmediate(Object obj) { PlayerLoop.DestroyNow(obj); }
 
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { PlayerLoop.DestroyNow(obj); }
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;

@@ -22,7 +22,6 @@ namespace UnityEngine
 
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
-		static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
 
 		// ---- one frame ----
 
@@ -233,25 +232,6 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
 
-		internal static Type FindType(string name)
-		{
-			Type found;
-			if (typeCache.TryGetValue(name, out found)) return found;
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
-				found = a.GetType(name);
-				if (found != null) break;
-			}
-			if (found == null)
-				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
-					Type[] types;
-					try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
-					foreach (Type t in types)
-						if (t != null && t.Name == name && typeof(Component).IsAssignableFrom(t)) { found = t; break; }
-					if (found != null) break;
-				}
-			return typeCache[name] = found;
-		}
-
 		static Dictionary<string, Type> behaviourTypes;
 
 		// A prefab's component of a kind is the one named like the prefab (longest such name first):
@@ -278,14 +258,14 @@ namespace UnityEngine
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner._go.activeInHierarchy) {
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { _owner = owner, _routine = routine, _method = method };
+			Coroutine c = new Coroutine { _owner = owner, _routine = routine };
 			c._stack.Push(routine);
 			coroutines.Add(c);
 			Step(c);

@@ -50,7 +50,6 @@ namespace UnityEngine
 		}
 
 		public Color GetPixel(int x, int y) { return w == 0 || h == 0 ? Color.clear : pixels[Index(x, y)]; }
-		public void SetPixel(int x, int y, Color c) { if (w > 0 && h > 0) pixels[Index(x, y)] = c; }
 
 		// Uploads to the graphics card in the engine; the pixels here are already current.
 		public void Apply() { }

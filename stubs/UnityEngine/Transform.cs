@@ -35,7 +35,6 @@ namespace UnityEngine
 		public Vector3 localEulerAngles { get { return _rot.eulerAngles; } set { _rot = Quaternion.Euler(value); } }
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Matrix4x4 localToWorldMatrix
@@ -121,8 +120,6 @@ namespace UnityEngine
 			if (relativeTo == Space.Self) _rot = _rot * q;
 			else rotation = q * rotation;
 		}
-
-		public void LookAt(Transform target) { LookAt(target.position); }
 
 		public void LookAt(Vector3 worldPosition)
 		{

@@ -47,9 +47,41 @@ public class StartTests
 	public void start_logs_in_to_the_home_base_with_its_headquarters()
 	{
 		Assert.True(game.loaded, TextScreen.render());
-		Assert.Equal(new[] { "get_binary_data", "check_user", "login" }, game.server.log.Where(c => c != "sync" && c != "flush").Take(3));
+		Assert.Equal(new[] { "get_binary_data", "package.zip", "check_user", "login" }, game.server.log.Where(c => c != "sync" && c != "flush").Take(4));
 		Assert.Contains(Config.field._id_to_object.Values, o => o is HumanHg);
 		Assert.Contains("player_name: Commander", game.start_screen);
 		Assert.Contains("resource1: 5 000", game.start_screen);
+	}
+}
+
+// The program itself, started twice on one device: the second start keeps the cached data package.
+[Collection("restart")]
+public class ProgramTests
+{
+	static string run_program(string tmp)
+	{
+		var start = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + typeof(Host).Assembly.Location + "\"")
+			{ RedirectStandardInput = true, RedirectStandardOutput = true };
+		start.Environment["TMPDIR"] = tmp;
+		using (var program = System.Diagnostics.Process.Start(start))
+		{
+			var output = program.StandardOutput.ReadToEndAsync();
+			program.StandardInput.WriteLine("quit");
+			Assert.True(program.WaitForExit(120000));
+			Assert.Equal(0, program.ExitCode);
+			return output.Result;
+		}
+	}
+
+	[Fact]
+	public void a_second_start_keeps_the_cached_package()
+	{
+		var tmp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"))).FullName;
+		var first = run_program(tmp);
+		Assert.Contains("Hash mistmatch, downloading update", first);
+		Assert.Contains("field: HumanHg", first);
+		var second = run_program(tmp);
+		Assert.Contains("Hash match, use client data", second);
+		Assert.Contains("field: HumanHg", second);
 	}
 }

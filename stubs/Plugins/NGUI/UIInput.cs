@@ -38,12 +38,6 @@ public class UIInput : MonoBehaviour
 	// The keyboard closes: nothing stays selected.
 	public static void close_keyboard() { selection = null; }
 
-	// As the Return key does: the callbacks of onSubmit run.
-	public void Submit()
-	{
-		if (gameObject.activeInHierarchy) EventDelegate.Execute(onSubmit);
-	}
-
 	void Awake()
 	{
 		if (label == null) label = GetComponentInChildren<UILabel>();
