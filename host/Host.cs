@@ -59,6 +59,13 @@ public static class Host
 		var camera_manager = EngineHost.SceneObject("Cameras").AddComponent<CameraManager>();
 		camera_manager.cameras = new[] { camera.AddComponent<CameraController>() };
 		EngineHost.SceneObject("A*").AddComponent<AstarPath>();
+		// the ground the field's taps land on
+		var ground = EngineHost.SceneObject("Ground");
+		ground.layer = Config.FIELD_LAYER;
+		var size = HardConfig.field_width * Config.CELL_SIZE;
+		var box = ground.AddComponent<BoxCollider>();
+		box.center = new Vector3(size / 2f, 0, size / 2f);
+		box.size = new Vector3(size, 0.1f, size);
 		var scene = EngineHost.SceneObject("Scene");
 		scene.AddComponent<Scene>();
 		scene.AddComponent<RtsRequestQueue>();

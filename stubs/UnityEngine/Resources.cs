@@ -15,7 +15,16 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
-		public static Object Load(string path) { return Load(path, typeof(GameObject)); }
+		// Untyped, the asset's file in the host's folder tells its type, as the engine's asset database does.
+		public static Object Load(string path) { return Load(path, AssetType(path)); }
+
+		static Type AssetType(string path)
+		{
+			string folder = EngineHost.ResourcesFolder;
+			if (folder != null && File.Exists(Path.Combine(folder, path + ".mat"))) return typeof(Material);
+			if (folder != null && File.Exists(Path.Combine(folder, path + ".wav"))) return typeof(AudioClip);
+			return typeof(GameObject);
+		}
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
