@@ -52,6 +52,13 @@ public class StartTests
 		Assert.Contains("player_name: Commander", game.start_screen);
 		Assert.Contains("resource1: 5 000", game.start_screen);
 	}
+
+	[Fact]
+	public void a_tap_on_the_headquarters_opens_its_menu()
+	{
+		Host.tap_cell(25, 25);
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("ObjectMenu(Clone)/info_btn"), 5), TextScreen.render());
+	}
 }
 
 // The program itself, started twice on one device: the second start keeps the cached data package.
