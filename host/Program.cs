@@ -12,6 +12,8 @@ public static class Program
 		using (var server = Host.start(Host.find_data_folder(), Path.Combine(Path.GetTempPath(), "game-prefs")))
 		{
 			Host.run_until(() => Host.home_base_loaded, 120);
+			// the load screen opens and the HUD's counters run up in the first second
+			Host.run_for(1f);
 			Console.Write(TextScreen.render());
 			// the frames go on while input is awaited; end of input ends the run
 			var lines = new BlockingCollection<string>();
