@@ -138,13 +138,41 @@ public static class Host
 		frame();
 	}
 
+	// text typed into the UIInput at a path, as a player's keyboard leaves it
+	public static bool type(string path, string text)
+	{
+		var target = find(path);
+		var input = target == null ? null : target.GetComponents<UIInput>().FirstOrDefault();
+		if (input == null) return false;
+		input.value = text;
+		return true;
+	}
+
+	static Vector3 cell_on_screen(float x, float y)
+	{
+		return Camera.main.WorldToScreenPoint(new Vector3((x + 0.5f) * Config.CELL_SIZE, 0, (y + 0.5f) * Config.CELL_SIZE));
+	}
+
 	// a tap on the field at a cell: the cell's centre through the main camera onto the screen
 	public static void tap_cell(int x, int y)
 	{
-		var screen = Camera.main.WorldToScreenPoint(new Vector3((x + 0.5f) * Config.CELL_SIZE, 0, (y + 0.5f) * Config.CELL_SIZE));
+		var screen = cell_on_screen(x, y);
 		EngineHost.SetMouse(screen, true);
 		frame();
 		EngineHost.SetMouse(screen, false);
+		frame();
+	}
+
+	// a drag on the field from one cell to another: pressed, moved over some frames, released
+	public static void drag_cell(int x1, int y1, int x2, int y2)
+	{
+		const int STEPS = 10;
+		for (var i = 0; i <= STEPS; i++)
+		{
+			EngineHost.SetMouse(cell_on_screen(x1 + (x2 - x1) * i / (float)STEPS, y1 + (y2 - y1) * i / (float)STEPS), true);
+			frame();
+		}
+		EngineHost.SetMouse(cell_on_screen(x2, y2), false);
 		frame();
 	}
 }

@@ -41,7 +41,15 @@ public static class Program
 						var xy = arg.Split(' ');
 						Host.tap_cell(int.Parse(xy[0]), int.Parse(xy[1]));
 						break;
-					default: Console.WriteLine("commands: click PATH | key NAME | tap X Y | wait SECONDS | show | quit"); break;
+					case "drag":
+						var c = Array.ConvertAll(arg.Split(' '), int.Parse);
+						Host.drag_cell(c[0], c[1], c[2], c[3]);
+						break;
+					case "type":
+						var path_text = arg.Split(' ', 2);
+						if (!Host.type(path_text[0], path_text.Length > 1 ? path_text[1] : "")) Console.WriteLine("no such input: " + path_text[0]);
+						break;
+					default: Console.WriteLine("commands: click PATH | key NAME | tap X Y | drag X1 Y1 X2 Y2 | type PATH TEXT | wait SECONDS | show | quit"); break;
 				}
 			}
 			EngineHost.Reset();

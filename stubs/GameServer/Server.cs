@@ -6,6 +6,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -14,7 +15,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
-	public class Server : IDisposable
+	public partial class Server : IDisposable
 	{
 		const string REQUEST_SALT = "REQUEST_SALT_PLACEHOLDER";
 		const string RESPONSE_SALT = "RESPONSE_SALT_PLACEHOLDER";
@@ -29,6 +30,8 @@ namespace GameServer
 		public readonly int port;
 		public readonly ChatServer chat;
 		public readonly List<string> log = new List<string>();
+		// the other players the stand-in knows (opponents, clan mates, chat posters, friends, rating rows), with their bases and clans
+		public JObject world;
 		public string url { get { return "http://127.0.0.1:" + port + "/"; } }
 
 		public class Account
@@ -50,11 +53,15 @@ namespace GameServer
 				{ "check_user", check_user },
 				{ "login", login },
 			};
+			// each area's file adds its commands as methods named cmd_<command>
+			foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Where(m => m.Name.StartsWith("cmd_")))
+				commands[m.Name.Substring(4)] = (Func<Dictionary<string, string>, Account, JObject>)Delegate.CreateDelegate(typeof(Func<Dictionary<string, string>, Account, JObject>), this, m);
 		}
 
 		public void Start()
 		{
 			package = zip_package();
+			world = JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "players.json")));
 			listener.Prefixes.Add(url);
 			listener.Start();
 			new Thread(serve) { IsBackground = true }.Start();
@@ -190,6 +197,12 @@ namespace GameServer
 				{ "user", account.user },
 				{ "field", new JObject { { "width", 52 }, { "height", 52 }, { "content", account.field }, { "all", true } } },
 			};
+		}
+
+		// a setting of the stand-in: the environment variable GAME_SERVER_<NAME>, read when it is used
+		public static string setting(string name)
+		{
+			return Environment.GetEnvironmentVariable("GAME_SERVER_" + name.ToUpperInvariant());
 		}
 
 		public static string md5_hex(byte[] data)
