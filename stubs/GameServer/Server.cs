@@ -34,7 +34,7 @@ namespace GameServer
 		public JObject world;
 		public string url { get { return "http://127.0.0.1:" + port + "/"; } }
 
-		public class Account
+		public partial class Account
 		{
 			public string auth_key;
 			public JObject user;
