@@ -193,10 +193,12 @@ namespace GameServer
 		JObject login(Dictionary<string, string> form, Account account)
 		{
 			if (account == null) return new JObject { { "relogin", true } };
-			return new JObject {
+			var response = new JObject {
 				{ "user", account.user },
 				{ "field", new JObject { { "width", 52 }, { "height", 52 }, { "content", account.field }, { "all", true } } },
 			};
+			login_quests(account, response);
+			return response;
 		}
 
 		// a setting of the stand-in: the environment variable GAME_SERVER_<NAME>, read when it is used

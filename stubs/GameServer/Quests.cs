@@ -1,0 +1,59 @@
+// Stand-in for the game's server: the quest and tutorial commands. The client computes the quests itself
+// (quest_accept, inc_quest, quest_complete, quest_skip, quest_reward, reset_quest, claim_quest_chain_reward and
+// tutorial_complite are TurboProcessor.process_local_* and reach the server in a flush), so the server keeps
+// only what it decides: the player's saved quests, whether a new player is in the tutorial (setting TUTORIAL),
+// how long ago he registered (setting PLAYER_DAYS) and the tutorial flags.
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		public partial class Account
+		{
+			// the quests as the client loads them ({id, complited, c1..cN, end_time}); none at the start
+			public JArray quests = new JArray();
+			public bool registered_before;
+		}
+
+		// what the first login of a player adds for the quests and the tutorial
+		void login_quests(Account account, JObject response)
+		{
+			response["quests"] = account.quests;
+			// a player who registered some days ago (setting PLAYER_DAYS=N): the daily quests are open to him
+			int days;
+			if (int.TryParse(setting("PLAYER_DAYS"), out days) && !account.registered_before)
+			{
+				account.user["register_time"] = (long)account.user["register_time"] - days * 86400L;
+				account.registered_before = true;
+			}
+			// a new player in the tutorial (setting TUTORIAL=1) until the client says the tutorial is done
+			if (setting("TUTORIAL") == "1" && ((int)account.user["tutorial_flag"] & tutorial_bit("tutorial_finish")) == 0)
+				response["start_tutorial"] = true;
+		}
+
+		// a bit of the user's tutorial_flag, as shared_config names it
+		int tutorial_bit(string name)
+		{
+			var config = JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "shared_config.json")));
+			return config[name] == null ? 0 : (int)config[name];
+		}
+
+		JObject cmd_update_tutorial_flag(Dictionary<string, string> form, Account account)
+		{
+			string name;
+			if (account != null && form.TryGetValue("tutorial_flag", out name))
+				account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] | tutorial_bit(name);
+			return new JObject();
+		}
+
+		JObject cmd_training_attack_tutorial_flag(Dictionary<string, string> form, Account account)
+		{
+			if (account != null)
+				account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] | tutorial_bit("training_attack_tutorial_flag");
+			return new JObject();
+		}
+	}
+}
