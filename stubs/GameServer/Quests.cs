@@ -1,7 +1,7 @@
 // Stand-in for the game's server: the quest and tutorial commands. The client computes the quests itself
 // (quest_accept, inc_quest, quest_complete, quest_skip, quest_reward, reset_quest, claim_quest_chain_reward and
 // tutorial_complite are TurboProcessor.process_local_* and reach the server in a flush), so the server keeps
-// only what it decides: the player's saved quests, whether a new player is in the tutorial (setting TUTORIAL),
+// only what it decides: the quests it hands the player at login (none saved: the client keeps them for the run), whether a new player is in the tutorial (setting TUTORIAL),
 // how long ago he registered (setting PLAYER_DAYS) and the tutorial flags.
 using System.Collections.Generic;
 using System.IO;
@@ -13,7 +13,7 @@ namespace GameServer
 	{
 		public partial class Account
 		{
-			// the quests as the client loads them ({id, complited, c1..cN, end_time}); none at the start
+			// the quests as the client loads them ({id, complited, c1..cN, end_time}); none at the start, the client starts them
 			public JArray quests = new JArray();
 			public bool registered_before;
 		}
@@ -29,6 +29,7 @@ namespace GameServer
 				account.user["register_time"] = (long)account.user["register_time"] - days * 86400L;
 				account.registered_before = true;
 			}
+			response["user"]["register_time"] = account.user["register_time"];
 			// a new player in the tutorial (setting TUTORIAL=1) until the client says the tutorial is done
 			if (setting("TUTORIAL") == "1" && ((int)account.user["tutorial_flag"] & tutorial_bit("tutorial_finish")) == 0)
 				response["start_tutorial"] = true;
