@@ -71,7 +71,8 @@ public static class Host
 		scene.AddComponent<RtsRequestQueue>();
 		var gui = EngineHost.SceneObject("GUI");
 		gui.AddComponent<UIRoot>();
-		gui.AddComponent<GuiManager>();
+		var gui_manager = gui.AddComponent<GuiManager>();
+		hide_other_modes_panels(gui_manager);
 		EngineHost.SceneObject("GUI3D").AddComponent<Gui3DManager>();
 		EngineHost.SceneObject("Field").AddComponent<Field>();
 		var managers = EngineHost.SceneObject("Managers");
@@ -84,6 +85,20 @@ public static class Host
 		substrates.AddComponent<MeshRenderer>();
 		substrates.AddComponent<BuildingSubstrateManager>();
 		managers.AddComponent<SafeZoneManager>();
+	}
+
+	// as the main scene holds them: the deploy panels inside the deploy container, and the panels of the
+	// other modes (attack, deploy, replay, editor) hidden; the mode switch (GuiManager.refresh_mode) shows them
+	static void hide_other_modes_panels(GuiManager gui)
+	{
+		gui.deploy_units_panel.transform.parent = gui.deploy_conteiner.transform;
+		gui.deploy_right_panel.transform.parent = gui.deploy_conteiner.transform;
+		foreach (var panel in new GameObject[] { gui.attack_player_panel.gameObject, gui.attack_units_panel.gameObject,
+			gui.attack_rb_panel.gameObject, gui.attack_bottom_panel.gameObject, gui.attack_top_panel.gameObject,
+			gui.deploy_conteiner, gui.replay_panel.gameObject, gui.editor_panel.gameObject })
+			panel.SetActive(false);
+		// the tutorial's skip button, which a tutorial task shows
+		gui.resources_panel.skip_tutorials_bt.gameObject.SetActive(false);
 	}
 
 	public static bool home_base_loaded
