@@ -106,6 +106,12 @@ public static class Host
 		get { return Config.scene != null && Config.scene.is_connected && Config.field != null && !Config.field.is_loading && Config.field._id_to_object.Count > 0; }
 	}
 
+	// a dialog is open (an answer of the server, the preloader's offline dialog): the start stops there
+	public static bool dialog_shown
+	{
+		get { return EngineHost.AllObjects.Any(o => o.activeInHierarchy && (o.GetComponents<BaseDialog>().Length > 0 || o.GetComponents<PreloaderOfflineDialog>().Length > 0)); }
+	}
+
 	// runs frames at the real clock's pace, so the server's answers and the game's timers agree
 	public static void frame()
 	{

@@ -11,7 +11,7 @@ public static class Program
 	{
 		using (var server = Host.start(Host.find_data_folder(), Path.Combine(Path.GetTempPath(), "game-prefs")))
 		{
-			Host.run_until(() => Host.home_base_loaded, 120);
+			Host.run_until(() => Host.home_base_loaded || Host.dialog_shown, 120);
 			// the load screen opens and the HUD's counters run up in the first second
 			Host.run_for(1f);
 			Console.Write(TextScreen.render());

@@ -156,9 +156,13 @@ namespace GameServer
 			}
 			response["version"] = 84;
 			response["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			decide(command, response);
 			var json = JsonConvert.SerializeObject(response, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii });
 			return md5_hex(Encoding.UTF8.GetBytes(json + RESPONSE_SALT)) + json;
 		}
+
+		// what only the server decides (maintenance, ban, update required…), put in an answer by a setting (Session.cs)
+		partial void decide(string command, JObject response);
 
 		Account find(Dictionary<string, string> form)
 		{
