@@ -233,6 +233,8 @@ namespace UnityEngine
 		}
 
 		static Dictionary<string, Type> behaviourTypes;
+		// the components of the prefabs whose .prefab file names them (Resources), by the prefab's name
+		internal static readonly Dictionary<string, string[]> prefabComponents = new Dictionary<string, string[]>();
 
 		// A prefab's component of a kind is the one named like the prefab (longest such name first):
 		// "Dialogs/SettingsDialogMobile(Clone)" asked for a BaseDialog gives SettingsDialog.
@@ -249,6 +251,12 @@ namespace UnityEngine
 			}
 			string n = name.Replace("(Clone)", "");
 			n = n.Substring(n.LastIndexOf('/') + 1);
+			string[] named;
+			if (prefabComponents.TryGetValue(n, out named))
+				foreach (string typeName in named) {
+					Type t;
+					if (behaviourTypes.TryGetValue(typeName.Trim(), out t) && asked.IsAssignableFrom(t)) return t;
+				}
 			for (int len = n.Length; len > 0; len--) {
 				Type t;
 				if (behaviourTypes.TryGetValue(n.Substring(0, len), out t) && asked.IsAssignableFrom(t)) return t;
@@ -339,7 +347,13 @@ namespace UnityEngine
 				if (t.Assembly.GetName().Name == "Plugins") continue;
 				foreach (FieldInfo f in t.GetFields(All)) {
 					Type ft = f.FieldType;
-					if (Serialized(f) && ft.IsArray && f.GetValue(c) == null) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+					// a prefab's mesh list holds a blank mesh (a wall's level meshes); other arrays are empty
+					if (Serialized(f) && ft.IsArray && f.GetValue(c) == null) {
+						Array a = Array.CreateInstance(ft.GetElementType(), ft.GetElementType() == typeof(Mesh) ? 1 : 0);
+						if (a.Length == 1) a.SetValue(new Mesh { name = f.Name }, 0);
+						f.SetValue(c, a);
+						continue;
+					}
 					if (!Serialized(f) || ft.IsAbstract || ft.IsAssignableFrom(c.GetType())) continue;
 					if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 					if (f.GetValue(c) is Object o && !o._destroyed) continue;

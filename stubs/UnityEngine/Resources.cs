@@ -32,6 +32,10 @@ namespace UnityEngine
 		{
 			if (type == typeof(TextAsset)) return LoadText(path);
 			if (type == typeof(Object)) type = typeof(GameObject);
+			// a prefab whose components are not named like it: its .prefab file names them, one a line
+			string folder = EngineHost.ResourcesFolder;
+			if (type == typeof(GameObject) && folder != null && File.Exists(Path.Combine(folder, path + ".prefab")))
+				PlayerLoop.prefabComponents[Path.GetFileName(path)] = File.ReadAllLines(Path.Combine(folder, path + ".prefab"));
 			return Placeholder(type, type.FullName + ":" + path, Path.GetFileName(path));
 		}
 
