@@ -46,8 +46,9 @@ public class TutorialArrow : MonoBehaviour
 		{
 			update_position();
 			// While the arrow points at a target with a tooltip, that target's open tooltip is
-			// closed every frame so it cannot cover the arrow.
-			if ((bool)tooltipComponent && Tooltip.Instance.Target == tooltipComponent && Tooltip.Instance.gameObject.activeSelf)
+			// closed every frame so it cannot cover the arrow (no tooltip exists before the first
+			// one is shown).
+			if ((bool)tooltipComponent && (bool)Tooltip.Instance && Tooltip.Instance.Target == tooltipComponent && Tooltip.Instance.gameObject.activeSelf)
 			{
 				Tooltip.hide();
 			}
