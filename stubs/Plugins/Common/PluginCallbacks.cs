@@ -19,6 +19,12 @@ internal class PluginCallbacks : MonoBehaviour
 		queue.Add(action);
 	}
 
+	// the callbacks still due end with the run that awaited them (a new start in the same process gets none)
+	void OnDestroy()
+	{
+		queue.Clear();
+	}
+
 	void Update()
 	{
 		Action[] due = queue.ToArray();
