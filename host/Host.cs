@@ -127,6 +127,13 @@ public static class Host
 		while (clock.Elapsed.TotalSeconds < end && !EngineHost.QuitRequested) frame();
 	}
 
+	// the game's time passes without waiting for the clock (frames of the longest step; the real time keeps the clock's)
+	public static void pass_time(float seconds)
+	{
+		for (var t = 0f; t < seconds && !EngineHost.QuitRequested; t += MAX_STEP) EngineHost.Frame(MAX_STEP);
+		last_frame = clock.Elapsed.TotalSeconds;
+	}
+
 	public static bool run_until(Func<bool> done, float seconds)
 	{
 		var end = clock.Elapsed.TotalSeconds + seconds;

@@ -1715,10 +1715,6 @@ public class Scene : BaseScene
 
 	public override void restart_game()
 	{
-		// Restart does nothing in builder mode, so the clock and pause checks only restart the
-		// game outside the home base.
-		if(Config.mode == StageMode.MODE_BUILDER) return;
-		
 		is_connected = false;
 		reset_managers();
 		Config.reward_manager.seed = 0;

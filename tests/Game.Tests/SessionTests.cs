@@ -52,10 +52,16 @@ public class SessionTests
 		finally { Environment.SetEnvironmentVariable("GAME_SERVER_STATE", null); }
 	}
 
+	// the home base is up: loaded, no dialog, the load screen closed
+	static bool home_shown
+	{
+		get { return Host.home_base_loaded && !Host.dialog_shown && !Config.scene.load_screen.gameObject.activeSelf; }
+	}
+
 	static void back_home()
 	{
 		if (!Host.home_base_loaded || Host.dialog_shown) Config.scene.relogin();
-		Assert.True(Host.run_until(() => Host.home_base_loaded && !Host.dialog_shown, 20), TextScreen.render());
+		Assert.True(Host.run_until(() => home_shown, 20), TextScreen.render());
 	}
 
 	[Theory]
@@ -85,7 +91,7 @@ public class SessionTests
 	{
 		login_with_state("under_attack");
 		Assert.True(Host.run_until(() => TextScreen.render().Contains("UnderAttackDialog(Clone)/timer: 9s"), 3), TextScreen.render());
-		Assert.True(Host.run_until(() => Host.home_base_loaded && !Host.dialog_shown, 15), TextScreen.render());
+		Assert.True(Host.run_until(() => home_shown, 20), TextScreen.render());
 	}
 
 	[Fact]
@@ -93,7 +99,7 @@ public class SessionTests
 	{
 		var logins = game.server.log.Count(c => c == "login");
 		login_with_state("relogin");
-		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") == logins + 2 && Host.home_base_loaded, 10));
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") == logins + 2 && home_shown, 10));
 	}
 
 	[Fact]
@@ -110,5 +116,71 @@ public class SessionTests
 		Host.click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
 		Assert.True(Host.run_until(() => !Host.dialog_shown, 3));
 		Assert.True(Host.home_base_loaded);
+	}
+
+	[Fact]
+	public void an_active_player_keeps_the_session_with_a_sync_every_150_seconds()
+	{
+		var syncs = game.server.log.Count(c => c == "sync");
+		// the pointer moves now and then (activity) while the game's time passes
+		for (var i = 0; i < 16; i++)
+		{
+			EngineHost.SetMouse(new Vector3(100 + i * 10, 100, 0), false);
+			Host.pass_time(10);
+		}
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "sync") > syncs, 5));
+		Assert.True(Config.scene.is_connected);
+	}
+
+	[Fact]
+	public void an_idle_player_is_disconnected_and_the_reconnect_logs_in_again()
+	{
+		Host.pass_time(SharedConfig.player_online_time + 1);
+		Assert.False(Config.scene.is_connected);
+		Assert.Contains("OfflineDialog(Clone)/title: offline_title", TextScreen.render());
+		var logins = game.server.log.Count(c => c == "login");
+		Host.click("GUI/dialog_container/OfflineDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && home_shown, 20), TextScreen.render());
+	}
+
+	[Fact]
+	public void escape_closes_the_open_dialog_then_asks_to_exit()
+	{
+		// Escape is ignored while the load screen is up
+		Assert.True(Host.run_until(() => home_shown, 10));
+		Host.click("GUI/screen_panel/settings");
+		Host.run_for(0.5f);
+		Assert.True(Host.dialog_shown);
+		Host.key(KeyCode.Escape);
+		Assert.True(Host.run_until(() => !Host.dialog_shown, 3), TextScreen.render());
+		Host.key(KeyCode.Escape);
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("AlertDialog(Clone)/title: exit_game_label"), 3), TextScreen.render());
+		Host.run_for(0.5f);
+		Host.key(KeyCode.Escape);
+		Assert.True(Host.run_until(() => !Host.dialog_shown, 3), TextScreen.render());
+	}
+}
+
+// The program ends on the exit confirmation's ok (exit code 0), while its input is still open.
+[Collection("restart")]
+public class SessionExitTests
+{
+	[Fact]
+	public void confirming_the_exit_ends_the_program()
+	{
+		var tmp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"))).FullName;
+		var start = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + typeof(Host).Assembly.Location + "\"")
+			{ RedirectStandardInput = true, RedirectStandardOutput = true };
+		start.Environment["TMPDIR"] = tmp;
+		using (var program = System.Diagnostics.Process.Start(start))
+		{
+			var output = program.StandardOutput.ReadToEndAsync();
+			program.StandardInput.WriteLine("key Escape");
+			program.StandardInput.WriteLine("show");
+			program.StandardInput.WriteLine("click GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+			Assert.True(program.WaitForExit(120000), output.IsCompleted ? output.Result : "");
+			Assert.Equal(0, program.ExitCode);
+			Assert.Contains("AlertDialog(Clone)/title: exit_game_label", output.Result);
+		}
 	}
 }
