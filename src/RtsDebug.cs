@@ -13,9 +13,11 @@ public static class RtsDebug
 
 	public static List<string> full_log = new List<string>();
 
+	// a tagged line goes to the log and to the in-game console (ConsoleDialog)
 	public static void Log(string tag, object message, UnityEngine.Object context = null)
 	{
 		Debug.Log("[" + tag + "] " + message, context);
+		RtsConsole.add_line("[" + tag + "] " + message);
 	}
 
 	public static void LogWarning(string tag, string message)

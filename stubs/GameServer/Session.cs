@@ -15,6 +15,7 @@ namespace GameServer
 		// GAME_SERVER_STATE=technical_works|relogin|seed_error|alert|version|ban|under_attack
 		partial void decide(string command, JObject response)
 		{
+			make_tester(command, response);
 			var state = setting("state");
 			var login = command == "login" && response["user"] != null;
 			// an alert comes in an answer after the login (the login's full field closes the dialogs)
