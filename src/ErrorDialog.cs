@@ -25,6 +25,8 @@ public class ErrorDialog : GenericBaseDialog<ErrorDialog> {
 	}
 	
 	void on_refresh() {
+		// the error paused the game (ErrorManager); the reload's preloader runs on scaled time
+		Time.timeScale = 1.0f;
 		socialapi.DORDAVIOSocApi.reload_game();
 	}
 
@@ -36,6 +38,7 @@ public class ErrorDialog : GenericBaseDialog<ErrorDialog> {
 	/// Back reloads the game like the button does, instead of closing.
 	/// </summary>
 	public override void on_back () {
+		Time.timeScale = 1.0f;
 		socialapi.DORDAVIOSocApi.reload_game();
 	}
 }
