@@ -27,7 +27,14 @@ public static class Host
 	public static GameServer.Server start(string data_folder, string prefs_folder)
 	{
 		var server = new GameServer.Server(data_folder, SERVER_PORT, CHAT_PORT);
-		server.Start();
+		// GAME_HOST_SERVER_DELAY: the server stand-in starts that many seconds late, or "never" (the offline start)
+		var delay = Environment.GetEnvironmentVariable("GAME_HOST_SERVER_DELAY");
+		if (string.IsNullOrEmpty(delay)) server.Start();
+		else if (delay != "never")
+			new Thread(() => {
+				Thread.Sleep((int)(float.Parse(delay, System.Globalization.CultureInfo.InvariantCulture) * 1000));
+				try { server.Start(); } catch (Exception e) { Console.Error.WriteLine("server: " + e.Message); }
+			}) { IsBackground = true }.Start();
 		EngineHost.Reset();
 		EngineHost.HostMap["sb.gameserver.example"] = "127.0.0.1:" + SERVER_PORT;
 		EngineHost.PrefsFolder = prefs_folder;

@@ -161,26 +161,42 @@ public class SessionTests
 	}
 }
 
-// The program ends on the exit confirmation's ok (exit code 0), while its input is still open.
+// The program itself: the exit and the offline start.
 [Collection("restart")]
-public class SessionExitTests
+public class SessionProgramTests
 {
-	[Fact]
-	public void confirming_the_exit_ends_the_program()
+	static string run_program(string input, string server_delay = null)
 	{
 		var tmp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"))).FullName;
 		var start = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + typeof(Host).Assembly.Location + "\"")
 			{ RedirectStandardInput = true, RedirectStandardOutput = true };
 		start.Environment["TMPDIR"] = tmp;
+		if (server_delay != null) start.Environment["GAME_HOST_SERVER_DELAY"] = server_delay;
 		using (var program = System.Diagnostics.Process.Start(start))
 		{
 			var output = program.StandardOutput.ReadToEndAsync();
-			program.StandardInput.WriteLine("key Escape");
-			program.StandardInput.WriteLine("show");
-			program.StandardInput.WriteLine("click GUI/dialog_container/AlertDialog(Clone)/ok_btn");
-			Assert.True(program.WaitForExit(120000), output.IsCompleted ? output.Result : "");
+			program.StandardInput.Write(input);
+			Assert.True(program.WaitForExit(120000));
 			Assert.Equal(0, program.ExitCode);
-			Assert.Contains("AlertDialog(Clone)/title: exit_game_label", output.Result);
+			return output.Result;
 		}
+	}
+
+	[Fact]
+	public void the_offline_start_shows_the_preloaders_dialog_and_its_retry_reaches_the_home_base()
+	{
+		var output = run_program("wait 6\nclick Singletons/dialog_container/PreloaderOfflineDialog(Clone)/ok_btn\nwait 5\nshow\nquit\n", "5");
+		var dialog = output.IndexOf("PreloaderOfflineDialog(Clone)/title: Connection error");
+		Assert.True(dialog > 0, output);
+		Assert.True(output.IndexOf("field: HumanHg", dialog) > dialog, output);
+		Assert.True(output.IndexOf("cmd=login", dialog) > dialog, output);
+	}
+
+	// the input stays open: the program ends by the exit confirmation's ok
+	[Fact]
+	public void confirming_the_exit_ends_the_program()
+	{
+		var output = run_program("key Escape\nshow\nclick GUI/dialog_container/AlertDialog(Clone)/ok_btn\n");
+		Assert.Contains("AlertDialog(Clone)/title: exit_game_label", output);
 	}
 }
