@@ -119,6 +119,16 @@ public class SessionTests
 	}
 
 	[Fact]
+	public void the_base_repairs_itself_with_the_servers_fixes()
+	{
+		login_with_state("fix_field_objects");
+		Assert.True(Host.run_until(() => game.server.log.Contains("fix_field_objects") && home_shown
+			&& Config.field._id_to_object.Values.Count(o => o.base_class.tag == "extractor") == 2, 10), TextScreen.render());
+		login_with_state("fix_capacity");
+		Assert.True(Host.run_until(() => game.server.log.Contains("fix_capacity") && home_shown && Config.app_user.max_money == 10000, 10), TextScreen.render());
+	}
+
+	[Fact]
 	public void an_active_player_keeps_the_session_with_a_sync_every_150_seconds()
 	{
 		var syncs = game.server.log.Count(c => c == "sync");
