@@ -154,6 +154,41 @@ public class SessionTests
 	}
 
 	[Fact]
+	public void the_push_token_goes_to_the_server_and_the_offline_reminders_are_scheduled()
+	{
+		// the GCM registration's token, sent as user_mob_token (a turbo command, in the next flush)
+		Assert.True(Host.run_until(() => Config.app_user.token == GCM.GetRegistrationId() && game.server.log.Contains("flush"), 10));
+		Assert.StartsWith("local-", Config.app_user.token);
+		// the login's local notifications: the offline reminders, each scheduled after its old one was cancelled
+		var texts = EtceteraAndroid.scheduledNotifications.Select(n => n.subtitle).ToList();
+		Assert.Contains("notification_text_offline_24_hours", texts);
+		Assert.Contains("notification_text_offline_72_hours", texts);
+		Assert.Contains("notification_text_offline_7_days", texts);
+		Assert.Equal(texts.Count, texts.Distinct().Count());
+	}
+
+	[Fact]
+	public void the_ad_network_has_no_ad_so_the_video_button_stays_hidden()
+	{
+		Host.run_for(1);
+		Assert.False(VideoAdsManager.Instance.ad_avaliable);
+		Assert.DoesNotContain("video_ad_btn", TextScreen.render());
+		// what the button's handler does when there is no ad
+		var log = log_of(() => VideoAdsManager.Instance.show_ad());
+		Assert.Contains("[VideoAds] Something goes wrong when showing ad", log);
+	}
+
+	[Fact]
+	public void the_preloader_fetched_the_asset_bundles_from_the_server_stand_in()
+	{
+		var bundles = BundlesList.bundles_info["android"].Where(b => b.Value.Type == BundleInfo.BUNDLE_TYPE.BUNDLE && string.IsNullOrEmpty(b.Value.Lang)).ToList();
+		Assert.NotEmpty(bundles);
+		foreach (var bundle in bundles)
+			Assert.True(new AssetRequest(bundle.Key, true) { bundle_info = bundle.Value }.isCached(), bundle.Key);
+		Assert.StartsWith("http://127.0.0.1:" + Host.SERVER_PORT + "/", new AssetRequest(bundles[0].Key, true) { bundle_info = bundles[0].Value }.GetUrl());
+	}
+
+	[Fact]
 	public void escape_closes_the_open_dialog_then_asks_to_exit()
 	{
 		// Escape is ignored while the load screen is up
@@ -200,6 +235,15 @@ public class SessionProgramTests
 		Assert.True(dialog > 0, output);
 		Assert.True(output.IndexOf("field: HumanHg", dialog) > dialog, output);
 		Assert.True(output.IndexOf("cmd=login", dialog) > dialog, output);
+	}
+
+	[Fact]
+	public void the_start_writes_the_analytics_events_to_the_log()
+	{
+		var output = run_program("quit\n");
+		Assert.Contains("AppsFlyer: launch", output);
+		Assert.Contains("DeltaDNA: onLaunch", output);
+		Assert.Contains("GameAnalytics: Session:Loading Time", output);
 	}
 
 	// the input stays open: the program ends by the exit confirmation's ok
