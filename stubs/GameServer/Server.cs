@@ -41,6 +41,8 @@ namespace GameServer
 			public JArray field;
 			public int seed;
 			public int next_object_id = 1;
+			// the start's other sections (items, heroes, upgrades, items_cooldown…), sent with the login as the account keeps them
+			public JObject sections = new JObject();
 		}
 
 		public Server(string data_folder, int port, int chat_port)
@@ -183,6 +185,8 @@ namespace GameServer
 				account.user["user_id"] = user_id;
 				account.user["register_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 				foreach (JObject obj in account.field) obj["id"] = account.next_object_id++;
+				foreach (var section in start.Properties().Where(p => p.Name != "user" && p.Name != "field")) account.sections[section.Name] = section.Value;
+				army_start(account);
 				accounts[user_id] = account;
 				response["auth_data"] = new JObject { { "user_id", user_id }, { "auth_key", account.auth_key } };
 				response["first_run"] = true;
@@ -193,10 +197,12 @@ namespace GameServer
 		JObject login(Dictionary<string, string> form, Account account)
 		{
 			if (account == null) return new JObject { { "relogin", true } };
-			return new JObject {
+			var response = new JObject {
 				{ "user", account.user },
 				{ "field", new JObject { { "width", 52 }, { "height", 52 }, { "content", account.field }, { "all", true } } },
 			};
+			foreach (var section in account.sections) response[section.Key] = section.Value;
+			return response;
 		}
 
 		// a setting of the stand-in: the environment variable GAME_SERVER_<NAME>, read when it is used

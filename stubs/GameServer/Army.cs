@@ -1,0 +1,67 @@
+// Stand-in for the game's server, army part: the new player's heroes and scroll cooldowns, and the army commands
+// whose answers the client reads (a new hero). Training, research, defence, skills and the inventory are computed
+// by the client itself (turbo commands); the stand-in answers those plainly.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		// start.json gives the heroes' rest ("time") and the scroll cooldowns ("end_time") as seconds from the start;
+		// the setting HERO makes the new player's hero: "none" (none hired yet) or "resting" (resting for a minute)
+		void army_start(Account account)
+		{
+			var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			var heroes = account.sections["heroes"] as JArray;
+			if (heroes != null)
+			{
+				if (setting("HERO") == "none") heroes.Clear();
+				foreach (JObject hero in heroes)
+				{
+					var rest = setting("HERO") == "resting" ? 60 : (long)hero["time"];
+					hero["time"] = rest > 0 ? now + rest : 0;
+				}
+			}
+			var cooldowns = account.sections["items_cooldown"] as JObject;
+			if (cooldowns != null)
+				foreach (var cooldown in cooldowns.Properties())
+					cooldown.Value["end_time"] = now + (long)cooldown.Value["end_time"];
+		}
+
+		JObject objects_data()
+		{
+			return JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "objects.json")));
+		}
+
+		// the hero's "create" cost of objects.json; the money the client reports less the cost, and the new hero
+		JObject cmd_create_hero(Dictionary<string, string> form, Account account)
+		{
+			var hero_id = int.Parse(form["hero_id"]);
+			var hero_class = objects_data().Properties().Select(p => (JObject)p.Value).FirstOrDefault(o => (int?)o["_class_id"] == hero_id);
+			var heroes = account.sections["heroes"] as JArray ?? new JArray();
+			account.sections["heroes"] = heroes;
+			if (hero_class == null || heroes.Any(h => (int)h["hero_id"] == hero_id)) return new JObject { { "error", "no such hero" } };
+			long money;
+			if (form.ContainsKey("user_money")) account.user["money"] = long.Parse(form["user_money"]);
+			if (form.ContainsKey("user_exp")) account.user["exp"] = int.Parse(form["user_exp"]);
+			foreach (var item in hero_class["_costs"]["create"][0]["items"])
+				if ((string)item["item"] == "money" || (string)item["item"] == "gold")
+				{
+					var key = (string)item["item"];
+					money = (long)account.user[key] + (long)item["q"];
+					if (money < 0) return new JObject { { "error", "not enough " + key } };
+					account.user[key] = money;
+				}
+			var hero = new JObject {
+				{ "hero_id", hero_id }, { "exp", 0 }, { "level", 1 }, { "time", 0 }, { "powerup", 0 },
+				{ "name", form.ContainsKey("name") ? form["name"] : "Hero" }, { "flag", 0 }, { "upgrades_spent", 0 },
+			};
+			heroes.Add(hero);
+			return new JObject { { "user", account.user }, { "new_hero", hero } };
+		}
+	}
+}
