@@ -130,6 +130,17 @@ public static class Host
 		return true;
 	}
 
+	// a press held on the UI object at PATH for some seconds (a cell that acts while it is held), then released
+	public static bool press(string path, float seconds)
+	{
+		var target = find(path);
+		if (target == null) return false;
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		run_for(seconds);
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
 	public static void key(KeyCode key)
 	{
 		EngineHost.SetKey(key, true);

@@ -34,6 +34,10 @@ public static class Program
 						if (!Host.click(arg)) Console.WriteLine("no such object: " + arg);
 						Host.run_for(0.5f);
 						break;
+					case "press":
+						var path_seconds = arg.Split(' ');
+						if (!Host.press(path_seconds[0], path_seconds.Length > 1 ? float.Parse(path_seconds[1], System.Globalization.CultureInfo.InvariantCulture) : 0.3f)) Console.WriteLine("no such object: " + path_seconds[0]);
+						break;
 					case "key":
 						Host.key((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
 						break;
@@ -49,7 +53,7 @@ public static class Program
 						var path_text = arg.Split(' ', 2);
 						if (!Host.type(path_text[0], path_text.Length > 1 ? path_text[1] : "")) Console.WriteLine("no such input: " + path_text[0]);
 						break;
-					default: Console.WriteLine("commands: click PATH | key NAME | tap X Y | drag X1 Y1 X2 Y2 | type PATH TEXT | wait SECONDS | show | quit"); break;
+					default: Console.WriteLine("commands: click PATH | press PATH SECONDS | key NAME | tap X Y | drag X1 Y1 X2 Y2 | type PATH TEXT | wait SECONDS | show | quit"); break;
 				}
 			}
 			EngineHost.Reset();

@@ -233,18 +233,30 @@ namespace UnityEngine
 		}
 
 		static Dictionary<string, Type> behaviourTypes;
+		static Dictionary<string, List<Type>> pathTypes;
 
 		// A prefab's component of a kind is the one named like the prefab (longest such name first):
-		// "Dialogs/SettingsDialogMobile(Clone)" asked for a BaseDialog gives SettingsDialog.
+		// "Dialogs/SettingsDialogMobile(Clone)" asked for a BaseDialog gives SettingsDialog. Failing that, it is the
+		// one whose static get_prefab_path names the prefab: "Dialogs/BuyUnitsDialog" gives UnitsShopDialog.
 		internal static Type PrefabType(string name, Type asked)
 		{
 			if (behaviourTypes == null) {
 				behaviourTypes = new Dictionary<string, Type>();
+				pathTypes = new Dictionary<string, List<Type>>();
 				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
 					Type[] types;
 					try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
 					foreach (Type t in types)
-						if (t != null && !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(t)) behaviourTypes[t.Name] = t;
+						if (t != null && !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(t)) {
+							behaviourTypes[t.Name] = t;
+							MethodInfo path = t.GetMethod("get_prefab_path", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+							if (path == null || path.ReturnType != typeof(string)) continue;
+							string p = path.Invoke(null, null) as string;
+							if (p == null) continue;
+							p = p.Substring(p.LastIndexOf('/') + 1);
+							if (!pathTypes.ContainsKey(p)) pathTypes[p] = new List<Type>();
+							pathTypes[p].Add(t);
+						}
 				}
 			}
 			string n = name.Replace("(Clone)", "");
@@ -253,6 +265,10 @@ namespace UnityEngine
 				Type t;
 				if (behaviourTypes.TryGetValue(n.Substring(0, len), out t) && asked.IsAssignableFrom(t)) return t;
 			}
+			List<Type> named;
+			if (pathTypes.TryGetValue(n, out named))
+				foreach (Type t in named)
+					if (asked.IsAssignableFrom(t)) return t;
 			return asked;
 		}
 
