@@ -8,9 +8,32 @@ public static class TextScreen
 	public static string path(GameObject obj)
 	{
 		var t = obj.transform;
-		var p = t.name;
-		for (t = t.parent; t != null; t = t.parent) p = t.name + "/" + p;
+		var p = name(t);
+		for (t = t.parent; t != null; t = t.parent) p = name(t) + "/" + p;
 		return p;
+	}
+
+	// a name its siblings share gets its number among them: PveDialogItem(Clone)#2
+	static string name(Transform t)
+	{
+		if (t.parent == null) return t.name;
+		int number = 0, count = 0;
+		for (var i = 0; i < t.parent.childCount; i++)
+			if (t.parent.GetChild(i).name == t.name)
+			{
+				count++;
+				if (t.parent.GetChild(i) == t) number = count;
+			}
+		return count > 1 ? t.name + "#" + number : t.name;
+	}
+
+	// in a battle: the object's hit points, and the side of a unit (the attackers are player 0)
+	static string hit_points(ObjectBase obj)
+	{
+		if (!Config.is_battle_mode() || obj.attributes == null) return "";
+		var hp = " hp " + Mathf.CeilToInt(Mathf.Max(0, obj.attributes.hitpoints)) + "/" + Mathf.CeilToInt(obj.attributes.max_hitpoints.value);
+		if (obj.is_dead) hp += " destroyed";
+		return obj is UnitBase ? hp + (obj.player == 1 ? " defender" : " attacker") : hp;
 	}
 
 	public static string render()
@@ -29,7 +52,12 @@ public static class TextScreen
 		if (Config.field != null && Config.field._id_to_object != null)
 			foreach (var pair in Config.field._id_to_object)
 				screen.Append("field: ").Append(pair.Value.GetType().Name).Append(" #").Append(pair.Key)
-					.Append(" at ").Append(pair.Value.x).Append(',').Append(pair.Value.y).Append('\n');
+					.Append(" at ").Append(pair.Value.x).Append(',').Append(pair.Value.y).Append(hit_points(pair.Value)).Append('\n');
+		// in a battle the units too (they are kept apart from the field's objects)
+		if (Config.is_battle_mode() && Config.object_manager != null)
+			foreach (UnitBase unit in Config.object_manager.all_units())
+				screen.Append("field: ").Append(unit.GetType().Name).Append(" unit at ").Append(unit.x).Append(',')
+					.Append(unit.y).Append(hit_points(unit)).Append('\n');
 		return screen.ToString();
 	}
 }

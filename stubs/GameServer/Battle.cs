@@ -13,7 +13,174 @@ namespace GameServer
 		{
 			// each finished battle of this player, oldest first, with its replay: the battle log serves attack_list from it
 			public List<Battle> battles = new List<Battle>();
+			public JArray pve;				// the PvE levels' progress: level_id, stars, completed, money, friends
+			public JObject opponent;		// the base being looked at or attacked: its user and its field
+			public JArray opponent_field;
+			public int next_opponent;		// the next of world["players"] a search gives
+			public int attack_started;		// a real attack started (start_attack, start_pve_attack, start_training_attack)
+			public int dropped;				// loot chests dropped in this battle
 		}
+
+		int next_battle = 1;
+
+		JObject data_file(string name)
+		{
+			return JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(data_folder, name + ".json")));
+		}
+
+		// a user as the client reads it: the new player's keys (data/start.json) under the given ones
+		JObject full_user(JObject user)
+		{
+			var full = (JObject)data_file("start")["user"];
+			full.Merge(user);
+			full["id"] = int.Parse(full["user_id"].ToString().Replace("pve_", "0"));
+			return full;
+		}
+
+		static JObject field_of(JArray content)
+		{
+			var copy = (JArray)content.DeepClone();
+			var id = 1;
+			foreach (JObject obj in copy) obj["id"] = id++;
+			return new JObject { { "width", 52 }, { "height", 52 }, { "content", copy }, { "all", true } };
+		}
+
+		// a base to attack: the player, the other side and its field; all of its field
+		JObject opponent_answer(Account account, JObject user, JArray field)
+		{
+			account.opponent = user;
+			account.opponent_field = field;
+			account.attack_started = 0;
+			account.dropped = 0;
+			return new JObject {
+				{ "user", account.user }, { "current_user", user }, { "field", field_of(field) },
+				{ "elo", new JObject { { "win", 30 }, { "lose", -20 } } },
+			};
+		}
+
+		// a new player has finished the tutorial: its first three levels are won
+		JArray pve_of(Account account)
+		{
+			if (account.pve == null)
+			{
+				account.pve = new JArray();
+				foreach (var level in data_file("pve").Properties().Select(p => (JObject)p.Value))
+				{
+					var id = (int)level["id"];
+					account.pve.Add(new JObject { { "level_id", id }, { "stars", id <= 3 ? 3 : 0 }, { "completed", id <= 3 ? 1 : 0 },
+						{ "money", id <= 3 ? 0 : (int)level["money"] }, { "friends", "" } });
+				}
+			}
+			return account.pve;
+		}
+
+		JObject pve_level(Account account, int level_id)
+		{
+			return pve_of(account).Cast<JObject>().First(l => (int)l["level_id"] == level_id);
+		}
+
+		void add_money(JObject user, long delta)
+		{
+			user["money"] = Math.Max(0, Math.Min((long)user["max_money"], (long)user["money"] + delta));
+		}
+
+		Battle keep_battle(Account account, string type, Dictionary<string, string> form, int stolen, byte[] replay)
+		{
+			int destroyed, hq;
+			int.TryParse(form.GetValueOrDefault("destroyed") ?? form.GetValueOrDefault("percents"), out destroyed);
+			int.TryParse(form.GetValueOrDefault("hq"), out hq);
+			var success = destroyed >= 50 || hq == 1;
+			var stars = success ? 1 + (destroyed >= 50 && hq == 1 ? 1 : 0) + (destroyed >= 100 ? 1 : 0) : 0;
+			var o = account.opponent ?? new JObject();
+			var battle = new Battle {
+				id = next_battle++, type = type, destroyed = destroyed, stars = stars, stolen = stolen, success = success,
+				rating = type == "attack" ? (success ? 10 * stars : -20) : 0, units = form.GetValueOrDefault("units"),
+				end_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), replay = replay,
+				opponent = new JObject { { "user_id", o["user_id"] }, { "name", o["name"] }, { "level", o["level"] }, { "rating", o["rating"] }, { "clan_id", o["clan_id"] } },
+			};
+			account.battles.Add(battle);
+			return battle;
+		}
+
+		// the attack map: the player's progress on the PvE levels
+		JObject cmd_load_pve(Dictionary<string, string> form, Account account)
+		{
+			return new JObject { { "pve", pve_of(account) } };
+		}
+
+		// a PvE level's base (data/pve.json), with the money the player has left to take there
+		JObject cmd_get_pve_user(Dictionary<string, string> form, Account account)
+		{
+			var level_id = int.Parse(form["level_id"]);
+			var level = data_file("pve").Properties().Select(p => (JObject)p.Value).First(l => (int)l["id"] == level_id);
+			var user = (JObject)level["user"].DeepClone();
+			user["user_id"] = "pve_" + level_id;
+			user["level_id"] = level_id;
+			user["money"] = pve_level(account, level_id)["money"];
+			return opponent_answer(account, full_user(user), (JArray)level["field"]);
+		}
+
+		// the next of the other players (data/players.json), for the search's cost
+		JObject cmd_get_random_user(Dictionary<string, string> form, Account account)
+		{
+			var cost = (int)data_file("shared_config")["search_costs"][(int)account.user["hq_level"] - 1];
+			if ((long)account.user["money"] < cost) return new JObject { { "error", "not enough money" } };
+			add_money(account.user, -cost);
+			var players = (JArray)world["players"];
+			var player = (JObject)players[account.next_opponent++ % players.Count];
+			return opponent_answer(account, full_user((JObject)player["user"].DeepClone()), (JArray)player["field"]);
+		}
+
+		JObject cmd_return_home(Dictionary<string, string> form, Account account)
+		{
+			account.opponent = null;
+			return new JObject {
+				{ "user", account.user }, { "home", true },
+				{ "field", new JObject { { "width", 52 }, { "height", 52 }, { "content", account.field }, { "all", true } } },
+			};
+		}
+
+		// a PvP battle's end: the loot, the rating; the battle with its replay is kept
+		JObject cmd_end_attack(Dictionary<string, string> form, Account account)
+		{
+			int stolen;
+			int.TryParse(form.GetValueOrDefault("stolen"), out stolen);
+			string binary;
+			var replay = form.TryGetValue("binary", out binary) ? System.Text.Encoding.Latin1.GetBytes(binary) : null;
+			var battle = keep_battle(account, "attack", form, stolen, replay);
+			add_money(account.user, stolen);
+			account.user["rating"] = Math.Max(0, (int)account.user["rating"] + battle.rating);
+			return new JObject { { "user", account.user }, { "last_attack", battle.record() } };
+		}
+
+		// the client has counted these itself; the account follows
+		// one item (item_id, item_count) or, stacked, several ("ids": "id:count,id:count")
+		void turbo_use_item(Dictionary<string, string> data, Account account)
+		{
+			var ids = data.ContainsKey("ids") ? data["ids"] : data["item_id"] + ":" + (data.ContainsKey("item_count") ? data["item_count"] : "1");
+			foreach (var pair in ids.Split(','))
+			{
+				var id = int.Parse(pair.Split(':')[0]);
+				var item = account.items.Cast<JObject>().FirstOrDefault(i => (int)i["item_id"] == id);
+				if (item != null) item["count"] = Math.Max(0, (int)item["count"] - int.Parse(pair.Split(':')[1]));
+			}
+		}
+
+		void turbo_end_attack_pve(Dictionary<string, string> data, Account account)
+		{
+			var stolen = int.Parse(data["stolen"]);
+			keep_battle(account, "pve", data, stolen, null);
+			add_money(account.user, stolen);
+			var level = pve_level(account, int.Parse(data["level_id"]));
+			var percents = int.Parse(data["percents"]);
+			var hq = int.Parse(data["hq"]);
+			var win = percents >= 50 || hq == 1;
+			var stars = (win ? 1 : 0) + (percents >= 50 && hq == 1 ? 1 : 0) + (percents >= 100 ? 1 : 0);
+			level["money"] = Math.Max(0, (int)level["money"] - stolen);
+			level["stars"] = Math.Max((int)level["stars"], stars);
+			if (win) level["completed"] = 1;
+		}
+
 
 		// a finished battle as the server keeps it
 		public class Battle

@@ -27,7 +27,8 @@ namespace GameServer
 					var name = part.Substring(name_at + 6, part.IndexOf('"', name_at + 6) - name_at - 6);
 					var value = part.Substring(head_end + 4);
 					if (value.EndsWith("\r\n")) value = value.Substring(0, value.Length - 2);
-					form[name] = Encoding.UTF8.GetString(Encoding.Latin1.GetBytes(value));
+					// the replay's bytes stay as they came (one char a byte: Encoding.Latin1.GetBytes gives them back)
+					form[name] = name == "binary" ? value : Encoding.UTF8.GetString(Encoding.Latin1.GetBytes(value));
 				}
 			}
 			else

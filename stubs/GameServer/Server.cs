@@ -39,6 +39,7 @@ namespace GameServer
 			public string auth_key;
 			public JObject user;
 			public JArray field;
+			public JArray items;	// the inventory: units, scrolls ({item_id, count})
 			public int seed;
 			public int next_object_id = 1;
 		}
@@ -170,7 +171,8 @@ namespace GameServer
 				var prefix = "turbo[" + i + "][";
 				var data = form.Where(p => p.Key.StartsWith(prefix)).ToDictionary(p => p.Key.Substring(prefix.Length, p.Key.Length - prefix.Length - 1), p => p.Value);
 				var m = GetType().GetMethod("turbo_" + data["command"], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (m != null) m.Invoke(this, new object[] { data, account });
+				try { if (m != null) m.Invoke(this, new object[] { data, account }); }
+				catch (TargetInvocationException e) { Console.Error.WriteLine("server: turbo " + data["command"] + ": " + e.InnerException); }
 			}
 		}
 
@@ -192,7 +194,7 @@ namespace GameServer
 			{
 				var start = JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "start.json")));
 				var user_id = (next_user++).ToString();
-				account = new Account { auth_key = Guid.NewGuid().ToString("N"), user = (JObject)start["user"], field = (JArray)start["field"] };
+				account = new Account { auth_key = Guid.NewGuid().ToString("N"), user = (JObject)start["user"], field = (JArray)start["field"], items = (JArray)start["items"] ?? new JArray() };
 				account.user["id"] = int.Parse(user_id);
 				account.user["user_id"] = user_id;
 				account.user["register_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -210,6 +212,7 @@ namespace GameServer
 			return new JObject {
 				{ "user", account.user },
 				{ "field", new JObject { { "width", 52 }, { "height", 52 }, { "content", account.field }, { "all", true } } },
+				{ "items", account.items },
 			};
 		}
 
