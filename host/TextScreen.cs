@@ -56,8 +56,8 @@ public static class TextScreen
 		// in a battle the units too (they are kept apart from the field's objects)
 		if (Config.is_battle_mode() && Config.object_manager != null)
 			foreach (UnitBase unit in Config.object_manager.all_units())
-				screen.Append("field: ").Append(unit.GetType().Name).Append(" unit at ").Append(unit.x).Append(',')
-					.Append(unit.y).Append(hit_points(unit)).Append('\n');
+				screen.Append("field: ").Append(unit.GetType().Name).Append(" unit at ").Append((int)(unit.transform.position.x / Config.CELL_SIZE)).Append(',')
+					.Append((int)(unit.transform.position.z / Config.CELL_SIZE)).Append(hit_points(unit)).Append('\n');
 		return screen.ToString();
 	}
 }
