@@ -115,6 +115,8 @@ namespace GameServer
 					lock (log) log.Add("package.zip");
 					body = package;
 				}
+				else if (path.StartsWith("/replays/"))
+					body = replay_file(path.Substring("/replays/".Length), ctx.Response);
 				else if (ctx.Request.HttpMethod != "POST")
 					body = new byte[] { 0 };	// a blank asset bundle
 				else
@@ -147,6 +149,9 @@ namespace GameServer
 				var account = find(form);
 				Func<Dictionary<string, string>, Account, JObject> handler;
 				response = commands.TryGetValue(command ?? "", out handler) ? handler(form, account) : new JObject();
+				// an area's file may add keys to another's answer, as methods named more_<command>_<area>
+				foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(m => m.Name.StartsWith("more_" + command + "_")))
+					m.Invoke(this, new object[] { response, form, account });
 				if (account != null)
 				{
 					string seed;

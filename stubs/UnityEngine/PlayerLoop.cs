@@ -96,6 +96,7 @@ namespace UnityEngine
 			invokes.Clear();
 			destroys.Clear();
 			scenes.Clear();
+			prefab_arrays = null;
 			pendingLevel = -1;
 			quitPending = quit = false;
 			fixedTime = 0f;
@@ -339,7 +340,7 @@ namespace UnityEngine
 				if (t.Assembly.GetName().Name == "Plugins") continue;
 				foreach (FieldInfo f in t.GetFields(All)) {
 					Type ft = f.FieldType;
-					if (Serialized(f) && ft.IsArray && f.GetValue(c) == null) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+					if (Serialized(f) && ft.IsArray && f.GetValue(c) == null) { f.SetValue(c, FillArray(c, f)); continue; }
 					if (!Serialized(f) || ft.IsAbstract || ft.IsAssignableFrom(c.GetType())) continue;
 					if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 					if (f.GetValue(c) is Object o && !o._destroyed) continue;
@@ -349,6 +350,38 @@ namespace UnityEngine
 					f.SetValue(c, v);
 				}
 			}
+		}
+
+		// An array the prefab holds: as many elements as Resources/prefab_arrays.txt gives the field
+		// ("Class.field count" a line; none when it is not listed), each a blank child named field + index.
+		static Array FillArray(Component c, FieldInfo f)
+		{
+			Type et = f.FieldType.GetElementType();
+			int length;
+			PrefabArrays().TryGetValue(c.GetType().Name + "." + f.Name, out length);
+			Array a = Array.CreateInstance(et, length);
+			if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) return a;
+			for (int i = 0; i < length; i++) {
+				GameObject child = new GameObject(f.Name + i) { _blank = true, _depth = c._go._depth + 1 };
+				child.transform.SetParent(c._go.transform, false);
+				a.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(et), i);
+			}
+			return a;
+		}
+
+		static Dictionary<string, int> prefab_arrays;
+
+		static Dictionary<string, int> PrefabArrays()
+		{
+			if (prefab_arrays != null) return prefab_arrays;
+			prefab_arrays = new Dictionary<string, int>();
+			string file = EngineHost.ResourcesFolder == null ? null : System.IO.Path.Combine(EngineHost.ResourcesFolder, "prefab_arrays.txt");
+			if (file != null && System.IO.File.Exists(file))
+				foreach (string line in System.IO.File.ReadAllLines(file)) {
+					string[] parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+					if (parts.Length == 2 && !line.StartsWith("#")) prefab_arrays[parts[0]] = int.Parse(parts[1]);
+				}
+			return prefab_arrays;
 		}
 
 		// ---- Instantiate ----
