@@ -131,15 +131,6 @@ namespace GameServer
 			return opponent_answer(account, full_user((JObject)player["user"].DeepClone()), (JArray)player["field"]);
 		}
 
-		JObject cmd_return_home(Dictionary<string, string> form, Account account)
-		{
-			account.opponent = null;
-			return new JObject {
-				{ "user", account.user }, { "home", true },
-				{ "field", new JObject { { "width", 52 }, { "height", 52 }, { "content", account.field }, { "all", true } } },
-			};
-		}
-
 		// a PvP battle's end: the loot, the rating; the battle with its replay is kept
 		JObject cmd_end_attack(Dictionary<string, string> form, Account account)
 		{
