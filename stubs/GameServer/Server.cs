@@ -205,12 +205,13 @@ namespace GameServer
 			{
 				var start = JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "start.json")));
 				var user_id = (next_user++).ToString();
-				account = new Account { auth_key = Guid.NewGuid().ToString("N"), user = (JObject)start["user"], field = (JArray)start["field"], items = (JArray)start["items"] ?? new JArray() };
+				account = new Account { auth_key = Guid.NewGuid().ToString("N"), user = (JObject)start["user"], field = (JArray)start["field"] };
 				account.user["id"] = int.Parse(user_id);
 				account.user["user_id"] = user_id;
 				account.user["register_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 				foreach (JObject obj in account.field) obj["id"] = account.next_object_id++;
 				foreach (var section in start.Properties().Where(p => p.Name != "user" && p.Name != "field")) account.sections[section.Name] = section.Value;
+				account.items = (JArray)(account.sections["items"] ?? (account.sections["items"] = new JArray()));
 				army_start(account);
 				accounts[user_id] = account;
 				response["auth_data"] = new JObject { { "user_id", user_id }, { "auth_key", account.auth_key } };
@@ -225,9 +226,9 @@ namespace GameServer
 			var response = new JObject {
 				{ "user", account.user },
 				{ "field", new JObject { { "width", 52 }, { "height", 52 }, { "content", account.field }, { "all", true } } },
-				{ "items", account.items },
 			};
 			foreach (var section in account.sections) response[section.Key] = section.Value;
+			login_quests(account, response);
 			return response;
 		}
 
