@@ -80,6 +80,11 @@ public static class Host
 		gui.AddComponent<UIRoot>();
 		var gui_manager = gui.AddComponent<GuiManager>();
 		hide_other_modes_panels(gui_manager);
+		// the one pop-up of actions on another player (visit, clan), a part of the GUI that the game finds by itself
+		var user_popup = EngineHost.SceneObject("user_popup");
+		user_popup.transform.SetParent(gui.transform, false);
+		user_popup.AddComponent<BoxCollider>();
+		user_popup.AddComponent<UserPopup>();
 		EngineHost.SceneObject("GUI3D").AddComponent<Gui3DManager>();
 		EngineHost.SceneObject("Field").AddComponent<Field>();
 		var managers = EngineHost.SceneObject("Managers");
@@ -154,7 +159,9 @@ public static class Host
 
 	public static GameObject find(string path)
 	{
-		return EngineHost.AllObjects.FirstOrDefault(o => o.activeInHierarchy && TextScreen.path(o) == path);
+		// a * stands for any name in a path, as for the rows the game names by the time they show (a battle's age)
+		var pattern = new System.Text.RegularExpressions.Regex("^" + string.Join("[^/]*", path.Split('*').Select(System.Text.RegularExpressions.Regex.Escape)) + "$");
+		return EngineHost.AllObjects.FirstOrDefault(o => o.activeInHierarchy && pattern.IsMatch(TextScreen.path(o)));
 	}
 
 	public static bool click(string path)
@@ -162,6 +169,17 @@ public static class Host
 		var target = find(path);
 		if (target == null) return false;
 		UICamera.HostClick(target);
+		return true;
+	}
+
+	// a press held on the UI object at PATH for some seconds (a cell that acts while it is held), then released
+	public static bool press(string path, float seconds)
+	{
+		var target = find(path);
+		if (target == null) return false;
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		run_for(seconds);
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
 
