@@ -27,7 +27,14 @@ public static class Host
 	public static GameServer.Server start(string data_folder, string prefs_folder)
 	{
 		var server = new GameServer.Server(data_folder, SERVER_PORT, CHAT_PORT);
-		server.Start();
+		// GAME_HOST_SERVER_DELAY: the server stand-in starts that many seconds late, or "never" (the offline start)
+		var delay = Environment.GetEnvironmentVariable("GAME_HOST_SERVER_DELAY");
+		if (string.IsNullOrEmpty(delay)) server.Start();
+		else if (delay != "never")
+			new Thread(() => {
+				Thread.Sleep((int)(float.Parse(delay, System.Globalization.CultureInfo.InvariantCulture) * 1000));
+				try { server.Start(); } catch (Exception e) { Console.Error.WriteLine("server: " + e.Message); }
+			}) { IsBackground = true }.Start();
 		EngineHost.Reset();
 		EngineHost.HostMap["sb.gameserver.example"] = "127.0.0.1:" + SERVER_PORT;
 		EngineHost.PrefsFolder = prefs_folder;
@@ -73,6 +80,11 @@ public static class Host
 		gui.AddComponent<UIRoot>();
 		var gui_manager = gui.AddComponent<GuiManager>();
 		hide_other_modes_panels(gui_manager);
+		// the one pop-up of actions on another player (visit, clan), a part of the GUI that the game finds by itself
+		var user_popup = EngineHost.SceneObject("user_popup");
+		user_popup.transform.SetParent(gui.transform, false);
+		user_popup.AddComponent<BoxCollider>();
+		user_popup.AddComponent<UserPopup>();
 		EngineHost.SceneObject("GUI3D").AddComponent<Gui3DManager>();
 		EngineHost.SceneObject("Field").AddComponent<Field>();
 		var managers = EngineHost.SceneObject("Managers");
@@ -127,6 +139,13 @@ public static class Host
 		while (clock.Elapsed.TotalSeconds < end && !EngineHost.QuitRequested) frame();
 	}
 
+	// the game's time passes without waiting for the clock (frames of the longest step; the real time keeps the clock's)
+	public static void pass_time(float seconds)
+	{
+		for (var t = 0f; t < seconds && !EngineHost.QuitRequested; t += MAX_STEP) EngineHost.Frame(MAX_STEP);
+		last_frame = clock.Elapsed.TotalSeconds;
+	}
+
 	public static bool run_until(Func<bool> done, float seconds)
 	{
 		var end = clock.Elapsed.TotalSeconds + seconds;
@@ -140,7 +159,14 @@ public static class Host
 
 	public static GameObject find(string path)
 	{
-		return EngineHost.AllObjects.FirstOrDefault(o => o.activeInHierarchy && TextScreen.path(o) == path);
+		// PATH@TEXT: the one whose parent holds a label TEXT, as for the quest panel's slots, which show their quests in no fixed order
+		var at = path.IndexOf('@');
+		var text = at < 0 ? null : path.Substring(at + 1);
+		if (at >= 0) path = path.Substring(0, at);
+		// a * stands for any name in a path, as for the rows the game names by the time they show (a battle's age)
+		var pattern = new System.Text.RegularExpressions.Regex("^" + string.Join("[^/]*", path.Split('*').Select(System.Text.RegularExpressions.Regex.Escape)) + "$");
+		return EngineHost.AllObjects.FirstOrDefault(o => o.activeInHierarchy && pattern.IsMatch(TextScreen.path(o))
+			&& (text == null || (o.transform.parent != null && o.transform.parent.GetComponentsInChildren<UILabel>().Any(l => l.text == text))));
 	}
 
 	public static bool click(string path)
@@ -148,6 +174,17 @@ public static class Host
 		var target = find(path);
 		if (target == null) return false;
 		UICamera.HostClick(target);
+		return true;
+	}
+
+	// a press held on the UI object at PATH for some seconds (a cell that acts while it is held), then released
+	public static bool press(string path, float seconds)
+	{
+		var target = find(path);
+		if (target == null) return false;
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		run_for(seconds);
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
 

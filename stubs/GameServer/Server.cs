@@ -39,8 +39,11 @@ namespace GameServer
 			public string auth_key;
 			public JObject user;
 			public JArray field;
+			public JArray items;	// the inventory: units, scrolls ({item_id, count})
 			public int seed;
 			public int next_object_id = 1;
+			// the start's other sections (items, heroes, upgrades, items_cooldown…), sent with the login as the account keeps them
+			public JObject sections = new JObject();
 		}
 
 		public Server(string data_folder, int port, int chat_port)
@@ -115,6 +118,8 @@ namespace GameServer
 					lock (log) log.Add("package.zip");
 					body = package;
 				}
+				else if (path.StartsWith("/replays/"))
+					body = replay_file(path.Substring("/replays/".Length), ctx.Response);
 				else if (ctx.Request.HttpMethod != "POST")
 					body = new byte[] { 0 };	// a blank asset bundle
 				else
@@ -145,8 +150,12 @@ namespace GameServer
 			else lock (accounts)
 			{
 				var account = find(form);
+				if (account != null) run_turbo(form, account);
 				Func<Dictionary<string, string>, Account, JObject> handler;
 				response = commands.TryGetValue(command ?? "", out handler) ? handler(form, account) : new JObject();
+				// an area's file may add keys to another's answer, as methods named more_<command>_<area>
+				foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(m => m.Name.StartsWith("more_" + command + "_")))
+					m.Invoke(this, new object[] { response, form, account });
 				if (account != null)
 				{
 					string seed;
@@ -159,6 +168,20 @@ namespace GameServer
 			decide(command, response);
 			var json = JsonConvert.SerializeObject(response, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii });
 			return md5_hex(Encoding.UTF8.GetBytes(json + RESPONSE_SALT)) + json;
+		}
+
+		// the commands the client computed itself come along as turbo[i][command], turbo[i][key]: an area's file
+		// mirrors one in the account's state with a method turbo_<command>(Dictionary<string, string> data, Account account)
+		void run_turbo(Dictionary<string, string> form, Account account)
+		{
+			for (var i = 0; form.ContainsKey("turbo[" + i + "][command]"); i++)
+			{
+				var prefix = "turbo[" + i + "][";
+				var data = form.Where(p => p.Key.StartsWith(prefix)).ToDictionary(p => p.Key.Substring(prefix.Length, p.Key.Length - prefix.Length - 1), p => p.Value);
+				var m = GetType().GetMethod("turbo_" + data["command"], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				try { if (m != null) m.Invoke(this, new object[] { data, account }); }
+				catch (TargetInvocationException e) { Console.Error.WriteLine("server: turbo " + data["command"] + ": " + e.InnerException); }
+			}
 		}
 
 		// what only the server decides (maintenance, ban, update required…), put in an answer by a setting (Session.cs)
@@ -187,6 +210,9 @@ namespace GameServer
 				account.user["user_id"] = user_id;
 				account.user["register_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 				foreach (JObject obj in account.field) obj["id"] = account.next_object_id++;
+				foreach (var section in start.Properties().Where(p => p.Name != "user" && p.Name != "field")) account.sections[section.Name] = section.Value;
+				account.items = (JArray)(account.sections["items"] ?? (account.sections["items"] = new JArray()));
+				army_start(account);
 				accounts[user_id] = account;
 				response["auth_data"] = new JObject { { "user_id", user_id }, { "auth_key", account.auth_key } };
 				response["first_run"] = true;
@@ -201,7 +227,7 @@ namespace GameServer
 				{ "user", account.user },
 				{ "field", new JObject { { "width", 52 }, { "height", 52 }, { "content", account.field }, { "all", true } } },
 			};
-			login_quests(account, response);
+			foreach (var section in account.sections) response[section.Key] = section.Value;
 			return response;
 		}
 

@@ -10,7 +10,6 @@ public class QuestCollection : ICollectionFixture<GameFixture> { }
 [Collection("quests")]
 public class QuestTests
 {
-	const string QUEST_ITEM = "GUI/quest_panel/grid/BranchQuestItem(Clone)";
 	const string ACHIEVEMENTS = "GUI/dialog_container/QuestListDialog(Clone)";
 	const string DAILY = "GUI/dialog_container/DailyQuestsDialog(Clone)";
 
@@ -46,8 +45,7 @@ public class QuestTests
 		close_dialogs();
 		var quest = QuestManager.get_quest_by_id(3101);
 		Assert.True(quest.started);
-		Assert.Contains(QUEST_ITEM + "/title: Build a turret", TextScreen.render());
-		click(QUEST_ITEM + "/button");
+		click("GUI/quest_panel/grid/*/button@Build a turret");
 		Assert.Contains("QuestDialog(Clone)/counter_label: 0/1", TextScreen.render());
 		// on_start: QuestManager.start_help opens the building shop on the goal's turret
 		click("GUI/dialog_container/QuestDialog(Clone)/start_btn");
@@ -59,8 +57,8 @@ public class QuestTests
 		Assert.Equal(money + 300, (long)Config.app_user.money);
 		Assert.True(Host.run_until(() => screen_has("QuestCompleteMessage(Clone)/reward_grid/RewardIcon(Clone)/count_label: 300"), 5), TextScreen.render());
 		// the chain goes on with its next quest
-		Assert.True(Host.run_until(() => screen_has(QUEST_ITEM + "/title: Build two turrets"), 5), TextScreen.render());
-		Assert.True(Host.run_until(() => screen_has(QUEST_ITEM + "/counter: 1/2"), 5), TextScreen.render());
+		Assert.True(Host.run_until(() => Host.find("GUI/quest_panel/grid/*/counter@Build two turrets") != null, 5), TextScreen.render());
+		Assert.True(Host.run_until(() => Host.find("GUI/quest_panel/grid/*/counter@Build two turrets").GetComponents<UILabel>()[0].text == "1/2", 5), TextScreen.render());
 	}
 
 	[Fact]

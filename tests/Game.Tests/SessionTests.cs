@@ -52,10 +52,16 @@ public class SessionTests
 		finally { Environment.SetEnvironmentVariable("GAME_SERVER_STATE", null); }
 	}
 
+	// the home base is up: loaded, no dialog, the load screen closed
+	static bool home_shown
+	{
+		get { return Host.home_base_loaded && !Host.dialog_shown && !Config.scene.load_screen.gameObject.activeSelf; }
+	}
+
 	static void back_home()
 	{
 		if (!Host.home_base_loaded || Host.dialog_shown) Config.scene.relogin();
-		Assert.True(Host.run_until(() => Host.home_base_loaded && !Host.dialog_shown, 20), TextScreen.render());
+		Assert.True(Host.run_until(() => home_shown, 20), TextScreen.render());
 	}
 
 	[Theory]
@@ -85,7 +91,7 @@ public class SessionTests
 	{
 		login_with_state("under_attack");
 		Assert.True(Host.run_until(() => TextScreen.render().Contains("UnderAttackDialog(Clone)/timer: 9s"), 3), TextScreen.render());
-		Assert.True(Host.run_until(() => Host.home_base_loaded && !Host.dialog_shown, 15), TextScreen.render());
+		Assert.True(Host.run_until(() => home_shown, 20), TextScreen.render());
 	}
 
 	[Fact]
@@ -93,7 +99,7 @@ public class SessionTests
 	{
 		var logins = game.server.log.Count(c => c == "login");
 		login_with_state("relogin");
-		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") == logins + 2 && Host.home_base_loaded, 10));
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") == logins + 2 && home_shown, 10));
 	}
 
 	[Fact]
@@ -110,5 +116,141 @@ public class SessionTests
 		Host.click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
 		Assert.True(Host.run_until(() => !Host.dialog_shown, 3));
 		Assert.True(Host.home_base_loaded);
+	}
+
+	[Fact]
+	public void the_base_repairs_itself_with_the_servers_fixes()
+	{
+		login_with_state("fix_field_objects");
+		Assert.True(Host.run_until(() => game.server.log.Contains("fix_field_objects") && home_shown
+			&& Config.field._id_to_object.Values.Count(o => o.base_class.tag == "extractor") == 2, 10), TextScreen.render());
+		login_with_state("fix_capacity");
+		Assert.True(Host.run_until(() => game.server.log.Contains("fix_capacity") && home_shown && Config.app_user.max_money == 10000, 10), TextScreen.render());
+	}
+
+	[Fact]
+	public void an_active_player_keeps_the_session_with_a_sync_every_150_seconds()
+	{
+		var syncs = game.server.log.Count(c => c == "sync");
+		// the pointer moves now and then (activity) while the game's time passes
+		for (var i = 0; i < 16; i++)
+		{
+			EngineHost.SetMouse(new Vector3(100 + i * 10, 100, 0), false);
+			Host.pass_time(10);
+		}
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "sync") > syncs, 5));
+		Assert.True(Config.scene.is_connected);
+	}
+
+	[Fact]
+	public void an_idle_player_is_disconnected_and_the_reconnect_logs_in_again()
+	{
+		Host.pass_time(SharedConfig.player_online_time + 1);
+		Assert.False(Config.scene.is_connected);
+		Assert.Contains("OfflineDialog(Clone)/title: offline_title", TextScreen.render());
+		var logins = game.server.log.Count(c => c == "login");
+		Host.click("GUI/dialog_container/OfflineDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && home_shown, 20), TextScreen.render());
+	}
+
+	[Fact]
+	public void the_push_token_goes_to_the_server_and_the_offline_reminders_are_scheduled()
+	{
+		// the GCM registration's token, sent as user_mob_token (a turbo command, in the next flush)
+		Assert.True(Host.run_until(() => Config.app_user.token == GCM.GetRegistrationId() && game.server.log.Contains("flush"), 10));
+		Assert.StartsWith("local-", Config.app_user.token);
+		// the login's local notifications: the offline reminders, each scheduled after its old one was cancelled
+		var texts = EtceteraAndroid.scheduledNotifications.Select(n => n.subtitle).ToList();
+		Assert.Contains("notification_text_offline_24_hours", texts);
+		Assert.Contains("notification_text_offline_72_hours", texts);
+		Assert.Contains("notification_text_offline_7_days", texts);
+		Assert.Equal(texts.Count, texts.Distinct().Count());
+	}
+
+	[Fact]
+	public void the_ad_network_has_no_ad_so_the_video_button_stays_hidden()
+	{
+		Host.run_for(1);
+		Assert.False(VideoAdsManager.Instance.ad_avaliable);
+		Assert.DoesNotContain("video_ad_btn", TextScreen.render());
+		// what the button's handler does when there is no ad
+		var log = log_of(() => VideoAdsManager.Instance.show_ad());
+		Assert.Contains("[VideoAds] Something goes wrong when showing ad", log);
+	}
+
+	[Fact]
+	public void the_preloader_fetched_the_asset_bundles_from_the_server_stand_in()
+	{
+		var bundles = BundlesList.bundles_info["android"].Where(b => b.Value.Type == BundleInfo.BUNDLE_TYPE.BUNDLE && string.IsNullOrEmpty(b.Value.Lang)).ToList();
+		Assert.NotEmpty(bundles);
+		foreach (var bundle in bundles)
+			Assert.True(new AssetRequest(bundle.Key, true) { bundle_info = bundle.Value }.isCached(), bundle.Key);
+		Assert.StartsWith("http://127.0.0.1:" + Host.SERVER_PORT + "/", new AssetRequest(bundles[0].Key, true) { bundle_info = bundles[0].Value }.GetUrl());
+	}
+
+	[Fact]
+	public void escape_closes_the_open_dialog_then_asks_to_exit()
+	{
+		// Escape is ignored while the load screen is up
+		Assert.True(Host.run_until(() => home_shown, 10));
+		Host.click("GUI/screen_panel/settings");
+		Host.run_for(0.5f);
+		Assert.True(Host.dialog_shown);
+		Host.key(KeyCode.Escape);
+		Assert.True(Host.run_until(() => !Host.dialog_shown, 3), TextScreen.render());
+		Host.key(KeyCode.Escape);
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("AlertDialog(Clone)/title: exit_game_label"), 3), TextScreen.render());
+		Host.run_for(0.5f);
+		Host.key(KeyCode.Escape);
+		Assert.True(Host.run_until(() => !Host.dialog_shown, 3), TextScreen.render());
+	}
+}
+
+// The program itself: the exit and the offline start.
+[Collection("restart")]
+public class SessionProgramTests
+{
+	static string run_program(string input, string server_delay = null)
+	{
+		var tmp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"))).FullName;
+		var start = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + typeof(Host).Assembly.Location + "\"")
+			{ RedirectStandardInput = true, RedirectStandardOutput = true };
+		start.Environment["TMPDIR"] = tmp;
+		if (server_delay != null) start.Environment["GAME_HOST_SERVER_DELAY"] = server_delay;
+		using (var program = System.Diagnostics.Process.Start(start))
+		{
+			var output = program.StandardOutput.ReadToEndAsync();
+			program.StandardInput.Write(input);
+			Assert.True(program.WaitForExit(120000));
+			Assert.Equal(0, program.ExitCode);
+			return output.Result;
+		}
+	}
+
+	[Fact]
+	public void the_offline_start_shows_the_preloaders_dialog_and_its_retry_reaches_the_home_base()
+	{
+		var output = run_program("wait 6\nclick Singletons/dialog_container/PreloaderOfflineDialog(Clone)/ok_btn\nwait 5\nshow\nquit\n", "5");
+		var dialog = output.IndexOf("PreloaderOfflineDialog(Clone)/title: Connection error");
+		Assert.True(dialog > 0, output);
+		Assert.True(output.IndexOf("field: HumanHg", dialog) > dialog, output);
+		Assert.True(output.IndexOf("cmd=login", dialog) > dialog, output);
+	}
+
+	[Fact]
+	public void the_start_writes_the_analytics_events_to_the_log()
+	{
+		var output = run_program("quit\n");
+		Assert.Contains("AppsFlyer: launch", output);
+		Assert.Contains("DeltaDNA: onLaunch", output);
+		Assert.Contains("GameAnalytics: Session:Loading Time", output);
+	}
+
+	// the input stays open: the program ends by the exit confirmation's ok
+	[Fact]
+	public void confirming_the_exit_ends_the_program()
+	{
+		var output = run_program("key Escape\nshow\nclick GUI/dialog_container/AlertDialog(Clone)/ok_btn\n");
+		Assert.Contains("AlertDialog(Clone)/title: exit_game_label", output);
 	}
 }
