@@ -166,7 +166,16 @@ public static class Host
 		// a * stands for any name in a path, as for the rows the game names by the time they show (a battle's age)
 		var pattern = new System.Text.RegularExpressions.Regex("^" + string.Join("[^/]*", path.Split('*').Select(System.Text.RegularExpressions.Regex.Escape)) + "$");
 		return EngineHost.AllObjects.FirstOrDefault(o => o.activeInHierarchy && pattern.IsMatch(TextScreen.path(o))
-			&& (text == null || (o.transform.parent != null && o.transform.parent.GetComponentsInChildren<UILabel>().Any(l => l.text == text))));
+			&& (text == null || (o.transform.parent != null && has_label(o.transform.parent, text))));
+	}
+
+	// GetComponents, not GetComponentsInChildren: a lookup must not add a component to a placeholder
+	static bool has_label(Transform t, string text)
+	{
+		if (t.gameObject.GetComponents<UILabel>().Any(l => l.text == text)) return true;
+		for (var i = 0; i < t.childCount; i++)
+			if (has_label(t.GetChild(i), text)) return true;
+		return false;
 	}
 
 	public static bool click(string path)

@@ -1,9 +1,11 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// Runs the tutorial: the first-run chain (started by "start_tutorial" in the first response) and
-/// single tasks started by the game, each gated by its tutorial_flag bit.
+/// single tasks started by the game (a hero's first deploy, a quest's start event, the third PvE
+/// level's start event), those with a tutorial_flag bit only while it is clear.
 /// </summary>
 public class TutorialManager
 {
@@ -65,6 +67,8 @@ public class TutorialManager
 		tutorial_active = true;
 		first_tutorial_started = true;
 		_start_time = Time.realtimeSinceStartup;
+		// In the order of the steps the tasks track: WarTask1 4-6, Task1 7-11, Task2 12-14, Task3 16-19,
+		// Task4 20-25, Task5 26-33 (its tutorial_complite ends the first run).
 		_chain = new List<TutorialTask> { new WarTask1(), new Task1(), new Task2(), new Task3(), new Task4(), new Task5() };
 		start_next();
 	}
@@ -143,6 +147,45 @@ public class TutorialManager
 	{
 		Config.scene.global_dispatcher.removeEventListener(Events.HERO_DEPLOYED, on_hero_deployed);
 		Config.scene.global_dispatcher.addEventListener(Events.HERO_DEPLOYED, on_hero_deployed);
+		// A quest's _on_start_event starts the task that walks the player through it.
+		string[] quest_events = { QuestEvent.SHOCKERS_PRODUCE_TUTORIAL, QuestEvent.PVE3_TUTORIAL, QuestEvent.TUTORIAL_PVP_TASK, QuestEvent.TUTORIAL_CAMP_UPGRADE };
+		foreach (string quest_event in quest_events)
+		{
+			QuestManager.events.removeEventListener(quest_event, on_quest_event);
+			QuestManager.events.addEventListener(quest_event, on_quest_event);
+		}
+		// The third PvE level's own start event (after its scenario) shows its turret once.
+		PveManager.events.removeEventListener(QuestEvent.PVE3_TUTORIAL, on_pve3_started);
+		PveManager.events.addEventListener(QuestEvent.PVE3_TUTORIAL, on_pve3_started);
+	}
+
+	private static void on_quest_event(SimpleEvent e)
+	{
+		TutorialTask task = null;
+		switch (e.type)
+		{
+			case QuestEvent.SHOCKERS_PRODUCE_TUTORIAL: task = new Task6(); break;
+			case QuestEvent.PVE3_TUTORIAL: task = new Task7(); break;
+			case QuestEvent.TUTORIAL_PVP_TASK: task = new PVPTask(); break;
+			case QuestEvent.TUTORIAL_CAMP_UPGRADE: task = new UpgradeCampTask(); break;
+		}
+		// The event comes while the quest's accept is processed; the quest reaches the quest panel
+		// with that answer, so the task starts a frame later.
+		Config.scene.StartCoroutine(start_single_task_later(task));
+	}
+
+	private static IEnumerator start_single_task_later(TutorialTask task)
+	{
+		yield return null;
+		start_single_task(task);
+	}
+
+	private static void on_pve3_started(SimpleEvent e)
+	{
+		if ((Config.app_user.tutorial_flag & SharedConfig.tutorial_pve3_flag) == 0)
+		{
+			start_single_task(new PVE3StartTask());
+		}
 	}
 
 	private static void on_hero_deployed(SimpleEvent e)

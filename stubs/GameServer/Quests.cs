@@ -33,7 +33,12 @@ namespace GameServer
 			response["user"]["register_time"] = account.user["register_time"];
 			// a new player in the tutorial (setting TUTORIAL=1) until the client says the tutorial is done
 			if (setting("TUTORIAL") == "1" && ((int)account.user["tutorial_flag"] & tutorial_bit("tutorial_finish")) == 0)
+			{
 				response["start_tutorial"] = true;
+				// nobody has attacked a player in his tutorial: no defence report over its first tasks
+				if (account.battle_log == null) account.battle_log = new JObject();
+				response.Remove("attack_list");
+			}
 		}
 
 		// a bit of the user's tutorial_flag, as shared_config names it

@@ -1,0 +1,81 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// A new player in the tutorial: the server stand-in's setting TUTORIAL=1, read at the first login.
+public class TutorialFixture : GameFixture
+{
+	// set before GameFixture's constructor starts the program (a field initializer runs first)
+	static readonly bool tutorial = set_tutorial();
+	readonly bool set = tutorial;
+
+	// the first login is over: later starts in this process are plain players again
+	public TutorialFixture()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_TUTORIAL", null);
+	}
+
+	static bool set_tutorial()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_TUTORIAL", "1");
+		return true;
+	}
+}
+
+[CollectionDefinition("tutorial")]
+public class TutorialCollection : ICollectionFixture<TutorialFixture> { }
+
+// The tutorial: TutorialManager's first-run tasks, from WarTask1's scripted battle to the base's first turret.
+[Collection("tutorial")]
+public class TutorialTests
+{
+	const string NOTIFY = "GUI/dialog_container/NotifyDialog(Clone)";
+
+	readonly TutorialFixture game;
+
+	public TutorialTests(TutorialFixture game)
+	{
+		this.game = game;
+	}
+
+	static void prompt(string text, float seconds = 10)
+	{
+		Assert.True(Host.run_until(() => TextScreen.render().Contains(NOTIFY + "/text: " + text), seconds), TextScreen.render());
+	}
+
+	static void click(string path)
+	{
+		Assert.True(Host.run_until(() => Host.find(path) != null, 5), "no " + path + "\n" + TextScreen.render());
+		Host.click(path);
+		Host.run_for(0.3f);
+	}
+
+	[Fact]
+	public void a_tutorial_player_is_walked_from_the_scripted_battle_to_the_first_turret()
+	{
+		Assert.True(TutorialManager.tutorial_active);
+		Assert.True(TutorialManager.is_first_war_task);
+		// WarTask1: the prompt, then the scripted battle on the base
+		prompt("Commander, the enemy is at our gates! Our troops are landing.");
+		click(NOTIFY + "/ok_btn");
+		prompt("The enemy is beaten, but our base is in ruins.", 150);
+		click(NOTIFY + "/ok_btn");
+		prompt("Let us rebuild it. Back to the base!");
+		click(NOTIFY + "/ok_btn");
+		// back home (return_home): Task1 starts
+		prompt("Welcome to your base, Commander.");
+		Assert.IsType<Task1>(TutorialManager.current_task);
+		click(NOTIFY + "/ok_btn");
+		prompt("Open the shop to buy a turret.");
+		// the shop button is bound to on_tutorial_shop: the shop holds the gun turret only
+		Assert.Equal("on_tutorial_shop", Host.find("GUI/shop_panel/btn_shop").GetComponents<UIButtonMessage>()[0].functionName);
+		Assert.Null(Host.find("GUI/shop_panel/btn_achievments"));
+		click("GUI/shop_panel/btn_shop");
+		Assert.True(Host.run_until(() => Host.find("GUI/dialog_container/BuildsShopDialog(Clone)/grid_items_container/turret1/buy_btn") != null, 5), TextScreen.render());
+		Assert.Null(Host.find("GUI/dialog_container/BuildsShopDialog(Clone)/grid_items_container/gauss/buy_btn"));
+		click("GUI/dialog_container/BuildsShopDialog(Clone)/grid_items_container/turret1/buy_btn");
+		prompt("Place the turret on the marked cells.");
+		Assert.IsType<NBuyTool>(Config.field.tool);
+	}
+}
