@@ -38,6 +38,10 @@ namespace GameServer
 					account.field = (JArray)start["field"];
 					account.next_object_id = 1;
 					foreach (JObject obj in account.field) obj["id"] = account.next_object_id++;
+					account.sections = new JObject();
+					foreach (var section in start.Properties().Where(p => p.Name != "user" && p.Name != "field")) account.sections[section.Name] = section.Value;
+					account.items = (JArray)(account.sections["items"] ?? (account.sections["items"] = new JArray()));
+					army_start(account);
 					return new JObject();
 				case "unlock_all_pve":
 					// every PvE level of pve.json completed with three stars

@@ -131,9 +131,15 @@ namespace GameServer
 				ctx.Response.StatusCode = 500;
 				body = new byte[0];
 			}
-			ctx.Response.ContentLength64 = body.Length;
-			ctx.Response.OutputStream.Write(body, 0, body.Length);
-			ctx.Response.Close();
+			try
+			{
+				ctx.Response.ContentLength64 = body.Length;
+				ctx.Response.OutputStream.Write(body, 0, body.Length);
+				ctx.Response.Close();
+			}
+			// the program ended (the listener closed) while the answer was made: the client's last request (exit)
+			catch (ObjectDisposedException) { }
+			catch (HttpListenerException) { }
 		}
 
 		public string handle(Dictionary<string, string> form)

@@ -55,6 +55,12 @@ namespace GameServer
 			}
 		}
 
+		// the push token (user_mob_token, computed by the client): the account keeps it, the next login gives it back
+		void turbo_user_mob_token(Dictionary<string, string> data, Account account)
+		{
+			account.user["token"] = data["token"];
+		}
+
 		JObject objects_json()
 		{
 			return JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "objects.json")));

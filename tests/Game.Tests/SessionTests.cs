@@ -250,7 +250,8 @@ public class SessionProgramTests
 	[Fact]
 	public void confirming_the_exit_ends_the_program()
 	{
-		var output = run_program("key Escape\nshow\nclick GUI/dialog_container/AlertDialog(Clone)/ok_btn\n");
+		// the first Escape closes the start's "You were attacked" dialog (the battles while away)
+		var output = run_program("wait 2\nkey Escape\nwait 1\nkey Escape\nshow\nclick GUI/dialog_container/AlertDialog(Clone)/ok_btn\n");
 		Assert.Contains("AlertDialog(Clone)/title: exit_game_label", output);
 	}
 }
