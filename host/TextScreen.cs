@@ -13,6 +13,16 @@ public static class TextScreen
 		return p;
 	}
 
+	// what a job changes on an object: its level, its stock, a job under way (input or a timer with time left)
+	static string state(ObjectBase obj)
+	{
+		var text = new StringBuilder(" level ").Append(obj.base_class == null ? 0 : obj.base_class.level);
+		if ((int)obj.output > 0) text.Append(" stock ").Append((int)obj.output);
+		if (obj is ExtractorBase && ((ExtractorBase)obj).boosted) text.Append(" boosted");
+		if ((obj.input != 0 || !string.IsNullOrEmpty(obj.extra_input)) && obj.calced_end_time > 0) text.Append(" busy ").Append(obj.calced_end_time).Append('s');
+		return text.ToString();
+	}
+
 	public static string render()
 	{
 		var screen = new StringBuilder("== screen ==\n");
@@ -29,7 +39,7 @@ public static class TextScreen
 		if (Config.field != null && Config.field._id_to_object != null)
 			foreach (var pair in Config.field._id_to_object)
 				screen.Append("field: ").Append(pair.Value.GetType().Name).Append(" #").Append(pair.Key)
-					.Append(" at ").Append(pair.Value.x).Append(',').Append(pair.Value.y).Append('\n');
+					.Append(" at ").Append(pair.Value.x).Append(',').Append(pair.Value.y).Append(state(pair.Value)).Append('\n');
 		return screen.ToString();
 	}
 }

@@ -32,11 +32,17 @@ namespace UnityEngine
 		{
 			if (type == typeof(TextAsset)) return LoadText(path);
 			if (type == typeof(Object)) type = typeof(GameObject);
-			// a prefab whose components are not named like it: its .prefab file names them, one a line
+			// a prefab whose components are not named like it, or whose children are asked for all at once:
+			// its .prefab file names them, one a line (a child by its path after a slash, "/sparks/1")
 			string folder = EngineHost.ResourcesFolder;
+			string[] lines = null;
 			if (type == typeof(GameObject) && folder != null && File.Exists(Path.Combine(folder, path + ".prefab")))
-				PlayerLoop.prefabComponents[Path.GetFileName(path)] = File.ReadAllLines(Path.Combine(folder, path + ".prefab"));
-			return Placeholder(type, type.FullName + ":" + path, Path.GetFileName(path));
+				PlayerLoop.prefabComponents[Path.GetFileName(path)] = lines = File.ReadAllLines(Path.Combine(folder, path + ".prefab"));
+			Object o = Placeholder(type, type.FullName + ":" + path, Path.GetFileName(path));
+			if (lines != null)
+				foreach (string line in lines)
+					if (line.StartsWith("/")) ((GameObject)o).transform.Find(line.Trim().Substring(1));
+			return o;
 		}
 
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
