@@ -39,6 +39,7 @@ namespace GameServer
 			public string auth_key;
 			public JObject user;
 			public JArray field;
+			public JArray items;
 			public int seed;
 			public int next_object_id = 1;
 		}
@@ -178,7 +179,7 @@ namespace GameServer
 			{
 				var start = JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "start.json")));
 				var user_id = (next_user++).ToString();
-				account = new Account { auth_key = Guid.NewGuid().ToString("N"), user = (JObject)start["user"], field = (JArray)start["field"] };
+				account = new Account { auth_key = Guid.NewGuid().ToString("N"), user = (JObject)start["user"], field = (JArray)start["field"], items = (JArray)start["items"] ?? new JArray() };
 				account.user["id"] = int.Parse(user_id);
 				account.user["user_id"] = user_id;
 				account.user["register_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -196,6 +197,7 @@ namespace GameServer
 			return new JObject {
 				{ "user", account.user },
 				{ "field", new JObject { { "width", 52 }, { "height", 52 }, { "content", account.field }, { "all", true } } },
+				{ "items", account.items },
 			};
 		}
 
