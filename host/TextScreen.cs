@@ -36,6 +36,16 @@ public static class TextScreen
 		return obj is UnitBase ? hp + (obj.player == 1 ? " defender" : " attacker") : hp;
 	}
 
+	// what a job changes on an object: its level, its stock, a job under way (input or a timer with time left)
+	static string state(ObjectBase obj)
+	{
+		var text = new StringBuilder(" level ").Append(obj.base_class == null ? 0 : obj.base_class.level);
+		if ((int)obj.output > 0) text.Append(" stock ").Append((int)obj.output);
+		if (obj is ExtractorBase && ((ExtractorBase)obj).boosted) text.Append(" boosted");
+		if ((obj.input != 0 || !string.IsNullOrEmpty(obj.extra_input)) && obj.calced_end_time > 0) text.Append(" busy ").Append(obj.calced_end_time).Append('s');
+		return text.ToString();
+	}
+
 	public static string render()
 	{
 		var screen = new StringBuilder("== screen ==\n");
@@ -52,7 +62,7 @@ public static class TextScreen
 		if (Config.field != null && Config.field._id_to_object != null)
 			foreach (var pair in Config.field._id_to_object)
 				screen.Append("field: ").Append(pair.Value.GetType().Name).Append(" #").Append(pair.Key)
-					.Append(" at ").Append(pair.Value.x).Append(',').Append(pair.Value.y).Append(hit_points(pair.Value)).Append('\n');
+					.Append(" at ").Append(pair.Value.x).Append(',').Append(pair.Value.y).Append(state(pair.Value)).Append(hit_points(pair.Value)).Append('\n');
 		// in a battle the units too (they are kept apart from the field's objects)
 		if (Config.is_battle_mode() && Config.object_manager != null)
 			foreach (UnitBase unit in Config.object_manager.all_units())
