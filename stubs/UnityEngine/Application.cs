@@ -36,8 +36,12 @@ namespace UnityEngine
 
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 
-		// Calls into the web page that hosts a web player: there is none here.
-		public static void ExternalCall(string functionName, params object[] args) { }
+		// Calls into the web page that hosts a web player: there is none here, the call is logged (its arguments cut at 200 characters).
+		public static void ExternalCall(string functionName, params object[] args)
+		{
+			string text = string.Join(", ", System.Array.ConvertAll(args ?? new object[0], a => a == null ? "null" : a.ToString()));
+			Debug.Log("ExternalCall: " + functionName + "(" + (text.Length > 200 ? text.Substring(0, 200) + "…" : text) + ")");
+		}
 
 		public static void ExternalEval(string script) { }
 

@@ -156,3 +156,94 @@ public class NoDevTests
 		Config.gui_manager.close_all_dialogs();
 	}
 }
+
+[CollectionDefinition("editor")]
+public class EditorCollection : ICollectionFixture<TesterFixture> { }
+
+// The level editor (SettingsDialog on_editor): a one-way trip in the first commit (the request queue stays off),
+// so it has a program of its own.
+[Collection("editor")]
+public class EditorTests
+{
+	const string PANEL = "GUI/editor_panel/";
+	readonly TesterFixture game;
+
+	public EditorTests(TesterFixture game)
+	{
+		this.game = game;
+	}
+
+	static void click(string path)
+	{
+		Assert.True(Host.click(path), "no " + path + "\n" + TextScreen.render());
+		Host.run_for(0.3f);
+	}
+
+	static void in_editor()
+	{
+		if (Config.mode == StageMode.MODE_PVE_EDITOR) return;
+		Assert.True(Host.run_until(() => Host.home_base_loaded && !Config.scene.load_screen.gameObject.activeSelf, 20));
+		Config.gui_manager.close_all_dialogs();
+		click("GUI/screen_panel/settings");
+		click("GUI/dialog_container/SettingsDialogMobile(Clone)/m_b_editor");
+		Assert.Equal(StageMode.MODE_PVE_EDITOR, Config.mode);
+	}
+
+	[Fact]
+	public void the_editor_opens_on_an_empty_field_with_its_panel()
+	{
+		in_editor();
+		var screen = TextScreen.render();
+		Assert.Contains(PANEL + "buildings", screen);
+		Assert.Contains(PANEL + "swtich_race/text: " + Config.app_user.race, screen);
+		Assert.DoesNotContain("GUI/shop_panel/btn_shop", screen);
+		Assert.DoesNotContain(Config.field._id_to_object.Values, o => o is HumanExtractor);
+	}
+
+	[Fact]
+	public void the_editors_shop_places_a_headquarters_without_the_server()
+	{
+		in_editor();
+		var requests = game.server.log.Count;
+		click(PANEL + "buildings");
+		click("GUI/dialog_container/ShopDialog(Clone)/button_resources");
+		click("GUI/dialog_container/BuildsShopDialog(Clone)/grid_items_container/hg/buy_btn");
+		click("GUI/game_container/BuyBuildingMenu(Clone)/accept");
+		Assert.True(Host.run_until(() => Config.field._id_to_object.Values.Any(o => o is HumanHg), 3), TextScreen.render());
+		Host.run_for(6);
+		// the request queue is off: nothing went to the server
+		Assert.Equal(requests, game.server.log.Count);
+	}
+
+	[Fact]
+	public void the_editors_units_arm_the_deploy_tool_with_the_chosen_unit_class()
+	{
+		in_editor();
+		click(PANEL + "units");
+		Assert.Contains("UnitSelectDialog(Clone)/title: Units", TextScreen.render());
+		Assert.True(Host.press("GUI/dialog_container/UnitSelectDialog(Clone)/items_container/UpgradeUnitCell(Clone)#1", 0.1f));
+		Host.run_for(0.3f);
+		Assert.IsType<DeployTool>(Config.field.tool);
+		Assert.False(Host.dialog_shown);
+	}
+
+	[Fact]
+	public void the_race_switch_save_and_test_buttons()
+	{
+		in_editor();
+		var race = Config.app_user.race;
+		click(PANEL + "swtich_race");
+		Assert.NotEqual(race, Config.app_user.race);
+		Assert.Contains(PANEL + "swtich_race/text: " + Config.app_user.race, TextScreen.render());
+		click(PANEL + "swtich_race");
+		Assert.Equal(race, Config.app_user.race);
+		var old = Console.Out;
+		var writer = new System.IO.StringWriter();
+		Console.SetOut(writer);
+		try { click(PANEL + "save"); } finally { Console.SetOut(old); }
+		Assert.Contains("ExternalCall: saveFile({\"field\":", writer.ToString());
+		click(PANEL + "attack");
+		Assert.Contains("AlertDialog(Clone)/text: Comming soon", TextScreen.render());
+		click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+	}
+}
