@@ -44,11 +44,13 @@ namespace GameServer
 					army_start(account);
 					return new JObject();
 				case "unlock_all_pve":
-					// every PvE level of pve.json completed with three stars
-					var levels = new JArray();
-					foreach (var level in JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "pve.json"))).Properties())
-						levels.Add(new JObject { { "level_id", level.Value["id"] }, { "stars", 3 }, { "completed", 1 }, { "money", 0 }, { "friends", "" } });
-					return new JObject { { "pve", levels } };
+					// every PvE level of the account (Battle.cs) completed with three stars
+					foreach (JObject level in pve_of(account))
+					{
+						level["completed"] = 1;
+						level["stars"] = 3;
+					}
+					return new JObject { { "pve", pve_of(account).DeepClone() } };
 				case "set_object_level":
 					// the client sets the level itself; the account's base keeps it
 					string id, level_text;

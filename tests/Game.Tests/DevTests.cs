@@ -110,6 +110,30 @@ public class DevTests
 	}
 
 	[Fact]
+	public void unlock_pve_completes_every_pve_level_on_the_map()
+	{
+		open_dev_dialog();
+		Host.click(DEV + "btn_unlock_pve");
+		Assert.True(Host.run_until(() => game.server.log.Contains("cheat_action") && PveManager.pve_by_id(5).completed, 5));
+		at_home();
+		Host.click("GUI/bottom_right_panel/btn_attack");
+		Assert.True(Host.run_until(() => shown("AttackDialog(Clone)/stars_value: 15/15"), 5), TextScreen.render());
+	}
+
+	[Fact]
+	public void fix_google_iab_asks_the_store_for_the_goods_again()
+	{
+		open_dev_dialog();
+		var log = "";
+		var old = Console.Out;
+		var writer = new System.IO.StringWriter();
+		Console.SetOut(writer);
+		try { Host.click(DEV + "btn_fix_google_iab"); Host.run_for(0.5f); } finally { Console.SetOut(old); }
+		log = writer.ToString();
+		Assert.Contains("GoogleIAB: queryInventory gold_6", log);
+	}
+
+	[Fact]
 	public void reset_account_starts_a_new_players_base()
 	{
 		var user_id = Config.app_user.user_id;

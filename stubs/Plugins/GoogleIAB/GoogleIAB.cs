@@ -43,6 +43,7 @@ public class GoogleIAB
 
 	public static void queryInventory(string[] skus)
 	{
+		Debug.Log("GoogleIAB: queryInventory " + string.Join(",", skus));
 		List<GoogleSkuInfo> infos = new List<GoogleSkuInfo>();
 		foreach (string sku in skus)
 			infos.Add(new GoogleSkuInfo { productId = sku, title = sku, price = string.Empty, priceCurrencyCode = string.Empty });
