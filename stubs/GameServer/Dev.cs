@@ -51,21 +51,24 @@ namespace GameServer
 						level["stars"] = 3;
 					}
 					return new JObject { { "pve", pve_of(account).DeepClone() } };
-				case "set_object_level":
-					// the client sets the level itself; the account's base keeps it
-					string id, level_text;
-					if (form.TryGetValue("object_id", out id) && form.TryGetValue("level", out level_text))
-						foreach (JObject obj in account.field.Where(o => (string)o["id"] == id))
-						{
-							// a level is a class of its own: "HumanHg", "HumanHgLevel2", ...
-							var name = (string)obj["class"];
-							if (name.Contains("Level")) name = name.Substring(0, name.IndexOf("Level"));
-							var level = int.Parse(level_text);
-							obj["class"] = level > 1 ? name + "Level" + level : name;
-						}
-					return new JObject();
 			}
 			return new JObject { { "error", "unknown cheat " + action } };
+		}
+
+		// set_object_level is computed by the client (a turbo command): the account's base takes the level's class
+		void turbo_cheat_action(Dictionary<string, string> data, Account account)
+		{
+			string action, id, level_text;
+			if (!data.TryGetValue("action", out action) || action != "set_object_level") return;
+			if (!data.TryGetValue("object_id", out id) || !data.TryGetValue("level", out level_text)) return;
+			foreach (JObject obj in account.field.Where(o => (string)o["id"] == id))
+			{
+				// a level is a class of its own: "HumanExtractor", "HumanExtractorLevel2", ...
+				var name = (string)obj["class"];
+				if (name.Contains("Level")) name = name.Substring(0, name.IndexOf("Level"));
+				var level = int.Parse(level_text);
+				obj["class"] = level > 1 ? name + "Level" + level : name;
+			}
 		}
 
 		// a pack of goods given for free (the client adds its reward itself); the account gets the gold too

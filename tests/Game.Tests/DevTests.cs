@@ -134,6 +134,30 @@ public class DevTests
 	}
 
 	[Fact]
+	public void the_building_info_dev_buttons_set_a_buildings_level()
+	{
+		at_home();
+		var extractor = Config.field._id_to_object.Values.OfType<ExtractorBase>().First(e => !e.is_busy && e.base_class.race == "human");
+		var id = extractor.id;
+		// a tap on an extractor that has stock picks it first; the next opens its menu
+		for (var i = 0; i < 3 && !shown("ObjectMenu(Clone)/info_btn"); i++)
+		{
+			Host.tap_cell(extractor.x + 1, extractor.y + 1);
+			Host.run_for(0.5f);
+		}
+		Host.click("GUI/object_menu_container/ObjectMenu(Clone)/info_btn");
+		Host.run_for(0.5f);
+		Assert.Contains("BuildingInfoDialog(Clone)/dev_button_grid/3/text: 3", TextScreen.render());
+		Host.click("GUI/dialog_container/BuildingInfoDialog(Clone)/dev_button_grid/3");
+		Assert.True(Host.run_until(() => Config.field._id_to_object[id].base_class.item_name == "HumanExtractorLevel3", 5), TextScreen.render());
+		// the server's base keeps it (cheat_action goes in the flush)
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "flush") > 0, 8));
+		Host.run_for(6);
+		Config.scene.relogin();
+		Assert.True(Host.run_until(() => Host.home_base_loaded && Config.field._id_to_object.ContainsKey(id) && Config.field._id_to_object[id].base_class.item_name == "HumanExtractorLevel3", 20), TextScreen.render());
+	}
+
+	[Fact]
 	public void reset_account_starts_a_new_players_base()
 	{
 		var user_id = Config.app_user.user_id;
