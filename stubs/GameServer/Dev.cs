@@ -71,6 +71,17 @@ namespace GameServer
 			}
 		}
 
+		// the dev's attack on a player by id (AttackDialog on_attack_by_id): that one of the other players, at no cost
+		JObject cmd_attack_user(Dictionary<string, string> form, Account account)
+		{
+			if (account == null) return new JObject { { "relogin", true } };
+			string id;
+			form.TryGetValue("attack_user_id", out id);
+			var player = ((JArray)world["players"]).FirstOrDefault(p => (string)p["user"]["user_id"] == id);
+			if (player == null) return new JObject { { "error", "no such user " + id } };
+			return opponent_answer(account, full_user((JObject)player["user"].DeepClone()), (JArray)player["field"]);
+		}
+
 		// a pack of goods given for free (the client adds its reward itself); the account gets the gold too
 		JObject cmd_add_gold(Dictionary<string, string> form, Account account)
 		{
