@@ -117,9 +117,14 @@ public static class Host
 		return true;
 	}
 
+	// PATH#N is the N-th object of that path, as the screen prints it
 	public static GameObject find(string path)
 	{
-		return EngineHost.AllObjects.FirstOrDefault(o => o.activeInHierarchy && TextScreen.path(o) == path);
+		var n = 1;
+		var hash = path.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n)) path = path.Substring(0, hash);
+		else n = 1;
+		return EngineHost.AllObjects.Where(o => o.activeInHierarchy && TextScreen.path(o) == path).Skip(n - 1).FirstOrDefault();
 	}
 
 	public static bool click(string path)

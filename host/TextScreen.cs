@@ -16,13 +16,18 @@ public static class TextScreen
 	public static string render()
 	{
 		var screen = new StringBuilder("== screen ==\n");
+		// objects of one path after the first are told apart by "#2", "#3"… (cells of a list)
+		var seen = new System.Collections.Generic.Dictionary<string, int>();
 		foreach (var obj in EngineHost.AllObjects.Where(o => o.activeInHierarchy))
 		{
+			var at = path(obj);
+			seen[at] = seen.TryGetValue(at, out var n) ? n + 1 : 1;
+			if (seen[at] > 1) at += "#" + seen[at];
 			// GetComponents, not GetComponent: a lookup must not add a component to a placeholder
 			var label = obj.GetComponents<UILabel>().FirstOrDefault();
 			var clickable = obj.GetComponents<UIButtonMessage>().Length > 0;
 			if ((label == null || string.IsNullOrEmpty(label.text)) && !clickable) continue;
-			screen.Append(clickable ? "[click] " : "        ").Append(path(obj));
+			screen.Append(clickable ? "[click] " : "        ").Append(at);
 			if (label != null && !string.IsNullOrEmpty(label.text)) screen.Append(": ").Append(label.text.Replace("\n", " "));
 			screen.Append('\n');
 		}
