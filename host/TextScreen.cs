@@ -35,6 +35,9 @@ public static class TextScreen
 			foreach (var pair in Config.field._id_to_object)
 				screen.Append("field: ").Append(pair.Value.GetType().Name).Append(" #").Append(pair.Key)
 					.Append(" at ").Append(pair.Value.x).Append(',').Append(pair.Value.y).Append('\n');
+		// the base's defenders (defence garrison)
+		foreach (var pair in DefenceUnitsManager.defence_units())
+			screen.Append("defence: ").Append(pair.Key.item_name).Append(" x").Append(pair.Value).Append('\n');
 		return screen.ToString();
 	}
 }

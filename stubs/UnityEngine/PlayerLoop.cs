@@ -361,10 +361,21 @@ namespace UnityEngine
 					if (f.GetValue(c) is Object o && !o._destroyed) continue;
 					GameObject child = new GameObject(f.Name) { _blank = true, _depth = go._depth + 1 };
 					child.transform.SetParent(go.transform, false);
-					object v = ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(ft);
+					object v = ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(FieldType(f.Name, ft));
 					f.SetValue(c, v);
 				}
 			}
+		}
+
+		// A field's object carries the kind the field names, when there is one: a field "deploy_units_panel" of
+		// type AttackUnitsPanel holds a DeployUnitsPanel.
+		static Type FieldType(string field, Type declared)
+		{
+			PrefabType("", declared);
+			string pascal = string.Concat(Array.ConvertAll(field.Split('_'), w => w.Length == 0 ? w : char.ToUpperInvariant(w[0]) + w.Substring(1)));
+			Type t;
+			if (typeof(MonoBehaviour).IsAssignableFrom(declared) && behaviourTypes.TryGetValue(pascal, out t) && declared.IsAssignableFrom(t)) return t;
+			return declared;
 		}
 
 		// ---- Instantiate ----
