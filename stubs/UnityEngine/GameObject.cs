@@ -13,6 +13,7 @@ namespace UnityEngine
 		internal bool _fill;    // a host scene object: added components get their fields filled
 		internal bool _keep;    // DontDestroyOnLoad
 		internal int _depth;
+		internal string _path;  // a placeholder prefab's resource path
 
 		public GameObject() : this("New Game Object") { }
 

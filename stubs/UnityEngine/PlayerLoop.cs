@@ -355,7 +355,7 @@ namespace UnityEngine
 				if (t.Assembly.GetName().Name == "Plugins") continue;
 				foreach (FieldInfo f in t.GetFields(All)) {
 					Type ft = f.FieldType;
-					if (Serialized(f) && ft.IsArray && f.GetValue(c) == null) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+					if (Serialized(f) && ft.IsArray && f.GetValue(c) == null) { f.SetValue(c, BlankArray(go, f)); continue; }
 					if (!Serialized(f) || ft.IsAbstract || ft.IsAssignableFrom(c.GetType())) continue;
 					if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 					if (f.GetValue(c) is Object o && !o._destroyed) continue;
@@ -365,6 +365,27 @@ namespace UnityEngine
 					f.SetValue(c, v);
 				}
 			}
+		}
+
+		// A prefab's array of objects has as many blank elements, named "<field>_<i>", as the prefab's "<path>.arrays"
+		// file in the host's folder gives ("field count" a line); any other array is empty.
+		static Array BlankArray(GameObject go, FieldInfo f)
+		{
+			Type et = f.FieldType.GetElementType();
+			int count = 0;
+			string file = go._path == null || EngineHost.ResourcesFolder == null ? null : System.IO.Path.Combine(EngineHost.ResourcesFolder, go._path + ".arrays");
+			if (file != null && System.IO.File.Exists(file) && (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)))
+				foreach (string line in System.IO.File.ReadAllLines(file)) {
+					string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					if (words.Length == 2 && words[0] == f.Name) count = int.Parse(words[1]);
+				}
+			Array array = Array.CreateInstance(et, count);
+			for (int i = 0; i < count; i++) {
+				GameObject child = new GameObject(f.Name + "_" + i) { _blank = true, _depth = go._depth + 1 };
+				child.transform.SetParent(go.transform, false);
+				array.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(FieldType(f.Name, et)), i);
+			}
+			return array;
 		}
 
 		// A field's object carries the kind the field names, when there is one: a field "deploy_units_panel" of
@@ -397,7 +418,7 @@ namespace UnityEngine
 
 		static GameObject CopyObject(GameObject src, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
 		{
-			GameObject go = new GameObject(src.name) { _active = src._active, _blank = src._blank, _fill = src._fill, _depth = src._depth };
+			GameObject go = new GameObject(src.name) { _active = src._active, _blank = src._blank, _fill = src._fill, _depth = src._depth, _path = src._path };
 			go.layer = src.layer;
 			go.tag = src.tag;
 			go.hideFlags = src.hideFlags;

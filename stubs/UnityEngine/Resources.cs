@@ -32,7 +32,9 @@ namespace UnityEngine
 		{
 			if (type == typeof(TextAsset)) return LoadText(path);
 			if (type == typeof(Object)) type = typeof(GameObject);
-			return Placeholder(type, type.FullName + ":" + path, Path.GetFileName(path));
+			Object o = Placeholder(type, type.FullName + ":" + path, Path.GetFileName(path));
+			if (o is GameObject go) go._path = path;
+			return o;
 		}
 
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
