@@ -72,6 +72,10 @@ public static class Host
 		var gui = EngineHost.SceneObject("GUI");
 		gui.AddComponent<UIRoot>();
 		gui.AddComponent<GuiManager>();
+		// the scene's tooltip, which the UI's tooltips show and hide
+		var tooltip = EngineHost.SceneObject("Tooltip");
+		tooltip.transform.parent = gui.transform;
+		tooltip.AddComponent<Tooltip>();
 		EngineHost.SceneObject("GUI3D").AddComponent<Gui3DManager>();
 		EngineHost.SceneObject("Field").AddComponent<Field>();
 		var managers = EngineHost.SceneObject("Managers");

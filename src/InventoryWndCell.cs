@@ -229,7 +229,7 @@ public class InventoryWndCell : BaseGuiElement
 
 	public void update_countDown()
 	{
-		_time_left = (ItemsCooldownManager.countdown_time_left(m_displayedItem.get_param<int>("_static_id")));
+		_time_left = (ItemsCooldownManager.countdown_time_left((object)m_displayedItem.get_param<int>("_static_id")));
 		// Fill is the remaining share of the full cooldown; a zero countdown yields infinity or
 		// NaN.
 		_fill_amount = _time_left / _countdown;

@@ -100,7 +100,7 @@ public class UserItem : ISpeedUpTarget
 	public int progress_time_left
 	{
 		get {
-			return ItemsCooldownManager.countdown_time_left(static_id);
+			return ItemsCooldownManager.countdown_time_left((object)static_id);
 		}
 	}
 
