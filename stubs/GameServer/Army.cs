@@ -12,9 +12,13 @@ namespace GameServer
 	public partial class Server
 	{
 		// start.json gives the heroes' rest ("time") and the scroll cooldowns ("end_time") as seconds from the start;
-		// the setting HERO makes the new player's hero: "none" (none hired yet) or "resting" (resting for a minute)
+		// the setting HERO makes the new player's hero: "none" (none hired yet) or "resting" (resting for a minute);
+		// the setting INVENTORY "overfull" gives the new player two healing scrolls more than the inventory holds
 		void army_start(Account account)
 		{
+			if (setting("INVENTORY") == "overfull")
+				foreach (JObject item in account.sections["items"])
+					if ((int)item["item_id"] == 2004) item["count"] = (int)item["count"] + 2;
 			var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			var heroes = account.sections["heroes"] as JArray;
 			if (heroes != null)
@@ -30,6 +34,15 @@ namespace GameServer
 			if (cooldowns != null)
 				foreach (var cooldown in cooldowns.Properties())
 					cooldown.Value["end_time"] = now + (long)cooldown.Value["end_time"];
+		}
+
+		// the client has taken the item out of its inventory; the account keeps the count
+		JObject cmd_remove_item(Dictionary<string, string> form, Account account)
+		{
+			var items = account.sections["items"] as JArray;
+			var item = items == null ? null : items.FirstOrDefault(i => (string)i["item_id"] == form["item_id"]);
+			if (item != null) item["count"] = Math.Max(0, (int)item["count"] - int.Parse(form["count"]));
+			return new JObject();
 		}
 
 		JObject objects_data()
