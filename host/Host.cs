@@ -71,7 +71,8 @@ public static class Host
 		scene.AddComponent<RtsRequestQueue>();
 		var gui = EngineHost.SceneObject("GUI");
 		gui.AddComponent<UIRoot>();
-		gui.AddComponent<GuiManager>();
+		var gui_manager = gui.AddComponent<GuiManager>();
+		hide_other_modes_panels(gui_manager);
 		// the scene's tooltip, which the UI's tooltips show and hide
 		var tooltip = EngineHost.SceneObject("Tooltip");
 		tooltip.transform.parent = gui.transform;
@@ -90,9 +91,29 @@ public static class Host
 		managers.AddComponent<SafeZoneManager>();
 	}
 
+	// as the main scene holds them: the deploy panels inside the deploy container, and the panels of the
+	// other modes (attack, deploy, replay, editor) hidden; the mode switch (GuiManager.refresh_mode) shows them
+	static void hide_other_modes_panels(GuiManager gui)
+	{
+		gui.deploy_units_panel.transform.parent = gui.deploy_conteiner.transform;
+		gui.deploy_right_panel.transform.parent = gui.deploy_conteiner.transform;
+		foreach (var panel in new GameObject[] { gui.attack_player_panel.gameObject, gui.attack_units_panel.gameObject,
+			gui.attack_rb_panel.gameObject, gui.attack_bottom_panel.gameObject, gui.attack_top_panel.gameObject,
+			gui.deploy_conteiner, gui.replay_panel.gameObject, gui.editor_panel.gameObject })
+			panel.SetActive(false);
+		// the tutorial's skip button, which a tutorial task shows
+		gui.resources_panel.skip_tutorials_bt.gameObject.SetActive(false);
+	}
+
 	public static bool home_base_loaded
 	{
 		get { return Config.scene != null && Config.scene.is_connected && Config.field != null && !Config.field.is_loading && Config.field._id_to_object.Count > 0; }
+	}
+
+	// a dialog is open (an answer of the server, the preloader's offline dialog): the start stops there
+	public static bool dialog_shown
+	{
+		get { return EngineHost.AllObjects.Any(o => o.activeInHierarchy && (o.GetComponents<BaseDialog>().Length > 0 || o.GetComponents<PreloaderOfflineDialog>().Length > 0)); }
 	}
 
 	// runs frames at the real clock's pace, so the server's answers and the game's timers agree

@@ -234,6 +234,8 @@ namespace UnityEngine
 
 		static Dictionary<string, Type> behaviourTypes;
 		static Dictionary<string, List<Type>> pathTypes;
+		// the components of the prefabs whose .prefab file names them (Resources), by the prefab's name
+		internal static readonly Dictionary<string, string[]> prefabComponents = new Dictionary<string, string[]>();
 
 		// A prefab's component of a kind is the one named like the prefab (longest such name first):
 		// "Dialogs/SettingsDialogMobile(Clone)" asked for a BaseDialog gives SettingsDialog. Failing that, it is the
@@ -261,13 +263,19 @@ namespace UnityEngine
 			}
 			string n = name.Replace("(Clone)", "");
 			n = n.Substring(n.LastIndexOf('/') + 1);
+			string[] named;
+			if (prefabComponents.TryGetValue(n, out named))
+				foreach (string typeName in named) {
+					Type t;
+					if (behaviourTypes.TryGetValue(typeName.Trim(), out t) && asked.IsAssignableFrom(t)) return t;
+				}
 			for (int len = n.Length; len > 0; len--) {
 				Type t;
 				if (behaviourTypes.TryGetValue(n.Substring(0, len), out t) && asked.IsAssignableFrom(t)) return t;
 			}
-			List<Type> named;
-			if (pathTypes.TryGetValue(n, out named))
-				foreach (Type t in named)
+			List<Type> by_path;
+			if (pathTypes.TryGetValue(n, out by_path))
+				foreach (Type t in by_path)
 					if (asked.IsAssignableFrom(t)) return t;
 			return asked;
 		}
@@ -368,7 +376,7 @@ namespace UnityEngine
 		}
 
 		// A prefab's array of objects has as many blank elements, named "<field>_<i>", as the prefab's "<path>.arrays"
-		// file in the host's folder gives ("field count" a line); any other array is empty.
+		// file in the host's folder gives ("field count" a line); a mesh list holds a blank mesh; any other array is empty.
 		static Array BlankArray(GameObject go, FieldInfo f)
 		{
 			Type et = f.FieldType.GetElementType();
@@ -379,6 +387,12 @@ namespace UnityEngine
 					string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 					if (words.Length == 2 && words[0] == f.Name) count = int.Parse(words[1]);
 				}
+			// a prefab's mesh list holds a blank mesh (a wall's level meshes)
+			if (et == typeof(Mesh)) {
+				Array meshes = Array.CreateInstance(et, 1);
+				meshes.SetValue(new Mesh { name = f.Name }, 0);
+				return meshes;
+			}
 			Array array = Array.CreateInstance(et, count);
 			for (int i = 0; i < count; i++) {
 				GameObject child = new GameObject(f.Name + "_" + i) { _blank = true, _depth = go._depth + 1 };
