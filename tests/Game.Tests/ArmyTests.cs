@@ -1,0 +1,260 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[CollectionDefinition("army")]
+public class ArmyCollection : ICollectionFixture<GameFixture> { }
+
+// Army, laboratory, heroes and items jobs, each from the home base: the barracks at 30,20, the factory at 30,16,
+// the camp at 34,20, the laboratory at 30,28 and the altar at 34,28 (3x3 each).
+[Collection("army")]
+public class ArmyTests
+{
+	const string MENU = "GUI/object_menu_container/ObjectMenu(Clone)/";
+	const string UNITS = "GUI/dialog_container/BuyUnitsDialog(Clone)/";
+	const string LAB = "GUI/dialog_container/UnitSelectDialog(Clone)/";
+	const string DEPLOY = "GUI/deploy_conteiner/";
+	const string HEROES = "GUI/dialog_container/HeroDialog(Clone)/view/HeroDialogItem(Clone)/";
+	const string HERO = "GUI/dialog_container/HeroInfoDialog(Clone)/";
+	const string INVENTORY = "GUI/dialog_container/InventoryWnd(Clone)/";
+	const string CELL = INVENTORY + "items_anhor/InventoryWndItem(Clone)/";
+	const string RELICS = "GUI/dialog_container/RelicsShopDialog(Clone)/";
+
+	readonly GameFixture game;
+
+	public ArmyTests(GameFixture game)
+	{
+		this.game = game;
+		Assert.True(game.loaded, TextScreen.render());
+		// each job starts at the home base with no dialog open
+		Config.gui_manager.close_all_dialogs();
+		Config.field.set_tool("none");
+		Host.run_for(0.3f);
+	}
+
+	internal static void click(string path)
+	{
+		Assert.True(Host.click(path), "no " + path + "\n" + TextScreen.render());
+		Host.run_for(0.3f);
+	}
+
+	internal static void press(string path)
+	{
+		Assert.True(Host.press(path, 0.3f), "no " + path + "\n" + TextScreen.render());
+	}
+
+	internal static void shows(string text, float seconds = 5)
+	{
+		Assert.True(Host.run_until(() => TextScreen.render().Contains(text), seconds), "no " + text + "\n" + TextScreen.render());
+	}
+
+	internal static void open(int x, int y, string button)
+	{
+		Host.tap_cell(x, y);
+		shows(MENU + button);
+		// the menu wires its buttons on its first frame
+		Host.run_for(0.2f);
+		click(MENU + button);
+	}
+
+	static int count(string unit)
+	{
+		return ItemsManager.count_by_id(ObjectBase.class_baseclass_from_name(unit).class_id);
+	}
+
+	static UnitsFactoryBase barracks
+	{
+		get { return (UnitsFactoryBase)Config.field._id_to_object.Values.First(o => o is HumanBarraks); }
+	}
+
+	[Fact]
+	public void the_barracks_trains_a_unit_into_the_camp_and_cancels_one()
+	{
+		var gunners = count("HumanGunner");
+		var queued = barracks.get_total_queue_count();
+		var money = (long)Config.app_user.money;
+		var gunner = ObjectBase.class_baseclass_from_name("HumanGunner");
+		var price = -(int)Config.reward_manager.get_drop("create_" + (UpgradesManager.get_unit_level(gunner) - 1), gunner.costs)["money"];
+		open(31, 21, "train_btn");
+		press(UNITS + "items_container/UnitCell(Clone)");
+		press(UNITS + "items_container/UnitCell(Clone)");
+		Assert.Equal(queued + 2, barracks.get_total_queue_count());
+		// a tap on the queue's last cell takes one back and refunds it
+		Assert.True(Host.press(UNITS + "progress_items_container/1", 0.1f));
+		Host.run_for(0.3f);
+		Assert.Equal(queued + 1, barracks.get_total_queue_count());
+		Assert.Equal(money - price, (long)Config.app_user.money);
+		// the production's end: the units stand in the camp
+		Assert.True(Host.run_until(() => count("HumanGunner") == gunners + queued + 1, 8 + 3 * queued), TextScreen.render());
+		shows("camp(Clone): " + UnitsCapacityManager.get_total_alive_units_size() + "/20");
+	}
+
+	[Fact]
+	public void the_barracks_queue_takes_five_and_refuses_the_sixth()
+	{
+		open(31, 21, "train_btn");
+		while (barracks.get_total_queue_length() < 5) press(UNITS + "items_container/UnitCell(Clone)");
+		var money = (long)Config.app_user.money;
+		press(UNITS + "items_container/UnitCell(Clone)");
+		shows("FloatText(Clone)/label: The queue is full");
+		Assert.Equal(5, barracks.get_total_queue_length());
+		Assert.Equal(money, (long)Config.app_user.money);
+		// the queue taken back, a unit a tap
+		while (barracks.get_total_queue_count() > 0)
+		{
+			Assert.True(Host.press(UNITS + "progress_items_container/1", 0.1f));
+			Host.run_for(0.2f);
+		}
+	}
+
+	[Fact]
+	public void finish_now_trains_the_queue_for_gold_and_the_next_building_is_the_factory()
+	{
+		open(31, 21, "train_btn");
+		press(UNITS + "items_container/UnitCell(Clone)");
+		var gunners = count("HumanGunner");
+		var gold = (int)Config.app_user.gold;
+		shows(UNITS + "end_btn/text:");
+		click(UNITS + "end_btn");
+		Assert.True(Host.run_until(() => count("HumanGunner") > gunners, 5), TextScreen.render());
+		Assert.True((int)Config.app_user.gold < gold);
+		click(UNITS + "next_building_btn");
+		Assert.IsType<HumanFactory>(Host.find("GUI/dialog_container/BuyUnitsDialog(Clone)").GetComponent<UnitsShopDialog>().factory);
+	}
+
+	[Fact]
+	public void the_laboratory_researches_a_unit_level()
+	{
+		var gunner = ObjectBase.class_baseclass_from_name("HumanGunner");
+		var level = UpgradesManager.get_unit_level(gunner);
+		if (UpgradesManager.is_max_upgrade_level(gunner.upgrade_id)) return;
+		open(31, 29, "research_btn");
+		press(LAB + "items_container/UpgradeUnitCell(Clone)");
+		click("GUI/dialog_container/UnitInfoDialog(Clone)/buy_btn");
+		shows(LAB + "upgrade_value: Gunner to level " + (level + 1));
+		Assert.True(Host.run_until(() => UpgradesManager.get_unit_level(gunner) == level + 1, 8), TextScreen.render());
+	}
+
+	[Fact]
+	public void the_camp_garrisons_defenders_takes_one_back_and_saves_them()
+	{
+		open(35, 21, "deploy_btn");
+		Assert.Equal(StageMode.MODE_DEPLOY, Config.mode);
+		// with none placed, reverting all is refused
+		click(DEPLOY + "deploy_right_panel/revert_deploy");
+		shows("No defenders placed");
+		click(DEPLOY + "deploy_units_panel/grid/1/use_btn");
+		Host.tap_cell(40, 22);
+		Host.run_for(0.3f);
+		Host.tap_cell(40, 25);
+		shows("defence: HumanGunner x2");
+		// a tap on a defender takes it back to the camp
+		Host.tap_cell(40, 22);
+		shows("defence: HumanGunner x1");
+		click(DEPLOY + "deploy_right_panel/end_deploy");
+		Assert.Equal(StageMode.MODE_BUILDER, Config.mode);
+		Assert.Matches(@"^1101:\d+:\d+$", Config.app_user.defence_units);
+		// and back again: revert all in the camp's deploy mode
+		open(35, 21, "deploy_btn");
+		click(DEPLOY + "deploy_right_panel/revert_deploy");
+		click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => Config.app_user.defence_units == "", 3), TextScreen.render());
+		Assert.DoesNotContain("defence:", TextScreen.render());
+		click(DEPLOY + "deploy_right_panel/end_deploy");
+	}
+
+	[Fact]
+	public void the_altar_levels_the_hero_up_and_shows_a_skill()
+	{
+		var hero = HeroesManager.user_hero_by_id(1150);
+		if (!hero.CanUpgrade) return;
+		var money = (long)Config.app_user.money;
+		open(35, 29, "train_hero_btn");
+		click(HEROES + "info_button#2");
+		shows(HERO + "title: Hero Rex: level 2");
+		click(HERO + "buy_btn");
+		Assert.True(Host.run_until(() => hero.Level == 2, 3), TextScreen.render());
+		Assert.Equal(money - 500, (long)Config.app_user.money);
+		click(HERO + "skills_list/1");
+		shows("SkillInfoDialog(Clone)/skill_name: Advanced aim");
+	}
+
+	[Fact]
+	public void the_ancient_power_spends_a_scroll_on_the_hero()
+	{
+		var hero = HeroesManager.user_hero_by_id(1150);
+		var scrolls = count("AncientHeroScroll");
+		var spent = hero.UpgradesSpent + hero.PowerUp;
+		open(35, 29, "train_hero_btn");
+		click(HEROES + "info_button#2");
+		click(HERO + "btn_AncientPower");
+		click("GUI/dialog_container/HeroActivatePowerupDialog(Clone)/btn_accept");
+		Assert.True(Host.run_until(() => count("AncientHeroScroll") == scrolls - 1, 3), TextScreen.render());
+		Assert.True(hero.UpgradesSpent + hero.PowerUp > spent);
+	}
+
+	// the inventory's cells by sort: the ancient hero scrolls, the relic pack, the healing scrolls (one a cell), the rage scroll
+	[Fact]
+	public void the_inventory_removes_an_item_and_resets_a_cooldown_for_gold()
+	{
+		var healing = count("HealingScroll");
+		click("GUI/shop_panel/btn_inventory");
+		shows(INVENTORY + "title: Inventory");
+		click(CELL + "delete_btn#3");
+		shows("AlertDialog(Clone)/text: Remove Healing scroll?");
+		click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+		Assert.Equal(healing - 1, count("HealingScroll"));
+		Assert.True(Host.run_until(() => game.server.log.Contains("remove_item"), 3));
+		// the countless scroll's cooldown
+		var gold = (int)Config.app_user.gold;
+		Assert.True(ScrollManager.Instance.cooldown_active(3));
+		click(CELL + "remove_cooldown_bt");
+		shows("GoldActionDialog(Clone)/text: Reset the cooldown for ");
+		click("GUI/dialog_container/GoldActionDialog(Clone)/button");
+		// the full recharge is charged
+		Assert.True(Host.run_until(() => (int)Config.app_user.gold == gold - 10, 3), TextScreen.render());
+		Assert.False(ScrollManager.Instance.cooldown_active(3));
+	}
+
+	[Fact]
+	public void the_relic_shop_sells_a_relic_and_tells_of_relics()
+	{
+		var ancient = count("AncientHeroScroll");
+		var gold = (int)Config.app_user.gold;
+		click("GUI/shop_panel/btn_shop");
+		click("GUI/dialog_container/ShopDialog(Clone)/button_items");
+		shows(RELICS + "grid_items_container/BuyRelicDialogItem(Clone)/title#3: Ancient hero scroll");
+		click(RELICS + "grid_items_container/BuyRelicDialogItem(Clone)/buy_btn#3");
+		Assert.True(Host.run_until(() => count("AncientHeroScroll") == ancient + 1, 3), TextScreen.render());
+		Assert.Equal(gold - 5, (int)Config.app_user.gold);
+		click(RELICS + "info_btn");
+		shows("RelicsInfoDialog(Clone)/title: About relics");
+		Assert.Equal(14, TextScreen.render().Split('\n').Count(l => l.Contains("InfoRelicDialogItem(Clone)/title")));
+	}
+
+	// the pack needs two more slots than the inventory has: the no-space dialog sells twelve slots, then the pack opens
+	[Fact]
+	public void a_relic_pack_opens_once_the_full_inventory_has_bought_slots()
+	{
+		var pack = ObjectBase.class_baseclass_from_name("AncientHeroScrollPackX6");
+		if (count("AncientHeroScrollPackX6") == 0) return;
+		var relics = ItemsManager.all_items().Where(i => i.is_inventory && i.item_id != pack.class_id).Sum(i => (int)i.count);
+		click("GUI/shop_panel/btn_inventory");
+		click(CELL + "button#2");
+		if (Config.app_user.inventory_size == 12)
+		{
+			shows("InventoryNoSpaceDialog(Clone)/text2: No room to open Relic pack");
+			click("GUI/dialog_container/InventoryNoSpaceDialog(Clone)/buy_btn");
+			click("GUI/dialog_container/BuyInventoryDialog(Clone)/buy_btn");
+			Assert.True(Host.run_until(() => Config.app_user.inventory_size == 24, 3), TextScreen.render());
+			click("GUI/dialog_container/InventoryWnd(Clone)/m_tabButtons_1");
+			click("GUI/dialog_container/InventoryWnd(Clone)/m_tabButtons_0");
+			click(CELL + "button#2");
+		}
+		shows("OpenBoosterDialog(Clone)/title: Relic pack");
+		Assert.True(Host.run_until(() => count("AncientHeroScrollPackX6") == 0, 5), TextScreen.render());
+		Assert.Equal(relics + 3, ItemsManager.all_items().Where(i => i.is_inventory).Sum(i => (int)i.count));
+		click("GUI/dialog_container/OpenBoosterDialog(Clone)/get_scrolls_btn");
+	}
+}
