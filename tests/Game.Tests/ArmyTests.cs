@@ -258,3 +258,147 @@ public class ArmyTests
 		click("GUI/dialog_container/OpenBoosterDialog(Clone)/get_scrolls_btn");
 	}
 }
+
+// A program whose start the server stand-in makes with a setting (read when the new player is made).
+public class ArmySettingFixture : GameFixture
+{
+	protected static void set(string name, string value)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_" + name, value);
+	}
+}
+
+public class NoHeroFixture : ArmySettingFixture
+{
+	static NoHeroFixture() { set("HERO", "none"); }
+	public NoHeroFixture() { set("HERO", null); }
+}
+
+public class RestingHeroFixture : ArmySettingFixture
+{
+	static RestingHeroFixture() { set("HERO", "resting"); }
+	public RestingHeroFixture() { set("HERO", null); }
+}
+
+public class OverfullInventoryFixture : ArmySettingFixture
+{
+	static OverfullInventoryFixture() { set("INVENTORY", "overfull"); }
+	public OverfullInventoryFixture() { set("INVENTORY", null); }
+}
+
+[CollectionDefinition("army-no-hero")]
+public class NoHeroCollection : ICollectionFixture<NoHeroFixture> { }
+
+[CollectionDefinition("army-resting-hero")]
+public class RestingHeroCollection : ICollectionFixture<RestingHeroFixture> { }
+
+[CollectionDefinition("army-overfull")]
+public class OverfullInventoryCollection : ICollectionFixture<OverfullInventoryFixture> { }
+
+[CollectionDefinition("army-gold")]
+public class ArmyGoldCollection : ICollectionFixture<GameFixture> { }
+
+[Collection("army-no-hero")]
+public class HeroHireTests
+{
+	readonly NoHeroFixture game;
+
+	public HeroHireTests(NoHeroFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void the_altar_hires_a_hero_for_money()
+	{
+		Assert.True(game.loaded, TextScreen.render());
+		Assert.Empty(HeroesManager.user_heroes());
+		ArmyTests.open(35, 29, "train_hero_btn");
+		ArmyTests.shows("HeroDialogItem(Clone)/speed_up_button/text: 1 000");
+		ArmyTests.click("GUI/dialog_container/HeroDialog(Clone)/view/HeroDialogItem(Clone)/speed_up_button");
+		Assert.True(Host.run_until(() => HeroesManager.user_hero_by_id(1150) != null, 5), TextScreen.render());
+		Assert.Contains("create_hero", game.server.log);
+		Assert.Equal(4000, (long)Config.app_user.money);
+		ArmyTests.shows("HeroDialogItem(Clone)/hero_ready_text#2: Ready");
+	}
+}
+
+[Collection("army-resting-hero")]
+public class HeroHealTests
+{
+	readonly RestingHeroFixture game;
+
+	public HeroHealTests(RestingHeroFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void the_altar_heals_the_resting_hero_for_gold()
+	{
+		Assert.True(game.loaded, TextScreen.render());
+		var hero = HeroesManager.user_hero_by_id(1150);
+		Assert.True(hero.is_resting);
+		ArmyTests.open(35, 29, "train_hero_btn");
+		ArmyTests.shows("HeroDialogItem(Clone)/time_to_rest#2: ");
+		ArmyTests.click("GUI/dialog_container/HeroDialog(Clone)/view/HeroDialogItem(Clone)/speed_up_button");
+		ArmyTests.shows("GoldActionDialog(Clone)/title: Heal the hero");
+		ArmyTests.click("GUI/dialog_container/GoldActionDialog(Clone)/button");
+		Assert.True(Host.run_until(() => !hero.is_resting, 3), TextScreen.render());
+		Assert.Equal(99, (int)Config.app_user.gold);
+		ArmyTests.shows("HeroDialogItem(Clone)/hero_ready_text#2: Ready");
+	}
+}
+
+[Collection("army-overfull")]
+public class InventoryOverfullTests
+{
+	readonly OverfullInventoryFixture game;
+
+	public InventoryOverfullTests(OverfullInventoryFixture game)
+	{
+		this.game = game;
+	}
+
+	// the start shows the no-space dialog; cancelled, the items past the inventory's size are dropped
+	[Fact]
+	public void an_overfull_inventory_drops_the_extra_items()
+	{
+		Assert.True(game.loaded, TextScreen.render());
+		Assert.Contains("InventoryNoSpaceDialog(Clone)/items_parent/InventoryDialogLootIcon(Clone)/count: 1", game.start_screen);
+		Assert.Equal(13, ItemsManager.get_inventory().Count);
+		ArmyTests.click("GUI/dialog_container/InventoryNoSpaceDialog(Clone)/cancel_btn");
+		Assert.True(Host.run_until(() => ItemsManager.get_inventory().Count == 12, 3), TextScreen.render());
+		Assert.DoesNotContain("InventoryNoSpaceDialog", TextScreen.render());
+	}
+}
+
+[Collection("army-gold")]
+public class ResearchSpeedupTests
+{
+	readonly GameFixture game;
+
+	public ResearchSpeedupTests(GameFixture game)
+	{
+		this.game = game;
+	}
+
+	// the tank's research takes weeks: finishing it costs more gold than the player has, so the no-gold dialog
+	// offers to spend it all on the time left
+	[Fact]
+	public void a_research_short_of_gold_speeds_up_with_all_the_gold()
+	{
+		Assert.True(game.loaded, TextScreen.render());
+		ArmyTests.open(31, 29, "research_btn");
+		ArmyTests.press("GUI/dialog_container/UnitSelectDialog(Clone)/items_container/UpgradeUnitCell(Clone)#2");
+		ArmyTests.click("GUI/dialog_container/UnitInfoDialog(Clone)/buy_btn");
+		var lab = (UpgradesLaboratoryBase)Config.field._id_to_object.Values.First(o => o is HumanLab);
+		Assert.True(lab.producing, TextScreen.render());
+		var left = lab.calced_end_time;
+		ArmyTests.click("GUI/dialog_container/UnitSelectDialog(Clone)/finish_btn");
+		ArmyTests.shows("NoGoldDialog(Clone)/title: Not enough gold");
+		ArmyTests.click("GUI/dialog_container/NoGoldDialog(Clone)/speed_up_btn");
+		Assert.True(Host.run_until(() => (int)Config.app_user.gold == 0, 3), TextScreen.render());
+		Assert.True(lab.calced_end_time < left - 1000000);
+	}
+}
