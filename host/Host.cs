@@ -85,6 +85,10 @@ public static class Host
 		user_popup.transform.SetParent(gui.transform, false);
 		user_popup.AddComponent<BoxCollider>();
 		user_popup.AddComponent<UserPopup>();
+		// the scene's tooltip, which the UI's tooltips show and hide
+		var tooltip = EngineHost.SceneObject("Tooltip");
+		tooltip.transform.parent = gui.transform;
+		tooltip.AddComponent<Tooltip>();
 		EngineHost.SceneObject("GUI3D").AddComponent<Gui3DManager>();
 		EngineHost.SceneObject("Field").AddComponent<Field>();
 		var managers = EngineHost.SceneObject("Managers");

@@ -13,7 +13,7 @@ public static class TextScreen
 		return p;
 	}
 
-	// a name its siblings share gets its number among them: PveDialogItem(Clone)#2
+	// a name its siblings share gets its number among them after the first: PveDialogItem(Clone)#2
 	static string name(Transform t)
 	{
 		if (t.parent == null) return t.name;
@@ -24,7 +24,7 @@ public static class TextScreen
 				count++;
 				if (t.parent.GetChild(i) == t) number = count;
 			}
-		return count > 1 ? t.name + "#" + number : t.name;
+		return number > 1 ? t.name + "#" + number : t.name;
 	}
 
 	// in a battle: the object's hit points, and the side of a unit (the attackers are player 0)
@@ -68,6 +68,9 @@ public static class TextScreen
 			foreach (UnitBase unit in Config.object_manager.all_units())
 				screen.Append("field: ").Append(unit.GetType().Name).Append(" unit at ").Append((int)(unit.transform.position.x / Config.CELL_SIZE)).Append(',')
 					.Append((int)(unit.transform.position.z / Config.CELL_SIZE)).Append(hit_points(unit)).Append('\n');
+		// the base's defenders (defence garrison)
+		foreach (var pair in DefenceUnitsManager.defence_units())
+			screen.Append("defence: ").Append(pair.Key.item_name).Append(" x").Append(pair.Value).Append('\n');
 		return screen.ToString();
 	}
 }

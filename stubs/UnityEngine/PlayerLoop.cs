@@ -370,14 +370,14 @@ namespace UnityEngine
 					if (f.GetValue(c) is Object o && !o._destroyed) continue;
 					GameObject child = new GameObject(f.Name) { _blank = true, _depth = go._depth + 1 };
 					child.transform.SetParent(go.transform, false);
-					object v = ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(ft);
+					object v = ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(FieldType(f.Name, ft));
 					f.SetValue(c, v);
 				}
 			}
 		}
 
 		// An array the prefab holds: as many elements as Resources/prefab_arrays.txt gives the field
-		// ("Class.field count" a line; none when it is not listed), each a blank child named field + index.
+		// ("Class.field count" a line; none when it is not listed), each a blank child named field_index.
 		static Array FillArray(Component c, FieldInfo f)
 		{
 			Type et = f.FieldType.GetElementType();
@@ -388,9 +388,9 @@ namespace UnityEngine
 			Array a = Array.CreateInstance(et, length);
 			if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) return a;
 			for (int i = 0; i < length; i++) {
-				GameObject child = new GameObject(f.Name + i) { _blank = true, _depth = c._go._depth + 1 };
+				GameObject child = new GameObject(f.Name + "_" + i) { _blank = true, _depth = c._go._depth + 1 };
 				child.transform.SetParent(c._go.transform, false);
-				a.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(et), i);
+				a.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(FieldType(f.Name, et)), i);
 			}
 			return a;
 		}
@@ -408,6 +408,17 @@ namespace UnityEngine
 					if (parts.Length == 2 && !line.StartsWith("#")) prefab_arrays[parts[0]] = int.Parse(parts[1]);
 				}
 			return prefab_arrays;
+		}
+
+		// A field's object carries the kind the field names, when there is one: a field "deploy_units_panel" of
+		// type AttackUnitsPanel holds a DeployUnitsPanel.
+		static Type FieldType(string field, Type declared)
+		{
+			PrefabType("", declared);
+			string pascal = string.Concat(Array.ConvertAll(field.Split('_'), w => w.Length == 0 ? w : char.ToUpperInvariant(w[0]) + w.Substring(1)));
+			Type t;
+			if (typeof(MonoBehaviour).IsAssignableFrom(declared) && behaviourTypes.TryGetValue(pascal, out t) && declared.IsAssignableFrom(t)) return t;
+			return declared;
 		}
 
 		// ---- Instantiate ----

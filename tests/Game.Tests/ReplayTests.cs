@@ -30,8 +30,8 @@ public class ReplayTests
 		Config.gui_manager.close_all_dialogs();
 		Host.run_for(0.2f);
 		Assert.True(Host.click("GUI/bottom_right_panel/btn_log"));
-		Assert.True(shows(LOG + "tabs_btns1"), TextScreen.render());
-		Assert.True(Host.click(LOG + "tabs_btns1"));
+		Assert.True(shows(LOG + "tabs_btns_1"), TextScreen.render());
+		Assert.True(Host.click(LOG + "tabs_btns_1"));
 		Assert.True(shows("defence_log_panel/grid/"), TextScreen.render());
 	}
 
@@ -61,8 +61,8 @@ public class ReplayTests
 	{
 		open_defences();
 		Assert.True(Host.click(ROW + "btn_show_popup"));
-		Assert.True(shows("GUI/user_popup/buttons0/text: Visit"), TextScreen.render());
-		Assert.True(Host.click("GUI/user_popup/buttons0"));
+		Assert.True(shows("GUI/user_popup/buttons_0/text: Visit"), TextScreen.render());
+		Assert.True(Host.click("GUI/user_popup/buttons_0"));
 		Assert.True(shows("attack_player_panel/player_name: Rook", 10), TextScreen.render());
 		Assert.True(Host.run_until(() => Config.field._id_to_object.ContainsKey(101001) && !Config.field.is_loading, 5));
 		Assert.Equal(StageMode.MODE_USER_VIEW, Config.mode);
