@@ -234,6 +234,8 @@ namespace UnityEngine
 		}
 
 		static Dictionary<string, Type> behaviourTypes;
+		// the components of the prefabs whose .prefab file names them (Resources), by the prefab's name
+		internal static readonly Dictionary<string, string[]> prefabComponents = new Dictionary<string, string[]>();
 
 		// A prefab's component of a kind is the one named like the prefab (longest such name first):
 		// "Dialogs/SettingsDialogMobile(Clone)" asked for a BaseDialog gives SettingsDialog.
@@ -250,6 +252,12 @@ namespace UnityEngine
 			}
 			string n = name.Replace("(Clone)", "");
 			n = n.Substring(n.LastIndexOf('/') + 1);
+			string[] named;
+			if (prefabComponents.TryGetValue(n, out named))
+				foreach (string typeName in named) {
+					Type t;
+					if (behaviourTypes.TryGetValue(typeName.Trim(), out t) && asked.IsAssignableFrom(t)) return t;
+				}
 			for (int len = n.Length; len > 0; len--) {
 				Type t;
 				if (behaviourTypes.TryGetValue(n.Substring(0, len), out t) && asked.IsAssignableFrom(t)) return t;
@@ -340,6 +348,7 @@ namespace UnityEngine
 				if (t.Assembly.GetName().Name == "Plugins") continue;
 				foreach (FieldInfo f in t.GetFields(All)) {
 					Type ft = f.FieldType;
+					// a prefab's array: its elements as Resources/prefab_arrays.txt gives them; a mesh list holds a blank mesh (a wall's level meshes)
 					if (Serialized(f) && ft.IsArray && f.GetValue(c) == null) { f.SetValue(c, FillArray(c, f)); continue; }
 					if (!Serialized(f) || ft.IsAbstract || ft.IsAssignableFrom(c.GetType())) continue;
 					if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
@@ -359,6 +368,7 @@ namespace UnityEngine
 			Type et = f.FieldType.GetElementType();
 			int length;
 			PrefabArrays().TryGetValue(c.GetType().Name + "." + f.Name, out length);
+			if (length == 0 && et == typeof(Mesh)) return new[] { new Mesh { name = f.Name } };
 			Array a = Array.CreateInstance(et, length);
 			if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) return a;
 			for (int i = 0; i < length; i++) {
