@@ -72,4 +72,29 @@ public class ReplayTests
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded && Config.field._id_to_object.ContainsKey(1), 10), TextScreen.render());
 		Assert.Contains("return_home", game.server.log);
 	}
+
+	[Fact]
+	public void revenge_without_an_army_shows_the_error_and_asks_the_server_nothing()
+	{
+		if (Config.scene.check_user_attack_units()) return;	// the player has an army: the revenge test covers it
+		open_defences();
+		Assert.True(Host.click(ROW + "btn_revenge"));
+		Assert.True(shows("FloatText(Clone)/label: error_no_units_to_attack"), TextScreen.render());
+		Assert.True(Host.run_until(() => !TextScreen.render().Contains("InboxDialog"), 3), TextScreen.render());
+		Host.run_for(1);
+		Assert.DoesNotContain("revenge_user", game.server.log);
+		Assert.Equal(StageMode.MODE_BUILDER, Config.mode);
+	}
+
+	[Fact]
+	public void a_replay_is_not_shared_without_a_clan()
+	{
+		Assert.False(Config.app_user.has_clan);
+		open_defences();
+		Assert.True(Host.click(ROW + "btn_share"));
+		Assert.True(shows("FloatText(Clone)/label: Join a clan to share replays"), TextScreen.render());
+		Host.run_for(1);
+		Assert.DoesNotContain("share_replay", game.server.log);
+		Config.gui_manager.close_all_dialogs();
+	}
 }
