@@ -94,6 +94,7 @@ namespace GameServer
 		{
 			if (account == null) return new JObject { { "relogin", true } };
 			account.viewed_player = null;
+			account.opponent = null;
 			var response = new JObject {
 				{ "user", account.user },
 				{ "field", new JObject { { "width", 52 }, { "height", 52 }, { "content", account.field }, { "all", true } } },

@@ -236,18 +236,30 @@ namespace UnityEngine
 		static Dictionary<string, Type> behaviourTypes;
 		// the components of the prefabs whose .prefab file names them (Resources), by the prefab's name
 		internal static readonly Dictionary<string, string[]> prefabComponents = new Dictionary<string, string[]>();
+		static Dictionary<string, List<Type>> pathTypes;
 
 		// A prefab's component of a kind is the one named like the prefab (longest such name first):
-		// "Dialogs/SettingsDialogMobile(Clone)" asked for a BaseDialog gives SettingsDialog.
+		// "Dialogs/SettingsDialogMobile(Clone)" asked for a BaseDialog gives SettingsDialog. Failing that, it is the
+		// one whose static get_prefab_path names the prefab: "Dialogs/BuyUnitsDialog" gives UnitsShopDialog.
 		internal static Type PrefabType(string name, Type asked)
 		{
 			if (behaviourTypes == null) {
 				behaviourTypes = new Dictionary<string, Type>();
+				pathTypes = new Dictionary<string, List<Type>>();
 				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
 					Type[] types;
 					try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
 					foreach (Type t in types)
-						if (t != null && !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(t)) behaviourTypes[t.Name] = t;
+						if (t != null && !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(t)) {
+							behaviourTypes[t.Name] = t;
+							MethodInfo path = t.GetMethod("get_prefab_path", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+							if (path == null || path.ReturnType != typeof(string)) continue;
+							string p = path.Invoke(null, null) as string;
+							if (p == null) continue;
+							p = p.Substring(p.LastIndexOf('/') + 1);
+							if (!pathTypes.ContainsKey(p)) pathTypes[p] = new List<Type>();
+							pathTypes[p].Add(t);
+						}
 				}
 			}
 			string n = name.Replace("(Clone)", "");
@@ -262,6 +274,10 @@ namespace UnityEngine
 				Type t;
 				if (behaviourTypes.TryGetValue(n.Substring(0, len), out t) && asked.IsAssignableFrom(t)) return t;
 			}
+			List<Type> byPath;
+			if (pathTypes.TryGetValue(n, out byPath))
+				foreach (Type t in byPath)
+					if (asked.IsAssignableFrom(t)) return t;
 			return asked;
 		}
 
@@ -348,7 +364,6 @@ namespace UnityEngine
 				if (t.Assembly.GetName().Name == "Plugins") continue;
 				foreach (FieldInfo f in t.GetFields(All)) {
 					Type ft = f.FieldType;
-					// a prefab's array: its elements as Resources/prefab_arrays.txt gives them; a mesh list holds a blank mesh (a wall's level meshes)
 					if (Serialized(f) && ft.IsArray && f.GetValue(c) == null) { f.SetValue(c, FillArray(c, f)); continue; }
 					if (!Serialized(f) || ft.IsAbstract || ft.IsAssignableFrom(c.GetType())) continue;
 					if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
@@ -368,7 +383,8 @@ namespace UnityEngine
 			Type et = f.FieldType.GetElementType();
 			int length;
 			PrefabArrays().TryGetValue(c.GetType().Name + "." + f.Name, out length);
-			if (length == 0 && et == typeof(Mesh)) return new[] { new Mesh { name = f.Name } };
+			// a prefab's mesh list holds a blank mesh (a wall's level meshes)
+			if (et == typeof(Mesh)) return new[] { new Mesh { name = f.Name } };
 			Array a = Array.CreateInstance(et, length);
 			if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) return a;
 			for (int i = 0; i < length; i++) {
