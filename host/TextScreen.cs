@@ -27,10 +27,13 @@ public static class TextScreen
 		return count > 1 ? t.name + "#" + number : t.name;
 	}
 
+	// a battle, or its replay
+	static bool battle_shown { get { return Config.is_battle_mode() || Config.mode == StageMode.MODE_REPLAY; } }
+
 	// in a battle: the object's hit points, and the side of a unit (the attackers are player 0)
 	static string hit_points(ObjectBase obj)
 	{
-		if (!Config.is_battle_mode() || obj.attributes == null) return "";
+		if (!battle_shown || obj.attributes == null) return "";
 		var hp = " hp " + Mathf.CeilToInt(Mathf.Max(0, obj.attributes.hitpoints)) + "/" + Mathf.CeilToInt(obj.attributes.max_hitpoints.value);
 		if (obj.is_dead) hp += " destroyed";
 		return obj is UnitBase ? hp + (obj.player == 1 ? " defender" : " attacker") : hp;
@@ -54,7 +57,7 @@ public static class TextScreen
 				screen.Append("field: ").Append(pair.Value.GetType().Name).Append(" #").Append(pair.Key)
 					.Append(" at ").Append(pair.Value.x).Append(',').Append(pair.Value.y).Append(hit_points(pair.Value)).Append('\n');
 		// in a battle the units too (they are kept apart from the field's objects)
-		if (Config.is_battle_mode() && Config.object_manager != null)
+		if (battle_shown && Config.object_manager != null)
 			foreach (UnitBase unit in Config.object_manager.all_units())
 				screen.Append("field: ").Append(unit.GetType().Name).Append(" unit at ").Append((int)(unit.transform.position.x / Config.CELL_SIZE)).Append(',')
 					.Append((int)(unit.transform.position.z / Config.CELL_SIZE)).Append(hit_points(unit)).Append('\n');

@@ -1,5 +1,6 @@
 // Stand-in for the game's server: the battle log (`attack_list` in the answers of login and return_home),
-// revenge, shared replays, the replay files (GET /replays/<name>), and visits to another player's base.
+// revenge, shared replays, the replay files (GET /replays/<name>: a battle of this run or data/replays/<name>.bin),
+// and visits to another player's base.
 // The defences held for the player come from data/players.json (each player's "defences"), their replays
 // from data/replays/<name>.bin.
 using System;
@@ -53,10 +54,21 @@ namespace GameServer
 			return new JObject { { "width", 52 }, { "height", 52 }, { "content", content }, { "all", true } };
 		}
 
-		// the log: the defences the other players of the data file made, once new (flag 0), then seen (flag 1)
+		// the log: the defences the other players of the data file made, once new (flag 0), then seen (flag 1),
+		// and the player's own battles of this run (Account.battles): an attack (flag 2), a training attack (flag 3)
 		JObject battle_log(Account account)
 		{
-			if (account.battle_log != null) return account.battle_log;
+			if (account.battle_log != null)
+			{
+				foreach (var battle in account.battles.Where(b => b.type == "attack" || b.type == "training"))
+					if (account.battle_log[battle.id.ToString()] == null)
+					{
+						var entry = battle.record();
+						entry["flag"] = battle.type == "attack" ? 2 : 3;
+						account.battle_log[battle.id.ToString()] = entry;
+					}
+				return account.battle_log;
+			}
 			account.battle_log = new JObject();
 			foreach (JObject player in world["players"].Cast<JObject>())
 				foreach (JObject defence in (player["defences"] as JArray ?? new JArray()).Cast<JObject>())
@@ -71,7 +83,7 @@ namespace GameServer
 					};
 					account.battle_log[(string)entry["id"]] = entry;
 				}
-			return account.battle_log;
+			return battle_log(account);
 		}
 
 		// the log in an answer; a new defence is reported as new once
@@ -87,6 +99,12 @@ namespace GameServer
 		void more_login_replay(JObject response, Dictionary<string, string> form, Account account)
 		{
 			if (response["user"] != null) add_battle_log(response, account);
+		}
+
+		// the battle just fought, as the client adds it to its log: the player's attack
+		void more_end_attack_replay(JObject response, Dictionary<string, string> form, Account account)
+		{
+			if (response["last_attack"] is JObject last) last["flag"] = battle_log(account)[(string)last["id"]]["flag"];
 		}
 
 		// back home from a visit, a preview or a battle: the player's own base
@@ -118,7 +136,7 @@ namespace GameServer
 			return new JObject { { "user", account.user }, { "current_user", user }, { "field", other_field(player) } };
 		}
 
-		// revenge: the attacker of a logged defence, as an opponent to attack (a short view, then the attack timer)
+		// revenge: the attacker of a logged defence, as an opponent to attack (the battle's opponent_answer)
 		JObject cmd_revenge_user(Dictionary<string, string> form, Account account)
 		{
 			string id;
@@ -127,10 +145,9 @@ namespace GameServer
 			var player = entry == null ? null : find_player((string)entry["opponent"]["user_id"]);
 			if (player == null) return new JObject { { "error", "no such battle" } };
 			entry["revenged"] = (int)entry["revenged"] + 1;
-			var user = other_user(player);
-			user["view_time"] = now + 30;
-			user["attack_time"] = 0;
-			return new JObject { { "user", account.user }, { "current_user", user }, { "field", other_field(player) }, { "revenge_upd", entry.DeepClone() } };
+			var response = opponent_answer(account, other_user(player), (JArray)player["field"]);
+			response["revenge_upd"] = entry.DeepClone();
+			return response;
 		}
 
 		// a replay shared to the clan chat is marked shared in the log
@@ -148,6 +165,11 @@ namespace GameServer
 		{
 			byte[] bytes;
 			lock (replays) if (replays.TryGetValue(name, out bytes)) return bytes;
+			lock (accounts)
+			{
+				var battle = accounts.Values.SelectMany(a => a.battles).FirstOrDefault(b => b.id.ToString() == name && b.replay != null);
+				if (battle != null) return battle.replay;
+			}
 			var file = Path.Combine(data_folder, "replays", Path.GetFileName(name) + ".bin");
 			if (File.Exists(file)) return File.ReadAllBytes(file);
 			response.StatusCode = 404;

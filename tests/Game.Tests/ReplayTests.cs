@@ -74,16 +74,23 @@ public class ReplayTests
 	}
 
 	[Fact]
-	public void revenge_without_an_army_shows_the_error_and_asks_the_server_nothing()
+	public void revenge_opens_the_attacker_s_base_for_an_attack_and_marks_the_defence_revenged()
 	{
-		if (Config.scene.check_user_attack_units()) return;	// the player has an army: the revenge test covers it
 		open_defences();
 		Assert.True(Host.click(ROW + "btn_revenge"));
-		Assert.True(shows("FloatText(Clone)/label: error_no_units_to_attack"), TextScreen.render());
-		Assert.True(Host.run_until(() => !TextScreen.render().Contains("InboxDialog"), 3), TextScreen.render());
-		Host.run_for(1);
-		Assert.DoesNotContain("revenge_user", game.server.log);
-		Assert.Equal(StageMode.MODE_BUILDER, Config.mode);
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_PREVIEW && Config.current_user.name == "Rook" && Host.home_base_loaded, 10), TextScreen.render());
+		Assert.True(MonoSingleton<AttackManager>.Instance.is_revenging);
+		Assert.Contains("revenge_user", game.server.log);
+		Assert.True(shows("GUI/attack_units_panel/grid/1/use_btn"), TextScreen.render());
+		// the log says so at once (revenge_upd), and the revenge button is gone
+		Assert.Single(AttackListManager.all_defences().Cast<AttackListItemBase>(), a => a.Revenged);
+
+		Assert.True(Host.click("GUI/attack_units_panel/end_battle_btn"));
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded && Config.field._id_to_object.ContainsKey(1), 10), TextScreen.render());
+		open_defences();
+		Assert.Contains("/revenged_label: Revenged", TextScreen.render());
+		Assert.Null(Host.find(ROW + "btn_revenge"));
+		Config.gui_manager.close_all_dialogs();
 	}
 
 	[Fact]
