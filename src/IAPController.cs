@@ -146,7 +146,13 @@ public class IAPController : BaseIAPController
 				onPurchaseFailedToReward();
 			}
 		}
-		OnPurchaseFinished();
+		// a purchase the server did not reward ends as failed, so the payment box closes without the reward's completion
+		if (warned)
+		{
+			if (Config.is_connected && onPurchaseCompleted != null) onPurchaseCompleted(false);
+		}
+		else
+			OnPurchaseFinished();
 	}
 
 	private void on_consumed(GooglePurchase purchase)

@@ -145,6 +145,7 @@ namespace GameServer
 			else lock (accounts)
 			{
 				var account = find(form);
+				if (account != null) run_turbo(form, account);
 				Func<Dictionary<string, string>, Account, JObject> handler;
 				response = commands.TryGetValue(command ?? "", out handler) ? handler(form, account) : new JObject();
 				if (account != null)
@@ -159,6 +160,20 @@ namespace GameServer
 			decide(command, response);
 			var json = JsonConvert.SerializeObject(response, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii });
 			return md5_hex(Encoding.UTF8.GetBytes(json + RESPONSE_SALT)) + json;
+		}
+
+		// the commands the client computed itself come along as turbo[i][command], turbo[i][key]: an area's file
+		// mirrors one in the account's state with a method turbo_<command>(Dictionary<string, string> data, Account account)
+		void run_turbo(Dictionary<string, string> form, Account account)
+		{
+			for (var i = 0; form.ContainsKey("turbo[" + i + "][command]"); i++)
+			{
+				var prefix = "turbo[" + i + "][";
+				var data = form.Where(p => p.Key.StartsWith(prefix)).ToDictionary(p => p.Key.Substring(prefix.Length, p.Key.Length - prefix.Length - 1), p => p.Value);
+				var m = GetType().GetMethod("turbo_" + data["command"], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				try { if (m != null) m.Invoke(this, new object[] { data, account }); }
+				catch (TargetInvocationException e) { Console.Error.WriteLine("server: turbo " + data["command"] + ": " + e.InnerException); }
+			}
 		}
 
 		// what only the server decides (maintenance, ban, update required…), put in an answer by a setting (Session.cs)

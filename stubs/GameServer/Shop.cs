@@ -1,0 +1,112 @@
+// Stand-in for the game's server, shop and events: purchases with real money are refused (the store's answer is
+// checked by nobody here, so verify_purchase never grants), purchases with gold are applied to the account as the
+// client computes them (buy_money, buy_premium_account and add_gold come along as turbo commands; buy_shield is
+// answered), and the server-configured actions of data/actions.json are sent at login.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		public partial class Account
+		{
+			// the store transactions the client opened (create_transaction) and how each ended
+			public readonly List<string> transactions = new List<string>();
+		}
+
+		JObject _shared_config;
+		JObject shared_config
+		{
+			get { return _shared_config ?? (_shared_config = JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "shared_config.json")))); }
+		}
+
+		static long now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+
+		// a reward of the package's form ({"create": [{"roll": 0, "items": [{"item": "gold", "q": -10}]}]}) on the user:
+		// null when a cost is more than the user has
+		static JObject apply_reward(JObject user, JToken reward, string action)
+		{
+			var items = reward[action].SelectMany(roll => roll["items"]).ToList();
+			foreach (var item in items)
+			{
+				var key = (string)item["item"];
+				var q = (long)item["q"];
+				if (q < 0 && (key == "gold" || key == "money") && (long)user[key] + q < 0) return null;
+			}
+			foreach (var item in items)
+			{
+				var key = (string)item["item"];
+				var q = (long)item["q"];
+				if (key == "shield_time" || key == "premium_time")
+					user[key] = Math.Max(now, (long?)user[key] ?? 0) + q;
+				else if (user[key] != null)
+					user[key] = (long)user[key] + q;
+			}
+			return user;
+		}
+
+		// the store's purchase starts only once the server has the transaction
+		JObject cmd_create_transaction(Dictionary<string, string> form, Account account)
+		{
+			account.transactions.Add(form["item"] + ": created");
+			return new JObject();
+		}
+
+		JObject cmd_fail_transaction(Dictionary<string, string> form, Account account)
+		{
+			account.transactions.Add("failed: " + form["data"]);
+			return new JObject();
+		}
+
+		// the store's receipts are not checked here, so none is rewarded: each is listed as not consumed
+		JObject cmd_verify_purchase(Dictionary<string, string> form, Account account)
+		{
+			var rewarded = new JArray();
+			foreach (var purchase in JObject.Parse(form["purchases"]).Properties())
+			{
+				var p = JObject.Parse((string)purchase.Value);
+				rewarded.Add(new JObject { { "product_id", p["product_id"] }, { "order_id", p["order_id"] }, { "is_consumed", false } });
+				account.transactions.Add((string)p["product_id"] + ": not verified");
+			}
+			return new JObject { { "google_iab_purchases_rewarded", rewarded } };
+		}
+
+		// a shield for gold: the client sends it and reads the user back
+		JObject cmd_buy_shield(Dictionary<string, string> form, Account account)
+		{
+			var shield = shared_config["shields"][form["key"]];
+			if (shield == null || apply_reward(account.user, shield["reward"], "create") == null) return new JObject();
+			return new JObject { { "user", account.user } };
+		}
+
+		// money bought with gold (ResourceDialogItem → buy_resource, sent as buy_money), at the package's rate for the HQ level
+		void turbo_buy_money(Dictionary<string, string> data, Account account)
+		{
+			var money = long.Parse(data["money"]);
+			var rates = (JArray)shared_config["gold_to_money"];
+			var rate = (int)rates[Math.Max(0, Math.Min((int)account.user["hq_level"] - 1, rates.Count - 1))];
+			var gold = (long)Math.Ceiling(money / (double)rate);
+			if (gold > (long)account.user["gold"]) return;
+			account.user["money"] = Math.Min((long)account.user["money"] + money, (long)account.user["max_money"]);
+			account.user["gold"] = (long)account.user["gold"] - gold;
+		}
+
+		void turbo_buy_premium_account(Dictionary<string, string> data, Account account)
+		{
+			var premium = shared_config["premium_accounts"][data["key"]];
+			string action;
+			if (premium != null) apply_reward(account.user, premium["reward"], data.TryGetValue("action_key", out action) ? action : "create");
+		}
+
+		// a tutorial gold pack (a good with "tutorial"), given without a payment
+		void turbo_add_gold(Dictionary<string, string> data, Account account)
+		{
+			var good = shared_config["goods"][data["key"]];
+			if (good != null && good["tutorial"] != null) apply_reward(account.user, good["reward"], "create");
+		}
+	}
+}
