@@ -228,6 +228,7 @@ namespace GameServer
 				{ "items", account.items },
 			};
 			foreach (var section in account.sections) response[section.Key] = section.Value;
+			login_actions(account, response);
 			return response;
 		}
 

@@ -16,6 +16,8 @@ namespace GameServer
 		{
 			// the store transactions the client opened (create_transaction) and how each ended
 			public readonly List<string> transactions = new List<string>();
+			// the actions whose start the server has made (their counters set)
+			public readonly List<string> started_actions = new List<string>();
 		}
 
 		JObject _shared_config;
@@ -24,7 +26,6 @@ namespace GameServer
 			get { return _shared_config ?? (_shared_config = JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "shared_config.json")))); }
 		}
 
-		static long now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
 		// a reward of the package's form ({"create": [{"roll": 0, "items": [{"item": "gold", "q": -10}]}]}) on the user:
 		// null when a cost is more than the user has
@@ -107,6 +108,89 @@ namespace GameServer
 		{
 			var good = shared_config["goods"][data["key"]];
 			if (good != null && good["tutorial"] != null) apply_reward(account.user, good["reward"], "create");
+		}
+		// the server-configured actions (data/actions.json) that the setting ACTIONS names ("all", or names with commas),
+		// each with its end time; the user counters of one the server starts itself are set as it starts
+		void login_actions(Account account, JObject response)
+		{
+			var names = setting("ACTIONS");
+			if (string.IsNullOrEmpty(names)) return;
+			var wanted = names.Split(',').Select(n => n.Trim()).ToList();
+			var actions = new JObject();
+			foreach (var action in JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "actions.json"))).Properties())
+			{
+				if (action.Name.StartsWith("_") || (!wanted.Contains("all") && !wanted.Contains(action.Name))) continue;
+				actions[action.Name] = new JObject { { "id", action.Value["id"] }, { "end_time", now + (long)action.Value["duration"] } };
+				if (action.Value["counters"] != null && !account.started_actions.Contains(action.Name))
+				{
+					account.started_actions.Add(action.Name);
+					set_counters(account, (JObject)action.Value["counters"]);
+				}
+			}
+			response["actions"] = actions;
+			// the answer holds a copy of the user
+			response["user"]["counters"] = account.user["counters"];
+		}
+
+		static void set_counters(Account account, JObject values)
+		{
+			var counters = JObject.Parse((string)account.user["counters"] ?? "{}");
+			foreach (var value in values.Properties())
+				counters[value.Name] = value.Value.Type == JTokenType.Integer ? now + (long)value.Value : value.Value;
+			account.user["counters"] = counters.ToString(Newtonsoft.Json.Formatting.None);
+		}
+
+		JObject action_config(string name)
+		{
+			return (JObject)shared_config["actions"][name];
+		}
+
+		// hot discounts: the next offer after a bought pack, for an hour
+		JObject cmd_start_hot_discounts_action(Dictionary<string, string> form, Account account)
+		{
+			set_counters(account, new JObject { { (string)action_config("hot_discounts")["user_counter_name"], 3600 }, { "hot_discounts_offer_key", form["offer_key"] }, { "hot_discounts_bonus_key", form["bonus_key"] } });
+			return new JObject { { "user", account.user } };
+		}
+
+		void turbo_stop_hot_discounts_action(Dictionary<string, string> data, Account account)
+		{
+			var counters = JObject.Parse((string)account.user["counters"]);
+			counters[(string)action_config("hot_discounts")["user_counter_name"]] = 0;
+			account.user["counters"] = counters.ToString(Newtonsoft.Json.Formatting.None);
+		}
+
+		// the shop monitor: after a failed purchase, the pack offered again with a bonus, for an hour
+		JObject cmd_start_shop_monitor_action(Dictionary<string, string> form, Account account)
+		{
+			set_counters(account, new JObject { { (string)action_config("shop_monitor")["user_counter_name"], 3600 }, { "shop_monitor_key", form["offer_key"] } });
+			return new JObject { { "user", account.user } };
+		}
+
+		JObject cmd_stop_shop_monitor_action(Dictionary<string, string> form, Account account)
+		{
+			var counters = JObject.Parse((string)account.user["counters"]);
+			counters[(string)action_config("shop_monitor")["user_counter_name"]] = 0;
+			account.user["counters"] = counters.ToString(Newtonsoft.Json.Formatting.None);
+			return new JObject { { "user", account.user } };
+		}
+
+		// St. Nicholas' gift: its gold, once (the flag in tutorial_flag)
+		JObject cmd_reward_st_nikolay_action(Dictionary<string, string> form, Account account)
+		{
+			var flag = (long)shared_config["st_nikolay_flag"];
+			if (((long)account.user["tutorial_flag"] & flag) == 0)
+			{
+				apply_reward(account.user, action_config("st_nikolay")["reward"], "give_reward");
+				account.user["tutorial_flag"] = (long)account.user["tutorial_flag"] | flag;
+			}
+			return new JObject { { "user", account.user } };
+		}
+
+		// the premium account gift (computed by the client): its premium time, once
+		void turbo_premium_account_action(Dictionary<string, string> data, Account account)
+		{
+			apply_reward(account.user, action_config("premium_account")["reward"], "give_reward");
+			account.user["tutorial_flag"] = (long)account.user["tutorial_flag"] | (long)shared_config["premium_account_flag"];
 		}
 	}
 }

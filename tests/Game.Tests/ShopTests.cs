@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -103,7 +104,9 @@ public class ShopTests
 	{
 		var gold = (int)Config.app_user.gold;
 		click("GUI/top_panel/buy_premium");
-		click("GUI/dialog_container/PremiumShopDialog(Clone)/grid_items_container/PremiumDialogItem(Clone)/buy_btn");
+		// the day's account among the shop's three: the item whose title it is
+		var title = TextScreen.render().Split('\n').First(l => l.EndsWith("/title: premium_1_name")).Trim();
+		click(title.Substring(0, title.LastIndexOf("/title")) + "/buy_btn");
 		click(BUY);
 		Assert.Equal(gold - 20, (int)Config.app_user.gold);
 		var screen = TextScreen.render();
@@ -124,5 +127,206 @@ public class ShopTests
 		Assert.Equal(money, (long)Config.app_user.money);
 		click("GUI/dialog_container/NoGoldDialog(Clone)/buy_btn");
 		Assert.Contains(GOLDS + "gold_2147483147/buy_btn", TextScreen.render());
+	}
+}
+
+// The server runs every action of data/actions.json (setting GAME_SERVER_ACTIONS=all) for this program's login.
+public class EventsFixture : GameFixture
+{
+	// a derived class's field initializers run before the base constructor starts the program
+	readonly bool actions_set = set_actions("all");
+	public EventsFixture() { set_actions(null); }
+
+	static bool set_actions(string value)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_ACTIONS", value);
+		return value != null;
+	}
+}
+
+[CollectionDefinition("events")]
+public class EventsCollection : ICollectionFixture<EventsFixture> { }
+
+// Events jobs: the server-configured actions, listed in EventsDialog, each one's view and what it leads to.
+[Collection("events")]
+public class EventsTests
+{
+	const string EVENTS = "GUI/dialog_container/EventsDialog(Clone)/";
+	const string BUY = "GUI/dialog_container/BuyDialog(Clone)/buy_btn";
+	readonly EventsFixture game;
+
+	public EventsTests(EventsFixture game)
+	{
+		this.game = game;
+		Assert.True(game.loaded, TextScreen.render());
+		// the actions' own dialogs open over the home base after the login; the premium proposal's needs a second
+		Host.run_for(1.5f);
+		Config.gui_manager.close_all_dialogs();
+		Host.run_for(0.2f);
+	}
+
+	static void click(string path)
+	{
+		Assert.True(Host.click(path), "no " + path + " on\n" + TextScreen.render());
+		Host.run_for(0.3f);
+	}
+
+	// the events button of the resources panel, then the event of that id in the list
+	static string open_event(int id)
+	{
+		click("GUI/resources_panel/btn_events");
+		click(EVENTS + "grid/" + id + "/select_btn");
+		return TextScreen.render();
+	}
+
+	bool server_got(string command, int after)
+	{
+		lock (game.server.log) return game.server.log.Skip(after).Contains(command);
+	}
+
+	int log_count
+	{
+		get { lock (game.server.log) return game.server.log.Count; }
+	}
+
+	// the premium proposal starts on a refresh of the actions once the player is a second old
+	// (update_premium_proposal_active_time): the next answer, here the keep-alive sync's
+	static void wait_for_the_premium_proposal()
+	{
+		Host.run_for(1f);
+		Config.request_queue.add_queued_command("sync");
+		// (or has ended: bought from)
+		Assert.True(Host.run_until(() => Singleton<ActionsManager>.Instance.is_active(6) || Config.app_user.get_counter<int>("premium_proposal_end_time", -1) == 0, 5));
+		Host.run_for(0.3f);
+		Config.gui_manager.close_all_dialogs();
+	}
+
+	[Fact]
+	public void the_events_dialog_lists_the_configured_events_and_opens_each_ones_view()
+	{
+		var views = new[] {
+			(1, "SpecialOffersEventItem"), (2, "HotDiscountsEventItem"), (3, "ShopMonitorEventItem"), (4, "MegaActionItem"),
+			(5, "WorkerEventItem"), (6, "PremiumProposalEventItem"), (8, "BlitzkriegEventItem"), (9, "TreasurePyramidEventItem"),
+			(11, "AncientHeroEventItem"), (14, "AlliesEventItem"), (15, "HeroWeekEventItem"), (16, "RelicAbundanceEventItem"),
+			(17, "TempInstabilityEventItem") };
+		wait_for_the_premium_proposal();
+		click("GUI/resources_panel/btn_events");
+		foreach (var (id, view) in views)
+		{
+			// a premium bought from the proposal, the ancient hero's scrolls bought: those end (their tests below)
+			if (!Singleton<ActionsManager>.Instance.is_active(id) && (id == 6 || id == 11)) continue;
+			click(EVENTS + "grid/" + id + "/select_btn");
+			Assert.Contains(EVENTS + "events_grid/" + view + "(Clone)/event_name", TextScreen.render());
+		}
+		// the ones with a dialog of their own are not listed
+		foreach (var id in new[] { 7, 10, 12, 13 })
+			Assert.DoesNotContain(EVENTS + "grid/" + id + "/", TextScreen.render());
+	}
+
+	[Fact]
+	public void an_offers_gold_pack_goes_to_the_store_which_answers_unpaid()
+	{
+		var gold = (int)Config.app_user.gold;
+		foreach (var (id, button) in new[] { (1, "SpecialOffersEventItem(Clone)/buy_gold_bt/buy_btn"), (2, "HotDiscountsEventItem(Clone)/buy_gold_bt"),
+			(3, "ShopMonitorEventItem(Clone)/buy_gold_bt"), (5, "WorkerEventItem(Clone)/buy_gold_bt") })
+		{
+			var sent = log_count;
+			open_event(id);
+			click(EVENTS + "events_grid/" + button);
+			Assert.True(Host.run_until(() => server_got("fail_transaction", sent), 5), button);
+			Assert.True(server_got("create_transaction", sent));
+			Config.gui_manager.close_all_dialogs();
+		}
+		Assert.Equal(gold, (int)Config.app_user.gold);
+	}
+
+	[Fact]
+	public void the_premium_proposal_sells_a_premium_account_at_its_price()
+	{
+		wait_for_the_premium_proposal();
+		var gold = (int)Config.app_user.gold;
+		open_event(6);
+		click(EVENTS + "events_grid/PremiumProposalEventItem(Clone)/buy_btns0");
+		click(BUY);
+		Assert.Equal(gold - 18, (int)Config.app_user.gold);
+		Assert.Contains("AlertDialog(Clone)/title: premium_bought_title", TextScreen.render());
+		Assert.DoesNotContain("GUI/top_panel/premium_value: No premium", TextScreen.render());
+	}
+
+	[Fact]
+	public void a_blitzkrieg_step_gives_its_reward_once()
+	{
+		var gold = (int)Config.app_user.gold;
+		open_event(8);
+		Assert.Contains("BlitzkriegEventItem(Clone)/buttons0/button", TextScreen.render());
+		click(EVENTS + "events_grid/BlitzkriegEventItem(Clone)/buttons0/button");
+		Assert.Equal(gold + 10, (int)Config.app_user.gold);
+		Assert.Equal("step_1", Config.app_user.get_counter<string>("blitzkrieg_rewards"));
+	}
+
+	[Fact]
+	public void the_ancient_hero_offer_sells_its_scrolls_for_gold_and_ends()
+	{
+		var gold = (int)Config.app_user.gold;
+		open_event(11);
+		click(EVENTS + "events_grid/AncientHeroEventItem(Clone)/buy_scroll_bt");
+		Assert.True(Host.run_until(() => (int)Config.app_user.gold == gold - 10, 3), TextScreen.render());
+		Host.run_for(0.5f);
+		Assert.False(Singleton<ActionsManager>.Instance.is_active(11));
+	}
+
+	[Fact]
+	public void the_allies_event_leads_to_the_gold_shop()
+	{
+		open_event(14);
+		click(EVENTS + "events_grid/AlliesEventItem(Clone)/buy_gold_bt");
+		Assert.Contains("GoldsShopDialog(Clone)/title", TextScreen.render());
+	}
+}
+
+// St. Nicholas' gift and the mobile-app promo only (GAME_SERVER_ACTIONS=st_nikolay,mobile_action)
+public class EventDialogsFixture : GameFixture
+{
+	readonly bool actions_set = EventsFixture_set("st_nikolay,mobile_action");
+	public EventDialogsFixture() { EventsFixture_set(null); }
+
+	static bool EventsFixture_set(string value)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_ACTIONS", value);
+		return value != null;
+	}
+}
+
+[CollectionDefinition("event dialogs")]
+public class EventDialogsCollection : ICollectionFixture<EventDialogsFixture> { }
+
+// The actions that open a dialog of their own after the login: St. Nicholas' gift, the mobile-app promo.
+[Collection("event dialogs")]
+public class EventDialogsTests
+{
+	readonly EventDialogsFixture game;
+
+	public EventDialogsTests(EventDialogsFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void st_nicholas_gift_and_the_mobile_app_promo_open_over_the_home_base()
+	{
+		Assert.True(game.loaded, TextScreen.render());
+		var gold = (int)Config.app_user.gold;
+		// the promo opens on the first refresh of the actions (once a week), over the gift's reward
+		// (an EventsDialog of an earlier program in this process's static ActionsManager may open over it)
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("MobileActionDialog(Clone)/go_android_btn") || !Host.click("GUI/dialog_container/EventsDialog(Clone)/close_btn") && false, 10), TextScreen.render());
+		var old = Console.Out;
+		var log = new StringWriter();
+		Console.SetOut(TextWriter.Synchronized(log));
+		try { Host.click("GUI/dialog_container/MobileActionDialog(Clone)/go_android_btn"); Host.run_for(0.3f); }
+		finally { Console.SetOut(old); }
+		Assert.Contains("OpenURL: " + SharedConfig.android_game_url, log.ToString());
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("RewardDialog(Clone)/title: st_nikolay_reward_title"), 5), TextScreen.render());
+		Assert.True(Host.click("GUI/dialog_container/RewardDialog(Clone)/ok_btn"));
+		Assert.True(Host.run_until(() => game.server.log.Contains("reward_st_nikolay_action") && (int)Config.app_user.gold == gold + 50, 5), TextScreen.render());
 	}
 }
