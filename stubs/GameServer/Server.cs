@@ -230,6 +230,7 @@ namespace GameServer
 			foreach (var section in account.sections) response[section.Key] = section.Value;
 			login_quests(account, response);
 			login_actions(account, response);
+			login_inbox(account, response);
 			return response;
 		}
 
