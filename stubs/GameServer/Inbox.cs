@@ -1,6 +1,7 @@
 // Stand-in for the game's server, inbox: the messages of data/players.json ("inbox", from the other players there,
 // and the administration's "admin_messages"), their count, and what accepting one gives.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -74,11 +75,27 @@ namespace GameServer
 			message.Remove();
 			var type = (int)message["type"];
 			if (type == 9)
+			{
 				apply_reward(account.user, shared_config["tournament_prizes"][((string)message["data"]).Split(':')[2]]["reward"], "pick");
+				level_up(account);
+			}
 			else if (type == 11)
 			{
 				int gold;
 				if (int.TryParse((string)message["data"], out gold)) account.user["gold"] = (long)account.user["gold"] + gold;
+			}
+		}
+
+		// the levels the experience reaches (shared_config "levels"), each with its reward, as the client counts them
+		void level_up(Account account)
+		{
+			var levels = (JArray)shared_config["levels"];
+			var rewards = (JObject)shared_config["levels_rewards"];
+			while ((int)account.user["level"] < levels.Count && (long)account.user["exp"] >= (long)levels[(int)account.user["level"]])
+			{
+				account.user["level"] = (int)account.user["level"] + 1;
+				var reward = rewards[((int)account.user["level"]).ToString()] ?? rewards["default"];
+				if (reward != null) apply_reward(account.user, reward["reward"], "pick");
 			}
 		}
 
@@ -97,6 +114,75 @@ namespace GameServer
 		void turbo_reject_inbox(Dictionary<string, string> data, Account account)
 		{
 			inbox_of(account).FirstOrDefault(m => (int)m["id"] == int.Parse(data["id"]))?.Remove();
+		}
+		// a rating row of a player: the other players of data/players.json and the player himself
+		static JObject rating_row(JObject user)
+		{
+			return new JObject { { "user_id", (string)user["user_id"] }, { "name", user["name"] }, { "rating", user["rating"] ?? 0 }, { "delta", 0 },
+				{ "level", user["level"] ?? 1 }, { "clan_id", user["clan_id"] ?? 0 }, { "clan_icon", 0 }, { "clan_name", "" },
+				{ "value", user["rating"] ?? 0 }, { "premium_active", ((long?)user["premium_time"] ?? 0) > now } };
+		}
+
+		List<JObject> rating_rows(Account account)
+		{
+			var rows = ((JArray)world["players"]).Select(p => rating_row((JObject)p["user"])).ToList();
+			rows.Add(rating_row(account.user));
+			rows = rows.OrderByDescending(r => (int)r["rating"]).ToList();
+			for (var i = 0; i < rows.Count; i++) rows[i]["place"] = i + 1;
+			return rows;
+		}
+
+		// the players' top (TopsManager): rows keyed by position
+		JObject cmd_get_tops_data(Dictionary<string, string> form, Account account)
+		{
+			var users = new JObject();
+			foreach (var row in rating_rows(account)) users[((int)row["place"]).ToString()] = row;
+			return new JObject { { "tops_data", new JObject { { "users", users }, { "clans", new JObject() } } } };
+		}
+
+		// the running tournament's group: the same players, the player among them
+		JObject cmd_get_tournament(Dictionary<string, string> form, Account account)
+		{
+			var rows = rating_rows(account);
+			return new JObject { { "tournament_users", new JArray(rows) }, { "tournament_user", rows.First(r => (string)r["user_id"] == (string)account.user["user_id"]) } };
+		}
+		// settings and account: the name (computed by the client), the language, restoring another account by its key
+
+		void turbo_set_name(Dictionary<string, string> data, Account account)
+		{
+			account.user["name"] = data["name"];
+			string first;
+			if (!data.TryGetValue("first", out first) || first != "True")
+				account.user["tutorial_flag"] = (long)account.user["tutorial_flag"] | (long)shared_config["change_name_flag"];
+		}
+
+		void turbo_set_lang(Dictionary<string, string> data, Account account)
+		{
+			account.user["lang"] = data["lang"];
+		}
+
+		// the key of one of the other players of data/players.json ("restore_key") gives his account to this device:
+		// its auth data and a new login; any other key is refused
+		JObject cmd_use_restore_key(Dictionary<string, string> form, Account account)
+		{
+			var player = ((JArray)world["players"]).FirstOrDefault(p => (string)p["restore_key"] == form["key"]);
+			if (player == null) return new JObject { { "alert", "account_restore_wrong_key" } };
+			var user_id = (string)player["user"]["user_id"];
+			Account restored;
+			if (!accounts.TryGetValue(user_id, out restored))
+			{
+				var start = JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "start.json")));
+				var user = (JObject)start["user"].DeepClone();
+				foreach (var p in ((JObject)player["user"]).Properties()) user[p.Name] = p.Value.DeepClone();
+				user["register_time"] = now;
+				restored = new Account { auth_key = System.Guid.NewGuid().ToString("N"), user = user, field = (JArray)player["field"].DeepClone() };
+				foreach (var section in start.Properties().Where(p => p.Name != "user" && p.Name != "field")) restored.sections[section.Name] = section.Value.DeepClone();
+				foreach (JObject obj in restored.field) obj["id"] = restored.next_object_id++;
+				restored.items = (JArray)(restored.sections["items"] ?? (restored.sections["items"] = new JArray()));
+				army_start(restored);
+				accounts[user_id] = restored;
+			}
+			return new JObject { { "auth_data", new JObject { { "user_id", user_id }, { "auth_key", restored.auth_key } } }, { "relogin", true } };
 		}
 	}
 }

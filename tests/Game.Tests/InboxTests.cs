@@ -65,13 +65,21 @@ public class InboxTests
 	}
 
 	[Fact]
-	public void an_accepted_tournament_prize_is_counted_and_leaves_the_inbox()
+	public void an_accepted_tournament_prize_is_counted_and_its_experience_shows_the_level_up()
 	{
 		show_inbox();
 		var gold = (int)Config.app_user.gold;
 		Assert.True(Host.click(row("inbox_tournament_win_text") + "/btn_accept"));
 		Host.run_for(0.5f);
-		Assert.Equal(gold + 25, (int)Config.app_user.gold);
+		// 25 gold and 150 experience: level 2, whose reward (levels_rewards' default) is 5 gold
+		Assert.Equal(gold + 25 + 5, (int)Config.app_user.gold);
+		Assert.Equal(2, (int)Config.app_user.level);
+		var screen = TextScreen.render();
+		Assert.Contains("LevelupDialog(Clone)/level_label: 2", screen);
+		Assert.Contains("GUI/player_panel/level: 2", screen);
+		Assert.True(Host.click("GUI/dialog_container/LevelupDialog(Clone)/close_btn"));
+		Host.run_for(0.5f);
+		show_inbox();
 		Assert.DoesNotContain("/text: inbox_tournament_win_text", TextScreen.render());
 	}
 
@@ -91,5 +99,177 @@ public class InboxTests
 		Assert.True(Host.click(row("The servers rest on Sunday night.") + "/btn_accept"));
 		Host.run_for(0.5f);
 		Assert.Contains("AdminMessageViewDialog(Clone)", TextScreen.render());
+	}
+}
+
+[CollectionDefinition("settings")]
+public class SettingsCollection : ICollectionFixture<GameFixture> { }
+
+// Ratings, the tournament, the settings and the account: a plain player.
+[Collection("settings")]
+public class SettingsTests
+{
+	const string RATING = "GUI/dialog_container/RatingDialog(Clone)/";
+	const string SETTINGS = "GUI/dialog_container/SettingsDialogMobile(Clone)/";
+	readonly GameFixture game;
+
+	public SettingsTests(GameFixture game)
+	{
+		this.game = game;
+		Assert.True(game.loaded, TextScreen.render());
+		Config.gui_manager.close_all_dialogs();
+		Host.run_for(0.3f);
+	}
+
+	static void click(string path)
+	{
+		Assert.True(Host.click(path), "no " + path + " on\n" + TextScreen.render());
+		Host.run_for(0.5f);
+	}
+
+	[Fact]
+	public void the_rating_shows_the_players_and_the_player_among_them_and_each_tab()
+	{
+		click("GUI/player_panel/btn_tops");
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("players_panel/grid/RatingItem(Clone)#3/player_name"), 5), TextScreen.render());
+		var screen = TextScreen.render();
+		Assert.Contains(RATING + "players_panel/grid/RatingItem(Clone)#1/player_name: Vesna", screen);
+		Assert.Contains(RATING + "players_panel/grid/RatingItem(Clone)#2/player_name: Rook", screen);
+		Assert.Contains(RATING + "players_panel/player_item/player_name: " + Config.app_user.name, screen);
+		click(RATING + "tabs_btns3");
+		Assert.Contains(RATING + "leagues_panel/need_scores5: 5000", TextScreen.render());
+		click(RATING + "tabs_btns0");
+		// nobody is signed in to a social network: no friends, and its settings button opens the settings
+		click(RATING + "friends_panel/settings_btn");
+		Assert.Contains(SETTINGS + "m_b_audio", TextScreen.render());
+	}
+
+	[Fact]
+	public void the_tournament_shows_its_group_and_prizes()
+	{
+		click("GUI/bottom_right_panel/btn_tournament");
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("TournamentDialog(Clone)/grid/3/user_name"), 5), TextScreen.render());
+		var screen = TextScreen.render();
+		Assert.Contains("TournamentDialog(Clone)/grid/1/user_name: Vesna", screen);
+		Assert.Contains("TournamentDialog(Clone)/player_item/user_name: " + Config.app_user.name, screen);
+		Assert.Contains("TournamentDialog(Clone)/prize_1_value: 25 ", screen);
+	}
+
+	[Fact]
+	public void sound_music_and_damage_numbers_switch_and_are_kept()
+	{
+		click("GUI/screen_panel/settings");
+		var sound = Config.sound_muted;
+		var music = Config.music_muted;
+		var damage = SettingsManager.show_damage_float_text;
+		click(SETTINGS + "m_b_audio");
+		click(SETTINGS + "m_b_music");
+		click(SETTINGS + "m_b_dmg");
+		Assert.Equal(!sound, Config.sound_muted);
+		Assert.Equal(!music, Config.music_muted);
+		Assert.Equal(!damage, SettingsManager.show_damage_float_text);
+		Assert.Contains(SETTINGS + "m_b_audio: " + LanguageManager.get_key(sound ? "text_on" : "text_off"), TextScreen.render());
+		// kept in the player's prefs, which the next start reads
+		Config.sound_muted = sound;
+		Config.music_muted = music;
+		SettingsManager.init_settings();
+		Assert.Equal(!sound, Config.sound_muted);
+		Assert.Equal(!music, Config.music_muted);
+		click(SETTINGS + "m_b_audio");
+		click(SETTINGS + "m_b_music");
+		click(SETTINGS + "m_b_dmg");
+	}
+
+	[Fact]
+	public void the_language_switch_changes_the_huds_texts()
+	{
+		var sent = game.server.log.Count;
+		click("GUI/screen_panel/settings");
+		click(SETTINGS + "m_b_lang");
+		try
+		{
+			Assert.Equal("ru", Config.app_user.lang);
+			Assert.Contains("GUI/shop_panel/label_shop: Магазин", TextScreen.render());
+		}
+		finally
+		{
+			click(SETTINGS + "m_b_lang");
+		}
+		Assert.Contains("GUI/shop_panel/label_shop: Shop", TextScreen.render());
+	}
+
+	[Fact]
+	public void a_new_name_shows_in_the_player_panel_and_an_empty_one_is_refused()
+	{
+		click("GUI/screen_panel/settings");
+		click(SETTINGS + "m_b_change_name");
+		Assert.True(Host.type("GUI/dialog_container/ChangeNameDialog(Clone)/input", "  "));
+		click("GUI/dialog_container/ChangeNameDialog(Clone)/save_btn");
+		Assert.Contains("AlertDialog(Clone)/text: " + LanguageManager.get_key("change_name_dialog_empty_name"), TextScreen.render());
+		click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+		Assert.True(Host.type("GUI/dialog_container/ChangeNameDialog(Clone)/input", "Marshal"));
+		click("GUI/dialog_container/ChangeNameDialog(Clone)/save_btn");
+		Assert.Contains("GUI/player_panel/player_name: Marshal", TextScreen.render());
+	}
+
+	[Fact]
+	public void a_wrong_restore_key_is_refused()
+	{
+		var user_id = Config.app_user.user_id;
+		click("GUI/screen_panel/settings");
+		click(SETTINGS + "m_b_restore");
+		Assert.True(Host.type("GUI/dialog_container/RestoreAccountDialog(Clone)/input", "WRONG-1"));
+		click("GUI/dialog_container/RestoreAccountDialog(Clone)/save_btn");
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("AlertDialog(Clone)/text: " + LanguageManager.get_key("account_restore_wrong_key")), 5), TextScreen.render());
+		Assert.Equal(user_id, Config.app_user.user_id);
+	}
+
+	[Fact]
+	public void faq_and_support_open_their_pages()
+	{
+		click("GUI/screen_panel/settings");
+		var old = Console.Out;
+		var log = new System.IO.StringWriter();
+		Console.SetOut(System.IO.TextWriter.Synchronized(log));
+		try
+		{
+			click(SETTINGS + "m_FAQ");
+			// both stay disabled for three seconds after either
+			Host.run_for(3.2f);
+			click(SETTINGS + "m_support");
+		}
+		finally { Console.SetOut(old); }
+		Assert.Contains("OpenURL: " + SharedConfig.faq_url, log.ToString());
+		Assert.Contains("OpenURL: mailto:" + SharedConfig.support_email, log.ToString());
+	}
+}
+
+[CollectionDefinition("restore")]
+public class RestoreCollection : ICollectionFixture<GameFixture> { }
+
+// Restoring an account by its key: this device then plays the other player's account.
+[Collection("restore")]
+public class RestoreTests
+{
+	readonly GameFixture game;
+
+	public RestoreTests(GameFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void a_restore_key_gives_this_device_that_account()
+	{
+		Assert.True(game.loaded, TextScreen.render());
+		Assert.True(Host.click("GUI/screen_panel/settings"));
+		Host.run_for(0.5f);
+		Assert.True(Host.click("GUI/dialog_container/SettingsDialogMobile(Clone)/m_b_restore"));
+		Host.run_for(0.5f);
+		Assert.True(Host.type("GUI/dialog_container/RestoreAccountDialog(Clone)/input", "ROOK-7301"));
+		Assert.True(Host.click("GUI/dialog_container/RestoreAccountDialog(Clone)/save_btn"));
+		Assert.True(Host.run_until(() => Config.app_user.user_id == "101" && Host.home_base_loaded, 15), TextScreen.render());
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("GUI/player_panel/player_name: Rook"), 5), TextScreen.render());
+		Assert.Equal("101", SettingsManager.user_id);
 	}
 }

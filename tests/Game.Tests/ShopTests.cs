@@ -110,7 +110,7 @@ public class ShopTests
 		click(BUY);
 		Assert.Equal(gold - 20, (int)Config.app_user.gold);
 		var screen = TextScreen.render();
-		Assert.Contains("AlertDialog(Clone)/title: premium_bought_title", screen);
+		Assert.Contains("AlertDialog(Clone)/title: " + LanguageManager.get_key("premium_bought_title"), screen);
 		Assert.DoesNotContain("GUI/top_panel/premium_value: No premium", screen);
 	}
 
@@ -249,7 +249,7 @@ public class EventsTests
 		click(EVENTS + "events_grid/PremiumProposalEventItem(Clone)/buy_btns0");
 		click(BUY);
 		Assert.Equal(gold - 18, (int)Config.app_user.gold);
-		Assert.Contains("AlertDialog(Clone)/title: premium_bought_title", TextScreen.render());
+		Assert.Contains("AlertDialog(Clone)/title: " + LanguageManager.get_key("premium_bought_title"), TextScreen.render());
 		Assert.DoesNotContain("GUI/top_panel/premium_value: No premium", TextScreen.render());
 	}
 
