@@ -42,6 +42,8 @@ namespace GameServer
 		// the newest message (the client loads the inbox again when it moves on) and the unread count
 		void login_inbox(Account account, JObject response)
 		{
+			// a new version of the game is out (setting UPDATE_MODE=on): the client tells the player once
+			if (setting("UPDATE_MODE") == "on") response["update_mode"] = true;
 			if (setting("INBOX") != "on" || account.inbox != null && account.inbox.Count == 0) return;
 			var inbox = inbox_of(account);
 			var user = (JObject)response["user"];

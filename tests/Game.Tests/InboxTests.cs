@@ -273,3 +273,40 @@ public class RestoreTests
 		Assert.Equal("101", SettingsManager.user_id);
 	}
 }
+
+// A new version of the game is out (setting GAME_SERVER_UPDATE_MODE=on).
+public class UpdateModeFixture : GameFixture
+{
+	readonly bool update_set = set_update("on");
+	public UpdateModeFixture() { set_update(null); }
+
+	static bool set_update(string value)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_UPDATE_MODE", value);
+		return value != null;
+	}
+}
+
+[CollectionDefinition("update notice")]
+public class UpdateNoticeCollection : ICollectionFixture<UpdateModeFixture> { }
+
+[Collection("update notice")]
+public class UpdateNoticeTests
+{
+	readonly UpdateModeFixture game;
+
+	public UpdateNoticeTests(UpdateModeFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void the_update_notice_shows_over_the_home_base()
+	{
+		Assert.True(game.loaded, TextScreen.render());
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("AlertDialog(Clone)/title: game_update_title"), 5), TextScreen.render());
+		Assert.True(Host.click("GUI/dialog_container/AlertDialog(Clone)/ok_btn"));
+		Host.run_for(0.5f);
+		Assert.DoesNotContain("game_update_title", TextScreen.render());
+	}
+}
