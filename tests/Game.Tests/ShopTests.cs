@@ -330,3 +330,41 @@ public class EventDialogsTests
 		Assert.True(Host.run_until(() => game.server.log.Contains("reward_st_nikolay_action") && (int)Config.app_user.gold == gold + 50, 5), TextScreen.render());
 	}
 }
+
+// The premium account gift, for a player registered a day before (GAME_SERVER_ACTIONS=premium_account, GAME_SERVER_PLAYER_DAYS=1).
+public class PremiumGiftFixture : GameFixture
+{
+	readonly bool set = set_env(true);
+	public PremiumGiftFixture() { set_env(false); }
+
+	static bool set_env(bool on)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_ACTIONS", on ? "premium_account" : null);
+		Environment.SetEnvironmentVariable("GAME_SERVER_PLAYER_DAYS", on ? "1" : null);
+		return on;
+	}
+}
+
+[CollectionDefinition("premium gift")]
+public class PremiumGiftCollection : ICollectionFixture<PremiumGiftFixture> { }
+
+[Collection("premium gift")]
+public class PremiumGiftTests
+{
+	readonly PremiumGiftFixture game;
+
+	public PremiumGiftTests(PremiumGiftFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void the_premium_account_gift_gives_a_day_of_premium_on_closing_its_reward()
+	{
+		Assert.True(game.loaded, TextScreen.render());
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("RewardDialog(Clone)/title: premium_account_name"), 5), TextScreen.render());
+		Assert.True(Host.click("GUI/dialog_container/RewardDialog(Clone)/ok_btn"));
+		Assert.True(Host.run_until(() => (int)Config.app_user.premium_time > Config.scene.server_time + 86000, 5), TextScreen.render());
+		Assert.DoesNotContain("GUI/top_panel/premium_value: No premium", TextScreen.render());
+	}
+}
