@@ -47,7 +47,7 @@ namespace GameServer
 		{
 			this.data_folder = data_folder;
 			this.port = port;
-			chat = new ChatServer(chat_port);
+			chat = new ChatServer(chat_port) { server = this };
 			commands = new Dictionary<string, Func<Dictionary<string, string>, Account, JObject>> {
 				{ "get_binary_data", (f, a) => new JObject { { "hash", md5_hex(package).ToUpperInvariant() }, { "url", url + "package.zip" } } },
 				{ "check_user", check_user },
@@ -145,8 +145,13 @@ namespace GameServer
 			else lock (accounts)
 			{
 				var account = find(form);
+				if (account != null) run_turbo(form, account);
 				Func<Dictionary<string, string>, Account, JObject> handler;
 				response = commands.TryGetValue(command ?? "", out handler) ? handler(form, account) : new JObject();
+				// an area's file may add its news of the account to every answer, as a method named news_<area>
+				if (account != null)
+					foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(m => m.Name.StartsWith("news_")))
+						m.Invoke(this, new object[] { response, account });
 				if (account != null)
 				{
 					string seed;
@@ -158,6 +163,19 @@ namespace GameServer
 			response["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			var json = JsonConvert.SerializeObject(response, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii });
 			return md5_hex(Encoding.UTF8.GetBytes(json + RESPONSE_SALT)) + json;
+		}
+
+		// the commands the client computed itself come along as turbo[i][command], turbo[i][key]: an area's file
+		// mirrors one in the account's state with a method turbo_<command>(Dictionary<string, string> data, Account account)
+		void run_turbo(Dictionary<string, string> form, Account account)
+		{
+			for (var i = 0; form.ContainsKey("turbo[" + i + "][command]"); i++)
+			{
+				var prefix = "turbo[" + i + "][";
+				var data = form.Where(p => p.Key.StartsWith(prefix)).ToDictionary(p => p.Key.Substring(prefix.Length, p.Key.Length - prefix.Length - 1), p => p.Value);
+				var m = GetType().GetMethod("turbo_" + data["command"], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				if (m != null) m.Invoke(this, new object[] { data, account });
+			}
 		}
 
 		Account find(Dictionary<string, string> form)

@@ -1,0 +1,73 @@
+// Stand-in for the game's server, chat and social part: who posts in the chat (names and clans for the chat
+// server), reports and bans from the chat, the device user's app friends and the gifts to them, account links.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		public partial class Account
+		{
+			// the reports (chat_claim) and bans (chat_ban) the player made: the poster and the line
+			public readonly List<JObject> chat_reports = new List<JObject>();
+			// the friends the player has sent a gift today
+			public readonly HashSet<string> gifts_sent = new HashSet<string>();
+		}
+
+		// a player of data/players.json by id
+		JObject world_player(string user_id)
+		{
+			return world["players"].Cast<JObject>().FirstOrDefault(p => (string)p["user"]["user_id"] == user_id);
+		}
+
+		// the user as the chat shows it: an account's user or a player of data/
+		public JObject chat_user(string user_id)
+		{
+			lock (accounts)
+			{
+				Account account;
+				if (user_id != null && accounts.TryGetValue(user_id, out account)) return account.user;
+				var player = world_player(user_id);
+				return player != null ? (JObject)player["user"] : new JObject { { "user_id", user_id }, { "name", "noname" }, { "level", 1 }, { "clan_id", 0 } };
+			}
+		}
+
+		// the lines of the other players for a chat channel: "common_en" (their language) or "clan7"
+		public List<JObject> chat_lines(string channel)
+		{
+			var lines = new List<JObject>();
+			lock (accounts)
+				foreach (JObject player in world["players"])
+				{
+					var user = (JObject)player["user"];
+					var own = channel.StartsWith("common_") ? "common_" + ((string)user["lang"] ?? "en") : "clan" + clan_of((string)user["user_id"]);
+					if (own != channel || player["chat"] == null) continue;
+					foreach (JObject line in player["chat"])
+						if (((string)line["chanel"] == "common") == channel.StartsWith("common_"))
+						{
+							var l = (JObject)line.DeepClone();
+							l["user"] = user;
+							lines.Add(l);
+						}
+				}
+			return lines;
+		}
+
+		// a report of a chat line: kept for the moderators
+		JObject cmd_chat_claim(Dictionary<string, string> form, Account account)
+		{
+			account.chat_reports.Add(new JObject { { "kind", "claim" }, { "user_id", form["second_user_id"] }, { "message", form["message"] } });
+			return new JObject();
+		}
+
+		// a moderator's ban (the client offers it only to the role bit 2)
+		JObject cmd_chat_ban(Dictionary<string, string> form, Account account)
+		{
+			account.chat_reports.Add(new JObject { { "kind", "ban" }, { "user_id", form["second_user_id"] }, { "message", form["message"] } });
+			return new JObject();
+		}
+	}
+}
