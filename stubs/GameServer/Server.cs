@@ -161,6 +161,7 @@ namespace GameServer
 			}
 			response["version"] = 84;
 			response["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			decide(command, response);
 			var json = JsonConvert.SerializeObject(response, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii });
 			return md5_hex(Encoding.UTF8.GetBytes(json + RESPONSE_SALT)) + json;
 		}
@@ -177,6 +178,9 @@ namespace GameServer
 				if (m != null) m.Invoke(this, new object[] { data, account });
 			}
 		}
+
+		// what only the server decides (maintenance, ban, update required…), put in an answer by a setting (Session.cs)
+		partial void decide(string command, JObject response);
 
 		Account find(Dictionary<string, string> form)
 		{
