@@ -73,6 +73,11 @@ public static class Host
 		gui.AddComponent<UIRoot>();
 		var gui_manager = gui.AddComponent<GuiManager>();
 		hide_other_modes_panels(gui_manager);
+		// the one pop-up of actions on another player (visit, clan), a part of the GUI that the game finds by itself
+		var user_popup = EngineHost.SceneObject("user_popup");
+		user_popup.transform.SetParent(gui.transform, false);
+		user_popup.AddComponent<BoxCollider>();
+		user_popup.AddComponent<UserPopup>();
 		EngineHost.SceneObject("GUI3D").AddComponent<Gui3DManager>();
 		EngineHost.SceneObject("Field").AddComponent<Field>();
 		var managers = EngineHost.SceneObject("Managers");
@@ -140,7 +145,9 @@ public static class Host
 
 	public static GameObject find(string path)
 	{
-		return EngineHost.AllObjects.FirstOrDefault(o => o.activeInHierarchy && TextScreen.path(o) == path);
+		// a * stands for any name in a path, as for the rows the game names by the time they show (a battle's age)
+		var pattern = new System.Text.RegularExpressions.Regex("^" + string.Join("[^/]*", path.Split('*').Select(System.Text.RegularExpressions.Regex.Escape)) + "$");
+		return EngineHost.AllObjects.FirstOrDefault(o => o.activeInHierarchy && pattern.IsMatch(TextScreen.path(o)));
 	}
 
 	public static bool click(string path)

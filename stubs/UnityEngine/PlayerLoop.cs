@@ -96,6 +96,7 @@ namespace UnityEngine
 			invokes.Clear();
 			destroys.Clear();
 			scenes.Clear();
+			prefab_arrays = null;
 			pendingLevel = -1;
 			quitPending = quit = false;
 			fixedTime = 0f;
@@ -347,22 +348,85 @@ namespace UnityEngine
 				if (t.Assembly.GetName().Name == "Plugins") continue;
 				foreach (FieldInfo f in t.GetFields(All)) {
 					Type ft = f.FieldType;
-					// a prefab's mesh list holds a blank mesh (a wall's level meshes); other arrays are empty
-					if (Serialized(f) && ft.IsArray && f.GetValue(c) == null) {
-						Array a = Array.CreateInstance(ft.GetElementType(), ft.GetElementType() == typeof(Mesh) ? 1 : 0);
-						if (a.Length == 1) a.SetValue(new Mesh { name = f.Name }, 0);
-						f.SetValue(c, a);
-						continue;
-					}
+					if (Serialized(f) && ft.IsArray && f.GetValue(c) == null) { f.SetValue(c, FillArray(c, f)); continue; }
 					if (!Serialized(f) || ft.IsAbstract || ft.IsAssignableFrom(c.GetType())) continue;
 					if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 					if (f.GetValue(c) is Object o && !o._destroyed) continue;
+					// a part's field of one of the game's classes that an object above it or in its prefab carries points there (a panel's dialog)
+					Component above = ft.Assembly == c.GetType().Assembly ? Above(go, ft) : null;
+					if (above != null) { f.SetValue(c, above); continue; }
 					GameObject child = new GameObject(f.Name) { _blank = true, _depth = go._depth + 1 };
 					child.transform.SetParent(go.transform, false);
 					object v = ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(ft);
 					f.SetValue(c, v);
 				}
 			}
+		}
+
+		// the object above that carries one, else one in the same prefab (the root above at depth 0): a sibling panel
+		static Component Above(GameObject go, Type type)
+		{
+			Transform root = go.transform;
+			for (Transform t = go.transform.parent; t != null; t = t.parent) {
+				foreach (Component c in t._go._components)
+					if (!c._destroyed && type.IsInstanceOfType(c)) return c;
+				if (root._go._depth > 0) root = t;
+			}
+			return root == go.transform ? null : Find(root, type);
+		}
+
+		static Component Find(Transform t, Type type)
+		{
+			foreach (Component c in t._go._components)
+				if (!c._destroyed && type.IsInstanceOfType(c)) return c;
+			foreach (Transform child in t._children) {
+				Component found = Find(child, type);
+				if (found != null) return found;
+			}
+			return null;
+		}
+
+		// An array the prefab holds: as many elements as Resources/prefab_arrays.txt gives the field
+		// ("Class.field count" a line; none when it is not listed), each a blank child named field + index.
+		static Array FillArray(Component c, FieldInfo f)
+		{
+			Type et = f.FieldType.GetElementType();
+			int length;
+			// a prefab's mesh list holds a blank mesh (a wall's level meshes) unless the file says otherwise
+			if (!PrefabArrays().TryGetValue(c.GetType().Name + "." + f.Name, out length) && et == typeof(Mesh)) length = 1;
+			Array a = Array.CreateInstance(et, length);
+			if (et == typeof(Mesh)) { for (int i = 0; i < length; i++) a.SetValue(new Mesh { name = f.Name }, i); return a; }
+			if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) return a;
+			for (int i = 0; i < length; i++) {
+				GameObject child = new GameObject(f.Name + i) { _blank = true, _depth = c._go._depth + 1 };
+				child.transform.SetParent(c._go.transform, false);
+				a.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(et), i);
+				// an element that carries more ("Class.field1 ComponentA ComponentB" a line: a tab panel's own panel class)
+				string[] more;
+				if (element_components.TryGetValue(c.GetType().Name + "." + f.Name + i, out more))
+					foreach (string name in more) child.AddComponent(PrefabType(name, typeof(MonoBehaviour)));
+			}
+			return a;
+		}
+
+		static Dictionary<string, int> prefab_arrays;
+		static readonly Dictionary<string, string[]> element_components = new Dictionary<string, string[]>();
+
+		static Dictionary<string, int> PrefabArrays()
+		{
+			if (prefab_arrays != null) return prefab_arrays;
+			prefab_arrays = new Dictionary<string, int>();
+			element_components.Clear();
+			string file = EngineHost.ResourcesFolder == null ? null : System.IO.Path.Combine(EngineHost.ResourcesFolder, "prefab_arrays.txt");
+			if (file != null && System.IO.File.Exists(file))
+				foreach (string line in System.IO.File.ReadAllLines(file)) {
+					string[] parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+					if (line.StartsWith("#") || parts.Length < 2) continue;
+					int n;
+					if (parts.Length == 2 && int.TryParse(parts[1], out n)) prefab_arrays[parts[0]] = n;
+					else element_components[parts[0]] = parts[1..];
+				}
+			return prefab_arrays;
 		}
 
 		// ---- Instantiate ----
