@@ -137,8 +137,10 @@ public class ClanHallInfoDialog : GenericBaseDialog<ClanHallInfoDialog>
             foreach (DonateData dd in Config.app_user.ClanUser.donate_data)
             {
                 count = index = 0;
-                foreach (DonateData dd_ex in except_data)
+                // by index: setting an element while a foreach runs over the list throws on this runtime
+                for (int k = 0; k < except_data.Count; k++)
                 {
+                    DonateData dd_ex = except_data[k];
                     if (dd_ex != null && dd.item_id == dd_ex.item_id && dd.level == dd_ex.level)
                     {
                         count++;

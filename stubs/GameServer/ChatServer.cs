@@ -174,6 +174,13 @@ namespace GameServer
 				var user = (JObject)line["user"];
 				var post = new JObject { { "post_id", next_post_id++ }, { "user_id", user["user_id"] }, { "name", user["name"] }, { "level", user["level"] },
 					{ "clan_id", user["clan_id"] }, { "text", line["text"] }, { "time", now - ((int?)line["ago"] ?? 0) }, { "premium", false } };
+				// a call for help: its capacity and what it holds
+				if (line["capacity"] != null)
+				{
+					post["type"] = "call_clan_help";
+					post["capacity"] = line["capacity"];
+					post["current_capacity"] = line["current_capacity"] ?? 0;
+				}
 				posts.Add(post);
 			}
 			history[key] = posts;
