@@ -162,21 +162,22 @@ namespace GameServer
 
 		// ---- create, edit, join, leave, dissolve ----
 
-		// the client has paid create_clan_price (shared_config) itself; the account pays it too
-		void turbo_create_clan(Dictionary<string, string> data, Account account)
+		// a new clan with the player as its leader, for create_clan_price of shared_config (the client has checked the money)
+		JObject cmd_create_clan(Dictionary<string, string> form, Account account)
 		{
-			if (clan_of((string)account.user["user_id"]) != 0) return;
+			if (clan_of((string)account.user["user_id"]) != 0) return new JObject { { "error", "already in a clan" } };
 			var price = JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "shared_config.json")))["create_clan_price"]["reward"]["create"][0]["items"];
 			foreach (var item in price)
 				account.user[(string)item["item"]] = (long)account.user[(string)item["item"]] + (long)item["q"];
-			var clan = new JObject { { "id", next_clan_id++ }, { "name", data["name"] }, { "description", data["description"] }, { "icon", int.Parse(data["icon"]) },
-				{ "type", data["type"] }, { "min_rank", int.Parse(data["min_rank"]) }, { "max_members", 20 }, { "medals", "" }, { "update_time", now },
+			var clan = new JObject { { "id", next_clan_id++ }, { "name", form["name"] }, { "description", form["description"] }, { "icon", int.Parse(form["icon"]) },
+				{ "type", form["type"] }, { "min_rank", int.Parse(form["min_rank"]) }, { "max_members", 20 }, { "medals", "" }, { "update_time", now },
 				{ "members", new JArray(new JObject { { "user_id", account.user["user_id"] }, { "post", "master" }, { "troops_send", 0 }, { "troops_recieved", 0 }, { "donate_data", "" } }) } };
 			all_clans()[(int)clan["id"]] = clan;
 			clan_changed(account, clan, new JObject { { "clan_created", clan["name"] } });
 			// the clanless players of data/ who look for a clan ask to join it
 			foreach (JObject player in world["players"].Where(p => (bool?)p["asks_to_join"] == true && clan_of((string)p["user"]["user_id"]) == 0))
 				inbox_message(account, 6, (string)player["user"]["user_id"], (string)clan["id"], "");
+			return clan_info(clan);
 		}
 
 		JObject cmd_update_clan_info(Dictionary<string, string> form, Account account)

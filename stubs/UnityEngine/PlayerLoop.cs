@@ -352,6 +352,17 @@ namespace UnityEngine
 					if (!Serialized(f) || ft.IsAbstract || ft.IsAssignableFrom(c.GetType())) continue;
 					if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 					if (f.GetValue(c) is Object o && !o._destroyed) continue;
+					// a part that sits on another's object ("Class.field @otherfield" in prefab_arrays.txt: an input's own label)
+					string other;
+					PrefabArrays();
+					if (same_object.TryGetValue(c.GetType().Name + "." + f.Name, out other)) {
+						FieldInfo of = null;
+						for (Type ot = c.GetType(); of == null && ot != null; ot = ot.BaseType) of = ot.GetField(other, All);
+						if (of != null && of.GetValue(c) is Component host && !host._destroyed) {
+							f.SetValue(c, ft == typeof(GameObject) ? host.gameObject : (host.gameObject.GetComponent(ft) ?? host.gameObject.AddComponent(ft)));
+							continue;
+						}
+					}
 					// a part's field of one of the game's classes that an object above it or in its prefab carries points there (a panel's dialog)
 					Component above = ft.Assembly == c.GetType().Assembly ? Above(go, ft) : null;
 					if (above != null) { f.SetValue(c, above); continue; }
@@ -372,15 +383,17 @@ namespace UnityEngine
 					if (!c._destroyed && type.IsInstanceOfType(c)) return c;
 				if (root._go._depth > 0) root = t;
 			}
-			return root == go.transform ? null : Find(root, type);
+			// only inside an instance of a prefab (a blank root), and not among the part's own children
+			return root == go.transform || !root._go._blank ? null : Find(root, type, go.transform);
 		}
 
-		static Component Find(Transform t, Type type)
+		static Component Find(Transform t, Type type, Transform skip)
 		{
+			if (t == skip) return null;
 			foreach (Component c in t._go._components)
 				if (!c._destroyed && type.IsInstanceOfType(c)) return c;
 			foreach (Transform child in t._children) {
-				Component found = Find(child, type);
+				Component found = Find(child, type, skip);
 				if (found != null) return found;
 			}
 			return null;
@@ -411,12 +424,14 @@ namespace UnityEngine
 
 		static Dictionary<string, int> prefab_arrays;
 		static readonly Dictionary<string, string[]> element_components = new Dictionary<string, string[]>();
+		static readonly Dictionary<string, string> same_object = new Dictionary<string, string>();
 
 		static Dictionary<string, int> PrefabArrays()
 		{
 			if (prefab_arrays != null) return prefab_arrays;
 			prefab_arrays = new Dictionary<string, int>();
 			element_components.Clear();
+			same_object.Clear();
 			string file = EngineHost.ResourcesFolder == null ? null : System.IO.Path.Combine(EngineHost.ResourcesFolder, "prefab_arrays.txt");
 			if (file != null && System.IO.File.Exists(file))
 				foreach (string line in System.IO.File.ReadAllLines(file)) {
@@ -424,6 +439,7 @@ namespace UnityEngine
 					if (line.StartsWith("#") || parts.Length < 2) continue;
 					int n;
 					if (parts.Length == 2 && int.TryParse(parts[1], out n)) prefab_arrays[parts[0]] = n;
+					else if (parts.Length == 2 && parts[1].StartsWith("@")) same_object[parts[0]] = parts[1].Substring(1);
 					else element_components[parts[0]] = parts[1..];
 				}
 			return prefab_arrays;
