@@ -29,6 +29,9 @@ public static class Host
 		var server = new GameServer.Server(data_folder, SERVER_PORT, CHAT_PORT);
 		server.Start();
 		EngineHost.Reset();
+		// a start in a process that ran the game before (the tests' fixtures): no listener of the old scenes is left
+		// on the social API's static dispatcher, as in a new process (a stale one would take the new scene's INIT_OK)
+		socialapi.DORDAVIOSocApi.GLOBAL_DISPATCHER.clear();
 		EngineHost.HostMap["sb.gameserver.example"] = "127.0.0.1:" + SERVER_PORT;
 		EngineHost.PrefsFolder = prefs_folder;
 		EngineHost.ResourcesFolder = Path.Combine(data_folder, "Resources");

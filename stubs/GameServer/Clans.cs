@@ -120,9 +120,10 @@ namespace GameServer
 			account.clan_news = null;
 		}
 
+		// a newer update time than the client holds, even within the same second
 		void touch(JObject clan)
 		{
-			clan["update_time"] = now;
+			clan["update_time"] = Math.Max(now, ((long?)clan["update_time"] ?? 0) + 1);
 		}
 
 		void inbox_message(Account to, int type, string sender_id, string data, string text)
@@ -418,20 +419,6 @@ namespace GameServer
 		{
 			return new JObject { { "clan_id", clan["id"] }, { "name", clan["name"] }, { "icon", clan["icon"] }, { "max_members", clan["max_members"] },
 				{ "users_count", clan["members"].Count() }, { "position", place }, { "rating", (int?)clan["tournament_score"] ?? 0 } };
-		}
-
-		// the clans' rows of the rating (the players' rows are the rating's own job)
-		JObject cmd_get_tops_data(Dictionary<string, string> form, Account account)
-		{
-			var rows = all_clans().Values.Where(c => (bool?)c["is_deleted"] != true).Select(clan_item).OrderByDescending(c => (int)c["score_sum"]).ToList();
-			var tops = new JObject();
-			for (var i = 0; i < rows.Count; i++)
-			{
-				var row = rows[i];
-				tops[(i + 1).ToString()] = new JObject { { "position", i + 1 }, { "clan_id", row["id"] }, { "name", row["name"] }, { "icon", row["icon"] },
-					{ "rating", row["score_sum"] }, { "users_count", row["users_cnt"] }, { "max_members", row["max_members"] } };
-			}
-			return new JObject { { "tops_data", new JObject { { "users", new JObject() }, { "clans", tops } } } };
 		}
 	}
 }

@@ -343,7 +343,7 @@ namespace UnityEngine
 		internal static void Fill(Component c)
 		{
 			GameObject go = c._go;
-			if (go._depth >= 3) return;
+			if (go._depth >= 4) return;
 			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType) {
 				if (t.Assembly.GetName().Name == "Plugins") continue;
 				foreach (FieldInfo f in t.GetFields(All)) {
@@ -353,16 +353,8 @@ namespace UnityEngine
 					if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 					if (f.GetValue(c) is Object o && !o._destroyed) continue;
 					// a part that sits on another's object ("Class.field @otherfield" in prefab_arrays.txt: an input's own label)
-					string other;
-					PrefabArrays();
-					if (same_object.TryGetValue(c.GetType().Name + "." + f.Name, out other)) {
-						FieldInfo of = null;
-						for (Type ot = c.GetType(); of == null && ot != null; ot = ot.BaseType) of = ot.GetField(other, All);
-						if (of != null && of.GetValue(c) is Component host && !host._destroyed) {
-							f.SetValue(c, ft == typeof(GameObject) ? host.gameObject : (host.gameObject.GetComponent(ft) ?? host.gameObject.AddComponent(ft)));
-							continue;
-						}
-					}
+					Component same = Linked(c, f.Name, ft == typeof(GameObject) ? typeof(Transform) : ft);
+					if (same != null) { f.SetValue(c, ft == typeof(GameObject) ? (object)same.gameObject : same); continue; }
 					// a part's field of one of the game's classes that an object above it or in its prefab carries points there (a panel's dialog)
 					Component above = ft.Assembly == c.GetType().Assembly ? Above(go, ft) : null;
 					if (above != null) { f.SetValue(c, above); continue; }
@@ -372,6 +364,19 @@ namespace UnityEngine
 					f.SetValue(c, v);
 				}
 			}
+		}
+
+		// the component of a type on the object of the field that prefab_arrays.txt names for c's field ("Class.field @otherfield")
+		static Component Linked(Component c, string field, Type type)
+		{
+			string other;
+			PrefabArrays();
+			if (!same_object.TryGetValue(c.GetType().Name + "." + field, out other)) return null;
+			FieldInfo of = null;
+			for (Type ot = c.GetType(); of == null && ot != null; ot = ot.BaseType) of = ot.GetField(other, All);
+			GameObject host = of == null ? null : of.GetValue(c) is Component hc ? hc.gameObject : of.GetValue(c) as GameObject;
+			if (host == null || host._destroyed) return null;
+			return type == typeof(Transform) ? host.transform : (host.GetComponent(type) ?? host.AddComponent(type));
 		}
 
 		// the object above that carries one, else one in the same prefab (the root above at depth 0): a sibling panel
@@ -411,6 +416,9 @@ namespace UnityEngine
 			if (et == typeof(Mesh)) { for (int i = 0; i < length; i++) a.SetValue(new Mesh { name = f.Name }, i); return a; }
 			if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) return a;
 			for (int i = 0; i < length; i++) {
+				// an element that is another field's part ("Class.field0 @otherfield": a tab's panel is the panel's own)
+				Component linked = Linked(c, f.Name + i, et);
+				if (linked != null) { a.SetValue(et == typeof(GameObject) ? linked.gameObject : et == typeof(Transform) ? linked.transform : (object)linked, i); continue; }
 				GameObject child = new GameObject(f.Name + i) { _blank = true, _depth = c._go._depth + 1 };
 				child.transform.SetParent(c._go.transform, false);
 				a.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(et), i);
