@@ -1,0 +1,114 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[CollectionDefinition("chat")]
+public class ChatCollection : ICollectionFixture<GameFixture> { }
+
+// The chat panel of the HUD and the chat server: the common channel, the clan channel, the user pop-up of a line
+[Collection("chat")]
+public class ChatTests
+{
+	const string PANEL = "GUI/chat_panel/";
+	readonly GameFixture game;
+
+	public ChatTests(GameFixture game)
+	{
+		this.game = game;
+	}
+
+	static void open_chat()
+	{
+		if (Config.gui_manager.chat_panel.closed) ClanSteps.click(PANEL + "btn_toggle_chat");
+	}
+
+	static int lines(string panel)
+	{
+		return EngineHost.AllObjects.Count(o => o.activeInHierarchy && TextScreen.path(o) == PANEL + panel + "/ChatLine(Clone)");
+	}
+
+	// the pop-up's button that carries a text (the pop-up lays out only the buttons it shows)
+	static string popup_button(string text)
+	{
+		ClanSteps.see("text: " + text);
+		var label = EngineHost.AllObjects.First(o => o.activeInHierarchy && TextScreen.path(o).StartsWith("GUI/user_popup/buttons") && o.GetComponents<UILabel>().Any(l => l.text == text));
+		return TextScreen.path(label.transform.parent.gameObject);
+	}
+
+	static void click_name_of(string poster)
+	{
+		var line = Config.gui_manager.chat_panel.GetComponentsInChildren<ChatLine>().First(l => l.player_name.text == poster);
+		UICamera.HostClick(line.name_btn.gameObject);
+		Host.run_for(0.3f);
+	}
+
+	[Fact]
+	public void a_typed_line_is_posted_and_comes_back_in_the_common_chat_with_the_other_players_lines()
+	{
+		open_chat();
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)/text: Good morning, commanders!");
+		Assert.Contains("common_chat_panel/ChatLine(Clone)/player_name: Kestrel", TextScreen.render());
+		ClanSteps.type(PANEL + "input", "Hello commanders");
+		ClanSteps.click(PANEL + "btn_send");
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)/text: Hello commanders");
+		var mine = Config.gui_manager.chat_panel.GetComponentsInChildren<ChatLine>().Last();
+		Assert.Equal("Commander", mine.player_name.text);
+		Assert.Equal(Config.app_user.user_id, mine.user_id);
+		Assert.Equal("", Host.find(PANEL + "input").GetComponent<UIInput>().value);
+	}
+
+	[Theory]
+	[InlineData("")]
+	[InlineData("\U0001F600\U0001F600")]
+	public void an_empty_line_is_not_sent(string text)
+	{
+		open_chat();
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)/text: Good morning, commanders!");
+		var before = lines("common_chat_panel");
+		ClanSteps.type(PANEL + "input", text);
+		ClanSteps.click(PANEL + "btn_send");
+		Host.run_for(1f);
+		Assert.Equal(before, lines("common_chat_panel"));
+	}
+
+	[Fact]
+	public void the_clan_channel_shows_only_the_clan_lines()
+	{
+		ClanSteps.join_iron_wolves();
+		open_chat();
+		ClanSteps.click(PANEL + "btn_clan_chat");
+		ClanSteps.see("clan_chat_panel/ChatLine(Clone)/text: Wolves, the tournament starts soon.");
+		var clan_lines = Config.gui_manager.chat_panel.AllClanChatLines.Cast<ChatLine>().ToList();
+		Assert.All(clan_lines, l => Assert.Contains(l.user_id, new[] { "101", "102", Config.app_user.user_id }));
+		Assert.DoesNotContain(clan_lines, l => l.text.text == "Foxes only: meet at the hall." || l.text.text == "Good morning, commanders!");
+		ClanSteps.type(PANEL + "input", "Wolves, hello");
+		ClanSteps.click(PANEL + "btn_send");
+		ClanSteps.see("clan_chat_panel/ChatLine(Clone)/text: Wolves, hello");
+		Assert.DoesNotContain("common_chat_panel/ChatLine(Clone)/text: Wolves, hello", TextScreen.render());
+		ClanSteps.click(PANEL + "btn_common_chat");
+	}
+
+	[Fact]
+	public void a_poster_is_hidden_for_an_hour_and_another_reported()
+	{
+		open_chat();
+		ClanSteps.click(PANEL + "btn_common_chat");
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)/player_name: Moss");
+		click_name_of("Moss");
+		// the buttons of a chat line; the ban only for the role bit 2, which the player has not
+		Assert.DoesNotContain("text: friend_popup_ban", TextScreen.render());
+		ClanSteps.click(popup_button("chat_hide"));
+		ClanSteps.click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => !TextScreen.render().Contains("player_name: Moss"), 3), TextScreen.render());
+		Assert.True(MonoSingleton<ChatManager>.Instance.is_user_hided("104"));
+		Assert.Contains("104", SettingsManager.chat_hide_data);
+
+		click_name_of("Kestrel");
+		ClanSteps.click(popup_button("chat_claim"));
+		ClanSteps.see("AlertDialog(Clone)/title: chat_claim_title");
+		Assert.True(Host.run_until(() => game.server.log.Contains("chat_claim"), 5));
+		ClanSteps.click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+		Assert.Contains("common_chat_panel/ChatLine(Clone)/player_name: Kestrel", TextScreen.render());
+	}
+}
