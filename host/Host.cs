@@ -36,6 +36,9 @@ public static class Host
 				try { server.Start(); } catch (Exception e) { Console.Error.WriteLine("server: " + e.Message); }
 			}) { IsBackground = true }.Start();
 		EngineHost.Reset();
+		// a start in a process that ran the game before (the tests' fixtures): no listener of the old scenes is left
+		// on the social API's static dispatcher, as in a new process (a stale one would take the new scene's INIT_OK)
+		socialapi.DORDAVIOSocApi.GLOBAL_DISPATCHER.clear();
 		EngineHost.HostMap["sb.gameserver.example"] = "127.0.0.1:" + SERVER_PORT;
 		EngineHost.PrefsFolder = prefs_folder;
 		EngineHost.ResourcesFolder = Path.Combine(data_folder, "Resources");
@@ -85,6 +88,10 @@ public static class Host
 		user_popup.transform.SetParent(gui.transform, false);
 		user_popup.AddComponent<BoxCollider>();
 		user_popup.AddComponent<UserPopup>();
+		// the scene's tooltip, which the UI's tooltips show and hide
+		var tooltip = EngineHost.SceneObject("Tooltip");
+		tooltip.transform.parent = gui.transform;
+		tooltip.AddComponent<Tooltip>();
 		EngineHost.SceneObject("GUI3D").AddComponent<Gui3DManager>();
 		EngineHost.SceneObject("Field").AddComponent<Field>();
 		var managers = EngineHost.SceneObject("Managers");
