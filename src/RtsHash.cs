@@ -41,6 +41,12 @@ public static class RtsHash
 		return v == null ? def : int.Parse(v.ToString(), CultureInfo.InvariantCulture);
 	}
 
+	public static long get_parse_long(Hashtable h, string key)
+	{
+		object v = h[key];
+		return v == null ? 0L : long.Parse(v.ToString(), CultureInfo.InvariantCulture);
+	}
+
 	public static float get_parse_float(Hashtable h, string key)
 	{
 		object v = h[key];
@@ -82,13 +88,14 @@ public static class RtsHash
 
 	// The user's resources inside a response
 
-	public static int get_user_money(Hashtable h) { return get_parse_int(user(h), "money"); }
-	public static int get_user_max_money(Hashtable h) { return get_parse_int(user(h), "max_money"); }
+	// money is a long (User.money), so a shortfall reaches NoMoneyDialog as the long it unboxes
+	public static long get_user_money(Hashtable h) { return get_parse_long(user(h), "money"); }
+	public static long get_user_max_money(Hashtable h) { return get_parse_long(user(h), "max_money"); }
 	public static int get_user_gold(Hashtable h) { return get_parse_int(user(h), "gold"); }
 	public static int get_user_level(Hashtable h) { return get_parse_int(user(h), "level"); }
 	public static int get_user_hq_level(Hashtable h) { return get_parse_int(user(h), "hq_level"); }
 
-	public static void set_user_money(Hashtable h, int value) { user(h)["money"] = value; }
+	public static void set_user_money(Hashtable h, long value) { user(h)["money"] = value; }
 	public static void add_user_money(Hashtable h, int value) { user(h)["money"] = get_user_money(h) + value; }
 	public static void add_user_gold(Hashtable h, int value) { user(h)["gold"] = get_user_gold(h) + value; }
 	public static void add_user_exp(Hashtable h, int value) { user(h)["exp"] = get_parse_int(user(h), "exp") + value; }

@@ -5,8 +5,8 @@ using Xunit;
 
 // The program started afresh. A tutorial task left active by an earlier start in this process (the edge-of-zone
 // task fires for any building at the zone's edge) would turn this start's login into a reload, so it is cleared
-// first: a field initializer runs before GameFixture's constructor starts the program.
-public class BaseFixture : GameFixture
+// first (a field initializer runs before GameFixture's constructor starts the program) and again at the end.
+public class BaseFixture : GameFixture, IDisposable
 {
 	readonly bool tutorial_cleared = clear_tutorial();
 
@@ -14,6 +14,13 @@ public class BaseFixture : GameFixture
 	{
 		TutorialManager.reset();
 		return true;
+	}
+
+	// and none is left for the next start
+	public new void Dispose()
+	{
+		base.Dispose();
+		clear_tutorial();
 	}
 }
 
