@@ -281,6 +281,17 @@ public class BaseTests : IDisposable
 	}
 
 	[Fact]
+	public void a_loot_stash_gives_up_what_it_kept()
+	{
+		var stash = find<StashBase>(o => (int)o.output > 0);
+		Assert.NotNull(stash);
+		var before = money;
+		tap(stash);
+		Assert.True(Host.run_until(() => money == before + 200, 2), screen());
+		Assert.Equal(0, (int)by_id(stash.id).output);
+	}
+
+	[Fact]
 	public void a_boost_costs_gold_once()
 	{
 		var extractor = find<ExtractorBase>(e => !e.is_upgrading && !e.boosted);
