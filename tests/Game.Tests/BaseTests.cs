@@ -139,6 +139,10 @@ public class BaseTests : IDisposable
 		click("GUI/shop_panel/btn_shop");
 		click("GUI/dialog_container/ShopDialog(Clone)/button_decoration");
 		Assert.Contains(SHOP + "flag_ch/title: Flag", screen());
+		click("GUI/dialog_container/BuildsShopDialog(Clone)/close_btn");
+		click("GUI/shop_panel/btn_shop");
+		click("GUI/dialog_container/ShopDialog(Clone)/button_army");
+		Assert.Contains(SHOP + "barraks/title: Barracks", screen());
 	}
 
 	[Fact]
@@ -203,6 +207,12 @@ public class BaseTests : IDisposable
 		open_menu(find<ChargableTurretBase>());
 		click(MENU + "info_btn");
 		Assert.Contains("BuildingInfoDialog(Clone)/title: Gauss turret level 1", screen());
+		Config.gui_manager.close_all_dialogs();
+		Host.run_for(0.3f);
+		// a camp's info is its own dialog
+		open_menu(find<CampObjectBase>());
+		click(MENU + "info_btn");
+		Assert.Contains("CampInfoDialog(Clone)/title: Camp level 1", screen());
 	}
 
 	[Fact]

@@ -23,6 +23,7 @@ public class RulesTests
 	static void respond(string json)
 	{
 		Config.scene.load_json(new RequestData("sync", null), json);
+		Assert.True(Host.run_until(() => !Config.scene.is_response_loading, 10));
 	}
 
 	[Fact]
