@@ -136,9 +136,9 @@ public class SettingsTests
 		Assert.Contains(RATING + "players_panel/grid/RatingItem(Clone)#1/player_name: Vesna", screen);
 		Assert.Contains(RATING + "players_panel/grid/RatingItem(Clone)#2/player_name: Rook", screen);
 		Assert.Contains(RATING + "players_panel/player_item/player_name: " + Config.app_user.name, screen);
-		click(RATING + "tabs_btns3");
-		Assert.Contains(RATING + "leagues_panel/need_scores5: 5000", TextScreen.render());
-		click(RATING + "tabs_btns0");
+		click(RATING + "tabs_btns_3");
+		Assert.Contains(RATING + "leagues_panel/need_scores_5: 5000", TextScreen.render());
+		click(RATING + "tabs_btns_0");
 		// nobody is signed in to a social network: no friends, and its settings button opens the settings
 		click(RATING + "friends_panel/settings_btn");
 		Assert.Contains(SETTINGS + "m_b_audio", TextScreen.render());

@@ -246,7 +246,7 @@ public class EventsTests
 		wait_for_the_premium_proposal();
 		var gold = (int)Config.app_user.gold;
 		open_event(6);
-		click(EVENTS + "events_grid/PremiumProposalEventItem(Clone)/buy_btns0");
+		click(EVENTS + "events_grid/PremiumProposalEventItem(Clone)/buy_btns_0");
 		click(BUY);
 		Assert.Equal(gold - 18, (int)Config.app_user.gold);
 		Assert.Contains("AlertDialog(Clone)/title: " + LanguageManager.get_key("premium_bought_title"), TextScreen.render());
@@ -258,8 +258,8 @@ public class EventsTests
 	{
 		var gold = (int)Config.app_user.gold;
 		open_event(8);
-		Assert.Contains("BlitzkriegEventItem(Clone)/buttons0/button", TextScreen.render());
-		click(EVENTS + "events_grid/BlitzkriegEventItem(Clone)/buttons0/button");
+		Assert.Contains("BlitzkriegEventItem(Clone)/buttons_0/button", TextScreen.render());
+		click(EVENTS + "events_grid/BlitzkriegEventItem(Clone)/buttons_0/button");
 		Assert.Equal(gold + 10, (int)Config.app_user.gold);
 		Assert.Equal("step_1", Config.app_user.get_counter<string>("blitzkrieg_rewards"));
 	}
