@@ -77,6 +77,11 @@ public static class Host
 		var tooltip = EngineHost.SceneObject("Tooltip");
 		tooltip.transform.parent = gui.transform;
 		tooltip.AddComponent<Tooltip>();
+		// the one pop-up of actions on another player (visit, clan), a part of the GUI that the game finds by itself
+		var user_popup = EngineHost.SceneObject("user_popup");
+		user_popup.transform.SetParent(gui.transform, false);
+		user_popup.AddComponent<BoxCollider>();
+		user_popup.AddComponent<UserPopup>();
 		EngineHost.SceneObject("GUI3D").AddComponent<Gui3DManager>();
 		EngineHost.SceneObject("Field").AddComponent<Field>();
 		var managers = EngineHost.SceneObject("Managers");
@@ -142,14 +147,11 @@ public static class Host
 		return true;
 	}
 
-	// PATH#N is the N-th object of that path, as the screen prints it
 	public static GameObject find(string path)
 	{
-		var n = 1;
-		var hash = path.LastIndexOf('#');
-		if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n)) path = path.Substring(0, hash);
-		else n = 1;
-		return EngineHost.AllObjects.Where(o => o.activeInHierarchy && TextScreen.path(o) == path).Skip(n - 1).FirstOrDefault();
+		// a * stands for any name in a path, as for the rows the game names by the time they show (a battle's age)
+		var pattern = new System.Text.RegularExpressions.Regex("^" + string.Join("[^/]*", path.Split('*').Select(System.Text.RegularExpressions.Regex.Escape)) + "$");
+		return EngineHost.AllObjects.FirstOrDefault(o => o.activeInHierarchy && pattern.IsMatch(TextScreen.path(o)));
 	}
 
 	public static bool click(string path)

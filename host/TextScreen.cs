@@ -8,33 +8,56 @@ public static class TextScreen
 	public static string path(GameObject obj)
 	{
 		var t = obj.transform;
-		var p = t.name;
-		for (t = t.parent; t != null; t = t.parent) p = t.name + "/" + p;
+		var p = name(t);
+		for (t = t.parent; t != null; t = t.parent) p = name(t) + "/" + p;
 		return p;
+	}
+
+	// a name its siblings share gets its number among them: PveDialogItem(Clone)#2
+	static string name(Transform t)
+	{
+		if (t.parent == null) return t.name;
+		int number = 0, count = 0;
+		for (var i = 0; i < t.parent.childCount; i++)
+			if (t.parent.GetChild(i).name == t.name)
+			{
+				count++;
+				if (t.parent.GetChild(i) == t) number = count;
+			}
+		return count > 1 ? t.name + "#" + number : t.name;
+	}
+
+	// in a battle: the object's hit points, and the side of a unit (the attackers are player 0)
+	static string hit_points(ObjectBase obj)
+	{
+		if (!Config.is_battle_mode() || obj.attributes == null) return "";
+		var hp = " hp " + Mathf.CeilToInt(Mathf.Max(0, obj.attributes.hitpoints)) + "/" + Mathf.CeilToInt(obj.attributes.max_hitpoints.value);
+		if (obj.is_dead) hp += " destroyed";
+		return obj is UnitBase ? hp + (obj.player == 1 ? " defender" : " attacker") : hp;
 	}
 
 	public static string render()
 	{
 		var screen = new StringBuilder("== screen ==\n");
-		// objects of one path after the first are told apart by "#2", "#3"… (cells of a list)
-		var seen = new System.Collections.Generic.Dictionary<string, int>();
 		foreach (var obj in EngineHost.AllObjects.Where(o => o.activeInHierarchy))
 		{
-			var at = path(obj);
-			seen[at] = seen.TryGetValue(at, out var n) ? n + 1 : 1;
-			if (seen[at] > 1) at += "#" + seen[at];
 			// GetComponents, not GetComponent: a lookup must not add a component to a placeholder
 			var label = obj.GetComponents<UILabel>().FirstOrDefault();
 			var clickable = obj.GetComponents<UIButtonMessage>().Length > 0;
 			if ((label == null || string.IsNullOrEmpty(label.text)) && !clickable) continue;
-			screen.Append(clickable ? "[click] " : "        ").Append(at);
+			screen.Append(clickable ? "[click] " : "        ").Append(path(obj));
 			if (label != null && !string.IsNullOrEmpty(label.text)) screen.Append(": ").Append(label.text.Replace("\n", " "));
 			screen.Append('\n');
 		}
 		if (Config.field != null && Config.field._id_to_object != null)
 			foreach (var pair in Config.field._id_to_object)
 				screen.Append("field: ").Append(pair.Value.GetType().Name).Append(" #").Append(pair.Key)
-					.Append(" at ").Append(pair.Value.x).Append(',').Append(pair.Value.y).Append('\n');
+					.Append(" at ").Append(pair.Value.x).Append(',').Append(pair.Value.y).Append(hit_points(pair.Value)).Append('\n');
+		// in a battle the units too (they are kept apart from the field's objects)
+		if (Config.is_battle_mode() && Config.object_manager != null)
+			foreach (UnitBase unit in Config.object_manager.all_units())
+				screen.Append("field: ").Append(unit.GetType().Name).Append(" unit at ").Append((int)(unit.transform.position.x / Config.CELL_SIZE)).Append(',')
+					.Append((int)(unit.transform.position.z / Config.CELL_SIZE)).Append(hit_points(unit)).Append('\n');
 		// the base's defenders (defence garrison)
 		foreach (var pair in DefenceUnitsManager.defence_units())
 			screen.Append("defence: ").Append(pair.Key.item_name).Append(" x").Append(pair.Value).Append('\n');

@@ -11,36 +11,43 @@ namespace GameServer
 {
 	public partial class Server
 	{
-		// start.json gives the heroes' rest ("time") and the scroll cooldowns ("end_time") as seconds from the start;
-		// the setting HERO makes the new player's hero: "none" (none hired yet) or "resting" (resting for a minute);
-		// the setting INVENTORY "overfull" gives the new player two healing scrolls more than the inventory holds
+		// start.json gives the heroes' rest ("time") and the scroll cooldowns ("end_time") as seconds from the start
 		void army_start(Account account)
 		{
-			if (setting("INVENTORY") == "overfull")
-				foreach (JObject item in account.sections["items"])
-					if ((int)item["item_id"] == 2004) item["count"] = (int)item["count"] + 2;
 			var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			var heroes = account.sections["heroes"] as JArray;
 			if (heroes != null)
-			{
-				if (setting("HERO") == "none") heroes.Clear();
 				foreach (JObject hero in heroes)
-				{
-					var rest = setting("HERO") == "resting" ? 60 : (long)hero["time"];
-					hero["time"] = rest > 0 ? now + rest : 0;
-				}
-			}
+					hero["time"] = (long)hero["time"] > 0 ? now + (long)hero["time"] : 0;
 			var cooldowns = account.sections["items_cooldown"] as JObject;
 			if (cooldowns != null)
 				foreach (var cooldown in cooldowns.Properties())
 					cooldown.Value["end_time"] = now + (long)cooldown.Value["end_time"];
 		}
 
+		// the settings read at a login: HERO "none" (the player has no hero: none hired yet) or "resting" (the hero
+		// rests for a minute from now); INVENTORY "overfull" (this login brings two healing scrolls more than the
+		// inventory holds)
+		void army_login(Account account, JObject response)
+		{
+			var heroes = account.sections["heroes"] as JArray;
+			if (heroes != null && setting("HERO") == "none") heroes.Clear();
+			if (heroes != null && setting("HERO") == "resting")
+				foreach (JObject hero in heroes) hero["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 60;
+			if (heroes != null) response["heroes"] = heroes.DeepClone();
+			if (setting("INVENTORY") == "overfull")
+			{
+				var items = (JArray)account.items.DeepClone();
+				foreach (JObject item in items)
+					if ((int)item["item_id"] == 2004) item["count"] = (int)item["count"] + 2;
+				response["items"] = items;
+			}
+		}
+
 		// the client has taken the item out of its inventory; the account keeps the count
 		JObject cmd_remove_item(Dictionary<string, string> form, Account account)
 		{
-			var items = account.sections["items"] as JArray;
-			var item = items == null ? null : items.FirstOrDefault(i => (string)i["item_id"] == form["item_id"]);
+			var item = account.items.FirstOrDefault(i => (string)i["item_id"] == form["item_id"]);
 			if (item != null) item["count"] = Math.Max(0, (int)item["count"] - int.Parse(form["count"]));
 			return new JObject();
 		}
@@ -55,8 +62,8 @@ namespace GameServer
 		{
 			var hero_id = int.Parse(form["hero_id"]);
 			var hero_class = objects_data().Properties().Select(p => (JObject)p.Value).FirstOrDefault(o => (int?)o["_class_id"] == hero_id);
-			var heroes = account.sections["heroes"] as JArray ?? new JArray();
-			account.sections["heroes"] = heroes;
+			var heroes = account.sections["heroes"] as JArray;
+			if (heroes == null) account.sections["heroes"] = heroes = new JArray();
 			if (hero_class == null || heroes.Any(h => (int)h["hero_id"] == hero_id)) return new JObject { { "error", "no such hero" } };
 			long money;
 			if (form.ContainsKey("user_money")) account.user["money"] = long.Parse(form["user_money"]);

@@ -96,6 +96,7 @@ namespace UnityEngine
 			invokes.Clear();
 			destroys.Clear();
 			scenes.Clear();
+			prefab_arrays = null;
 			pendingLevel = -1;
 			quitPending = quit = false;
 			fixedTime = 0f;
@@ -233,9 +234,9 @@ namespace UnityEngine
 		}
 
 		static Dictionary<string, Type> behaviourTypes;
-		static Dictionary<string, List<Type>> pathTypes;
 		// the components of the prefabs whose .prefab file names them (Resources), by the prefab's name
 		internal static readonly Dictionary<string, string[]> prefabComponents = new Dictionary<string, string[]>();
+		static Dictionary<string, List<Type>> pathTypes;
 
 		// A prefab's component of a kind is the one named like the prefab (longest such name first):
 		// "Dialogs/SettingsDialogMobile(Clone)" asked for a BaseDialog gives SettingsDialog. Failing that, it is the
@@ -273,9 +274,9 @@ namespace UnityEngine
 				Type t;
 				if (behaviourTypes.TryGetValue(n.Substring(0, len), out t) && asked.IsAssignableFrom(t)) return t;
 			}
-			List<Type> by_path;
-			if (pathTypes.TryGetValue(n, out by_path))
-				foreach (Type t in by_path)
+			List<Type> byPath;
+			if (pathTypes.TryGetValue(n, out byPath))
+				foreach (Type t in byPath)
 					if (asked.IsAssignableFrom(t)) return t;
 			return asked;
 		}
@@ -363,7 +364,7 @@ namespace UnityEngine
 				if (t.Assembly.GetName().Name == "Plugins") continue;
 				foreach (FieldInfo f in t.GetFields(All)) {
 					Type ft = f.FieldType;
-					if (Serialized(f) && ft.IsArray && f.GetValue(c) == null) { f.SetValue(c, BlankArray(go, f)); continue; }
+					if (Serialized(f) && ft.IsArray && f.GetValue(c) == null) { f.SetValue(c, FillArray(c, f)); continue; }
 					if (!Serialized(f) || ft.IsAbstract || ft.IsAssignableFrom(c.GetType())) continue;
 					if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 					if (f.GetValue(c) is Object o && !o._destroyed) continue;
@@ -375,33 +376,6 @@ namespace UnityEngine
 			}
 		}
 
-		// A prefab's array of objects has as many blank elements, named "<field>_<i>", as the prefab's "<path>.arrays"
-		// file in the host's folder gives ("field count" a line); a mesh list holds a blank mesh; any other array is empty.
-		static Array BlankArray(GameObject go, FieldInfo f)
-		{
-			Type et = f.FieldType.GetElementType();
-			int count = 0;
-			string file = go._path == null || EngineHost.ResourcesFolder == null ? null : System.IO.Path.Combine(EngineHost.ResourcesFolder, go._path + ".arrays");
-			if (file != null && System.IO.File.Exists(file) && (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)))
-				foreach (string line in System.IO.File.ReadAllLines(file)) {
-					string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-					if (words.Length == 2 && words[0] == f.Name) count = int.Parse(words[1]);
-				}
-			// a prefab's mesh list holds a blank mesh (a wall's level meshes)
-			if (et == typeof(Mesh)) {
-				Array meshes = Array.CreateInstance(et, 1);
-				meshes.SetValue(new Mesh { name = f.Name }, 0);
-				return meshes;
-			}
-			Array array = Array.CreateInstance(et, count);
-			for (int i = 0; i < count; i++) {
-				GameObject child = new GameObject(f.Name + "_" + i) { _blank = true, _depth = go._depth + 1 };
-				child.transform.SetParent(go.transform, false);
-				array.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(FieldType(f.Name, et)), i);
-			}
-			return array;
-		}
-
 		// A field's object carries the kind the field names, when there is one: a field "deploy_units_panel" of
 		// type AttackUnitsPanel holds a DeployUnitsPanel.
 		static Type FieldType(string field, Type declared)
@@ -411,6 +385,40 @@ namespace UnityEngine
 			Type t;
 			if (typeof(MonoBehaviour).IsAssignableFrom(declared) && behaviourTypes.TryGetValue(pascal, out t) && declared.IsAssignableFrom(t)) return t;
 			return declared;
+		}
+
+		// An array the prefab holds: as many elements as Resources/prefab_arrays.txt gives the field
+		// ("Class.field count" a line; none when it is not listed), each a blank child named field + index.
+		static Array FillArray(Component c, FieldInfo f)
+		{
+			Type et = f.FieldType.GetElementType();
+			int length;
+			PrefabArrays().TryGetValue(c.GetType().Name + "." + f.Name, out length);
+			// a prefab's mesh list holds a blank mesh (a wall's level meshes)
+			if (et == typeof(Mesh)) return new[] { new Mesh { name = f.Name } };
+			Array a = Array.CreateInstance(et, length);
+			if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) return a;
+			for (int i = 0; i < length; i++) {
+				GameObject child = new GameObject(f.Name + i) { _blank = true, _depth = c._go._depth + 1 };
+				child.transform.SetParent(c._go.transform, false);
+				a.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(et), i);
+			}
+			return a;
+		}
+
+		static Dictionary<string, int> prefab_arrays;
+
+		static Dictionary<string, int> PrefabArrays()
+		{
+			if (prefab_arrays != null) return prefab_arrays;
+			prefab_arrays = new Dictionary<string, int>();
+			string file = EngineHost.ResourcesFolder == null ? null : System.IO.Path.Combine(EngineHost.ResourcesFolder, "prefab_arrays.txt");
+			if (file != null && System.IO.File.Exists(file))
+				foreach (string line in System.IO.File.ReadAllLines(file)) {
+					string[] parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+					if (parts.Length == 2 && !line.StartsWith("#")) prefab_arrays[parts[0]] = int.Parse(parts[1]);
+				}
+			return prefab_arrays;
 		}
 
 		// ---- Instantiate ----
@@ -432,7 +440,7 @@ namespace UnityEngine
 
 		static GameObject CopyObject(GameObject src, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
 		{
-			GameObject go = new GameObject(src.name) { _active = src._active, _blank = src._blank, _fill = src._fill, _depth = src._depth, _path = src._path };
+			GameObject go = new GameObject(src.name) { _active = src._active, _blank = src._blank, _fill = src._fill, _depth = src._depth };
 			go.layer = src.layer;
 			go.tag = src.tag;
 			go.hideFlags = src.hideFlags;

@@ -36,9 +36,7 @@ namespace UnityEngine
 			string folder = EngineHost.ResourcesFolder;
 			if (type == typeof(GameObject) && folder != null && File.Exists(Path.Combine(folder, path + ".prefab")))
 				PlayerLoop.prefabComponents[Path.GetFileName(path)] = File.ReadAllLines(Path.Combine(folder, path + ".prefab"));
-			Object o = Placeholder(type, type.FullName + ":" + path, Path.GetFileName(path));
-			if (o is GameObject go) go._path = path;
-			return o;
+			return Placeholder(type, type.FullName + ":" + path, Path.GetFileName(path));
 		}
 
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }

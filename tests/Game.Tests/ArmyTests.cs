@@ -15,10 +15,12 @@ public class ArmyTests
 	const string UNITS = "GUI/dialog_container/BuyUnitsDialog(Clone)/";
 	const string LAB = "GUI/dialog_container/UnitSelectDialog(Clone)/";
 	const string DEPLOY = "GUI/deploy_conteiner/";
-	const string HEROES = "GUI/dialog_container/HeroDialog(Clone)/view/HeroDialogItem(Clone)/";
+	const string HEROES = "GUI/dialog_container/HeroDialog(Clone)/view/HeroDialogItem(Clone)#2/";
 	const string HERO = "GUI/dialog_container/HeroInfoDialog(Clone)/";
 	const string INVENTORY = "GUI/dialog_container/InventoryWnd(Clone)/";
-	const string CELL = INVENTORY + "items_anhor/InventoryWndItem(Clone)/";
+	const string CELL2 = INVENTORY + "items_anhor/InventoryWndItem(Clone)#2/";
+	const string CELL3 = INVENTORY + "items_anhor/InventoryWndItem(Clone)#3/";
+	const string CELLS = INVENTORY + "items_anhor/InventoryWndItem(Clone)*/";
 	const string RELICS = "GUI/dialog_container/RelicsShopDialog(Clone)/";
 
 	readonly GameFixture game;
@@ -77,8 +79,8 @@ public class ArmyTests
 		var gunner = ObjectBase.class_baseclass_from_name("HumanGunner");
 		var price = -(int)Config.reward_manager.get_drop("create_" + (UpgradesManager.get_unit_level(gunner) - 1), gunner.costs)["money"];
 		open(31, 21, "train_btn");
-		press(UNITS + "items_container/UnitCell(Clone)");
-		press(UNITS + "items_container/UnitCell(Clone)");
+		press(UNITS + "items_container/UnitCell(Clone)#1");
+		press(UNITS + "items_container/UnitCell(Clone)#1");
 		Assert.Equal(queued + 2, barracks.get_total_queue_count());
 		// a tap on the queue's last cell takes one back and refunds it
 		Assert.True(Host.press(UNITS + "progress_items_container/1", 0.1f));
@@ -94,9 +96,9 @@ public class ArmyTests
 	public void the_barracks_queue_takes_five_and_refuses_the_sixth()
 	{
 		open(31, 21, "train_btn");
-		while (barracks.get_total_queue_length() < 5) press(UNITS + "items_container/UnitCell(Clone)");
+		while (barracks.get_total_queue_length() < 5) press(UNITS + "items_container/UnitCell(Clone)#1");
 		var money = (long)Config.app_user.money;
-		press(UNITS + "items_container/UnitCell(Clone)");
+		press(UNITS + "items_container/UnitCell(Clone)#1");
 		shows("FloatText(Clone)/label: The queue is full");
 		Assert.Equal(5, barracks.get_total_queue_length());
 		Assert.Equal(money, (long)Config.app_user.money);
@@ -112,7 +114,7 @@ public class ArmyTests
 	public void finish_now_trains_the_queue_for_gold_and_the_next_building_is_the_factory()
 	{
 		open(31, 21, "train_btn");
-		press(UNITS + "items_container/UnitCell(Clone)");
+		press(UNITS + "items_container/UnitCell(Clone)#1");
 		var gunners = count("HumanGunner");
 		var gold = (int)Config.app_user.gold;
 		shows(UNITS + "end_btn/text:");
@@ -130,7 +132,7 @@ public class ArmyTests
 		var level = UpgradesManager.get_unit_level(gunner);
 		if (UpgradesManager.is_max_upgrade_level(gunner.upgrade_id)) return;
 		open(31, 29, "research_btn");
-		press(LAB + "items_container/UpgradeUnitCell(Clone)");
+		press(LAB + "items_container/UpgradeUnitCell(Clone)#1");
 		click("GUI/dialog_container/UnitInfoDialog(Clone)/buy_btn");
 		shows(LAB + "upgrade_value: Gunner to level " + (level + 1));
 		Assert.True(Host.run_until(() => UpgradesManager.get_unit_level(gunner) == level + 1, 8), TextScreen.render());
@@ -171,7 +173,7 @@ public class ArmyTests
 		if (!hero.CanUpgrade) return;
 		var money = (long)Config.app_user.money;
 		open(35, 29, "train_hero_btn");
-		click(HEROES + "info_button#2");
+		click(HEROES + "info_button");
 		shows(HERO + "title: Hero Rex: level 2");
 		click(HERO + "buy_btn");
 		Assert.True(Host.run_until(() => hero.Level == 2, 3), TextScreen.render());
@@ -187,7 +189,7 @@ public class ArmyTests
 		var scrolls = count("AncientHeroScroll");
 		var spent = hero.UpgradesSpent + hero.PowerUp;
 		open(35, 29, "train_hero_btn");
-		click(HEROES + "info_button#2");
+		click(HEROES + "info_button");
 		click(HERO + "btn_AncientPower");
 		click("GUI/dialog_container/HeroActivatePowerupDialog(Clone)/btn_accept");
 		Assert.True(Host.run_until(() => count("AncientHeroScroll") == scrolls - 1, 3), TextScreen.render());
@@ -201,7 +203,7 @@ public class ArmyTests
 		var healing = count("HealingScroll");
 		click("GUI/shop_panel/btn_inventory");
 		shows(INVENTORY + "title: Inventory");
-		click(CELL + "delete_btn#3");
+		click(CELL3 + "delete_btn");
 		shows("AlertDialog(Clone)/text: Remove Healing scroll?");
 		click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
 		Assert.Equal(healing - 1, count("HealingScroll"));
@@ -209,7 +211,7 @@ public class ArmyTests
 		// the countless scroll's cooldown
 		var gold = (int)Config.app_user.gold;
 		Assert.True(ScrollManager.Instance.cooldown_active(3));
-		click(CELL + "remove_cooldown_bt");
+		click(CELLS + "remove_cooldown_bt");
 		shows("GoldActionDialog(Clone)/text: Reset the cooldown for ");
 		click("GUI/dialog_container/GoldActionDialog(Clone)/button");
 		// the full recharge is charged
@@ -224,13 +226,15 @@ public class ArmyTests
 		var gold = (int)Config.app_user.gold;
 		click("GUI/shop_panel/btn_shop");
 		click("GUI/dialog_container/ShopDialog(Clone)/button_items");
-		shows(RELICS + "grid_items_container/BuyRelicDialogItem(Clone)/title#3: Ancient hero scroll");
-		click(RELICS + "grid_items_container/BuyRelicDialogItem(Clone)/buy_btn#3");
+		shows(RELICS + "grid_items_container/BuyRelicDialogItem(Clone)#3/title: ");
+		// the cell of the ancient hero scroll
+		var cell = TextScreen.render().Split('\n').First(l => l.Contains("title: Ancient hero scroll") && l.Contains("BuyRelicDialogItem"));
+		click(cell.Substring(8, cell.IndexOf("/title:") - 8) + "/buy_btn");
 		Assert.True(Host.run_until(() => count("AncientHeroScroll") == ancient + 1, 3), TextScreen.render());
 		Assert.Equal(gold - 5, (int)Config.app_user.gold);
 		click(RELICS + "info_btn");
 		shows("RelicsInfoDialog(Clone)/title: About relics");
-		Assert.Equal(14, TextScreen.render().Split('\n').Count(l => l.Contains("InfoRelicDialogItem(Clone)/title")));
+		Assert.Contains("InfoRelicDialogItem(Clone)#14/title: ", TextScreen.render());
 	}
 
 	// the pack needs two more slots than the inventory has: the no-space dialog sells twelve slots, then the pack opens
@@ -241,164 +245,99 @@ public class ArmyTests
 		if (count("AncientHeroScrollPackX6") == 0) return;
 		var relics = ItemsManager.all_items().Where(i => i.is_inventory && i.item_id != pack.class_id).Sum(i => (int)i.count);
 		click("GUI/shop_panel/btn_inventory");
-		click(CELL + "button#2");
+		click(CELL2 + "button");
 		if (Config.app_user.inventory_size == 12)
 		{
 			shows("InventoryNoSpaceDialog(Clone)/text2: No room to open Relic pack");
 			click("GUI/dialog_container/InventoryNoSpaceDialog(Clone)/buy_btn");
 			click("GUI/dialog_container/BuyInventoryDialog(Clone)/buy_btn");
 			Assert.True(Host.run_until(() => Config.app_user.inventory_size == 24, 3), TextScreen.render());
-			click("GUI/dialog_container/InventoryWnd(Clone)/m_tabButtons_1");
-			click("GUI/dialog_container/InventoryWnd(Clone)/m_tabButtons_0");
-			click(CELL + "button#2");
+			click("GUI/dialog_container/InventoryWnd(Clone)/m_tabButtons1");
+			click("GUI/dialog_container/InventoryWnd(Clone)/m_tabButtons0");
+			click(CELL2 + "button");
 		}
 		shows("OpenBoosterDialog(Clone)/title: Relic pack");
 		Assert.True(Host.run_until(() => count("AncientHeroScrollPackX6") == 0, 5), TextScreen.render());
 		Assert.Equal(relics + 3, ItemsManager.all_items().Where(i => i.is_inventory).Sum(i => (int)i.count));
 		click("GUI/dialog_container/OpenBoosterDialog(Clone)/get_scrolls_btn");
 	}
-}
 
-// A program whose start the server stand-in makes with a setting (read when the new player is made).
-public class ArmySettingFixture : GameFixture
-{
-	protected static void set(string name, string value)
+	// a login (the code's own relogin, as the reconnect does) with a setting of the server stand-in, or none
+	void login_with(string name, string value)
 	{
 		Environment.SetEnvironmentVariable("GAME_SERVER_" + name, value);
-	}
-}
-
-public class NoHeroFixture : ArmySettingFixture
-{
-	static NoHeroFixture() { set("HERO", "none"); }
-	public NoHeroFixture() { set("HERO", null); }
-}
-
-public class RestingHeroFixture : ArmySettingFixture
-{
-	static RestingHeroFixture() { set("HERO", "resting"); }
-	public RestingHeroFixture() { set("HERO", null); }
-}
-
-public class OverfullInventoryFixture : ArmySettingFixture
-{
-	static OverfullInventoryFixture() { set("INVENTORY", "overfull"); }
-	public OverfullInventoryFixture() { set("INVENTORY", null); }
-}
-
-[CollectionDefinition("army-no-hero")]
-public class NoHeroCollection : ICollectionFixture<NoHeroFixture> { }
-
-[CollectionDefinition("army-resting-hero")]
-public class RestingHeroCollection : ICollectionFixture<RestingHeroFixture> { }
-
-[CollectionDefinition("army-overfull")]
-public class OverfullInventoryCollection : ICollectionFixture<OverfullInventoryFixture> { }
-
-[CollectionDefinition("army-gold")]
-public class ArmyGoldCollection : ICollectionFixture<GameFixture> { }
-
-[Collection("army-no-hero")]
-public class HeroHireTests
-{
-	readonly NoHeroFixture game;
-
-	public HeroHireTests(NoHeroFixture game)
-	{
-		this.game = game;
+		try
+		{
+			var logins = game.server.log.Count(c => c == "login");
+			Config.scene.relogin();
+			Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && Host.home_base_loaded, 20), TextScreen.render());
+			Host.run_for(0.5f);
+		}
+		finally { Environment.SetEnvironmentVariable("GAME_SERVER_" + name, null); }
 	}
 
 	[Fact]
 	public void the_altar_hires_a_hero_for_money()
 	{
-		Assert.True(game.loaded, TextScreen.render());
+		login_with("HERO", "none");
 		Assert.Empty(HeroesManager.user_heroes());
-		ArmyTests.open(35, 29, "train_hero_btn");
-		ArmyTests.shows("HeroDialogItem(Clone)/speed_up_button/text: 1 000");
-		ArmyTests.click("GUI/dialog_container/HeroDialog(Clone)/view/HeroDialogItem(Clone)/speed_up_button");
+		var money = (long)Config.app_user.money;
+		open(35, 29, "train_hero_btn");
+		shows(HEROES + "speed_up_button/text: 1 000");
+		click(HEROES + "speed_up_button");
 		Assert.True(Host.run_until(() => HeroesManager.user_hero_by_id(1150) != null, 5), TextScreen.render());
 		Assert.Contains("create_hero", game.server.log);
-		Assert.Equal(4000, (long)Config.app_user.money);
-		ArmyTests.shows("HeroDialogItem(Clone)/hero_ready_text#2: Ready");
-	}
-}
-
-[Collection("army-resting-hero")]
-public class HeroHealTests
-{
-	readonly RestingHeroFixture game;
-
-	public HeroHealTests(RestingHeroFixture game)
-	{
-		this.game = game;
+		Assert.Equal(money - 1000, (long)Config.app_user.money);
+		shows(HEROES + "hero_ready_text: Ready");
 	}
 
 	[Fact]
 	public void the_altar_heals_the_resting_hero_for_gold()
 	{
-		Assert.True(game.loaded, TextScreen.render());
+		login_with("HERO", "resting");
 		var hero = HeroesManager.user_hero_by_id(1150);
 		Assert.True(hero.is_resting);
-		ArmyTests.open(35, 29, "train_hero_btn");
-		ArmyTests.shows("HeroDialogItem(Clone)/time_to_rest#2: ");
-		ArmyTests.click("GUI/dialog_container/HeroDialog(Clone)/view/HeroDialogItem(Clone)/speed_up_button");
-		ArmyTests.shows("GoldActionDialog(Clone)/title: Heal the hero");
-		ArmyTests.click("GUI/dialog_container/GoldActionDialog(Clone)/button");
+		var gold = (int)Config.app_user.gold;
+		open(35, 29, "train_hero_btn");
+		shows(HEROES + "time_to_rest: ");
+		click(HEROES + "speed_up_button");
+		shows("GoldActionDialog(Clone)/title: Heal the hero");
+		click("GUI/dialog_container/GoldActionDialog(Clone)/button");
 		Assert.True(Host.run_until(() => !hero.is_resting, 3), TextScreen.render());
-		Assert.Equal(99, (int)Config.app_user.gold);
-		ArmyTests.shows("HeroDialogItem(Clone)/hero_ready_text#2: Ready");
-	}
-}
-
-[Collection("army-overfull")]
-public class InventoryOverfullTests
-{
-	readonly OverfullInventoryFixture game;
-
-	public InventoryOverfullTests(OverfullInventoryFixture game)
-	{
-		this.game = game;
+		Assert.Equal(gold - 1, (int)Config.app_user.gold);
+		shows(HEROES + "hero_ready_text: Ready");
 	}
 
-	// the start shows the no-space dialog; cancelled, the items past the inventory's size are dropped
+	// the login shows the no-space dialog; cancelled, the items past the inventory's size are dropped
 	[Fact]
 	public void an_overfull_inventory_drops_the_extra_items()
 	{
-		Assert.True(game.loaded, TextScreen.render());
-		Assert.Contains("InventoryNoSpaceDialog(Clone)/items_parent/InventoryDialogLootIcon(Clone)/count: 1", game.start_screen);
-		Assert.Equal(13, ItemsManager.get_inventory().Count);
-		ArmyTests.click("GUI/dialog_container/InventoryNoSpaceDialog(Clone)/cancel_btn");
-		Assert.True(Host.run_until(() => ItemsManager.get_inventory().Count == 12, 3), TextScreen.render());
+		login_with("INVENTORY", "overfull");
+		shows("InventoryNoSpaceDialog(Clone)/items_parent/InventoryDialogLootIcon(Clone)/count: 1");
+		Assert.True(ItemsManager.get_inventory().Count > Config.app_user.inventory_size);
+		click("GUI/dialog_container/InventoryNoSpaceDialog(Clone)/cancel_btn");
+		Assert.True(Host.run_until(() => ItemsManager.get_inventory().Count == Config.app_user.inventory_size, 3), TextScreen.render());
 		Assert.DoesNotContain("InventoryNoSpaceDialog", TextScreen.render());
-	}
-}
-
-[Collection("army-gold")]
-public class ResearchSpeedupTests
-{
-	readonly GameFixture game;
-
-	public ResearchSpeedupTests(GameFixture game)
-	{
-		this.game = game;
 	}
 
 	// the tank's research takes weeks: finishing it costs more gold than the player has, so the no-gold dialog
-	// offers to spend it all on the time left
+	// offers to spend it all on the time left; a login then brings back the account's gold and laboratory
 	[Fact]
 	public void a_research_short_of_gold_speeds_up_with_all_the_gold()
 	{
-		Assert.True(game.loaded, TextScreen.render());
-		ArmyTests.open(31, 29, "research_btn");
-		ArmyTests.press("GUI/dialog_container/UnitSelectDialog(Clone)/items_container/UpgradeUnitCell(Clone)#2");
-		ArmyTests.click("GUI/dialog_container/UnitInfoDialog(Clone)/buy_btn");
+		login_with("HERO", null);
+		open(31, 29, "research_btn");
+		press(LAB + "items_container/UpgradeUnitCell(Clone)#2");
+		click("GUI/dialog_container/UnitInfoDialog(Clone)/buy_btn");
 		var lab = (UpgradesLaboratoryBase)Config.field._id_to_object.Values.First(o => o is HumanLab);
 		Assert.True(lab.producing, TextScreen.render());
 		var left = lab.calced_end_time;
-		ArmyTests.click("GUI/dialog_container/UnitSelectDialog(Clone)/finish_btn");
-		ArmyTests.shows("NoGoldDialog(Clone)/title: Not enough gold");
-		ArmyTests.click("GUI/dialog_container/NoGoldDialog(Clone)/speed_up_btn");
+		click(LAB + "finish_btn");
+		shows("NoGoldDialog(Clone)/title: Not enough gold");
+		click("GUI/dialog_container/NoGoldDialog(Clone)/speed_up_btn");
 		Assert.True(Host.run_until(() => (int)Config.app_user.gold == 0, 3), TextScreen.render());
 		Assert.True(lab.calced_end_time < left - 1000000);
+		Config.gui_manager.close_all_dialogs();
+		login_with("HERO", null);
 	}
 }
