@@ -28,7 +28,14 @@ public class ArmyTests
 	public ArmyTests(GameFixture game)
 	{
 		this.game = game;
-		Assert.True(game.loaded, TextScreen.render());
+		// a program started after another one in this test process may find the game's statics of the first one
+		// (its scene connected) and skip its login: the code's own relogin then logs it in
+		if (!Host.home_base_loaded)
+		{
+			Config.scene.relogin();
+			Host.run_until(() => Host.home_base_loaded, 30);
+		}
+		Assert.True(Host.home_base_loaded, TextScreen.render());
 		// each job starts at the home base with no dialog open
 		Config.gui_manager.close_all_dialogs();
 		Config.field.set_tool("none");
