@@ -27,8 +27,18 @@ public static class Host
 	public static GameServer.Server start(string data_folder, string prefs_folder)
 	{
 		var server = new GameServer.Server(data_folder, SERVER_PORT, CHAT_PORT);
-		server.Start();
+		// GAME_HOST_SERVER_DELAY: the server stand-in starts that many seconds late, or "never" (the offline start)
+		var delay = Environment.GetEnvironmentVariable("GAME_HOST_SERVER_DELAY");
+		if (string.IsNullOrEmpty(delay)) server.Start();
+		else if (delay != "never")
+			new Thread(() => {
+				Thread.Sleep((int)(float.Parse(delay, System.Globalization.CultureInfo.InvariantCulture) * 1000));
+				try { server.Start(); } catch (Exception e) { Console.Error.WriteLine("server: " + e.Message); }
+			}) { IsBackground = true }.Start();
 		EngineHost.Reset();
+		// a start in a process that ran the game before (the tests' fixtures): no listener of the old scenes is left
+		// on the social API's static dispatcher, as in a new process (a stale one would take the new scene's INIT_OK)
+		socialapi.DORDAVIOSocApi.GLOBAL_DISPATCHER.clear();
 		EngineHost.HostMap["sb.gameserver.example"] = "127.0.0.1:" + SERVER_PORT;
 		EngineHost.PrefsFolder = prefs_folder;
 		EngineHost.ResourcesFolder = Path.Combine(data_folder, "Resources");
@@ -73,15 +83,15 @@ public static class Host
 		gui.AddComponent<UIRoot>();
 		var gui_manager = gui.AddComponent<GuiManager>();
 		hide_other_modes_panels(gui_manager);
-		// the scene's tooltip, which the UI's tooltips show and hide
-		var tooltip = EngineHost.SceneObject("Tooltip");
-		tooltip.transform.parent = gui.transform;
-		tooltip.AddComponent<Tooltip>();
 		// the one pop-up of actions on another player (visit, clan), a part of the GUI that the game finds by itself
 		var user_popup = EngineHost.SceneObject("user_popup");
 		user_popup.transform.SetParent(gui.transform, false);
 		user_popup.AddComponent<BoxCollider>();
 		user_popup.AddComponent<UserPopup>();
+		// the scene's tooltip, which the UI's tooltips show and hide
+		var tooltip = EngineHost.SceneObject("Tooltip");
+		tooltip.transform.parent = gui.transform;
+		tooltip.AddComponent<Tooltip>();
 		EngineHost.SceneObject("GUI3D").AddComponent<Gui3DManager>();
 		EngineHost.SceneObject("Field").AddComponent<Field>();
 		var managers = EngineHost.SceneObject("Managers");
@@ -134,6 +144,13 @@ public static class Host
 	{
 		var end = clock.Elapsed.TotalSeconds + seconds;
 		while (clock.Elapsed.TotalSeconds < end && !EngineHost.QuitRequested) frame();
+	}
+
+	// the game's time passes without waiting for the clock (frames of the longest step; the real time keeps the clock's)
+	public static void pass_time(float seconds)
+	{
+		for (var t = 0f; t < seconds && !EngineHost.QuitRequested; t += MAX_STEP) EngineHost.Frame(MAX_STEP);
+		last_frame = clock.Elapsed.TotalSeconds;
 	}
 
 	public static bool run_until(Func<bool> done, float seconds)

@@ -13,7 +13,7 @@ public static class TextScreen
 		return p;
 	}
 
-	// a name its siblings share gets its number among them: PveDialogItem(Clone)#2
+	// a name its siblings share gets its number among them after the first: PveDialogItem(Clone)#2
 	static string name(Transform t)
 	{
 		if (t.parent == null) return t.name;
@@ -24,16 +24,29 @@ public static class TextScreen
 				count++;
 				if (t.parent.GetChild(i) == t) number = count;
 			}
-		return count > 1 ? t.name + "#" + number : t.name;
+		return number > 1 ? t.name + "#" + number : t.name;
 	}
+
+	// a battle, or its replay
+	static bool battle_shown { get { return Config.is_battle_mode() || Config.mode == StageMode.MODE_REPLAY; } }
 
 	// in a battle: the object's hit points, and the side of a unit (the attackers are player 0)
 	static string hit_points(ObjectBase obj)
 	{
-		if (!Config.is_battle_mode() || obj.attributes == null) return "";
+		if (!battle_shown || obj.attributes == null) return "";
 		var hp = " hp " + Mathf.CeilToInt(Mathf.Max(0, obj.attributes.hitpoints)) + "/" + Mathf.CeilToInt(obj.attributes.max_hitpoints.value);
 		if (obj.is_dead) hp += " destroyed";
 		return obj is UnitBase ? hp + (obj.player == 1 ? " defender" : " attacker") : hp;
+	}
+
+	// what a job changes on an object: its level, its stock, a job under way (input or a timer with time left)
+	static string state(ObjectBase obj)
+	{
+		var text = new StringBuilder(" level ").Append(obj.base_class == null ? 0 : obj.base_class.level);
+		if ((int)obj.output > 0) text.Append(" stock ").Append((int)obj.output);
+		if (obj is ExtractorBase && ((ExtractorBase)obj).boosted) text.Append(" boosted");
+		if ((obj.input != 0 || !string.IsNullOrEmpty(obj.extra_input)) && obj.calced_end_time > 0) text.Append(" busy ").Append(obj.calced_end_time).Append('s');
+		return text.ToString();
 	}
 
 	public static string render()
@@ -52,9 +65,9 @@ public static class TextScreen
 		if (Config.field != null && Config.field._id_to_object != null)
 			foreach (var pair in Config.field._id_to_object)
 				screen.Append("field: ").Append(pair.Value.GetType().Name).Append(" #").Append(pair.Key)
-					.Append(" at ").Append(pair.Value.x).Append(',').Append(pair.Value.y).Append(hit_points(pair.Value)).Append('\n');
+					.Append(" at ").Append(pair.Value.x).Append(',').Append(pair.Value.y).Append(state(pair.Value)).Append(hit_points(pair.Value)).Append('\n');
 		// in a battle the units too (they are kept apart from the field's objects)
-		if (Config.is_battle_mode() && Config.object_manager != null)
+		if (battle_shown && Config.object_manager != null)
 			foreach (UnitBase unit in Config.object_manager.all_units())
 				screen.Append("field: ").Append(unit.GetType().Name).Append(" unit at ").Append((int)(unit.transform.position.x / Config.CELL_SIZE)).Append(',')
 					.Append((int)(unit.transform.position.z / Config.CELL_SIZE)).Append(hit_points(unit)).Append('\n');

@@ -42,7 +42,7 @@ namespace GameServer
 			public JArray items;	// the inventory: units, scrolls ({item_id, count})
 			public int seed;
 			public int next_object_id = 1;
-			// the start's other sections (heroes, upgrades, items_cooldown…), sent with the login as the account keeps them
+			// the start's other sections (items, heroes, upgrades, items_cooldown…), sent with the login as the account keeps them
 			public JObject sections = new JObject();
 		}
 
@@ -50,7 +50,7 @@ namespace GameServer
 		{
 			this.data_folder = data_folder;
 			this.port = port;
-			chat = new ChatServer(chat_port);
+			chat = new ChatServer(chat_port) { server = this };
 			commands = new Dictionary<string, Func<Dictionary<string, string>, Account, JObject>> {
 				{ "get_binary_data", (f, a) => new JObject { { "hash", md5_hex(package).ToUpperInvariant() }, { "url", url + "package.zip" } } },
 				{ "check_user", check_user },
@@ -131,9 +131,15 @@ namespace GameServer
 				ctx.Response.StatusCode = 500;
 				body = new byte[0];
 			}
-			ctx.Response.ContentLength64 = body.Length;
-			ctx.Response.OutputStream.Write(body, 0, body.Length);
-			ctx.Response.Close();
+			try
+			{
+				ctx.Response.ContentLength64 = body.Length;
+				ctx.Response.OutputStream.Write(body, 0, body.Length);
+				ctx.Response.Close();
+			}
+			// the program ended (the listener closed) while the answer was made: the client's last request (exit)
+			catch (ObjectDisposedException) { }
+			catch (HttpListenerException) { }
 		}
 
 		public string handle(Dictionary<string, string> form)
@@ -156,6 +162,10 @@ namespace GameServer
 				// an area's file may add keys to another's answer, as methods named more_<command>_<area>
 				foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(m => m.Name.StartsWith("more_" + command + "_")))
 					m.Invoke(this, new object[] { response, form, account });
+				// an area's file may add its news of the account to every answer, as a method named news_<area>
+				if (account != null)
+					foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(m => m.Name.StartsWith("news_")))
+						m.Invoke(this, new object[] { response, account });
 				if (account != null)
 				{
 					string seed;
@@ -205,12 +215,13 @@ namespace GameServer
 			{
 				var start = JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "start.json")));
 				var user_id = (next_user++).ToString();
-				account = new Account { auth_key = Guid.NewGuid().ToString("N"), user = (JObject)start["user"], field = (JArray)start["field"], items = (JArray)start["items"] ?? new JArray() };
+				account = new Account { auth_key = Guid.NewGuid().ToString("N"), user = (JObject)start["user"], field = (JArray)start["field"] };
 				account.user["id"] = int.Parse(user_id);
 				account.user["user_id"] = user_id;
 				account.user["register_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 				foreach (JObject obj in account.field) obj["id"] = account.next_object_id++;
-				foreach (var section in start.Properties().Where(p => p.Name != "user" && p.Name != "field" && p.Name != "items")) account.sections[section.Name] = section.Value;
+				foreach (var section in start.Properties().Where(p => p.Name != "user" && p.Name != "field")) account.sections[section.Name] = section.Value;
+				account.items = (JArray)(account.sections["items"] ?? (account.sections["items"] = new JArray()));
 				army_start(account);
 				accounts[user_id] = account;
 				response["auth_data"] = new JObject { { "user_id", user_id }, { "auth_key", account.auth_key } };
@@ -225,9 +236,11 @@ namespace GameServer
 			var response = new JObject {
 				{ "user", account.user },
 				{ "field", new JObject { { "width", 52 }, { "height", 52 }, { "content", account.field }, { "all", true } } },
-				{ "items", account.items },
 			};
 			foreach (var section in account.sections) response[section.Key] = section.Value;
+			login_quests(account, response);
+			login_actions(account, response);
+			login_inbox(account, response);
 			army_login(account, response);
 			return response;
 		}

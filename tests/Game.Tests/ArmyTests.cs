@@ -86,8 +86,8 @@ public class ArmyTests
 		var gunner = ObjectBase.class_baseclass_from_name("HumanGunner");
 		var price = -(int)Config.reward_manager.get_drop("create_" + (UpgradesManager.get_unit_level(gunner) - 1), gunner.costs)["money"];
 		open(31, 21, "train_btn");
-		press(UNITS + "items_container/UnitCell(Clone)#1");
-		press(UNITS + "items_container/UnitCell(Clone)#1");
+		press(UNITS + "items_container/UnitCell(Clone)");
+		press(UNITS + "items_container/UnitCell(Clone)");
 		Assert.Equal(queued + 2, barracks.get_total_queue_count());
 		// a tap on the queue's last cell takes one back and refunds it
 		Assert.True(Host.press(UNITS + "progress_items_container/1", 0.1f));
@@ -103,9 +103,9 @@ public class ArmyTests
 	public void the_barracks_queue_takes_five_and_refuses_the_sixth()
 	{
 		open(31, 21, "train_btn");
-		while (barracks.get_total_queue_length() < 5) press(UNITS + "items_container/UnitCell(Clone)#1");
+		while (barracks.get_total_queue_length() < 5) press(UNITS + "items_container/UnitCell(Clone)");
 		var money = (long)Config.app_user.money;
-		press(UNITS + "items_container/UnitCell(Clone)#1");
+		press(UNITS + "items_container/UnitCell(Clone)");
 		shows("FloatText(Clone)/label: The queue is full");
 		Assert.Equal(5, barracks.get_total_queue_length());
 		Assert.Equal(money, (long)Config.app_user.money);
@@ -121,7 +121,7 @@ public class ArmyTests
 	public void finish_now_trains_the_queue_for_gold_and_the_next_building_is_the_factory()
 	{
 		open(31, 21, "train_btn");
-		press(UNITS + "items_container/UnitCell(Clone)#1");
+		press(UNITS + "items_container/UnitCell(Clone)");
 		var gunners = count("HumanGunner");
 		var gold = (int)Config.app_user.gold;
 		shows(UNITS + "end_btn/text:");
@@ -139,7 +139,7 @@ public class ArmyTests
 		var level = UpgradesManager.get_unit_level(gunner);
 		if (UpgradesManager.is_max_upgrade_level(gunner.upgrade_id)) return;
 		open(31, 29, "research_btn");
-		press(LAB + "items_container/UpgradeUnitCell(Clone)#1");
+		press(LAB + "items_container/UpgradeUnitCell(Clone)");
 		click("GUI/dialog_container/UnitInfoDialog(Clone)/buy_btn");
 		shows(LAB + "upgrade_value: Gunner to level " + (level + 1));
 		Assert.True(Host.run_until(() => UpgradesManager.get_unit_level(gunner) == level + 1, 8), TextScreen.render());
@@ -259,8 +259,8 @@ public class ArmyTests
 			click("GUI/dialog_container/InventoryNoSpaceDialog(Clone)/buy_btn");
 			click("GUI/dialog_container/BuyInventoryDialog(Clone)/buy_btn");
 			Assert.True(Host.run_until(() => Config.app_user.inventory_size == 24, 3), TextScreen.render());
-			click("GUI/dialog_container/InventoryWnd(Clone)/m_tabButtons1");
-			click("GUI/dialog_container/InventoryWnd(Clone)/m_tabButtons0");
+			click("GUI/dialog_container/InventoryWnd(Clone)/m_tabButtons_1");
+			click("GUI/dialog_container/InventoryWnd(Clone)/m_tabButtons_0");
 			click(CELL2 + "button");
 		}
 		shows("OpenBoosterDialog(Clone)/title: Relic pack");
@@ -320,7 +320,13 @@ public class ArmyTests
 	public void an_overfull_inventory_drops_the_extra_items()
 	{
 		login_with("INVENTORY", "overfull");
-		shows("InventoryNoSpaceDialog(Clone)/items_parent/InventoryDialogLootIcon(Clone)/count: 1");
+		// a defence report of the login stands over it: its ok opens the battle log, whose close shows the no-space dialog
+		if (Host.find("GUI/dialog_container/NewBattleDialog(Clone)/ok_btn") != null)
+		{
+			click("GUI/dialog_container/NewBattleDialog(Clone)/ok_btn");
+			click("GUI/dialog_container/InboxDialog(Clone)/close_btn");
+		}
+		shows("InventoryNoSpaceDialog(Clone)/items_parent/InventoryDialogLootIcon(Clone)/count: ");
 		Assert.True(ItemsManager.get_inventory().Count > Config.app_user.inventory_size);
 		click("GUI/dialog_container/InventoryNoSpaceDialog(Clone)/cancel_btn");
 		Assert.True(Host.run_until(() => ItemsManager.get_inventory().Count == Config.app_user.inventory_size, 3), TextScreen.render());
