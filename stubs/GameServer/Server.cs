@@ -241,6 +241,7 @@ namespace GameServer
 			login_quests(account, response);
 			login_actions(account, response);
 			login_inbox(account, response);
+			army_login(account, response);
 			return response;
 		}
 
