@@ -27,10 +27,10 @@ public static class TextScreen
 		return count > 1 ? t.name + "#" + number : t.name;
 	}
 
-	// in a battle: the object's hit points, and the side of a unit (the attackers are player 0)
+	// on another's base (a battle, its preview): the object's hit points, and the side of a unit (the attackers are player 0)
 	static string hit_points(ObjectBase obj)
 	{
-		if (!Config.is_battle_mode() || obj.attributes == null) return "";
+		if (Config.is_player_user() || obj.attributes == null) return "";
 		var hp = " hp " + Mathf.CeilToInt(Mathf.Max(0, obj.attributes.hitpoints)) + "/" + Mathf.CeilToInt(obj.attributes.max_hitpoints.value);
 		if (obj.is_dead) hp += " destroyed";
 		return obj is UnitBase ? hp + (obj.player == 1 ? " defender" : " attacker") : hp;

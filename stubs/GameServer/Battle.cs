@@ -23,6 +23,12 @@ namespace GameServer
 
 		int next_battle = 1;
 
+		// a player's account by user_id (the battle log and the tests read its battles)
+		public Account account_of(string user_id)
+		{
+			lock (accounts) return accounts.TryGetValue(user_id, out var account) ? account : null;
+		}
+
 		JObject data_file(string name)
 		{
 			return JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(data_folder, name + ".json")));
