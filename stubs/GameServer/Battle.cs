@@ -172,6 +172,17 @@ namespace GameServer
 			}
 		}
 
+		// a bot stands in for the friend a level needs (its price: the level's "buy_bot" reward in data/pve.json)
+		void turbo_buy_map_bot(Dictionary<string, string> data, Account account)
+		{
+			var pve_id = int.Parse(data["pve_id"]);
+			var price = data_file("pve").Properties().Select(p => (JObject)p.Value).First(l => (int)l["id"] == pve_id)["reward"]["buy_bot"][0]["items"]
+				.First(i => (string)i["item"] == "gold");
+			account.user["gold"] = (int)account.user["gold"] + (int)price["q"];
+			var level = pve_level(account, pve_id);
+			level["friends"] = string.IsNullOrEmpty((string)level["friends"]) ? "0" : level["friends"] + ",0";
+		}
+
 		void turbo_end_attack_pve(Dictionary<string, string> data, Account account)
 		{
 			var stolen = int.Parse(data["stolen"]);
