@@ -96,6 +96,7 @@ namespace UnityEngine
 			invokes.Clear();
 			destroys.Clear();
 			scenes.Clear();
+			prefab_arrays = null;
 			pendingLevel = -1;
 			quitPending = quit = false;
 			fixedTime = 0f;
@@ -235,18 +236,30 @@ namespace UnityEngine
 		static Dictionary<string, Type> behaviourTypes;
 		// the components of the prefabs whose .prefab file names them (Resources), by the prefab's name
 		internal static readonly Dictionary<string, string[]> prefabComponents = new Dictionary<string, string[]>();
+		static Dictionary<string, List<Type>> pathTypes;
 
 		// A prefab's component of a kind is the one named like the prefab (longest such name first):
-		// "Dialogs/SettingsDialogMobile(Clone)" asked for a BaseDialog gives SettingsDialog.
+		// "Dialogs/SettingsDialogMobile(Clone)" asked for a BaseDialog gives SettingsDialog. Failing that, it is the
+		// one whose static get_prefab_path names the prefab: "Dialogs/BuyUnitsDialog" gives UnitsShopDialog.
 		internal static Type PrefabType(string name, Type asked)
 		{
 			if (behaviourTypes == null) {
 				behaviourTypes = new Dictionary<string, Type>();
+				pathTypes = new Dictionary<string, List<Type>>();
 				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) {
 					Type[] types;
 					try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
 					foreach (Type t in types)
-						if (t != null && !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(t)) behaviourTypes[t.Name] = t;
+						if (t != null && !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(MonoBehaviour).IsAssignableFrom(t)) {
+							behaviourTypes[t.Name] = t;
+							MethodInfo path = t.GetMethod("get_prefab_path", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+							if (path == null || path.ReturnType != typeof(string)) continue;
+							string p = path.Invoke(null, null) as string;
+							if (p == null) continue;
+							p = p.Substring(p.LastIndexOf('/') + 1);
+							if (!pathTypes.ContainsKey(p)) pathTypes[p] = new List<Type>();
+							pathTypes[p].Add(t);
+						}
 				}
 			}
 			string n = name.Replace("(Clone)", "");
@@ -261,6 +274,10 @@ namespace UnityEngine
 				Type t;
 				if (behaviourTypes.TryGetValue(n.Substring(0, len), out t) && asked.IsAssignableFrom(t)) return t;
 			}
+			List<Type> byPath;
+			if (pathTypes.TryGetValue(n, out byPath))
+				foreach (Type t in byPath)
+					if (asked.IsAssignableFrom(t)) return t;
 			return asked;
 		}
 
@@ -347,13 +364,7 @@ namespace UnityEngine
 				if (t.Assembly.GetName().Name == "Plugins") continue;
 				foreach (FieldInfo f in t.GetFields(All)) {
 					Type ft = f.FieldType;
-					// a prefab's mesh list holds a blank mesh (a wall's level meshes); other arrays are empty
-					if (Serialized(f) && ft.IsArray && f.GetValue(c) == null) {
-						Array a = Array.CreateInstance(ft.GetElementType(), ft.GetElementType() == typeof(Mesh) ? 1 : 0);
-						if (a.Length == 1) a.SetValue(new Mesh { name = f.Name }, 0);
-						f.SetValue(c, a);
-						continue;
-					}
+					if (Serialized(f) && ft.IsArray && f.GetValue(c) == null) { f.SetValue(c, FillArray(c, f)); continue; }
 					if (!Serialized(f) || ft.IsAbstract || ft.IsAssignableFrom(c.GetType())) continue;
 					if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 					if (f.GetValue(c) is Object o && !o._destroyed) continue;
@@ -363,6 +374,40 @@ namespace UnityEngine
 					f.SetValue(c, v);
 				}
 			}
+		}
+
+		// An array the prefab holds: as many elements as Resources/prefab_arrays.txt gives the field
+		// ("Class.field count" a line; none when it is not listed), each a blank child named field + index.
+		static Array FillArray(Component c, FieldInfo f)
+		{
+			Type et = f.FieldType.GetElementType();
+			int length;
+			PrefabArrays().TryGetValue(c.GetType().Name + "." + f.Name, out length);
+			// a prefab's mesh list holds a blank mesh (a wall's level meshes)
+			if (et == typeof(Mesh)) return new[] { new Mesh { name = f.Name } };
+			Array a = Array.CreateInstance(et, length);
+			if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) return a;
+			for (int i = 0; i < length; i++) {
+				GameObject child = new GameObject(f.Name + i) { _blank = true, _depth = c._go._depth + 1 };
+				child.transform.SetParent(c._go.transform, false);
+				a.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(et), i);
+			}
+			return a;
+		}
+
+		static Dictionary<string, int> prefab_arrays;
+
+		static Dictionary<string, int> PrefabArrays()
+		{
+			if (prefab_arrays != null) return prefab_arrays;
+			prefab_arrays = new Dictionary<string, int>();
+			string file = EngineHost.ResourcesFolder == null ? null : System.IO.Path.Combine(EngineHost.ResourcesFolder, "prefab_arrays.txt");
+			if (file != null && System.IO.File.Exists(file))
+				foreach (string line in System.IO.File.ReadAllLines(file)) {
+					string[] parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+					if (parts.Length == 2 && !line.StartsWith("#")) prefab_arrays[parts[0]] = int.Parse(parts[1]);
+				}
+			return prefab_arrays;
 		}
 
 		// ---- Instantiate ----
