@@ -359,7 +359,7 @@ namespace UnityEngine
 		internal static void Fill(Component c)
 		{
 			GameObject go = c._go;
-			if (go._depth >= 3) return;
+			if (go._depth >= 4) return;
 			for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType) {
 				if (t.Assembly.GetName().Name == "Plugins") continue;
 				foreach (FieldInfo f in t.GetFields(All)) {
@@ -368,46 +368,116 @@ namespace UnityEngine
 					if (!Serialized(f) || ft.IsAbstract || ft.IsAssignableFrom(c.GetType())) continue;
 					if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 					if (f.GetValue(c) is Object o && !o._destroyed) continue;
+					// a part that sits on another's object ("Class.field @otherfield" in prefab_arrays.txt: an input's own label)
+					Component same = Linked(c, f.Name, ft == typeof(GameObject) ? typeof(Transform) : ft);
+					if (same != null) { f.SetValue(c, ft == typeof(GameObject) ? (object)same.gameObject : same); continue; }
+					// a part's field of one of the game's classes that an object above it or in its prefab carries points there (a panel's dialog)
+					Component above = ft.Assembly == c.GetType().Assembly ? Above(go, ft) : null;
+					if (above != null) { f.SetValue(c, above); continue; }
 					GameObject child = new GameObject(f.Name) { _blank = true, _depth = go._depth + 1 };
 					child.transform.SetParent(go.transform, false);
-					object v = ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(ft);
+					object v = ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(FieldType(f.Name, ft));
 					f.SetValue(c, v);
 				}
 			}
 		}
 
+		// the component of a type on the object of the field that prefab_arrays.txt names for c's field ("Class.field @otherfield")
+		static Component Linked(Component c, string field, Type type)
+		{
+			string other;
+			PrefabArrays();
+			if (!same_object.TryGetValue(c.GetType().Name + "." + field, out other)) return null;
+			FieldInfo of = null;
+			for (Type ot = c.GetType(); of == null && ot != null; ot = ot.BaseType) of = ot.GetField(other, All);
+			GameObject host = of == null ? null : of.GetValue(c) is Component hc ? hc.gameObject : of.GetValue(c) as GameObject;
+			if (host == null || host._destroyed) return null;
+			return type == typeof(Transform) ? host.transform : (host.GetComponent(type) ?? host.AddComponent(type));
+		}
+
+		// the object above that carries one, else one in the same prefab (the root above at depth 0): a sibling panel
+		static Component Above(GameObject go, Type type)
+		{
+			Transform root = go.transform;
+			for (Transform t = go.transform.parent; t != null; t = t.parent) {
+				foreach (Component c in t._go._components)
+					if (!c._destroyed && type.IsInstanceOfType(c)) return c;
+				if (root._go._depth > 0) root = t;
+			}
+			// only inside an instance of a prefab (a blank root), and not among the part's own children
+			return root == go.transform || !root._go._blank ? null : Find(root, type, go.transform);
+		}
+
+		static Component Find(Transform t, Type type, Transform skip)
+		{
+			if (t == skip) return null;
+			foreach (Component c in t._go._components)
+				if (!c._destroyed && type.IsInstanceOfType(c)) return c;
+			foreach (Transform child in t._children) {
+				Component found = Find(child, type, skip);
+				if (found != null) return found;
+			}
+			return null;
+		}
+
 		// An array the prefab holds: as many elements as Resources/prefab_arrays.txt gives the field
-		// ("Class.field count" a line; none when it is not listed), each a blank child named field + index.
+		// ("Class.field count" a line; none when it is not listed), each a blank child named field_index.
 		static Array FillArray(Component c, FieldInfo f)
 		{
 			Type et = f.FieldType.GetElementType();
 			int length;
-			PrefabArrays().TryGetValue(c.GetType().Name + "." + f.Name, out length);
-			// a prefab's mesh list holds a blank mesh (a wall's level meshes)
-			if (et == typeof(Mesh)) return new[] { new Mesh { name = f.Name } };
+			// a prefab's mesh list holds a blank mesh (a wall's level meshes) unless the file says otherwise
+			if (!PrefabArrays().TryGetValue(c.GetType().Name + "." + f.Name, out length) && et == typeof(Mesh)) length = 1;
 			Array a = Array.CreateInstance(et, length);
+			if (et == typeof(Mesh)) { for (int i = 0; i < length; i++) a.SetValue(new Mesh { name = f.Name }, i); return a; }
 			if (et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et)) return a;
 			for (int i = 0; i < length; i++) {
-				GameObject child = new GameObject(f.Name + i) { _blank = true, _depth = c._go._depth + 1 };
+				// an element that is another field's part ("Class.field0 @otherfield": a tab's panel is the panel's own)
+				Component linked = Linked(c, f.Name + i, et);
+				if (linked != null) { a.SetValue(et == typeof(GameObject) ? linked.gameObject : et == typeof(Transform) ? linked.transform : (object)linked, i); continue; }
+				GameObject child = new GameObject(f.Name + "_" + i) { _blank = true, _depth = c._go._depth + 1 };
 				child.transform.SetParent(c._go.transform, false);
-				a.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(et), i);
+				a.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(FieldType(f.Name, et)), i);
+				// an element that carries more ("Class.field1 ComponentA ComponentB" a line: a tab panel's own panel class)
+				string[] more;
+				if (element_components.TryGetValue(c.GetType().Name + "." + f.Name + i, out more))
+					foreach (string name in more) child.AddComponent(PrefabType(name, typeof(MonoBehaviour)));
 			}
 			return a;
 		}
 
 		static Dictionary<string, int> prefab_arrays;
+		static readonly Dictionary<string, string[]> element_components = new Dictionary<string, string[]>();
+		static readonly Dictionary<string, string> same_object = new Dictionary<string, string>();
 
 		static Dictionary<string, int> PrefabArrays()
 		{
 			if (prefab_arrays != null) return prefab_arrays;
 			prefab_arrays = new Dictionary<string, int>();
+			element_components.Clear();
+			same_object.Clear();
 			string file = EngineHost.ResourcesFolder == null ? null : System.IO.Path.Combine(EngineHost.ResourcesFolder, "prefab_arrays.txt");
 			if (file != null && System.IO.File.Exists(file))
 				foreach (string line in System.IO.File.ReadAllLines(file)) {
 					string[] parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-					if (parts.Length == 2 && !line.StartsWith("#")) prefab_arrays[parts[0]] = int.Parse(parts[1]);
+					if (line.StartsWith("#") || parts.Length < 2) continue;
+					int n;
+					if (parts.Length == 2 && int.TryParse(parts[1], out n)) prefab_arrays[parts[0]] = n;
+					else if (parts.Length == 2 && parts[1].StartsWith("@")) same_object[parts[0]] = parts[1].Substring(1);
+					else element_components[parts[0]] = parts[1..];
 				}
 			return prefab_arrays;
+		}
+
+		// A field's object carries the kind the field names, when there is one: a field "deploy_units_panel" of
+		// type AttackUnitsPanel holds a DeployUnitsPanel.
+		static Type FieldType(string field, Type declared)
+		{
+			PrefabType("", declared);
+			string pascal = string.Concat(Array.ConvertAll(field.Split('_'), w => w.Length == 0 ? w : char.ToUpperInvariant(w[0]) + w.Substring(1)));
+			Type t;
+			if (typeof(MonoBehaviour).IsAssignableFrom(declared) && behaviourTypes.TryGetValue(pascal, out t) && declared.IsAssignableFrom(t)) return t;
+			return declared;
 		}
 
 		// ---- Instantiate ----
