@@ -30,7 +30,8 @@ public class ReplayTests
 		Config.gui_manager.close_all_dialogs();
 		Host.run_for(0.2f);
 		Assert.True(Host.click("GUI/bottom_right_panel/btn_log"));
-		Assert.True(shows(LOG + "tabs_btns_1"), TextScreen.render());
+		// the tab buttons are wired when the dialog starts, on its first frame
+		Assert.True(shows(LOG + "tabs_btns_1/text: Defence"), TextScreen.render());
 		Assert.True(Host.click(LOG + "tabs_btns_1"));
 		Assert.True(shows("defence_log_panel/grid/"), TextScreen.render());
 	}
