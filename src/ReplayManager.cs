@@ -113,6 +113,8 @@ public class ReplayManager : MonoSingleton<ReplayManager>
 		stop_playing();
 		Config.field.clear_field();
 		Config.mode = StageMode.MODE_REPLAY;
+		// the destruction counts the recorded base's buildings only
+		DestructionManager.reset();
 		_max_time = 0;
 		BinaryReader reader = new BinaryReader(new MemoryStream(_replay));
 		int count = reader.ReadInt32();

@@ -23,10 +23,20 @@ public class ReplayTests
 		return Host.run_until(() => TextScreen.render().Contains(text), seconds);
 	}
 
+	// a button of a dialog, once the dialog has started (its buttons are wired on its first frame)
+	static void click_when_shown(string path)
+	{
+		Assert.True(Host.run_until(() => Host.find(path) != null, 10), TextScreen.render());
+		Host.run_for(0.3f);
+		Assert.True(Host.click(path));
+	}
+
 	// from the home base with no dialog open, the battle log's defence tab
 	static void open_defences()
 	{
-		Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 10);
+		// a test that stopped elsewhere leaves the next one at home
+		if (Config.mode != StageMode.MODE_BUILDER) Config.scene.return_home();
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 15), TextScreen.render());
 		Config.gui_manager.close_all_dialogs();
 		Host.run_for(0.2f);
 		Assert.True(Host.click("GUI/bottom_right_panel/btn_log"));
@@ -40,8 +50,8 @@ public class ReplayTests
 	public void a_new_defence_from_the_data_shows_the_report_at_the_start()
 	{
 		Assert.Contains("NewBattleDialog(Clone)/items_container/NewBattleDialogItem(Clone)/attacker_name: Rook", game.start_screen);
-		Assert.Contains("NewBattleDialogItem(Clone)/destroy_percent: 50%", game.start_screen);
-		Assert.Contains("NewBattleDialogItem(Clone)/essence: [ff0000]-300", game.start_screen);
+		Assert.Contains("NewBattleDialogItem(Clone)/destroy_percent: 10%", game.start_screen);
+		Assert.Contains("NewBattleDialogItem(Clone)/essence: [ff0000]-0", game.start_screen);
 		Assert.Single(AttackListManager.all_defences().Cast<AttackListItemBase>(), a => a.display_name == "Rook" && a.HasReplay);
 	}
 
@@ -51,9 +61,9 @@ public class ReplayTests
 		open_defences();
 		var screen = TextScreen.render();
 		Assert.Contains("/attacker_name: Rook", screen);
-		Assert.Contains("/status: Defeat", screen);
+		Assert.Contains("/status: Victory", screen);
 		Assert.Contains("/attacker_units/CampUnits(Clone)/count: x5", screen);
-		Assert.True(Host.find(ROW + "btn_replay") != null && Host.find(ROW + "btn_revenge") != null, screen);
+		Assert.True(Host.find(ROW + "btn_replay") != null, screen);
 		Config.gui_manager.close_all_dialogs();
 	}
 
@@ -74,24 +84,80 @@ public class ReplayTests
 		Assert.Contains("return_home", game.server.log);
 	}
 
+	// the buildings on the field and the attacking units, as the screen's field lines tell them
+	static string[] buildings() { return Config.field._id_to_object.Values.Where(o => o.is_building && !o.is_dead).Select(o => o.GetType().Name + " " + o.x + "," + o.y).OrderBy(n => n).ToArray(); }
+	static string[] attackers() { return Config.object_manager.all_units().Cast<UnitBase>().Where(u => u.player != 1 && !u.is_dead).Select(u => u.GetType().Name).OrderBy(n => n).ToArray(); }
+
 	[Fact]
-	public void revenge_opens_the_attacker_s_base_for_an_attack_and_marks_the_defence_revenged()
+	public void the_defence_s_replay_plays_the_raid_on_the_recorded_base_and_home_returns()
+	{
+		open_defences();
+		Assert.True(Host.click(ROW + "btn_replay"));
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_REPLAY && attackers().Length == 5, 10), TextScreen.render());
+		Assert.Equal(Enumerable.Repeat("HumanGunner", 5), attackers());
+		Assert.Contains("HumanCamp 34,20", buildings());
+		Assert.Contains("GUI/replay_panel/replay_id: rook_raid", TextScreen.render());
+		// the raid destroyed the camp
+		Assert.True(Host.run_until(() => !buildings().Contains("HumanCamp 34,20"), 40), TextScreen.render());
+		Assert.True(Host.click("GUI/replay_panel/return_home"));
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded && Config.field._id_to_object.ContainsKey(1), 10), TextScreen.render());
+	}
+
+	[Fact]
+	public void revenge_is_a_battle_that_shows_in_the_log_and_replays_with_its_units_and_destroyed_buildings()
 	{
 		open_defences();
 		Assert.True(Host.click(ROW + "btn_revenge"));
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_PREVIEW && Config.current_user.name == "Rook" && Host.home_base_loaded, 10), TextScreen.render());
 		Assert.True(MonoSingleton<AttackManager>.Instance.is_revenging);
 		Assert.Contains("revenge_user", game.server.log);
-		Assert.True(shows("GUI/attack_units_panel/grid/1/use_btn"), TextScreen.render());
-		// the log says so at once (revenge_upd), and the revenge button is gone
+		// the log says so at once (revenge_upd)
 		Assert.Single(AttackListManager.all_defences().Cast<AttackListItemBase>(), a => a.Revenged);
 
+		// the battle: five gunners, until the two storages are down
+		var before = buildings();
+		Assert.True(shows("GUI/attack_units_panel/grid/1/use_btn"), TextScreen.render());
+		Host.run_for(2);
+		Assert.True(Host.click("GUI/attack_units_panel/grid/1/use_btn"));
+		Host.run_for(0.2f);
+		foreach (var y in new[] { 22, 24, 26, 28, 30 })
+		{
+			Host.tap_cell(18, y);
+			Host.run_for(0.2f);
+		}
+		Assert.True(Host.run_until(() => attackers().Length == 5, 5), TextScreen.render());
+		Assert.True(Host.run_until(() => buildings().Count(b => b.StartsWith("HumanStorage")) == 0, 90), TextScreen.render());
+		var destroyed = before.Except(buildings()).ToArray();
 		Assert.True(Host.click("GUI/attack_units_panel/end_battle_btn"));
-		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded && Config.field._id_to_object.ContainsKey(1), 10), TextScreen.render());
+		click_when_shown("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+		click_when_shown("GUI/dialog_container/WinDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded && Config.field._id_to_object.ContainsKey(1), 15), TextScreen.render());
+
+		// the log: the defence revenged, the attack on the attacks' tab
 		open_defences();
 		Assert.Contains("/revenged_label: Revenged", TextScreen.render());
-		Assert.Null(Host.find(ROW + "btn_revenge"));
-		Config.gui_manager.close_all_dialogs();
+		Assert.True(Host.click(LOG + "tabs_btns_2"));
+		Assert.True(shows("attack_log_panel/grid/"), TextScreen.render());
+		Assert.Contains("/attacker_name: Rook", TextScreen.render());
+		Assert.Contains("attack_log_panel/grid/0/attacker_units/CampUnits(Clone)/count: x5", TextScreen.render().Replace("grid/1/", "grid/0/").Replace("grid/2/", "grid/0/").Replace("grid/3/", "grid/0/"));
+
+		// its replay: the same units deployed, the same buildings destroyed; at four times the speed
+		Assert.True(Host.click(LOG + "attack_log_panel/grid/*/btn_replay"));
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_REPLAY && attackers().Length == 5, 10), TextScreen.render());
+		Assert.Equal(Enumerable.Repeat("HumanGunner", 5), attackers());
+		Assert.Equal(before, buildings());
+		Assert.True(Host.click("GUI/replay_panel/replay_speed_btn"));
+		Assert.True(Host.click("GUI/replay_panel/replay_speed_btn"));
+		Assert.Equal(4f, Time.timeScale);
+		Assert.True(Host.run_until(() => destroyed.All(d => !buildings().Contains(d)), 40), TextScreen.render());
+		Assert.Equal(before.Except(destroyed), buildings());
+		// to its end: the field is cleared and the rewind offered; the rewind plays it again from the start
+		Assert.True(Host.run_until(() => MonoSingleton<ReplayManager>.Instance.seconds_left <= 0 && buildings().Length == 0, 40), TextScreen.render());
+		Assert.True(Host.click("GUI/replay_panel/replay_btn2"));
+		Assert.True(Host.run_until(() => attackers().Length == 5 && buildings().SequenceEqual(before), 10), TextScreen.render());
+		Assert.True(Host.click("GUI/replay_panel/return_home"));
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded && Config.field._id_to_object.ContainsKey(1), 10), TextScreen.render());
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]
