@@ -135,7 +135,7 @@ public class SettingsTests
 		var screen = TextScreen.render();
 		Assert.Contains(RATING + "players_panel/grid/RatingItem(Clone)#1/player_name: Vesna", screen);
 		Assert.Contains(RATING + "players_panel/grid/RatingItem(Clone)#2/player_name: Rook", screen);
-		Assert.Contains(RATING + "players_panel/player_item/player_name: " + Config.app_user.name, screen);
+		Assert.Contains(RATING + "players_panel/player_item/rating_position: 3", screen);
 		click(RATING + "tabs_btns3");
 		Assert.Contains(RATING + "leagues_panel/need_scores5: 5000", TextScreen.render());
 		click(RATING + "tabs_btns0");
@@ -151,7 +151,8 @@ public class SettingsTests
 		Assert.True(Host.run_until(() => TextScreen.render().Contains("TournamentDialog(Clone)/grid/3/user_name"), 5), TextScreen.render());
 		var screen = TextScreen.render();
 		Assert.Contains("TournamentDialog(Clone)/grid/1/user_name: Vesna", screen);
-		Assert.Contains("TournamentDialog(Clone)/player_item/user_name: " + Config.app_user.name, screen);
+		// the player's row (his name as the server has it: a new one reaches it with the next flush)
+		Assert.Contains("TournamentDialog(Clone)/player_item/place_label: 3", screen);
 		Assert.Contains("TournamentDialog(Clone)/prize_1_value: 25 ", screen);
 	}
 
