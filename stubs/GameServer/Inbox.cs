@@ -109,6 +109,12 @@ namespace GameServer
 
 		JObject cmd_accept_inbox(Dictionary<string, string> form, Account account)
 		{
+			var message = inbox_of(account).FirstOrDefault(m => (string)m["id"] == form["id"]);
+			if (message != null && ((int)message["type"] == 6 || (int)message["type"] == 7))
+			{
+				message.Remove();
+				return accept_clan_message((JObject)message, account);
+			}
 			accept(account, int.Parse(form["id"]));
 			return new JObject { { "user", account.user } };
 		}

@@ -50,7 +50,7 @@ namespace GameServer
 		{
 			this.data_folder = data_folder;
 			this.port = port;
-			chat = new ChatServer(chat_port);
+			chat = new ChatServer(chat_port) { server = this };
 			commands = new Dictionary<string, Func<Dictionary<string, string>, Account, JObject>> {
 				{ "get_binary_data", (f, a) => new JObject { { "hash", md5_hex(package).ToUpperInvariant() }, { "url", url + "package.zip" } } },
 				{ "check_user", check_user },
@@ -131,9 +131,15 @@ namespace GameServer
 				ctx.Response.StatusCode = 500;
 				body = new byte[0];
 			}
-			ctx.Response.ContentLength64 = body.Length;
-			ctx.Response.OutputStream.Write(body, 0, body.Length);
-			ctx.Response.Close();
+			try
+			{
+				ctx.Response.ContentLength64 = body.Length;
+				ctx.Response.OutputStream.Write(body, 0, body.Length);
+				ctx.Response.Close();
+			}
+			// the program ended (the listener closed) while the answer was made: the client's last request (exit)
+			catch (ObjectDisposedException) { }
+			catch (HttpListenerException) { }
 		}
 
 		public string handle(Dictionary<string, string> form)
@@ -156,6 +162,10 @@ namespace GameServer
 				// an area's file may add keys to another's answer, as methods named more_<command>_<area>
 				foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(m => m.Name.StartsWith("more_" + command + "_")))
 					m.Invoke(this, new object[] { response, form, account });
+				// an area's file may add its news of the account to every answer, as a method named news_<area>
+				if (account != null)
+					foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(m => m.Name.StartsWith("news_")))
+						m.Invoke(this, new object[] { response, account });
 				if (account != null)
 				{
 					string seed;

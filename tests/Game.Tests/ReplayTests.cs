@@ -30,8 +30,8 @@ public class ReplayTests
 		Config.gui_manager.close_all_dialogs();
 		Host.run_for(0.2f);
 		Assert.True(Host.click("GUI/bottom_right_panel/btn_log"));
-		Assert.True(shows(LOG + "tabs_btns1"), TextScreen.render());
-		Assert.True(Host.click(LOG + "tabs_btns1"));
+		Assert.True(shows(LOG + "tabs_btns_1"), TextScreen.render());
+		Assert.True(Host.click(LOG + "tabs_btns_1"));
 		Assert.True(shows("defence_log_panel/grid/"), TextScreen.render());
 	}
 
@@ -61,8 +61,8 @@ public class ReplayTests
 	{
 		open_defences();
 		Assert.True(Host.click(ROW + "btn_show_popup"));
-		Assert.True(shows("GUI/user_popup/buttons0/text: Visit"), TextScreen.render());
-		Assert.True(Host.click("GUI/user_popup/buttons0"));
+		Assert.True(shows("GUI/user_popup/buttons_0/text: Visit"), TextScreen.render());
+		Assert.True(Host.click("GUI/user_popup/buttons_0"));
 		Assert.True(shows("attack_player_panel/player_name: Rook", 10), TextScreen.render());
 		Assert.True(Host.run_until(() => Config.field._id_to_object.ContainsKey(101001) && !Config.field.is_loading, 5));
 		Assert.Equal(StageMode.MODE_USER_VIEW, Config.mode);
@@ -71,5 +71,37 @@ public class ReplayTests
 		Assert.True(Host.click("GUI/attack_units_panel/end_battle_btn"));
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded && Config.field._id_to_object.ContainsKey(1), 10), TextScreen.render());
 		Assert.Contains("return_home", game.server.log);
+	}
+
+	[Fact]
+	public void revenge_opens_the_attacker_s_base_for_an_attack_and_marks_the_defence_revenged()
+	{
+		open_defences();
+		Assert.True(Host.click(ROW + "btn_revenge"));
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_PREVIEW && Config.current_user.name == "Rook" && Host.home_base_loaded, 10), TextScreen.render());
+		Assert.True(MonoSingleton<AttackManager>.Instance.is_revenging);
+		Assert.Contains("revenge_user", game.server.log);
+		Assert.True(shows("GUI/attack_units_panel/grid/1/use_btn"), TextScreen.render());
+		// the log says so at once (revenge_upd), and the revenge button is gone
+		Assert.Single(AttackListManager.all_defences().Cast<AttackListItemBase>(), a => a.Revenged);
+
+		Assert.True(Host.click("GUI/attack_units_panel/end_battle_btn"));
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded && Config.field._id_to_object.ContainsKey(1), 10), TextScreen.render());
+		open_defences();
+		Assert.Contains("/revenged_label: Revenged", TextScreen.render());
+		Assert.Null(Host.find(ROW + "btn_revenge"));
+		Config.gui_manager.close_all_dialogs();
+	}
+
+	[Fact]
+	public void a_replay_is_not_shared_without_a_clan()
+	{
+		Assert.False(Config.app_user.has_clan);
+		open_defences();
+		Assert.True(Host.click(ROW + "btn_share"));
+		Assert.True(shows("FloatText(Clone)/label: Join a clan to share replays"), TextScreen.render());
+		Host.run_for(1);
+		Assert.DoesNotContain("share_replay", game.server.log);
+		Config.gui_manager.close_all_dialogs();
 	}
 }
