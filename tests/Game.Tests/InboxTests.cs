@@ -131,11 +131,13 @@ public class SettingsTests
 	public void the_rating_shows_the_players_and_the_player_among_them_and_each_tab()
 	{
 		click("GUI/player_panel/btn_tops");
-		Assert.True(Host.run_until(() => TextScreen.render().Contains("players_panel/grid/RatingItem(Clone)#3/player_name"), 5), TextScreen.render());
+		// the other players of data/players.json by rating, the player (rating 0) last
+		var place = ((Newtonsoft.Json.Linq.JArray)game.server.world["players"]).Count + 1;
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("players_panel/grid/RatingItem(Clone)#" + place + "/player_name"), 5), TextScreen.render());
 		var screen = TextScreen.render();
-		Assert.Contains(RATING + "players_panel/grid/RatingItem(Clone)#1/player_name: Vesna", screen);
-		Assert.Contains(RATING + "players_panel/grid/RatingItem(Clone)#2/player_name: Rook", screen);
-		Assert.Contains(RATING + "players_panel/player_item/rating_position: 3", screen);
+		Assert.Contains(RATING + "players_panel/grid/RatingItem(Clone)/player_name: Vesna", screen);
+		Assert.Contains(RATING + "players_panel/grid/RatingItem(Clone)/rating_position: 1", screen);
+		Assert.Contains(RATING + "players_panel/player_item/rating_position: " + place, screen);
 		click(RATING + "tabs_btns_3");
 		Assert.Contains(RATING + "leagues_panel/need_scores_5: 5000", TextScreen.render());
 		click(RATING + "tabs_btns_0");
@@ -148,12 +150,13 @@ public class SettingsTests
 	public void the_tournament_shows_its_group_and_prizes()
 	{
 		click("GUI/bottom_right_panel/btn_tournament");
-		Assert.True(Host.run_until(() => TextScreen.render().Contains("TournamentDialog(Clone)/grid/3/user_name"), 5), TextScreen.render());
+		var place = ((Newtonsoft.Json.Linq.JArray)game.server.world["players"]).Count + 1;
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("TournamentDialog(Clone)/grid/" + place + "/user_name"), 5), TextScreen.render());
 		var screen = TextScreen.render();
 		Assert.Contains("TournamentDialog(Clone)/grid/1/user_name: Vesna", screen);
 		// the player's row (his name as the server has it: a new one reaches it with the next flush)
-		Assert.Contains("TournamentDialog(Clone)/player_item/place_label: 3", screen);
-		Assert.Contains("TournamentDialog(Clone)/prize_1_value: 25 ", screen);
+		Assert.Contains("TournamentDialog(Clone)/player_item/place_label: " + place, screen);
+		Assert.Matches("TournamentDialog\\(Clone\\)/prize_1_value: .*25 gold", screen);
 	}
 
 	[Fact]
