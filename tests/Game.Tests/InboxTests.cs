@@ -185,6 +185,20 @@ public class SettingsTests
 	}
 
 	[Fact]
+	public void the_graphics_quality_switches_and_is_kept()
+	{
+		click("GUI/screen_panel/settings");
+		var quality = QualityManager.current_quality;
+		click(SETTINGS + "m_b_graph_quality");
+		Assert.NotEqual(quality, QualityManager.current_quality);
+		Assert.Equal(QualityManager.current_quality, UnityEngine.PlayerPrefs.GetInt("quality_level", -1));
+		Assert.Contains(SETTINGS + "m_b_graph_quality: " + QualityManager.current_quality_label, TextScreen.render());
+		// the camera button: the main scene has one camera, so it stays
+		click(SETTINGS + "m_b_cam");
+		Assert.Equal(0, Config.camera_manager.current_cam);
+	}
+
+	[Fact]
 	public void the_language_switch_changes_the_huds_texts()
 	{
 		var sent = game.server.log.Count;
