@@ -368,3 +368,44 @@ public class PremiumGiftTests
 		Assert.DoesNotContain("GUI/top_panel/premium_value: No premium", TextScreen.render());
 	}
 }
+
+// Familiarity with relics (GAME_SERVER_ACTIONS=familiarity_with_relics).
+public class RelicsOfferFixture : GameFixture
+{
+	readonly bool set = set_env(true);
+	public RelicsOfferFixture() { set_env(false); }
+
+	static bool set_env(bool on)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_ACTIONS", on ? "familiarity_with_relics" : null);
+		return on;
+	}
+}
+
+[CollectionDefinition("relics offer")]
+public class RelicsOfferCollection : ICollectionFixture<RelicsOfferFixture> { }
+
+[Collection("relics offer")]
+public class RelicsOfferTests
+{
+	readonly RelicsOfferFixture game;
+
+	public RelicsOfferTests(RelicsOfferFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void the_relics_offer_sells_its_relic_and_ends()
+	{
+		Assert.True(game.loaded, TextScreen.render());
+		// its dialog opens on a refresh of the actions: the next answer after the login
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("FamiliarityWithRelicsActionDialog(Clone)/take_btn"), 10), TextScreen.render());
+		var gold = (int)Config.app_user.gold;
+		var scrolls = ItemsManager.count_by_id(2004);
+		Assert.True(Host.click("GUI/dialog_container/FamiliarityWithRelicsActionDialog(Clone)/take_btn"));
+		Assert.True(Host.run_until(() => ItemsManager.count_by_id(2004) == scrolls + 1, 5), TextScreen.render());
+		Assert.Equal(gold - 3, (int)Config.app_user.gold);
+		Assert.False(Singleton<ActionsManager>.Instance.is_active(10));
+	}
+}
