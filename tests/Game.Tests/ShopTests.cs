@@ -213,8 +213,8 @@ public class EventsTests
 		click("GUI/resources_panel/btn_events");
 		foreach (var (id, view) in views)
 		{
-			// a premium bought from the proposal, the ancient hero's scrolls bought: those end (their tests below)
-			if (!Singleton<ActionsManager>.Instance.is_active(id) && (id == 6 || id == 11)) continue;
+			// a premium bought from the proposal, the pyramid's pack, the ancient hero's scrolls bought: those end (their tests below)
+			if (!Singleton<ActionsManager>.Instance.is_active(id) && (id == 6 || id == 9 || id == 11)) continue;
 			click(EVENTS + "grid/" + id + "/select_btn");
 			Assert.Contains(EVENTS + "events_grid/" + view + "(Clone)/event_name", TextScreen.render());
 		}
@@ -273,6 +273,16 @@ public class EventsTests
 		Assert.True(Host.run_until(() => (int)Config.app_user.gold == gold - 10, 3), TextScreen.render());
 		Host.run_for(0.5f);
 		Assert.False(Singleton<ActionsManager>.Instance.is_active(11));
+	}
+
+	[Fact]
+	public void the_treasure_pyramid_sells_its_relic_pack_and_ends()
+	{
+		var gold = (int)Config.app_user.gold;
+		open_event(9);
+		click(EVENTS + "events_grid/TreasurePyramidEventItem(Clone)/buy_btn");
+		Assert.True(Host.run_until(() => (int)Config.app_user.gold == gold - 20, 3), TextScreen.render());
+		Assert.False(Singleton<ActionsManager>.Instance.is_active(9));
 	}
 
 	[Fact]
