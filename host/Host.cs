@@ -166,9 +166,14 @@ public static class Host
 
 	public static GameObject find(string path)
 	{
+		// PATH@TEXT: the one whose parent holds a label TEXT, as for the quest panel's slots, which show their quests in no fixed order
+		var at = path.IndexOf('@');
+		var text = at < 0 ? null : path.Substring(at + 1);
+		if (at >= 0) path = path.Substring(0, at);
 		// a * stands for any name in a path, as for the rows the game names by the time they show (a battle's age)
 		var pattern = new System.Text.RegularExpressions.Regex("^" + string.Join("[^/]*", path.Split('*').Select(System.Text.RegularExpressions.Regex.Escape)) + "$");
-		return EngineHost.AllObjects.FirstOrDefault(o => o.activeInHierarchy && pattern.IsMatch(TextScreen.path(o)));
+		return EngineHost.AllObjects.FirstOrDefault(o => o.activeInHierarchy && pattern.IsMatch(TextScreen.path(o))
+			&& (text == null || (o.transform.parent != null && o.transform.parent.GetComponentsInChildren<UILabel>().Any(l => l.text == text))));
 	}
 
 	public static bool click(string path)

@@ -26,7 +26,7 @@ namespace GameServer
 		// a player's account by user_id (the battle log and the tests read its battles)
 		public Account account_of(string user_id)
 		{
-			lock (accounts) return accounts.TryGetValue(user_id, out var account) ? account : null;
+			lock (accounts) return user_id != null && accounts.TryGetValue(user_id, out var account) ? account : null;
 		}
 
 		JObject data_file(string name)

@@ -56,12 +56,6 @@ namespace GameServer
 			return (JObject)clan["members"].FirstOrDefault(m => (string)m["user_id"] == user_id);
 		}
 
-		Account account_of(string user_id)
-		{
-			Account a;
-			return user_id != null && accounts.TryGetValue(user_id, out a) ? a : null;
-		}
-
 		// the clan as the client reads it (ClanItemBase)
 		JObject clan_item(JObject clan)
 		{
