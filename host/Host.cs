@@ -27,7 +27,14 @@ public static class Host
 	public static GameServer.Server start(string data_folder, string prefs_folder)
 	{
 		var server = new GameServer.Server(data_folder, SERVER_PORT, CHAT_PORT);
-		server.Start();
+		// GAME_HOST_SERVER_DELAY: the server stand-in starts that many seconds late, or "never" (the offline start)
+		var delay = Environment.GetEnvironmentVariable("GAME_HOST_SERVER_DELAY");
+		if (string.IsNullOrEmpty(delay)) server.Start();
+		else if (delay != "never")
+			new Thread(() => {
+				Thread.Sleep((int)(float.Parse(delay, System.Globalization.CultureInfo.InvariantCulture) * 1000));
+				try { server.Start(); } catch (Exception e) { Console.Error.WriteLine("server: " + e.Message); }
+			}) { IsBackground = true }.Start();
 		EngineHost.Reset();
 		// a start in a process that ran the game before (the tests' fixtures): no listener of the old scenes is left
 		// on the social API's static dispatcher, as in a new process (a stale one would take the new scene's INIT_OK)
@@ -135,6 +142,13 @@ public static class Host
 		while (clock.Elapsed.TotalSeconds < end && !EngineHost.QuitRequested) frame();
 	}
 
+	// the game's time passes without waiting for the clock (frames of the longest step; the real time keeps the clock's)
+	public static void pass_time(float seconds)
+	{
+		for (var t = 0f; t < seconds && !EngineHost.QuitRequested; t += MAX_STEP) EngineHost.Frame(MAX_STEP);
+		last_frame = clock.Elapsed.TotalSeconds;
+	}
+
 	public static bool run_until(Func<bool> done, float seconds)
 	{
 		var end = clock.Elapsed.TotalSeconds + seconds;
@@ -158,6 +172,17 @@ public static class Host
 		var target = find(path);
 		if (target == null) return false;
 		UICamera.HostClick(target);
+		return true;
+	}
+
+	// a press held on the UI object at PATH for some seconds (a cell that acts while it is held), then released
+	public static bool press(string path, float seconds)
+	{
+		var target = find(path);
+		if (target == null) return false;
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		run_for(seconds);
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
 

@@ -39,8 +39,11 @@ namespace GameServer
 			public string auth_key;
 			public JObject user;
 			public JArray field;
+			public JArray items;	// the inventory: units, scrolls ({item_id, count})
 			public int seed;
 			public int next_object_id = 1;
+			// the start's other sections (items, heroes, upgrades, items_cooldown…), sent with the login as the account keeps them
+			public JObject sections = new JObject();
 		}
 
 		public Server(string data_folder, int port, int chat_port)
@@ -115,6 +118,8 @@ namespace GameServer
 					lock (log) log.Add("package.zip");
 					body = package;
 				}
+				else if (path.StartsWith("/replays/"))
+					body = replay_file(path.Substring("/replays/".Length), ctx.Response);
 				else if (ctx.Request.HttpMethod != "POST")
 					body = new byte[] { 0 };	// a blank asset bundle
 				else
@@ -152,6 +157,9 @@ namespace GameServer
 				if (account != null)
 					foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(m => m.Name.StartsWith("news_")))
 						m.Invoke(this, new object[] { response, account });
+				// an area's file may add keys to another's answer, as methods named more_<command>_<area>
+				foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(m => m.Name.StartsWith("more_" + command + "_")))
+					m.Invoke(this, new object[] { response, form, account });
 				if (account != null)
 				{
 					string seed;
@@ -175,7 +183,8 @@ namespace GameServer
 				var prefix = "turbo[" + i + "][";
 				var data = form.Where(p => p.Key.StartsWith(prefix)).ToDictionary(p => p.Key.Substring(prefix.Length, p.Key.Length - prefix.Length - 1), p => p.Value);
 				var m = GetType().GetMethod("turbo_" + data["command"], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (m != null) m.Invoke(this, new object[] { data, account });
+				try { if (m != null) m.Invoke(this, new object[] { data, account }); }
+				catch (TargetInvocationException e) { Console.Error.WriteLine("server: turbo " + data["command"] + ": " + e.InnerException); }
 			}
 		}
 
@@ -205,6 +214,9 @@ namespace GameServer
 				account.user["user_id"] = user_id;
 				account.user["register_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 				foreach (JObject obj in account.field) obj["id"] = account.next_object_id++;
+				foreach (var section in start.Properties().Where(p => p.Name != "user" && p.Name != "field")) account.sections[section.Name] = section.Value;
+				account.items = (JArray)(account.sections["items"] ?? (account.sections["items"] = new JArray()));
+				army_start(account);
 				accounts[user_id] = account;
 				response["auth_data"] = new JObject { { "user_id", user_id }, { "auth_key", account.auth_key } };
 				response["first_run"] = true;
@@ -215,10 +227,13 @@ namespace GameServer
 		JObject login(Dictionary<string, string> form, Account account)
 		{
 			if (account == null) return new JObject { { "relogin", true } };
-			return new JObject {
+			var response = new JObject {
 				{ "user", account.user },
 				{ "field", new JObject { { "width", 52 }, { "height", 52 }, { "content", account.field }, { "all", true } } },
 			};
+			foreach (var section in account.sections) response[section.Key] = section.Value;
+			login_quests(account, response);
+			return response;
 		}
 
 		// a setting of the stand-in: the environment variable GAME_SERVER_<NAME>, read when it is used
