@@ -24,8 +24,6 @@ namespace GameServer
 		int next_clan_id = 100;
 		int next_inbox_id = 1;
 
-		static long now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
-
 		Dictionary<int, JObject> all_clans()
 		{
 			if (clans != null) return clans;

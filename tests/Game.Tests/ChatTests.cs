@@ -4,16 +4,16 @@ using UnityEngine;
 using Xunit;
 
 [CollectionDefinition("chat")]
-public class ChatCollection : ICollectionFixture<GameFixture> { }
+public class ChatCollection : ICollectionFixture<ClanFixture> { }
 
 // The chat panel of the HUD and the chat server: the common channel, the clan channel, the user pop-up of a line
 [Collection("chat")]
 public class ChatTests
 {
 	const string PANEL = "GUI/chat_panel/";
-	readonly GameFixture game;
+	readonly ClanFixture game;
 
-	public ChatTests(GameFixture game)
+	public ChatTests(ClanFixture game)
 	{
 		this.game = game;
 	}
@@ -25,7 +25,7 @@ public class ChatTests
 
 	static int lines(string panel)
 	{
-		return EngineHost.AllObjects.Count(o => o.activeInHierarchy && TextScreen.path(o) == PANEL + panel + "/ChatLine(Clone)");
+		return EngineHost.AllObjects.Count(o => o.activeInHierarchy && o.name == "ChatLine(Clone)" && o.transform.parent.name == panel);
 	}
 
 	// the pop-up's button that carries a text (the pop-up lays out only the buttons it shows)
@@ -47,11 +47,11 @@ public class ChatTests
 	public void a_typed_line_is_posted_and_comes_back_in_the_common_chat_with_the_other_players_lines()
 	{
 		open_chat();
-		ClanSteps.see("common_chat_panel/ChatLine(Clone)/text: Good morning, commanders!");
-		Assert.Contains("common_chat_panel/ChatLine(Clone)/player_name: Kestrel", TextScreen.render());
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)*/text: Good morning, commanders!");
+		Assert.True(ClanSteps.on_screen("common_chat_panel/ChatLine(Clone)*/player_name: Kestrel"), TextScreen.render());
 		ClanSteps.type(PANEL + "input", "Hello commanders");
 		ClanSteps.click(PANEL + "btn_send");
-		ClanSteps.see("common_chat_panel/ChatLine(Clone)/text: Hello commanders");
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)*/text: Hello commanders");
 		var mine = Config.gui_manager.chat_panel.GetComponentsInChildren<ChatLine>().Last();
 		Assert.Equal("Commander", mine.player_name.text);
 		Assert.Equal(Config.app_user.user_id, mine.user_id);
@@ -64,7 +64,7 @@ public class ChatTests
 	public void an_empty_line_is_not_sent(string text)
 	{
 		open_chat();
-		ClanSteps.see("common_chat_panel/ChatLine(Clone)/text: Good morning, commanders!");
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)*/text: Good morning, commanders!");
 		var before = lines("common_chat_panel");
 		ClanSteps.type(PANEL + "input", text);
 		ClanSteps.click(PANEL + "btn_send");
@@ -78,14 +78,14 @@ public class ChatTests
 		ClanSteps.join_iron_wolves();
 		open_chat();
 		ClanSteps.click(PANEL + "btn_clan_chat");
-		ClanSteps.see("clan_chat_panel/ChatLine(Clone)/text: Wolves, the tournament starts soon.");
+		ClanSteps.see("clan_chat_panel/ChatLine(Clone)*/text: Wolves, the tournament starts soon.");
 		var clan_lines = Config.gui_manager.chat_panel.AllClanChatLines.Cast<ChatLine>().ToList();
 		Assert.All(clan_lines, l => Assert.Contains(l.user_id, new[] { "101", "102", Config.app_user.user_id }));
 		Assert.DoesNotContain(clan_lines, l => l.text.text == "Foxes only: meet at the hall." || l.text.text == "Good morning, commanders!");
 		ClanSteps.type(PANEL + "input", "Wolves, hello");
 		ClanSteps.click(PANEL + "btn_send");
-		ClanSteps.see("clan_chat_panel/ChatLine(Clone)/text: Wolves, hello");
-		Assert.DoesNotContain("common_chat_panel/ChatLine(Clone)/text: Wolves, hello", TextScreen.render());
+		ClanSteps.see("clan_chat_panel/ChatLine(Clone)*/text: Wolves, hello");
+		Assert.False(ClanSteps.on_screen("common_chat_panel/ChatLine(Clone)*/text: Wolves, hello"), TextScreen.render());
 		ClanSteps.click(PANEL + "btn_common_chat");
 	}
 
@@ -94,7 +94,7 @@ public class ChatTests
 	{
 		open_chat();
 		ClanSteps.click(PANEL + "btn_common_chat");
-		ClanSteps.see("common_chat_panel/ChatLine(Clone)/player_name: Moss");
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)*/player_name: Moss");
 		click_name_of("Moss");
 		// the buttons of a chat line; the ban only for the role bit 2, which the player has not
 		Assert.DoesNotContain("text: friend_popup_ban", TextScreen.render());
@@ -109,6 +109,6 @@ public class ChatTests
 		ClanSteps.see("AlertDialog(Clone)/title: chat_claim_title");
 		Assert.True(Host.run_until(() => game.server.log.Contains("chat_claim"), 5));
 		ClanSteps.click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
-		Assert.Contains("common_chat_panel/ChatLine(Clone)/player_name: Kestrel", TextScreen.render());
+		Assert.True(ClanSteps.on_screen("common_chat_panel/ChatLine(Clone)*/player_name: Kestrel"), TextScreen.render());
 	}
 }

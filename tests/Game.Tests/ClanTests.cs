@@ -16,9 +16,16 @@ public static class ClanSteps
 		Host.run_for(0.3f);
 	}
 
+	// a line of the screen that holds the text; a * stands for any part of a name (a row's #2)
+	public static bool on_screen(string text)
+	{
+		var pattern = string.Join("[^/\n]*", text.Split('*').Select(System.Text.RegularExpressions.Regex.Escape));
+		return System.Text.RegularExpressions.Regex.IsMatch(TextScreen.render(), pattern);
+	}
+
 	public static void see(string text, float seconds = 5)
 	{
-		Assert.True(Host.run_until(() => TextScreen.render().Contains(text), seconds), "no " + text + "\n" + TextScreen.render());
+		Assert.True(Host.run_until(() => on_screen(text), seconds), "no " + text + "\n" + TextScreen.render());
 	}
 
 	public static void type(string path, string text)
@@ -62,9 +69,9 @@ public static class ClanSteps
 		click(DIALOG + "tabs_btns1");
 		type(DIALOG + "tabs_panels1/search_input", "wolves");
 		click(DIALOG + "tabs_panels1/start_search");
-		see("ClanListItem(Clone)/clan_name: Iron Wolves");
+		see("ClanListItem(Clone)*/clan_name: Iron Wolves");
 		Assert.DoesNotContain("clan_name: Sky Foxes", TextScreen.render());
-		click(DIALOG + "tabs_panels1/items_container/ClanListItem(Clone)/click");
+		click(DIALOG + "tabs_panels1/items_container/ClanListItem(Clone)*/click");
 		see("info_panel/clan_action_label: clan_join");
 		click(DIALOG + "info_panel/join_button");
 		see("info_panel/clan_action_label: clan_leave");
@@ -72,16 +79,31 @@ public static class ClanSteps
 	}
 }
 
+// The program started, with the dialogs of the start (the report of a defence of data/) closed by their close button
+public class ClanFixture : GameFixture
+{
+	public ClanFixture()
+	{
+		const string CLOSE = "GUI/dialog_container/*/close_btn";
+		Host.run_for(1f);
+		for (var i = 0; i < 5 && Host.find(CLOSE) != null; i++)
+		{
+			Host.click(CLOSE);
+			Host.run_for(0.5f);
+		}
+	}
+}
+
 [CollectionDefinition("clan")]
-public class ClanCollection : ICollectionFixture<GameFixture> { }
+public class ClanCollection : ICollectionFixture<ClanFixture> { }
 
 // Joining a clan of data/: its members, a call for help, the clan tournament and rating
 [Collection("clan")]
 public class ClanTests
 {
-	readonly GameFixture game;
+	readonly ClanFixture game;
 
-	public ClanTests(GameFixture game)
+	public ClanTests(ClanFixture game)
 	{
 		this.game = game;
 	}
@@ -93,9 +115,9 @@ public class ClanTests
 		ClanSteps.open_clan_window();
 		ClanSteps.see("info_panel/clan_name: Iron Wolves");
 		var screen = TextScreen.render();
-		Assert.Contains("ClanUserItem(Clone)/name_label: Rook", screen);
-		Assert.Contains("ClanUserItem(Clone)/name_label: Vesna", screen);
-		Assert.Contains("ClanUserItem(Clone)/name_label: Commander", screen);
+		Assert.True(ClanSteps.on_screen("ClanUserItem(Clone)*/name_label: Rook"), TextScreen.render());
+		Assert.True(ClanSteps.on_screen("ClanUserItem(Clone)*/name_label: Vesna"), TextScreen.render());
+		Assert.True(ClanSteps.on_screen("ClanUserItem(Clone)*/name_label: Commander"), TextScreen.render());
 		Assert.Contains("info_panel/clan_members_cnt: 3/20", screen);
 		Assert.True(Config.app_user.has_clan);
 		ClanSteps.close_clan_window();
@@ -112,10 +134,11 @@ public class ClanTests
 		Assert.True(Host.run_until(() => Config.app_user.ClanUser.donate_data.Count > 0, 10), TextScreen.render());
 		Assert.Equal(1101, Config.app_user.ClanUser.donate_data[0].item_id);
 		Assert.Equal("Rook", Config.app_user.ClanUser.donate_data[0].sender);
-		Assert.Contains(Config.gui_manager.chat_panel.AllClanChatLines.Cast<ChatLine>(), l => l.user_id == Config.app_user.user_id && l.help_label.text == "1/10");
+		Assert.True(Host.run_until(() => Config.gui_manager.chat_panel.AllClanChatLines.Cast<ChatLine>().Any(l => l.user_id == Config.app_user.user_id && l.help_label.text == "1/10"), 5),
+			string.Join("; ", Config.gui_manager.chat_panel.AllClanChatLines.Cast<ChatLine>().Select(l => l.user_id + " " + l.text.text + " " + l.help_label.text)) + " has_clan " + Config.app_user.has_clan);
 		ClanSteps.open_clan_hall_menu();
 		ClanSteps.click(ClanSteps.MENU + "info_btn");
-		ClanSteps.see("ClanHallInfoDialog(Clone)/units_grid/ClanUnitItem(Clone)/count: 1");
+		ClanSteps.see("ClanHallInfoDialog(Clone)/units_grid/ClanUnitItem(Clone)*/count: 1");
 		ClanSteps.click("GUI/dialog_container/ClanHallInfoDialog(Clone)/close_btn");
 	}
 
@@ -157,16 +180,16 @@ public class ClanTests
 }
 
 [CollectionDefinition("clan_own")]
-public class OwnClanCollection : ICollectionFixture<GameFixture> { }
+public class OwnClanCollection : ICollectionFixture<ClanFixture> { }
 
 // A clan of the player's own: create and edit it, a join request from the inbox, an officer, a removal, the dissolution
 [Collection("clan_own")]
 public class OwnClanTests
 {
 	const string CREATE = ClanSteps.DIALOG + "create_clan_panel/";
-	readonly GameFixture game;
+	readonly ClanFixture game;
 
-	public OwnClanTests(GameFixture game)
+	public OwnClanTests(ClanFixture game)
 	{
 		this.game = game;
 	}
@@ -218,13 +241,13 @@ public class OwnClanTests
 		ClanSteps.click("GUI/dialog_container/InboxDialog(Clone)/inbox_panel/grid/*/btn_accept");
 		ClanSteps.click("GUI/dialog_container/InboxDialog(Clone)/close_btn");
 		ClanSteps.open_clan_window();
-		ClanSteps.see("ClanUserItem(Clone)/name_label: Moss");
+		ClanSteps.see("ClanUserItem(Clone)*/name_label: Moss");
 		// the leader's pop-up on the member: remove, officer, leader
-		const string MOSS = ClanSteps.DIALOG + "info_panel/items_container/ClanUserItem(Clone)/shop_user_popup";
+		const string MOSS = ClanSteps.DIALOG + "info_panel/items_container/ClanUserItem(Clone)*/shop_user_popup";
 		ClanSteps.click(MOSS);
 		ClanSteps.see("user_popup/buttons2/text: clan_set_officer_user");
 		ClanSteps.click("GUI/user_popup/buttons2");
-		ClanSteps.see("ClanUserItem(Clone)/post: clan_officer");
+		ClanSteps.see("ClanUserItem(Clone)*/post: clan_officer");
 		ClanSteps.click(MOSS);
 		ClanSteps.see("user_popup/buttons1/text: clan_remove_user");
 		ClanSteps.click("GUI/user_popup/buttons1");
@@ -239,15 +262,15 @@ public class OwnClanTests
 }
 
 [CollectionDefinition("clan_rules")]
-public class ClanRulesCollection : ICollectionFixture<GameFixture> { }
+public class ClanRulesCollection : ICollectionFixture<ClanFixture> { }
 
 // What the clan jobs rest on: a name the code refuses, a clan that takes requests only
 [Collection("clan_rules")]
 public class ClanRulesTests
 {
-	readonly GameFixture game;
+	readonly ClanFixture game;
 
-	public ClanRulesTests(GameFixture game)
+	public ClanRulesTests(ClanFixture game)
 	{
 		this.game = game;
 	}
@@ -273,7 +296,10 @@ public class ClanRulesTests
 	{
 		ClanSteps.open_clan_window();
 		ClanSteps.click(ClanSteps.DIALOG + "tabs_btns1");
-		ClanSteps.see("ClanListItem(Clone)/clan_name: Sky Foxes");
+		// all the clans: an empty search
+		ClanSteps.type(ClanSteps.DIALOG + "tabs_panels1/search_input", "");
+		ClanSteps.click(ClanSteps.DIALOG + "tabs_panels1/start_search");
+		ClanSteps.see("ClanListItem(Clone)*/clan_name: Sky Foxes");
 		// the Sky Foxes' row (the list is sorted by score: the second)
 		var foxes = EngineHost.AllObjects.First(o => o.activeInHierarchy && o.name == "ClanListItem(Clone)" && o.GetComponent<ClanListItem>().clan_name.text == "Sky Foxes");
 		UICamera.HostClick(foxes.GetComponent<ClanListItem>().click.gameObject);
