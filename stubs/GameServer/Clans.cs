@@ -22,7 +22,6 @@ namespace GameServer
 		int next_clan_id = 100;
 		int next_inbox_id = 1000;	// after the ids of the messages in data/
 
-
 		Dictionary<int, JObject> all_clans()
 		{
 			if (clans != null) return clans;
