@@ -110,6 +110,67 @@ public class DevTests
 	}
 
 	[Fact]
+	public void unlock_pve_completes_every_pve_level_on_the_map()
+	{
+		open_dev_dialog();
+		Host.click(DEV + "btn_unlock_pve");
+		Assert.True(Host.run_until(() => game.server.log.Contains("cheat_action") && PveManager.pve_by_id(5).completed, 5));
+		at_home();
+		Host.click("GUI/bottom_right_panel/btn_attack");
+		Assert.True(Host.run_until(() => shown("AttackDialog(Clone)/stars_value: 15/15"), 5), TextScreen.render());
+	}
+
+	[Fact]
+	public void fix_google_iab_asks_the_store_for_the_goods_again()
+	{
+		open_dev_dialog();
+		var log = "";
+		var old = Console.Out;
+		var writer = new System.IO.StringWriter();
+		Console.SetOut(writer);
+		try { Host.click(DEV + "btn_fix_google_iab"); Host.run_for(0.5f); } finally { Console.SetOut(old); }
+		log = writer.ToString();
+		Assert.Contains("GoogleIAB: queryInventory gold_6", log);
+	}
+
+	[Fact]
+	public void the_building_info_dev_buttons_set_a_buildings_level()
+	{
+		at_home();
+		var extractor = Config.field._id_to_object.Values.OfType<ExtractorBase>().First(e => !e.is_busy && e.base_class.race == "human");
+		var id = extractor.id;
+		// a tap on an extractor that has stock picks it first; the next opens its menu
+		for (var i = 0; i < 3 && !shown("ObjectMenu(Clone)/info_btn"); i++)
+		{
+			Host.tap_cell(extractor.x + 1, extractor.y + 1);
+			Host.run_for(0.5f);
+		}
+		Host.click("GUI/object_menu_container/ObjectMenu(Clone)/info_btn");
+		Host.run_for(0.5f);
+		Assert.Contains("BuildingInfoDialog(Clone)/dev_button_grid/3/text: 3", TextScreen.render());
+		Host.click("GUI/dialog_container/BuildingInfoDialog(Clone)/dev_button_grid/3");
+		Assert.True(Host.run_until(() => Config.field._id_to_object[id].base_class.item_name == "HumanExtractorLevel3", 5), TextScreen.render());
+		// the server's base keeps it (cheat_action goes in the flush)
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "flush") > 0, 8));
+		Host.run_for(6);
+		Config.scene.relogin();
+		Assert.True(Host.run_until(() => Host.home_base_loaded && Config.field._id_to_object.ContainsKey(id) && Config.field._id_to_object[id].base_class.item_name == "HumanExtractorLevel3", 20), TextScreen.render());
+	}
+
+	// AttackDialog's on_attack_by_id calls Scene.attack_user with the typed id (the attack map itself is called here,
+	// since opening it logs the PvE items' error first)
+	[Fact]
+	public void attack_by_id_previews_that_players_base()
+	{
+		at_home();
+		Config.scene.attack_user("102");
+		Assert.True(Host.run_until(() => game.server.log.Contains("attack_user") && Config.mode == StageMode.MODE_PVP_PREVIEW
+			&& Config.current_user.user_id == "102" && Host.home_base_loaded, 10), TextScreen.render());
+		Config.scene.return_home();
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
+	}
+
+	[Fact]
 	public void reset_account_starts_a_new_players_base()
 	{
 		var user_id = Config.app_user.user_id;
@@ -154,5 +215,96 @@ public class NoDevTests
 		Assert.DoesNotContain("m_b_editor", screen);
 		Assert.DoesNotContain("skip_tutorials_bt", screen);
 		Config.gui_manager.close_all_dialogs();
+	}
+}
+
+[CollectionDefinition("editor")]
+public class EditorCollection : ICollectionFixture<TesterFixture> { }
+
+// The level editor (SettingsDialog on_editor): a one-way trip in the first commit (the request queue stays off),
+// so it has a program of its own.
+[Collection("editor")]
+public class EditorTests
+{
+	const string PANEL = "GUI/editor_panel/";
+	readonly TesterFixture game;
+
+	public EditorTests(TesterFixture game)
+	{
+		this.game = game;
+	}
+
+	static void click(string path)
+	{
+		Assert.True(Host.click(path), "no " + path + "\n" + TextScreen.render());
+		Host.run_for(0.3f);
+	}
+
+	static void in_editor()
+	{
+		if (Config.mode == StageMode.MODE_PVE_EDITOR) return;
+		Assert.True(Host.run_until(() => Host.home_base_loaded && !Config.scene.load_screen.gameObject.activeSelf, 20));
+		Config.gui_manager.close_all_dialogs();
+		click("GUI/screen_panel/settings");
+		click("GUI/dialog_container/SettingsDialogMobile(Clone)/m_b_editor");
+		Assert.Equal(StageMode.MODE_PVE_EDITOR, Config.mode);
+	}
+
+	[Fact]
+	public void the_editor_opens_on_an_empty_field_with_its_panel()
+	{
+		in_editor();
+		var screen = TextScreen.render();
+		Assert.Contains(PANEL + "buildings", screen);
+		Assert.Contains(PANEL + "swtich_race/text: " + Config.app_user.race, screen);
+		Assert.DoesNotContain("GUI/shop_panel/btn_shop", screen);
+		Assert.DoesNotContain(Config.field._id_to_object.Values, o => o is HumanExtractor);
+	}
+
+	[Fact]
+	public void the_editors_shop_places_a_headquarters_without_the_server()
+	{
+		in_editor();
+		var requests = game.server.log.Count;
+		click(PANEL + "buildings");
+		click("GUI/dialog_container/ShopDialog(Clone)/button_resources");
+		click("GUI/dialog_container/BuildsShopDialog(Clone)/grid_items_container/hg/buy_btn");
+		click("GUI/game_container/BuyBuildingMenu(Clone)/accept");
+		Assert.True(Host.run_until(() => Config.field._id_to_object.Values.Any(o => o is HumanHg), 3), TextScreen.render());
+		Host.run_for(6);
+		// the request queue is off: nothing went to the server
+		Assert.Equal(requests, game.server.log.Count);
+	}
+
+	[Fact]
+	public void the_editors_units_arm_the_deploy_tool_with_the_chosen_unit_class()
+	{
+		in_editor();
+		click(PANEL + "units");
+		Assert.Contains("UnitSelectDialog(Clone)/title: Units", TextScreen.render());
+		Assert.True(Host.press("GUI/dialog_container/UnitSelectDialog(Clone)/items_container/UpgradeUnitCell(Clone)#1", 0.1f));
+		Host.run_for(0.3f);
+		Assert.IsType<DeployTool>(Config.field.tool);
+		Assert.False(Host.dialog_shown);
+	}
+
+	[Fact]
+	public void the_race_switch_save_and_test_buttons()
+	{
+		in_editor();
+		var race = Config.app_user.race;
+		click(PANEL + "swtich_race");
+		Assert.NotEqual(race, Config.app_user.race);
+		Assert.Contains(PANEL + "swtich_race/text: " + Config.app_user.race, TextScreen.render());
+		click(PANEL + "swtich_race");
+		Assert.Equal(race, Config.app_user.race);
+		var old = Console.Out;
+		var writer = new System.IO.StringWriter();
+		Console.SetOut(writer);
+		try { click(PANEL + "save"); } finally { Console.SetOut(old); }
+		Assert.Contains("ExternalCall: saveFile({\"field\":", writer.ToString());
+		click(PANEL + "attack");
+		Assert.Contains("AlertDialog(Clone)/text: Comming soon", TextScreen.render());
+		click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
 	}
 }
