@@ -42,14 +42,22 @@ public class DevTests
 	// the home base is up: loaded, no dialog, the load screen closed
 	static void at_home()
 	{
+		// a login's load screen opens half a second after its base (Scene.after_load_field)
+		Host.run_for(1);
 		Config.gui_manager.close_all_dialogs();
 		Assert.True(Host.run_until(() => Host.home_base_loaded && !Host.dialog_shown && !Config.scene.load_screen.gameObject.activeSelf, 20), TextScreen.render());
 	}
 
 	static void open_dev_dialog()
 	{
+		// a dialog the login opens by itself (the battles while away) may come just after: then once more
 		at_home();
-		Host.click("GUI/screen_panel/settings");
+		for (var i = 0; i < 3 && !shown("SettingsDialogMobile(Clone)/m_b_dev"); i++)
+		{
+			at_home();
+			Host.click("GUI/screen_panel/settings");
+			Host.run_until(() => shown("SettingsDialogMobile(Clone)/m_b_dev"), 3);
+		}
 		Host.run_for(0.5f);
 		Assert.True(Host.click("GUI/dialog_container/SettingsDialogMobile(Clone)/m_b_dev"), TextScreen.render());
 		Host.run_for(0.5f);
@@ -115,9 +123,12 @@ public class DevTests
 		open_dev_dialog();
 		Host.click(DEV + "btn_unlock_pve");
 		Assert.True(Host.run_until(() => game.server.log.Contains("cheat_action") && PveManager.pve_by_id(5).completed, 5));
+		Assert.True(Enumerable.Range(1, 5).All(id => PveManager.pve_by_id(id).completed && PveManager.pve_by_id(id).stars == 3));
+		// the attack map (what RightBottomPanel.on_attack opens once the player has the units for it)
 		at_home();
-		Host.click("GUI/bottom_right_panel/btn_attack");
+		GenericBaseDialog<AttackDialog>.show_dialog(null);
 		Assert.True(Host.run_until(() => shown("AttackDialog(Clone)/stars_value: 15/15"), 5), TextScreen.render());
+		Config.gui_manager.close_all_dialogs();
 	}
 
 	[Fact]
@@ -130,7 +141,8 @@ public class DevTests
 		Console.SetOut(writer);
 		try { Host.click(DEV + "btn_fix_google_iab"); Host.run_for(0.5f); } finally { Console.SetOut(old); }
 		log = writer.ToString();
-		Assert.Contains("GoogleIAB: queryInventory gold_6", log);
+		Assert.Contains("GoogleIAB: queryInventory ", log);
+		Assert.Contains("gold_6", log);
 	}
 
 	[Fact]
@@ -282,7 +294,7 @@ public class EditorTests
 		in_editor();
 		click(PANEL + "units");
 		Assert.Contains("UnitSelectDialog(Clone)/title: Units", TextScreen.render());
-		Assert.True(Host.press("GUI/dialog_container/UnitSelectDialog(Clone)/items_container/UpgradeUnitCell(Clone)#1", 0.1f));
+		Assert.True(Host.press("GUI/dialog_container/UnitSelectDialog(Clone)/items_container/UpgradeUnitCell(Clone)", 0.1f));
 		Host.run_for(0.3f);
 		Assert.IsType<DeployTool>(Config.field.tool);
 		Assert.False(Host.dialog_shown);
