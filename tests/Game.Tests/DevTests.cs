@@ -182,6 +182,35 @@ public class DevTests
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
 	}
 
+	// HeroInfoDialog's dev button (a hero not ready for its next level): lvlup_hero fills the hero's experience
+	[Fact]
+	public void the_hero_dev_button_makes_the_hero_ready_for_its_next_level()
+	{
+		at_home();
+		var altar = Config.field._id_to_object.Values.First(o => o is HumanAltar);
+		for (var i = 0; i < 3 && !shown("ObjectMenu(Clone)/train_hero_btn"); i++)
+		{
+			Host.tap_cell(altar.x + 1, altar.y + 1);
+			Host.run_for(0.5f);
+		}
+		Host.click("GUI/object_menu_container/ObjectMenu(Clone)/train_hero_btn");
+		Host.run_for(0.5f);
+		Host.click("GUI/dialog_container/HeroDialog(Clone)/view/HeroDialogItem(Clone)#2/info_button");
+		Host.run_for(1);
+		// a hero ready for its level takes it first (its upgrade's cost); then the dev button shows
+		if (!shown("HeroInfoDialog(Clone)/buy_btn/text: Levelup"))
+		{
+			Host.click("GUI/dialog_container/HeroInfoDialog(Clone)/buy_btn");
+			Assert.True(Host.run_until(() => shown("HeroInfoDialog(Clone)/buy_btn/text: Levelup"), 5), TextScreen.render());
+		}
+		var hero = HeroesManager.user_heroes().First();
+		var level = hero.Level;
+		Host.click("GUI/dialog_container/HeroInfoDialog(Clone)/buy_btn");
+		Assert.True(Host.run_until(() => shown("HeroInfoDialog(Clone)/title: Hero Rex: level " + (level + 1)), 5), TextScreen.render());
+		Assert.Equal(hero.get_exp_for_level(level), hero.Exp);
+		Config.gui_manager.close_all_dialogs();
+	}
+
 	[Fact]
 	public void reset_account_starts_a_new_players_base()
 	{
