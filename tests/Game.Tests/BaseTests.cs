@@ -5,8 +5,8 @@ using Xunit;
 
 // The program started afresh. A tutorial task left active by an earlier start in this process (the edge-of-zone
 // task fires for any building at the zone's edge) would turn this start's login into a reload, so it is cleared
-// first: a field initializer runs before GameFixture's constructor starts the program.
-public class BaseFixture : GameFixture
+// first (a field initializer runs before GameFixture's constructor starts the program) and again at the end.
+public class BaseFixture : GameFixture, IDisposable
 {
 	readonly bool tutorial_cleared = clear_tutorial();
 
@@ -14,6 +14,13 @@ public class BaseFixture : GameFixture
 	{
 		TutorialManager.reset();
 		return true;
+	}
+
+	// and none is left for the next start
+	public new void Dispose()
+	{
+		base.Dispose();
+		clear_tutorial();
 	}
 }
 
@@ -132,6 +139,10 @@ public class BaseTests : IDisposable
 		click("GUI/shop_panel/btn_shop");
 		click("GUI/dialog_container/ShopDialog(Clone)/button_decoration");
 		Assert.Contains(SHOP + "flag_ch/title: Flag", screen());
+		click("GUI/dialog_container/BuildsShopDialog(Clone)/close_btn");
+		click("GUI/shop_panel/btn_shop");
+		click("GUI/dialog_container/ShopDialog(Clone)/button_army");
+		Assert.Contains(SHOP + "barraks/title: Barracks", screen());
 	}
 
 	[Fact]
@@ -196,6 +207,12 @@ public class BaseTests : IDisposable
 		open_menu(find<ChargableTurretBase>());
 		click(MENU + "info_btn");
 		Assert.Contains("BuildingInfoDialog(Clone)/title: Gauss turret level 1", screen());
+		Config.gui_manager.close_all_dialogs();
+		Host.run_for(0.3f);
+		// a camp's info is its own dialog
+		open_menu(find<CampObjectBase>());
+		click(MENU + "info_btn");
+		Assert.Contains("CampInfoDialog(Clone)/title: Camp level 1", screen());
 	}
 
 	[Fact]
@@ -271,6 +288,17 @@ public class BaseTests : IDisposable
 		Host.run_for(0.5f);
 		Config.app_user.max_money = max;
 		Assert.True(full, screen());
+	}
+
+	[Fact]
+	public void a_loot_stash_gives_up_what_it_kept()
+	{
+		var stash = find<StashBase>(o => (int)o.output > 0);
+		Assert.NotNull(stash);
+		var before = money;
+		tap(stash);
+		Assert.True(Host.run_until(() => money == before + 200, 2), screen());
+		Assert.Equal(0, (int)by_id(stash.id).output);
 	}
 
 	[Fact]
