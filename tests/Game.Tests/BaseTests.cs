@@ -396,11 +396,12 @@ public class BaseTests : IDisposable
 		var gold_before = gold;
 		buy("resources", "storage");
 		click(BUY_MENU + "accept");
-		Assert.Contains("NoMoneyDialog(Clone)/buy_btn/text: 50", screen());
+		var price = CostsManager.get_gold_for_money(50);
+		Assert.Contains("NoMoneyDialog(Clone)/buy_btn/text: " + price, screen());
 		click("GUI/dialog_container/NoMoneyDialog(Clone)/buy_btn");
 		Assert.True(Host.run_until(() => find<HumanStorageBuildsite>() != null, 3), screen());
 		Assert.Equal(0, money);
-		Assert.Equal(gold_before - 50, gold);
+		Assert.Equal(gold_before - price, gold);
 		// the second worker goes to an extractor's upgrade; a wall then finds no worker, and a third is bought for gold
 		Config.app_user.money = 1000;
 		if ((int)Config.app_user.max_workers == 2)
