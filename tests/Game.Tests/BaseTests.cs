@@ -213,6 +213,11 @@ public class BaseTests : IDisposable
 		open_menu(find<CampObjectBase>());
 		click(MENU + "info_btn");
 		Assert.Contains("CampInfoDialog(Clone)/title: Camp level 1", screen());
+		Config.gui_manager.close_all_dialogs();
+		Host.run_for(0.3f);
+		open_menu(find<ClanHallBuildingBase>());
+		click(MENU + "info_btn");
+		Assert.Contains("ClanHallInfoDialog(Clone)/title: Clan hall level 1", screen());
 	}
 
 	[Fact]
