@@ -30,10 +30,10 @@ public static class TextScreen
 	// a battle, or its replay
 	static bool battle_shown { get { return Config.is_battle_mode() || Config.mode == StageMode.MODE_REPLAY; } }
 
-	// in a battle: the object's hit points, and the side of a unit (the attackers are player 0)
+	// on another's base (a battle, its preview, a replay): the object's hit points, and the side of a unit (the attackers are player 0)
 	static string hit_points(ObjectBase obj)
 	{
-		if (!battle_shown || obj.attributes == null) return "";
+		if (Config.is_player_user() || obj.attributes == null) return "";
 		var hp = " hp " + Mathf.CeilToInt(Mathf.Max(0, obj.attributes.hitpoints)) + "/" + Mathf.CeilToInt(obj.attributes.max_hitpoints.value);
 		if (obj.is_dead) hp += " destroyed";
 		return obj is UnitBase ? hp + (obj.player == 1 ? " defender" : " attacker") : hp;

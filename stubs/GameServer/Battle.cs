@@ -23,6 +23,12 @@ namespace GameServer
 
 		int next_battle = 1;
 
+		// a player's account by user_id (the battle log and the tests read its battles)
+		public Account account_of(string user_id)
+		{
+			lock (accounts) return user_id != null && accounts.TryGetValue(user_id, out var account) ? account : null;
+		}
+
 		JObject data_file(string name)
 		{
 			return JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(data_folder, name + ".json")));
@@ -155,6 +161,17 @@ namespace GameServer
 				var item = account.items.Cast<JObject>().FirstOrDefault(i => (int)i["item_id"] == id);
 				if (item != null) item["count"] = Math.Max(0, (int)item["count"] - int.Parse(pair.Split(':')[1]));
 			}
+		}
+
+		// a bot stands in for the friend a level needs (its price: the level's "buy_bot" reward in data/pve.json)
+		void turbo_buy_map_bot(Dictionary<string, string> data, Account account)
+		{
+			var pve_id = int.Parse(data["pve_id"]);
+			var price = data_file("pve").Properties().Select(p => (JObject)p.Value).First(l => (int)l["id"] == pve_id)["reward"]["buy_bot"][0]["items"]
+				.First(i => (string)i["item"] == "gold");
+			account.user["gold"] = (int)account.user["gold"] + (int)price["q"];
+			var level = pve_level(account, pve_id);
+			level["friends"] = string.IsNullOrEmpty((string)level["friends"]) ? "0" : level["friends"] + ",0";
 		}
 
 		void turbo_end_attack_pve(Dictionary<string, string> data, Account account)

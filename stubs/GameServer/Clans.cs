@@ -22,7 +22,6 @@ namespace GameServer
 		int next_clan_id = 100;
 		int next_inbox_id = 1000;	// after the ids of the messages in data/
 
-
 		Dictionary<int, JObject> all_clans()
 		{
 			if (clans != null) return clans;
@@ -54,12 +53,6 @@ namespace GameServer
 		JObject member(JObject clan, string user_id)
 		{
 			return (JObject)clan["members"].FirstOrDefault(m => (string)m["user_id"] == user_id);
-		}
-
-		Account account_of(string user_id)
-		{
-			Account a;
-			return user_id != null && accounts.TryGetValue(user_id, out a) ? a : null;
 		}
 
 		// the clan as the client reads it (ClanItemBase)

@@ -110,6 +110,67 @@ public class DevTests
 	}
 
 	[Fact]
+	public void unlock_pve_completes_every_pve_level_on_the_map()
+	{
+		open_dev_dialog();
+		Host.click(DEV + "btn_unlock_pve");
+		Assert.True(Host.run_until(() => game.server.log.Contains("cheat_action") && PveManager.pve_by_id(5).completed, 5));
+		at_home();
+		Host.click("GUI/bottom_right_panel/btn_attack");
+		Assert.True(Host.run_until(() => shown("AttackDialog(Clone)/stars_value: 15/15"), 5), TextScreen.render());
+	}
+
+	[Fact]
+	public void fix_google_iab_asks_the_store_for_the_goods_again()
+	{
+		open_dev_dialog();
+		var log = "";
+		var old = Console.Out;
+		var writer = new System.IO.StringWriter();
+		Console.SetOut(writer);
+		try { Host.click(DEV + "btn_fix_google_iab"); Host.run_for(0.5f); } finally { Console.SetOut(old); }
+		log = writer.ToString();
+		Assert.Contains("GoogleIAB: queryInventory gold_6", log);
+	}
+
+	[Fact]
+	public void the_building_info_dev_buttons_set_a_buildings_level()
+	{
+		at_home();
+		var extractor = Config.field._id_to_object.Values.OfType<ExtractorBase>().First(e => !e.is_busy && e.base_class.race == "human");
+		var id = extractor.id;
+		// a tap on an extractor that has stock picks it first; the next opens its menu
+		for (var i = 0; i < 3 && !shown("ObjectMenu(Clone)/info_btn"); i++)
+		{
+			Host.tap_cell(extractor.x + 1, extractor.y + 1);
+			Host.run_for(0.5f);
+		}
+		Host.click("GUI/object_menu_container/ObjectMenu(Clone)/info_btn");
+		Host.run_for(0.5f);
+		Assert.Contains("BuildingInfoDialog(Clone)/dev_button_grid/3/text: 3", TextScreen.render());
+		Host.click("GUI/dialog_container/BuildingInfoDialog(Clone)/dev_button_grid/3");
+		Assert.True(Host.run_until(() => Config.field._id_to_object[id].base_class.item_name == "HumanExtractorLevel3", 5), TextScreen.render());
+		// the server's base keeps it (cheat_action goes in the flush)
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "flush") > 0, 8));
+		Host.run_for(6);
+		Config.scene.relogin();
+		Assert.True(Host.run_until(() => Host.home_base_loaded && Config.field._id_to_object.ContainsKey(id) && Config.field._id_to_object[id].base_class.item_name == "HumanExtractorLevel3", 20), TextScreen.render());
+	}
+
+	// AttackDialog's on_attack_by_id calls Scene.attack_user with the typed id (the attack map itself is called here,
+	// since opening it logs the PvE items' error first)
+	[Fact]
+	public void attack_by_id_previews_that_players_base()
+	{
+		at_home();
+		Config.scene.attack_user("102");
+		Assert.True(Host.run_until(() => game.server.log.Contains("attack_user") && Config.mode == StageMode.MODE_PVP_PREVIEW
+			&& Config.current_user.user_id == "102" && Host.home_base_loaded, 10), TextScreen.render());
+		Config.scene.return_home();
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
+	}
+
+	[Fact]
 	public void reset_account_starts_a_new_players_base()
 	{
 		var user_id = Config.app_user.user_id;

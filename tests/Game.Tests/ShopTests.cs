@@ -213,8 +213,8 @@ public class EventsTests
 		click("GUI/resources_panel/btn_events");
 		foreach (var (id, view) in views)
 		{
-			// a premium bought from the proposal, the ancient hero's scrolls bought: those end (their tests below)
-			if (!Singleton<ActionsManager>.Instance.is_active(id) && (id == 6 || id == 11)) continue;
+			// a premium bought from the proposal, the pyramid's pack, the ancient hero's scrolls bought: those end (their tests below)
+			if (!Singleton<ActionsManager>.Instance.is_active(id) && (id == 6 || id == 9 || id == 11)) continue;
 			click(EVENTS + "grid/" + id + "/select_btn");
 			Assert.Contains(EVENTS + "events_grid/" + view + "(Clone)/event_name", TextScreen.render());
 		}
@@ -273,6 +273,16 @@ public class EventsTests
 		Assert.True(Host.run_until(() => (int)Config.app_user.gold == gold - 10, 3), TextScreen.render());
 		Host.run_for(0.5f);
 		Assert.False(Singleton<ActionsManager>.Instance.is_active(11));
+	}
+
+	[Fact]
+	public void the_treasure_pyramid_sells_its_relic_pack_and_ends()
+	{
+		var gold = (int)Config.app_user.gold;
+		open_event(9);
+		click(EVENTS + "events_grid/TreasurePyramidEventItem(Clone)/buy_btn");
+		Assert.True(Host.run_until(() => (int)Config.app_user.gold == gold - 20, 3), TextScreen.render());
+		Assert.False(Singleton<ActionsManager>.Instance.is_active(9));
 	}
 
 	[Fact]
@@ -366,5 +376,46 @@ public class PremiumGiftTests
 		Assert.True(Host.click("GUI/dialog_container/RewardDialog(Clone)/ok_btn"));
 		Assert.True(Host.run_until(() => (int)Config.app_user.premium_time > Config.scene.server_time + 86000, 5), TextScreen.render());
 		Assert.DoesNotContain("GUI/top_panel/premium_value: No premium", TextScreen.render());
+	}
+}
+
+// Familiarity with relics (GAME_SERVER_ACTIONS=familiarity_with_relics).
+public class RelicsOfferFixture : GameFixture
+{
+	readonly bool set = set_env(true);
+	public RelicsOfferFixture() { set_env(false); }
+
+	static bool set_env(bool on)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_ACTIONS", on ? "familiarity_with_relics" : null);
+		return on;
+	}
+}
+
+[CollectionDefinition("relics offer")]
+public class RelicsOfferCollection : ICollectionFixture<RelicsOfferFixture> { }
+
+[Collection("relics offer")]
+public class RelicsOfferTests
+{
+	readonly RelicsOfferFixture game;
+
+	public RelicsOfferTests(RelicsOfferFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void the_relics_offer_sells_its_relic_and_ends()
+	{
+		Assert.True(game.loaded, TextScreen.render());
+		// its dialog opens on a refresh of the actions: the next answer after the login
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("FamiliarityWithRelicsActionDialog(Clone)/take_btn"), 10), TextScreen.render());
+		var gold = (int)Config.app_user.gold;
+		var scrolls = ItemsManager.count_by_id(2004);
+		Assert.True(Host.click("GUI/dialog_container/FamiliarityWithRelicsActionDialog(Clone)/take_btn"));
+		Assert.True(Host.run_until(() => ItemsManager.count_by_id(2004) == scrolls + 1, 5), TextScreen.render());
+		Assert.Equal(gold - 3, (int)Config.app_user.gold);
+		Assert.False(Singleton<ActionsManager>.Instance.is_active(10));
 	}
 }
