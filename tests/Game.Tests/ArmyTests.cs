@@ -353,4 +353,32 @@ public class ArmyTests
 		Config.gui_manager.close_all_dialogs();
 		login_with("HERO", null);
 	}
+
+	// the skills are chosen in the attack's preview (a PvP search), which a player with an army of 20 reaches: the
+	// account gets 16 gunners for it. The preview's view time from the server stand-in is 0, so the dialog closes
+	// in the second it opens: the choice is made in that second
+	[Fact]
+	public void the_attack_preview_chooses_a_units_skill()
+	{
+		game.server.account_of(Config.app_user.user_id).items.Cast<Newtonsoft.Json.Linq.JObject>().First(i => (int)i["item_id"] == 1101)["count"] = 16;
+		login_with("HERO", null);
+		Config.gui_manager.close_all_dialogs();
+		Host.run_for(0.3f);
+		click("GUI/bottom_right_panel/btn_attack");
+		click("GUI/dialog_container/AttackDialog(Clone)/find_user");
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_PREVIEW, 5), TextScreen.render());
+		shows("GUI/attack_bottom_panel/select_skills");
+		var upgrade = UpgradesManager.get_upgrade(3001);
+		Assert.Equal(0, upgrade.skill_index);
+		Assert.True(Host.click("GUI/attack_bottom_panel/select_skills"));
+		Assert.Contains("SelectSkillsDialog(Clone)/skill_items_1/name_label: Armored body", TextScreen.render());
+		Assert.True(Host.click("GUI/dialog_container/SelectSkillsDialog(Clone)/skill_items_1/select_btn"));
+		Assert.True(Host.click("GUI/dialog_container/SelectSkillsDialog(Clone)/accept"));
+		Assert.True(Host.run_until(() => game.server.log.Contains("update_selected_skills"), 5), TextScreen.render());
+		Assert.Equal(1, upgrade.skill_index);
+		click("GUI/attack_units_panel/end_battle_btn");
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
+		game.server.account_of(Config.app_user.user_id).items.Cast<Newtonsoft.Json.Linq.JObject>().First(i => (int)i["item_id"] == 1101)["count"] = 5;
+		login_with("HERO", null);
+	}
 }
