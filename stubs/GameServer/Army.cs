@@ -25,11 +25,12 @@ namespace GameServer
 					cooldown.Value["end_time"] = now + (long)cooldown.Value["end_time"];
 		}
 
-		// the settings read at a login: HERO "none" (the player has no hero: none hired yet) or "resting" (the hero
+		// the settings read at a login (added to the login's answer): HERO "none" (the player has no hero: none hired yet) or "resting" (the hero
 		// rests for a minute from now); INVENTORY "overfull" (this login brings two healing scrolls more than the
 		// inventory holds)
-		void army_login(Account account, JObject response)
+		void more_login_army(JObject response, Dictionary<string, string> form, Account account)
 		{
+			if (account == null) return;
 			var heroes = account.sections["heroes"] as JArray;
 			if (heroes != null && setting("HERO") == "none") heroes.Clear();
 			if (heroes != null && setting("HERO") == "resting")

@@ -240,7 +240,6 @@ namespace GameServer
 			foreach (var section in account.sections) response[section.Key] = section.Value;
 			login_actions(account, response);
 			login_inbox(account, response);
-			army_login(account, response);
 			return response;
 		}
 
