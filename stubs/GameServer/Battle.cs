@@ -24,7 +24,7 @@ namespace GameServer
 		int next_battle = 1;
 
 		// a player's account by user_id (the battle log and the tests read its battles)
-		public Account account_of(string user_id)
+		public Account player_account(string user_id)
 		{
 			lock (accounts) return accounts.TryGetValue(user_id, out var account) ? account : null;
 		}
@@ -39,7 +39,8 @@ namespace GameServer
 		{
 			var full = (JObject)data_file("start")["user"];
 			full.Merge(user);
-			full["id"] = int.Parse(full["user_id"].ToString().Replace("pve_", "0"));
+			int id;
+			full["id"] = int.TryParse(full["user_id"].ToString().Replace("pve_", ""), out id) ? id : 0;
 			return full;
 		}
 
@@ -126,13 +127,13 @@ namespace GameServer
 			return opponent_answer(account, full_user(user), (JArray)level["field"]);
 		}
 
-		// the next of the other players (data/players.json), for the search's cost
+		// the next of the other players whom the search gives (data/players.json, "opponent"), for the search's cost
 		JObject cmd_get_random_user(Dictionary<string, string> form, Account account)
 		{
 			var cost = (int)data_file("shared_config")["search_costs"][(int)account.user["hq_level"] - 1];
 			if ((long)account.user["money"] < cost) return new JObject { { "error", "not enough money" } };
 			add_money(account.user, -cost);
-			var players = (JArray)world["players"];
+			var players = world["players"].Where(p => (bool?)p["opponent"] == true).ToList();
 			var player = (JObject)players[account.next_opponent++ % players.Count];
 			return opponent_answer(account, full_user((JObject)player["user"].DeepClone()), (JArray)player["field"]);
 		}
@@ -148,6 +149,16 @@ namespace GameServer
 			add_money(account.user, stolen);
 			account.user["rating"] = Math.Max(0, (int)account.user["rating"] + battle.rating);
 			return new JObject { { "user", account.user }, { "last_attack", battle.record() } };
+		}
+
+		// a bot to attack while the PvP branch quest runs (the fake PvP: data/players.json "bots"), for the search's cost
+		JObject cmd_get_fake_pvp_user(Dictionary<string, string> form, Account account)
+		{
+			var cost = (int)data_file("shared_config")["search_costs"][(int)account.user["hq_level"] - 1];
+			if ((long)account.user["money"] < cost) return new JObject { { "error", "not enough money" } };
+			add_money(account.user, -cost);
+			var bot = (JObject)world["bots"][0];
+			return opponent_answer(account, full_user((JObject)bot["user"].DeepClone()), (JArray)bot["field"]);
 		}
 
 		// the client has counted these itself; the account follows

@@ -4,12 +4,11 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// named to run after "game" (collections run in the order of their names; the start test expects the first start)
-[CollectionDefinition("pvp_pve_battle")]
+[CollectionDefinition("battle")]
 public class BattleCollection : ICollectionFixture<GameFixture> { }
 
 // Battle jobs: the attack map, a PvE level, a PvP search and its battle, deploying units, the end of a battle.
-[Collection("pvp_pve_battle")]
+[Collection("battle")]
 public class BattleTests
 {
 	const string DIALOG = "GUI/dialog_container/";
@@ -20,15 +19,19 @@ public class BattleTests
 	public BattleTests(GameFixture game)
 	{
 		this.game = game;
+		// the start's report of the defences while away (the battle log's NewBattleDialog) is closed first
+		if (Host.run_until(() => Host.find(DIALOG + "NewBattleDialog(Clone)/ok_btn") != null, 3)) click(DIALOG + "NewBattleDialog(Clone)/ok_btn");
 		// each test starts at the home base (a failed one may have left a battle, the start may not have logged in:
 		// the code's own relogin)
 		if (!Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded && !Host.dialog_shown, 5)) Config.scene.relogin();
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded && !Host.dialog_shown, 20), TextScreen.render());
-		// an army of at least 20 (below it a new player gets the soldiers hint, not the attack map): the server's
-		// inventory, brought by the code's own relogin
-		if (ItemsManager.count_by_id(1101) < 26)
+		// an army of at least 20 (below it a new player gets the soldiers hint, not the attack map), and the hero's
+		// tutorials seen (else the hero's level-up task follows a battle): the server's state, brought by the code's own relogin
+		var hero_tutorials = SharedConfig.tutorial_heal_hero_flag | SharedConfig.tutorial_lvl_up_hero_flag | SharedConfig.tutorial_hero_control_flag;
+		if (ItemsManager.count_by_id(1101) < 26 || (Config.app_user.tutorial_flag & hero_tutorials) != hero_tutorials)
 		{
 			account.items.Cast<Newtonsoft.Json.Linq.JObject>().First(i => (int)i["item_id"] == 1101)["count"] = 40;
+			account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] | hero_tutorials;
 			relogin();
 		}
 	}
@@ -40,7 +43,7 @@ public class BattleTests
 		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && Host.home_base_loaded && !Host.dialog_shown, 20), TextScreen.render());
 	}
 
-	GameServer.Server.Account account { get { return game.server.account_of(Config.app_user.user_id); } }
+	GameServer.Server.Account account { get { return game.server.player_account(Config.app_user.user_id); } }
 
 	static void click(string path)
 	{
@@ -105,17 +108,18 @@ public class BattleTests
 	[Fact]
 	public void a_pve_level_is_won_with_units_and_its_loot_counted_at_home()
 	{
-		var money = (long)Config.app_user.money;
+		// the home base comes back with the player as the server keeps him
+		var money = (long)account.user["money"];
 		open_map();
 		click(MAP + "panel/PveDialogItem(Clone)#2/show_btn");
 		click(MAP + "attack");
-		see("field: HumanStorage #2 at 19,25 hp 500/500");
+		see("field: HumanStorage #2 at 19,25 level 1 hp 500/500");
 		Assert.Equal(4, Config.current_user.pve_id);
 		var units = ItemsManager.count_by_id(1101);
 		deploy(new[] { 12, 25 }, new[] { 12, 26 }, new[] { 12, 27 }, new[] { 37, 25 }, new[] { 37, 26 }, new[] { 37, 27 });
 		see("HumanGunner unit at");
 		Assert.Equal(StageMode.MODE_PVE_BATTLE, Config.mode);
-		Assert.True(Host.run_until(() => Regex.IsMatch(TextScreen.render(), @"HumanStorage #\d at \d+,\d+ hp [1-4]\d\d/500"), 15), TextScreen.render());
+		Assert.True(Host.run_until(() => Regex.IsMatch(TextScreen.render(), @"HumanStorage #\d at \d+,\d+ level \d+ hp [1-4]\d\d/500"), 15), TextScreen.render());
 		// both storages fall: 2 of 3 buildings, a win
 		Assert.True(Host.run_until(() => destruction >= 50, 40), TextScreen.render());
 		Assert.DoesNotContain("HumanStorage", TextScreen.render());
@@ -132,18 +136,70 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void a_map_needing_a_friend_is_unlocked_with_a_bot_for_gold()
+	{
+		var gold = (int)Config.app_user.gold;
+		open_map();
+		// pve5 needs a friend: its item opens the request dialog
+		click(MAP + "panel/PveDialogItem(Clone)/show_btn");
+		see(DIALOG + "OpenMapReqeustDialog(Clone)/buy_btn/text: 10");
+		Assert.False(PveManager.can_start_friends(PveManager.pve_by_id(5)));
+		click(DIALOG + "OpenMapReqeustDialog(Clone)/buy_btn");
+		Assert.True(Host.run_until(() => Host.find(DIALOG + "OpenMapReqeustDialog(Clone)/buy_btn") == null, 10), TextScreen.render());
+		Assert.Equal(gold - 10, (int)Config.app_user.gold);
+		Assert.True(PveManager.can_start_friends(PveManager.pve_by_id(5)));
+		see("[click] " + MAP + "attack");
+		Assert.True(Host.run_until(() => (string)account.pve.First(l => (int)l["level_id"] == 5)["friends"] == "0", 10));
+		click(MAP + "close_btn");
+	}
+
+	[Fact]
+	public void a_hero_is_deployed_and_fights()
+	{
+		open_map();
+		click(MAP + "panel/PveDialogItem(Clone)#2/show_btn");
+		click(MAP + "attack");
+		see("field: HumanStorage #2 at 19,25 level 1 hp 500/500");
+		Host.run_for(2);
+		// the hero's cell (HeroAttackItem) arms the hero's tool; a tap places him
+		click("GUI/attack_units_panel/grid/0/use_btn");
+		Host.tap_cell(12, 25);
+		see("field: HumanHero unit at");
+		Assert.Equal(StageMode.MODE_PVE_BATTLE, Config.mode);
+		Assert.True(Host.run_until(() => Regex.IsMatch(TextScreen.render(), @"HumanStorage #2 at 19,25 level 1 hp [1-4]\d\d/500"), 20), TextScreen.render());
+		click("GUI/attack_units_panel/end_battle_btn");
+		click(DIALOG + "AlertDialog(Clone)/ok_btn");
+		see(DIALOG + "WinDialog(Clone)/title: win_dialog_title_lose");
+		click(DIALOG + "WinDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
+	}
+
+	static int searches(GameServer.Server server)
+	{
+		return server.log.Count(c => c == "get_random_user" || c == "get_fake_pvp_user");
+	}
+
+	[Fact]
 	public void a_pvp_search_shows_an_opponent_next_costs_money_and_the_battle_is_kept_with_its_replay()
 	{
 		var money = (long)Config.app_user.money;
+		var kept = (long)account.user["money"];
+		// while the PvP branch quest runs the search gives a bot (fake PvP), else another player
+		var quest = QuestManager.get_quest_by_id(3064);
+		var fake = quest.started && !quest.can_complete && !quest.complited;
 		open_map();
 		click(MAP + "find_user");
-		see("GUI/attack_player_panel/player_name: ");
-		Assert.Equal(StageMode.MODE_PVP_PREVIEW, Config.mode);
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_PREVIEW && Config.current_user.user_id != Config.app_user.user_id && Host.home_base_loaded, 10), TextScreen.render());
+		Assert.Equal(fake ? "get_fake_pvp_user" : "get_random_user", game.server.log.Last(c => c == "get_random_user" || c == "get_fake_pvp_user"));
+		Assert.Equal(fake, Config.current_user.is_fake_user);
 		var first = Config.current_user.name;
+		see("GUI/attack_player_panel/player_name: " + first);
 		Assert.Equal(money - 10, (long)Config.app_user.money);
+		// the next opponent, for the search's cost again
 		click("GUI/attack_rb_panel/next_user_btn");
-		Assert.True(Host.run_until(() => Config.current_user.name != first, 10), TextScreen.render());
-		see("field: HumanStorage #2 at 24,19");
+		Assert.True(Host.run_until(() => Config.current_user.name != first && Host.home_base_loaded, 10), TextScreen.render());
+		Assert.Equal("get_random_user", game.server.log.Last(c => c == "get_random_user" || c == "get_fake_pvp_user"));
+		see("field: HumanStorage #2 at 24,19 level 1 hp 500/500");
 		Assert.Equal(money - 20, (long)Config.app_user.money);
 		var opponent = Config.current_user.user_id;
 		deploy(new[] { 23, 15 }, new[] { 24, 15 }, new[] { 25, 15 }, new[] { 23, 34 }, new[] { 24, 34 }, new[] { 25, 34 });
@@ -152,7 +208,9 @@ public class BattleTests
 		Assert.True(Host.run_until(() => destruction >= 50, 40), TextScreen.render());
 		var loot = Mathf.RoundToInt(AttackManager.Instance.stolen_loot);
 		end_and_return_home("win_dialog_title_win");
-		Assert.Equal(money - 20 + loot, (long)Config.app_user.money);
+		// the searches paid, the loot counted (and at home a PvP quest the win completes may give its reward)
+		Assert.Equal(kept - 20 + loot, (long)account.user["money"]);
+		Assert.True((long)Config.app_user.money >= kept - 20 + loot, TextScreen.render());
 		var battle = account.battles.Last();
 		Assert.Equal("attack", battle.type);
 		Assert.Equal(opponent, battle.opponent["user_id"].ToString());
@@ -167,7 +225,7 @@ public class BattleTests
 	{
 		open_map();
 		click(MAP + "find_user");
-		see("field: HumanStorage #2");
+		see("field: HumanHg #1 at 24,24 level 1 hp");
 		var units = ItemsManager.count_by_id(1101);
 		deploy(new[] { 25, 25 });
 		see("FloatText(Clone)/label: attack_to_close");
@@ -191,12 +249,14 @@ public class BattleTests
 			click(MAP + "find_user");
 			see(DIALOG + "NoMoneyDialog(Clone)");
 			Assert.Equal(StageMode.MODE_BUILDER, Config.mode);
-			Assert.DoesNotContain("get_random_user", game.server.log.Skip(game.server.log.Count - 3));
+			Host.run_for(1.5f);
+			Assert.DoesNotContain(game.server.log.Skip(game.server.log.Count - 3), c => c == "get_random_user" || c == "get_fake_pvp_user");
 		}
 		finally
 		{
 			Config.app_user.money = money;
-			Config.gui_manager.close_all_dialogs();
+			click(DIALOG + "NoMoneyDialog(Clone)/close_btn");
+			click(MAP + "close_btn");
 		}
 	}
 
@@ -210,7 +270,7 @@ public class BattleTests
 	[Fact]
 	public void a_search_under_a_shield_warns_first()
 	{
-		var searches = game.server.log.Count(c => c == "get_random_user");
+		var count = searches(game.server);
 		relogin_with("shield_time", DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600);
 		try
 		{
@@ -219,10 +279,10 @@ public class BattleTests
 			click(MAP + "find_user");
 			see(DIALOG + "AlertDialog(Clone)/title: shield_down_dialog_title");
 			Host.run_for(1.5f);
-			Assert.Equal(searches, game.server.log.Count(c => c == "get_random_user"));
+			Assert.Equal(count, searches(game.server));
 			click(DIALOG + "AlertDialog(Clone)/ok_btn");
-			Assert.True(Host.run_until(() => game.server.log.Count(c => c == "get_random_user") == searches + 1, 10), TextScreen.render());
-			see("field: HumanStorage #2");
+			Assert.True(Host.run_until(() => searches(game.server) == count + 1, 10), TextScreen.render());
+			see("field: HumanHg #1 at 24,24 level 1 hp");
 			click("GUI/attack_units_panel/end_battle_btn");
 			Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
 		}
