@@ -159,13 +159,13 @@ namespace GameServer
 				if (account != null) run_turbo(form, account);
 				Func<Dictionary<string, string>, Account, JObject> handler;
 				response = commands.TryGetValue(command ?? "", out handler) ? handler(form, account) : new JObject();
-				// an area's file may add keys to another's answer, as methods named more_<command>_<area>
-				foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(m => m.Name.StartsWith("more_" + command + "_")))
-					m.Invoke(this, new object[] { response, form, account });
 				// an area's file may add its news of the account to every answer, as a method named news_<area>
 				if (account != null)
 					foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(m => m.Name.StartsWith("news_")))
 						m.Invoke(this, new object[] { response, account });
+				// an area's file may add keys to another's answer, as methods named more_<command>_<area>
+				foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Where(m => m.Name.StartsWith("more_" + command + "_")))
+					m.Invoke(this, new object[] { response, form, account });
 				if (account != null)
 				{
 					string seed;
@@ -238,9 +238,9 @@ namespace GameServer
 				{ "field", new JObject { { "width", 52 }, { "height", 52 }, { "content", account.field }, { "all", true } } },
 			};
 			foreach (var section in account.sections) response[section.Key] = section.Value;
-			login_quests(account, response);
 			login_actions(account, response);
 			login_inbox(account, response);
+			army_login(account, response);
 			return response;
 		}
 
