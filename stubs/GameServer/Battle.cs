@@ -24,7 +24,7 @@ namespace GameServer
 		int next_battle = 1;
 
 		// a player's account by user_id (the battle log and the tests read its battles)
-		public Account player_account(string user_id)
+		public Account account_of(string user_id)
 		{
 			lock (accounts) return user_id != null && accounts.TryGetValue(user_id, out var account) ? account : null;
 		}
@@ -107,6 +107,16 @@ namespace GameServer
 			};
 			account.battles.Add(battle);
 			return battle;
+		}
+
+		// a player past the tutorial has done the PvP branch quest of the army's size (PvpBranch50Quest): below an
+		// army of 20 the attack button would give the soldiers hint rather than the attack map
+		void more_login_battle(JObject response, Dictionary<string, string> form, Account account)
+		{
+			if (account == null) return;
+			var quests = (JArray)(response["quests"] ?? account.quests);
+			if (!quests.Any(q => (int)q["id"] == 3050))
+				quests.Add(new JObject { { "id", 3050 }, { "complited", 2 }, { "c1", 1 } });
 		}
 
 		// the attack map: the player's progress on the PvE levels

@@ -43,7 +43,7 @@ public class BattleTests
 		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && Host.home_base_loaded && !Host.dialog_shown, 20), TextScreen.render());
 	}
 
-	GameServer.Server.Account account { get { return game.server.player_account(Config.app_user.user_id); } }
+	GameServer.Server.Account account { get { return game.server.account_of(Config.app_user.user_id); } }
 
 	static void click(string path)
 	{
