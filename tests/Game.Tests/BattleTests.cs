@@ -82,11 +82,22 @@ public class BattleTests
 		}
 	}
 
+	bool opened_box;
+
 	// the confirmed end (AttackUnitsPanel.on_end_battle), WinDialog, and back at the home base
 	void end_and_return_home(string title)
 	{
 		click("GUI/attack_units_panel/end_battle_btn");
 		click(DIALOG + "AlertDialog(Clone)/ok_btn");
+		// a PvP battle's loot chest (a building's try_drop): OpenBoxDialog first, its box opened, then closed
+		if (Host.run_until(() => Host.find(DIALOG + "OpenBoxDialog(Clone)/open_btn") != null || Host.find(DIALOG + "WinDialog(Clone)/ok_btn") != null, 10)
+			&& Host.find(DIALOG + "OpenBoxDialog(Clone)/open_btn") != null)
+		{
+			opened_box = true;
+			click(DIALOG + "OpenBoxDialog(Clone)/open_btn");
+			Host.run_for(4);
+			click(DIALOG + "OpenBoxDialog(Clone)/open_btn");
+		}
 		see(DIALOG + "WinDialog(Clone)/title: " + title);
 		click(DIALOG + "WinDialog(Clone)/ok_btn");
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
@@ -207,7 +218,11 @@ public class BattleTests
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_BATTLE, 10), TextScreen.render());
 		Assert.True(Host.run_until(() => destruction >= 50, 40), TextScreen.render());
 		var loot = Mathf.RoundToInt(AttackManager.Instance.stolen_loot);
+		var scrolls = ItemsManager.count_by_id(2004);
 		end_and_return_home("win_dialog_title_win");
+		// a storage that fell dropped a chest (try_drop): a healing scroll
+		Assert.True(opened_box);
+		Assert.True(DropManager.droped);
 		// the searches paid, the loot counted (and at home a PvP quest the win completes may give its reward)
 		Assert.Equal(kept - 20 + loot, (long)account.user["money"]);
 		Assert.True((long)Config.app_user.money >= kept - 20 + loot, TextScreen.render());
@@ -241,23 +256,21 @@ public class BattleTests
 	[Fact]
 	public void a_search_without_the_money_for_it_opens_the_no_money_dialog()
 	{
-		var money = Config.app_user.money;
-		Config.app_user.money = 5;
+		var money = (long)account.user["money"];
+		relogin_with("money", 5);
 		try
 		{
+			var count = searches(game.server);
 			open_map();
 			click(MAP + "find_user");
 			see(DIALOG + "NoMoneyDialog(Clone)");
 			Assert.Equal(StageMode.MODE_BUILDER, Config.mode);
 			Host.run_for(1.5f);
-			Assert.DoesNotContain(game.server.log.Skip(game.server.log.Count - 3), c => c == "get_random_user" || c == "get_fake_pvp_user");
-		}
-		finally
-		{
-			Config.app_user.money = money;
+			Assert.Equal(count, searches(game.server));
 			click(DIALOG + "NoMoneyDialog(Clone)/close_btn");
 			click(MAP + "close_btn");
 		}
+		finally { relogin_with("money", money); }
 	}
 
 	// the player's state as the server keeps it, brought to the client by the code's own relogin
