@@ -150,14 +150,13 @@ namespace GameServer
 			return response;
 		}
 
-		// a replay shared to the clan chat is marked shared in the log
-		JObject cmd_share_replay(Dictionary<string, string> form, Account account)
+		// a replay shared to the clan chat (the client computes it, it comes in a turbo list) is marked shared in the log
+		void turbo_share_replay(Dictionary<string, string> data, Account account)
 		{
 			string id;
-			form.TryGetValue("log_id", out id);
-			var entry = account == null || id == null ? null : battle_log(account)[id] as JObject;
+			data.TryGetValue("log_id", out id);
+			var entry = id == null ? null : battle_log(account)[id] as JObject;
 			if (entry != null) entry["shared_replay"] = 1;
-			return new JObject();
 		}
 
 		// GET /replays/<name>: a battle of this run, or a file of data/replays/

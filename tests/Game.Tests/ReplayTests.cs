@@ -10,7 +10,7 @@ public class ReplayCollection : ICollectionFixture<GameFixture> { }
 public class ReplayTests
 {
 	const string LOG = "GUI/dialog_container/InboxDialog(Clone)/";
-	const string ROW = LOG + "defence_log_panel/grid/*/";
+	public const string ROW = LOG + "defence_log_panel/grid/*/";
 	readonly GameFixture game;
 
 	public ReplayTests(GameFixture game)
@@ -18,7 +18,7 @@ public class ReplayTests
 		this.game = game;
 	}
 
-	static bool shows(string text, float seconds = 5)
+	public static bool shows(string text, float seconds = 5)
 	{
 		return Host.run_until(() => TextScreen.render().Contains(text), seconds);
 	}
@@ -32,7 +32,7 @@ public class ReplayTests
 	}
 
 	// from the home base with no dialog open, the battle log's defence tab
-	static void open_defences()
+	public static void open_defences()
 	{
 		// a test that stopped elsewhere leaves the next one at home
 		if (Config.mode != StageMode.MODE_BUILDER) Config.scene.return_home();
@@ -164,11 +164,43 @@ public class ReplayTests
 	public void a_replay_is_not_shared_without_a_clan()
 	{
 		Assert.False(Config.app_user.has_clan);
+
 		open_defences();
 		Assert.True(Host.click(ROW + "btn_share"));
 		Assert.True(shows("FloatText(Clone)/label: Join a clan to share replays"), TextScreen.render());
 		Host.run_for(1);
 		Assert.DoesNotContain("share_replay", game.server.log);
+		Config.gui_manager.close_all_dialogs();
+	}
+}
+
+[CollectionDefinition("replay_share")]
+public class ReplayShareCollection : ICollectionFixture<GameFixture> { }
+
+// Sharing a replay in a clan: a program of its own, since the clan joined (the attacker's) forbids the revenge
+[Collection("replay_share")]
+public class ReplayShareTests
+{
+	readonly GameFixture game;
+
+	public ReplayShareTests(GameFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void a_replay_is_shared_to_the_clan_chat_in_a_clan()
+	{
+		ClanSteps.join_iron_wolves();
+		Assert.True(Config.app_user.has_clan);
+		ReplayTests.open_defences();
+		Assert.True(Host.click(ReplayTests.ROW + "btn_share"));
+		Assert.True(ReplayTests.shows("FloatText(Clone)/label: The replay is shared in the clan chat"), TextScreen.render());
+		Assert.Null(Host.find(ReplayTests.ROW + "btn_share"));
+		Config.gui_manager.close_all_dialogs();
+		Host.run_for(0.3f);
+		Assert.True(Host.click("GUI/chat_panel/btn_clan_chat"));
+		Assert.True(ReplayTests.shows("сhat_replay_title", 5), TextScreen.render());
 		Config.gui_manager.close_all_dialogs();
 	}
 }
