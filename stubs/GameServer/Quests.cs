@@ -18,9 +18,10 @@ namespace GameServer
 			public bool registered_before;
 		}
 
-		// what the first login of a player adds for the quests and the tutorial
-		void login_quests(Account account, JObject response)
+		// what the login answer carries for the quests and the tutorial
+		void more_login_quests(JObject response, Dictionary<string, string> form, Account account)
 		{
+			if (account == null) return;
 			response["quests"] = account.quests;
 			// a player who registered some days ago (setting PLAYER_DAYS=N): the daily quests are open to him
 			int days;
