@@ -130,16 +130,39 @@ public class ClanTests
 		ClanSteps.open_clan_hall_menu();
 		ClanSteps.click(ClanSteps.MENU + "call_help_btn");
 		ClanSteps.click("GUI/dialog_container/ClanHelpInputDialog(Clone)/send_btn");
-		// the clan chat shows the call with Rook's unit in it; the unit comes with the next answer (flush)
+		// Rook answers the call in the clan chat; the unit comes with the next answer (flush)
 		Assert.True(Host.run_until(() => Config.app_user.ClanUser.donate_data.Count > 0, 10), TextScreen.render());
 		Assert.Equal(1101, Config.app_user.ClanUser.donate_data[0].item_id);
 		Assert.Equal("Rook", Config.app_user.ClanUser.donate_data[0].sender);
-		Assert.True(Host.run_until(() => Config.gui_manager.chat_panel.AllClanChatLines.Cast<ChatLine>().Any(l => l.user_id == Config.app_user.user_id && l.help_label.text == "1/10"), 5),
-			string.Join("; ", Config.gui_manager.chat_panel.AllClanChatLines.Cast<ChatLine>().Select(l => l.user_id + " " + l.text.text + " " + l.help_label.text)) + " has_clan " + Config.app_user.has_clan);
 		ClanSteps.open_clan_hall_menu();
 		ClanSteps.click(ClanSteps.MENU + "info_btn");
 		ClanSteps.see("ClanHallInfoDialog(Clone)/units_grid/ClanUnitItem(Clone)*/count: 1");
 		ClanSteps.click("GUI/dialog_container/ClanHallInfoDialog(Clone)/close_btn");
+	}
+
+	[Fact]
+	public void the_player_donates_a_unit_to_a_clan_mates_call_in_the_clan_chat()
+	{
+		ClanSteps.join_iron_wolves();
+		if (Config.gui_manager.chat_panel.closed) ClanSteps.click("GUI/chat_panel/btn_toggle_chat");
+		ClanSteps.click("GUI/chat_panel/btn_clan_chat");
+		Assert.True(Host.run_until(() => Config.gui_manager.chat_panel.AllClanChatLines.Cast<ChatLine>().Any(l => l.user_id == "102" && l.is_help), 5), TextScreen.render());
+		var vesna = Config.gui_manager.chat_panel.AllClanChatLines.Cast<ChatLine>().First(l => l.user_id == "102" && l.is_help);
+		var taken = vesna.help_label.text;
+		var gunners = ItemsManager.count_by_id(1101);
+		UICamera.HostClick(vesna.help_btn.gameObject);
+		// the gunner's row
+		ClanSteps.see("DonateDialog(Clone)/count: 0/5");
+		// the dialog takes clicks once it has opened
+		Host.run_for(1f);
+		var gunner = EngineHost.AllObjects.Select(o => o.GetComponents<DonateUnitItem>().FirstOrDefault()).First(i => i != null && i.gameObject.activeInHierarchy && i.unit_bc.class_id == 1101);
+		ClanSteps.click(TextScreen.path(gunner.donate.gameObject));
+		Assert.True(Host.run_until(() => vesna.help_label.text != taken, 5), TextScreen.render());
+		Assert.Equal("3/10", vesna.help_label.text);
+		ClanSteps.see("DonateDialog(Clone)/count: 1/5");
+		Assert.True(Host.run_until(() => ItemsManager.count_by_id(1101) == gunners - 1, 5));
+		ClanSteps.click("GUI/dialog_container/DonateDialog(Clone)/close_btn");
+		ClanSteps.click("GUI/chat_panel/btn_common_chat");
 	}
 
 	[Fact]
