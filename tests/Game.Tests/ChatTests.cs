@@ -111,4 +111,57 @@ public class ChatTests
 		ClanSteps.click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
 		Assert.True(ClanSteps.on_screen("common_chat_panel/ChatLine(Clone)*/player_name: Kestrel"), TextScreen.render());
 	}
+
+	[Fact]
+	public void a_chat_posters_pop_up_visits_the_posters_base_and_back_home()
+	{
+		open_chat();
+		ClanSteps.click(PANEL + "btn_common_chat");
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)*/player_name: Kestrel");
+		click_name_of("Kestrel");
+		ClanSteps.click(popup_button("Visit"));
+		ClanSteps.see("attack_player_panel/player_name: Kestrel", 10);
+		ClanSteps.click("GUI/attack_units_panel/end_battle_btn");
+		Assert.True(Host.run_until(() => Config.is_player_user() && Host.home_base_loaded, 10), TextScreen.render());
+	}
+}
+
+[CollectionDefinition("social")]
+public class SocialCollection : ICollectionFixture<ClanFixture> { }
+
+// The account links of the settings with nobody signed in to the platform services
+[Collection("social")]
+public class SocialTests
+{
+	const string SETTINGS = "GUI/dialog_container/SettingsDialogMobile(Clone)/";
+	readonly ClanFixture game;
+
+	public SocialTests(ClanFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void the_facebook_link_ends_with_the_codes_warning_when_nobody_is_signed_in()
+	{
+		ClanSteps.click("GUI/screen_panel/settings");
+		ClanSteps.see("SettingsDialogMobile(Clone)/m_b_fb: settiong_menu_integration_off");
+		ClanSteps.click(SETTINGS + "m_b_fb");
+		ClanSteps.see("AlertDialog(Clone)/text: fb_connect_error_warn");
+		Assert.Equal("", Singleton<IntegrationManager>.Instance.get_account("fb"));
+		ClanSteps.click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+	}
+
+	[Fact]
+	public void the_friends_tab_of_the_rating_has_no_friends_with_nobody_signed_in_and_asks_the_server_nothing()
+	{
+		var sent = game.server.log.Count;
+		ClanSteps.click("GUI/player_panel/btn_tops");
+		ClanSteps.click("GUI/dialog_container/RatingDialog(Clone)/tabs_btns0");
+		Host.run_for(1f);
+		Assert.True(socialapi.FriendsAppList.appFriends == null || socialapi.FriendsAppList.appFriends.Count == 0);
+		Assert.False(ClanSteps.on_screen("RatingDialog(Clone)/friends_panel/*Item(Clone)"), TextScreen.render());
+		Assert.DoesNotContain("load_friends", game.server.log.Skip(sent));
+		ClanSteps.click("GUI/dialog_container/RatingDialog(Clone)/close_btn");
+	}
 }
