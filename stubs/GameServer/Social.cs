@@ -1,5 +1,5 @@
-// Stand-in for the game's server, chat and social part: who posts in the chat (names and clans for the chat
-// server), reports and bans from the chat, the device user's app friends and the gifts to them, account links.
+// Stand-in for the game's server, chat and social part: who posts in the chat (names, clans and the other players'
+// lines for the chat server), reports and bans from the chat (GAME_SERVER_MODERATOR=1 makes a moderator).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,8 +13,6 @@ namespace GameServer
 		{
 			// the reports (chat_claim) and bans (chat_ban) the player made: the poster and the line
 			public readonly List<JObject> chat_reports = new List<JObject>();
-			// the friends the player has sent a gift today
-			public readonly HashSet<string> gifts_sent = new HashSet<string>();
 		}
 
 		// a player of data/players.json by id
@@ -61,6 +59,14 @@ namespace GameServer
 		{
 			account.chat_reports.Add(new JObject { { "kind", "claim" }, { "user_id", form["second_user_id"] }, { "message", form["message"] } });
 			return new JObject();
+		}
+
+		// the setting MODERATOR=1 makes each new player a chat moderator: the role bit 2, which the chat pop-up's ban needs
+		void more_check_user_social(JObject response, Dictionary<string, string> form, Account account)
+		{
+			if (setting("MODERATOR") != "1" || response["auth_data"] == null) return;
+			var user = accounts[(string)response["auth_data"]["user_id"]].user;
+			user["role"] = ((int?)user["role"] ?? 0) | 2;
 		}
 
 		// a moderator's ban (the client offers it only to the role bit 2)

@@ -165,3 +165,49 @@ public class SocialTests
 		ClanSteps.click("GUI/dialog_container/RatingDialog(Clone)/close_btn");
 	}
 }
+
+// A new player that the server stand-in makes a chat moderator (GAME_SERVER_MODERATOR=1, the role bit 2)
+public class ModeratorFixture : ClanFixture
+{
+	// set before the start (a field initializer runs before the base constructor), read at check_user
+	readonly bool moderator = set(true);
+
+	public ModeratorFixture()
+	{
+		set(false);
+	}
+
+	static bool set(bool on)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_MODERATOR", on ? "1" : null);
+		return on;
+	}
+}
+
+[CollectionDefinition("moderator")]
+public class ModeratorCollection : ICollectionFixture<ModeratorFixture> { }
+
+[Collection("moderator")]
+public class ModeratorTests
+{
+	readonly ModeratorFixture game;
+
+	public ModeratorTests(ModeratorFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void a_moderator_bans_a_poster_from_the_chat_line()
+	{
+		Assert.Equal(2, Config.app_user.role & 2);
+		if (Config.gui_manager.chat_panel.closed) ClanSteps.click("GUI/chat_panel/btn_toggle_chat");
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)*/player_name: Rook");
+		var line = Config.gui_manager.chat_panel.GetComponentsInChildren<ChatLine>().First(l => l.player_name.text == "Rook");
+		UICamera.HostClick(line.name_btn.gameObject);
+		ClanSteps.see("text: friend_popup_ban");
+		var ban = EngineHost.AllObjects.First(o => o.activeInHierarchy && TextScreen.path(o).StartsWith("GUI/user_popup/buttons") && o.GetComponents<UILabel>().Any(l => l.text == "friend_popup_ban"));
+		ClanSteps.click(TextScreen.path(ban.transform.parent.gameObject));
+		Assert.True(Host.run_until(() => game.server.log.Contains("chat_ban"), 5));
+	}
+}
