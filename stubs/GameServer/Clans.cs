@@ -15,14 +15,12 @@ namespace GameServer
 		{
 			// keys for the next answer: the user (clan id, inbox count), clan_user, clan_created, clan_event...
 			public JObject clan_news;
-			// the inbox messages of the clan jobs, as the client reads them
-			public readonly JArray clan_inbox = new JArray();
 		}
 
 		// clan id -> the clan as the client reads it, with "members": [{user_id, post, troops_send, troops_recieved, donate_data}]
 		Dictionary<int, JObject> clans;
 		int next_clan_id = 100;
-		int next_inbox_id = 1;
+		int next_inbox_id = 1000;	// after the ids of the messages in data/
 
 		Dictionary<int, JObject> all_clans()
 		{
@@ -55,12 +53,6 @@ namespace GameServer
 		JObject member(JObject clan, string user_id)
 		{
 			return (JObject)clan["members"].FirstOrDefault(m => (string)m["user_id"] == user_id);
-		}
-
-		Account account_of(string user_id)
-		{
-			Account a;
-			return user_id != null && accounts.TryGetValue(user_id, out a) ? a : null;
 		}
 
 		// the clan as the client reads it (ClanItemBase)
@@ -129,12 +121,12 @@ namespace GameServer
 			if (to == null) return;
 			var sender = chat_user(sender_id);
 			var sender_clan = clan_of(sender_id);
-			to.clan_inbox.Add(new JObject { { "id", next_inbox_id++ }, { "sender_id", sender_id }, { "type", type }, { "time", now }, { "new", 1 },
+			inbox_of(to).Add(new JObject { { "id", next_inbox_id++ }, { "sender_id", sender_id }, { "type", type }, { "time", now }, { "new", 1 },
 				{ "data", data }, { "text", text }, { "name", sender["name"] }, { "level", sender["level"] ?? 1 }, { "clan_id", sender_clan },
 				{ "clan_name", sender_clan == 0 ? null : all_clans()[sender_clan]["name"] } });
 			to.user["msg_count"] = ((int?)to.user["msg_count"] ?? 0) + 1;
 			to.user["last_inbox_time"] = now;
-			clan_news(to, new JObject { { "user", to.user }, { "inbox", to.clan_inbox } });
+			clan_news(to, new JObject { { "user", to.user }, { "inbox", inbox_of(to) } });
 		}
 
 		// ---- the clan window, the list and the search ----
@@ -296,22 +288,9 @@ namespace GameServer
 
 		// ---- the inbox: requests (6), invites (7), accepted requests (12) ----
 
-		JObject cmd_load_inbox(Dictionary<string, string> form, Account account)
+		// a request or an invite accepted (Inbox.cs's accept_inbox hands them on)
+		JObject accept_clan_message(JObject message, Account account)
 		{
-			return new JObject { { "inbox", account.clan_inbox } };
-		}
-
-		JObject cmd_reset_msg_count(Dictionary<string, string> form, Account account)
-		{
-			account.user["msg_count"] = 0;
-			return new JObject();
-		}
-
-		JObject cmd_accept_inbox(Dictionary<string, string> form, Account account)
-		{
-			var message = account.clan_inbox.FirstOrDefault(m => (string)m["id"] == form["id"]);
-			if (message == null) return new JObject();
-			message.Remove();
 			JObject clan;
 			var type = (int)message["type"];
 			if (!all_clans().TryGetValue(int.Parse((string)message["data"] ?? "0"), out clan) || (bool?)clan["is_deleted"] == true) return new JObject();
@@ -342,7 +321,7 @@ namespace GameServer
 
 		JObject cmd_reject_inbox(Dictionary<string, string> form, Account account)
 		{
-			var message = account.clan_inbox.FirstOrDefault(m => (string)m["id"] == form["id"]);
+			var message = inbox_of(account).FirstOrDefault(m => (string)m["id"] == form["id"]);
 			if (message != null) message.Remove();
 			return new JObject();
 		}

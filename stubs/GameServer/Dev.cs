@@ -38,28 +38,48 @@ namespace GameServer
 					account.field = (JArray)start["field"];
 					account.next_object_id = 1;
 					foreach (JObject obj in account.field) obj["id"] = account.next_object_id++;
+					account.sections = new JObject();
+					foreach (var section in start.Properties().Where(p => p.Name != "user" && p.Name != "field")) account.sections[section.Name] = section.Value;
+					account.items = (JArray)(account.sections["items"] ?? (account.sections["items"] = new JArray()));
+					army_start(account);
 					return new JObject();
 				case "unlock_all_pve":
-					// every PvE level of pve.json completed with three stars
-					var levels = new JArray();
-					foreach (var level in JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "pve.json"))).Properties())
-						levels.Add(new JObject { { "level_id", level.Value["id"] }, { "stars", 3 }, { "completed", 1 }, { "money", 0 }, { "friends", "" } });
-					return new JObject { { "pve", levels } };
-				case "set_object_level":
-					// the client sets the level itself; the account's base keeps it
-					string id, level_text;
-					if (form.TryGetValue("object_id", out id) && form.TryGetValue("level", out level_text))
-						foreach (JObject obj in account.field.Where(o => (string)o["id"] == id))
-						{
-							// a level is a class of its own: "HumanHg", "HumanHgLevel2", ...
-							var name = (string)obj["class"];
-							if (name.Contains("Level")) name = name.Substring(0, name.IndexOf("Level"));
-							var level = int.Parse(level_text);
-							obj["class"] = level > 1 ? name + "Level" + level : name;
-						}
-					return new JObject();
+					// every PvE level of the account (Battle.cs) completed with three stars
+					foreach (JObject level in pve_of(account))
+					{
+						level["completed"] = 1;
+						level["stars"] = 3;
+					}
+					return new JObject { { "pve", pve_of(account).DeepClone() } };
 			}
 			return new JObject { { "error", "unknown cheat " + action } };
+		}
+
+		// set_object_level is computed by the client (a turbo command): the account's base takes the level's class
+		void turbo_cheat_action(Dictionary<string, string> data, Account account)
+		{
+			string action, id, level_text;
+			if (!data.TryGetValue("action", out action) || action != "set_object_level") return;
+			if (!data.TryGetValue("object_id", out id) || !data.TryGetValue("level", out level_text)) return;
+			foreach (JObject obj in account.field.Where(o => (string)o["id"] == id))
+			{
+				// a level is a class of its own: "HumanExtractor", "HumanExtractorLevel2", ...
+				var name = (string)obj["class"];
+				if (name.Contains("Level")) name = name.Substring(0, name.IndexOf("Level"));
+				var level = int.Parse(level_text);
+				obj["class"] = level > 1 ? name + "Level" + level : name;
+			}
+		}
+
+		// the dev's attack on a player by id (AttackDialog on_attack_by_id): that one of the other players, at no cost
+		JObject cmd_attack_user(Dictionary<string, string> form, Account account)
+		{
+			if (account == null) return new JObject { { "relogin", true } };
+			string id;
+			form.TryGetValue("attack_user_id", out id);
+			var player = ((JArray)world["players"]).FirstOrDefault(p => (string)p["user"]["user_id"] == id);
+			if (player == null) return new JObject { { "error", "no such user " + id } };
+			return opponent_answer(account, full_user((JObject)player["user"].DeepClone()), (JArray)player["field"]);
 		}
 
 		// a pack of goods given for free (the client adds its reward itself); the account gets the gold too

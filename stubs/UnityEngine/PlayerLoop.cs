@@ -376,7 +376,7 @@ namespace UnityEngine
 					if (above != null) { f.SetValue(c, above); continue; }
 					GameObject child = new GameObject(f.Name) { _blank = true, _depth = go._depth + 1 };
 					child.transform.SetParent(go.transform, false);
-					object v = ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(ft);
+					object v = ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(FieldType(f.Name, ft));
 					f.SetValue(c, v);
 				}
 			}
@@ -421,7 +421,7 @@ namespace UnityEngine
 		}
 
 		// An array the prefab holds: as many elements as Resources/prefab_arrays.txt gives the field
-		// ("Class.field count" a line; none when it is not listed), each a blank child named field + index.
+		// ("Class.field count" a line; none when it is not listed), each a blank child named field_index.
 		static Array FillArray(Component c, FieldInfo f)
 		{
 			Type et = f.FieldType.GetElementType();
@@ -435,9 +435,9 @@ namespace UnityEngine
 				// an element that is another field's part ("Class.field0 @otherfield": a tab's panel is the panel's own)
 				Component linked = Linked(c, f.Name + i, et);
 				if (linked != null) { a.SetValue(et == typeof(GameObject) ? linked.gameObject : et == typeof(Transform) ? linked.transform : (object)linked, i); continue; }
-				GameObject child = new GameObject(f.Name + i) { _blank = true, _depth = c._go._depth + 1 };
+				GameObject child = new GameObject(f.Name + "_" + i) { _blank = true, _depth = c._go._depth + 1 };
 				child.transform.SetParent(c._go.transform, false);
-				a.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(et), i);
+				a.SetValue(et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(FieldType(f.Name, et)), i);
 				// an element that carries more ("Class.field1 ComponentA ComponentB" a line: a tab panel's own panel class)
 				string[] more;
 				if (element_components.TryGetValue(c.GetType().Name + "." + f.Name + i, out more))
@@ -467,6 +467,17 @@ namespace UnityEngine
 					else element_components[parts[0]] = parts[1..];
 				}
 			return prefab_arrays;
+		}
+
+		// A field's object carries the kind the field names, when there is one: a field "deploy_units_panel" of
+		// type AttackUnitsPanel holds a DeployUnitsPanel.
+		static Type FieldType(string field, Type declared)
+		{
+			PrefabType("", declared);
+			string pascal = string.Concat(Array.ConvertAll(field.Split('_'), w => w.Length == 0 ? w : char.ToUpperInvariant(w[0]) + w.Substring(1)));
+			Type t;
+			if (typeof(MonoBehaviour).IsAssignableFrom(declared) && behaviourTypes.TryGetValue(pascal, out t) && declared.IsAssignableFrom(t)) return t;
+			return declared;
 		}
 
 		// ---- Instantiate ----

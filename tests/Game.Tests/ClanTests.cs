@@ -66,12 +66,12 @@ public static class ClanSteps
 	{
 		if (Config.app_user.clan_id == 7) return;
 		open_clan_window();
-		click(DIALOG + "tabs_btns1");
-		type(DIALOG + "tabs_panels1/search_input", "wolves");
-		click(DIALOG + "tabs_panels1/start_search");
+		click(DIALOG + "tabs_btns_1");
+		type(DIALOG + "tabs_panels_1/search_input", "wolves");
+		click(DIALOG + "tabs_panels_1/start_search");
 		see("ClanListItem(Clone)*/clan_name: Iron Wolves");
 		Assert.DoesNotContain("clan_name: Sky Foxes", TextScreen.render());
-		click(DIALOG + "tabs_panels1/items_container/ClanListItem(Clone)*/click");
+		click(DIALOG + "tabs_panels_1/items_container/ClanListItem(Clone)*/click");
 		see("info_panel/clan_action_label: clan_join");
 		click(DIALOG + "info_panel/join_button");
 		see("info_panel/clan_action_label: clan_leave");
@@ -191,7 +191,7 @@ public class ClanTests
 	public void the_rating_dialogs_clans_tab_shows_the_clan_tournament_rows()
 	{
 		ClanSteps.click("GUI/player_panel/btn_tops");
-		ClanSteps.click("GUI/dialog_container/RatingDialog(Clone)/tabs_btns2");
+		ClanSteps.click("GUI/dialog_container/RatingDialog(Clone)/tabs_btns_2");
 		ClanSteps.see("ClanTournamentListItem(Clone)");
 		var screen = TextScreen.render();
 		Assert.Contains("Iron Wolves", screen);
@@ -268,18 +268,18 @@ public class OwnClanTests
 		// the leader's pop-up on the member: remove, officer, leader
 		const string MOSS = ClanSteps.DIALOG + "info_panel/items_container/ClanUserItem(Clone)*/shop_user_popup";
 		ClanSteps.click(MOSS);
-		ClanSteps.see("user_popup/buttons2/text: clan_set_officer_user");
-		ClanSteps.click("GUI/user_popup/buttons2");
+		ClanSteps.see("user_popup/buttons_2/text: clan_set_officer_user");
+		ClanSteps.click("GUI/user_popup/buttons_2");
 		ClanSteps.see("ClanUserItem(Clone)*/post: clan_officer");
 		ClanSteps.click(MOSS);
-		ClanSteps.see("user_popup/buttons1/text: clan_remove_user");
-		ClanSteps.click("GUI/user_popup/buttons1");
+		ClanSteps.see("user_popup/buttons_1/text: clan_remove_user");
+		ClanSteps.click("GUI/user_popup/buttons_1");
 		Assert.True(Host.run_until(() => !TextScreen.render().Contains("name_label: Moss"), 5), TextScreen.render());
 		// the leader alone may dissolve it
 		ClanSteps.click(ClanSteps.DIALOG + "info_panel/dissolution_button");
 		ClanSteps.click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
 		Assert.True(Host.run_until(() => Config.app_user.clan_id == 0, 5), TextScreen.render());
-		ClanSteps.see("tabs_btns0/text: clan_dialog_tab_create");
+		ClanSteps.see("tabs_btns_0/text: clan_dialog_tab_create");
 		ClanSteps.close_clan_window();
 	}
 }
@@ -318,10 +318,10 @@ public class ClanRulesTests
 	public void a_clan_of_requests_takes_a_request_not_a_member()
 	{
 		ClanSteps.open_clan_window();
-		ClanSteps.click(ClanSteps.DIALOG + "tabs_btns1");
+		ClanSteps.click(ClanSteps.DIALOG + "tabs_btns_1");
 		// all the clans: an empty search
-		ClanSteps.type(ClanSteps.DIALOG + "tabs_panels1/search_input", "");
-		ClanSteps.click(ClanSteps.DIALOG + "tabs_panels1/start_search");
+		ClanSteps.type(ClanSteps.DIALOG + "tabs_panels_1/search_input", "");
+		ClanSteps.click(ClanSteps.DIALOG + "tabs_panels_1/start_search");
 		ClanSteps.see("ClanListItem(Clone)*/clan_name: Sky Foxes");
 		// the Sky Foxes' row (the list is sorted by score: the second)
 		var foxes = EngineHost.AllObjects.First(o => o.activeInHierarchy && o.name == "ClanListItem(Clone)" && o.GetComponent<ClanListItem>().clan_name.text == "Sky Foxes");
