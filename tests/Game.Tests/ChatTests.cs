@@ -157,7 +157,7 @@ public class SocialTests
 	{
 		var sent = game.server.log.Count;
 		ClanSteps.click("GUI/player_panel/btn_tops");
-		ClanSteps.click("GUI/dialog_container/RatingDialog(Clone)/tabs_btns0");
+		ClanSteps.click("GUI/dialog_container/RatingDialog(Clone)/tabs_btns_0");
 		Host.run_for(1f);
 		Assert.True(socialapi.FriendsAppList.appFriends == null || socialapi.FriendsAppList.appFriends.Count == 0);
 		Assert.False(ClanSteps.on_screen("RatingDialog(Clone)/friends_panel/*Item(Clone)"), TextScreen.render());

@@ -56,6 +56,16 @@ public static class ClanSteps
 		Assert.True(Host.run_until(() => Host.find(DIALOG + "title") != null, 5), TextScreen.render());
 	}
 
+	// what dialogs are open, closed by their close button
+	public static void close_dialogs()
+	{
+		for (var i = 0; i < 5 && Host.find("GUI/dialog_container/*/close_btn") != null; i++)
+		{
+			Host.click("GUI/dialog_container/*/close_btn");
+			Host.run_for(0.5f);
+		}
+	}
+
 	public static void close_clan_window()
 	{
 		if (Host.find(DIALOG + "close_btn") != null) click(DIALOG + "close_btn");
@@ -258,11 +268,16 @@ public class OwnClanTests
 		create_red_hawks();
 		ClanSteps.close_clan_window();
 		// Moss of data/ looks for a clan: his request is in the inbox
-		ClanSteps.see("bottom_right_panel/messages_count_label: 1");
+		Assert.True(Host.run_until(() => Config.app_user.msg_count > 0, 5), TextScreen.render());
 		ClanSteps.click("GUI/bottom_right_panel/btn_log");
 		ClanSteps.see("/user_name: Moss");
-		ClanSteps.click("GUI/dialog_container/InboxDialog(Clone)/inbox_panel/grid/*/btn_accept");
-		ClanSteps.click("GUI/dialog_container/InboxDialog(Clone)/close_btn");
+		// Moss's row among the inbox's messages
+		var moss = EngineHost.AllObjects.First(o => o.activeInHierarchy && o.name == "user_name" && TextScreen.path(o).StartsWith("GUI/dialog_container/InboxDialog(Clone)/inbox_panel/grid/")
+			&& o.GetComponents<UILabel>().Any(l => l.text == "Moss"));
+		ClanSteps.click(TextScreen.path(moss.transform.parent.gameObject) + "/btn_accept");
+		Assert.True(Host.run_until(() => game.server.log.Contains("accept_inbox"), 5));
+		Host.run_for(0.5f);
+		ClanSteps.close_dialogs();
 		ClanSteps.open_clan_window();
 		ClanSteps.see("ClanUserItem(Clone)*/name_label: Moss");
 		// the leader's pop-up on the member: remove, officer, leader
