@@ -39,7 +39,8 @@ namespace GameServer
 		{
 			var full = (JObject)data_file("start")["user"];
 			full.Merge(user);
-			full["id"] = int.Parse(full["user_id"].ToString().Replace("pve_", "0"));
+			int id;
+			full["id"] = int.TryParse(full["user_id"].ToString().Replace("pve_", ""), out id) ? id : 0;
 			return full;
 		}
 
@@ -108,6 +109,16 @@ namespace GameServer
 			return battle;
 		}
 
+		// a player past the tutorial has done the PvP branch quest of the army's size (PvpBranch50Quest): below an
+		// army of 20 the attack button would give the soldiers hint rather than the attack map
+		void more_login_battle(JObject response, Dictionary<string, string> form, Account account)
+		{
+			if (account == null) return;
+			var quests = (JArray)(response["quests"] ?? account.quests);
+			if (!quests.Any(q => (int)q["id"] == 3050))
+				quests.Add(new JObject { { "id", 3050 }, { "complited", 2 }, { "c1", 1 } });
+		}
+
 		// the attack map: the player's progress on the PvE levels
 		JObject cmd_load_pve(Dictionary<string, string> form, Account account)
 		{
@@ -126,13 +137,13 @@ namespace GameServer
 			return opponent_answer(account, full_user(user), (JArray)level["field"]);
 		}
 
-		// the next of the other players (data/players.json), for the search's cost
+		// the next of the other players whom the search gives (data/players.json, "opponent"), for the search's cost
 		JObject cmd_get_random_user(Dictionary<string, string> form, Account account)
 		{
 			var cost = (int)data_file("shared_config")["search_costs"][(int)account.user["hq_level"] - 1];
 			if ((long)account.user["money"] < cost) return new JObject { { "error", "not enough money" } };
 			add_money(account.user, -cost);
-			var players = (JArray)world["players"];
+			var players = world["players"].Where(p => (bool?)p["opponent"] == true).ToList();
 			var player = (JObject)players[account.next_opponent++ % players.Count];
 			return opponent_answer(account, full_user((JObject)player["user"].DeepClone()), (JArray)player["field"]);
 		}
@@ -148,6 +159,16 @@ namespace GameServer
 			add_money(account.user, stolen);
 			account.user["rating"] = Math.Max(0, (int)account.user["rating"] + battle.rating);
 			return new JObject { { "user", account.user }, { "last_attack", battle.record() } };
+		}
+
+		// a bot to attack while the PvP branch quest runs (the fake PvP: data/players.json "bots"), for the search's cost
+		JObject cmd_get_fake_pvp_user(Dictionary<string, string> form, Account account)
+		{
+			var cost = (int)data_file("shared_config")["search_costs"][(int)account.user["hq_level"] - 1];
+			if ((long)account.user["money"] < cost) return new JObject { { "error", "not enough money" } };
+			add_money(account.user, -cost);
+			var bot = (JObject)world["bots"][0];
+			return opponent_answer(account, full_user((JObject)bot["user"].DeepClone()), (JArray)bot["field"]);
 		}
 
 		// the client has counted these itself; the account follows
