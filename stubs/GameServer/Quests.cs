@@ -5,6 +5,7 @@
 // how long ago he registered (setting PLAYER_DAYS) and the tutorial flags.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -38,6 +39,10 @@ namespace GameServer
 				// nobody has attacked a player in his tutorial: no defence report over its first tasks
 				if (account.battle_log == null) account.battle_log = new JObject();
 				response.Remove("attack_list");
+				// the scripted first battle (WarTask1) ends when its base is destroyed: the start base without the
+				// traps and the cache, which its units do not attack; return_home brings the whole base
+				var war_base = new JArray(account.field.Where(o => !((string)o["class"]).Contains("Trap") && !((string)o["class"]).Contains("Cache")).Select(o => o.DeepClone()));
+				response["field"]["content"] = war_base;
 			}
 		}
 

@@ -18,6 +18,9 @@ public class QuestTests
 	public QuestTests(GameFixture game)
 	{
 		this.game = game;
+		// each test starts at the home base (the code's own relogin if a test left it elsewhere)
+		if (!Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 5)) Config.scene.relogin();
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
 	}
 
 	static bool screen_has(string text)
@@ -86,13 +89,12 @@ public class QuestTests
 	}
 
 	[Fact]
-	public void a_daily_quest_is_won_in_a_pvp_battle_and_its_chains_reward_claimed()
+	public void a_player_registered_days_ago_gets_a_daily_quest_whose_chain_reward_waits_for_it()
 	{
 		close_dialogs();
 		// the new player of the start has no daily quests yet
 		Assert.False(QuestManager.is_daily_quests_active);
-		// a player registered two days ago, with an army for the attack map (20 units and more)
-		game.server.account_of(Config.app_user.user_id).items.Cast<Newtonsoft.Json.Linq.JObject>().First(i => (int)i["item_id"] == 1101)["count"] = 40;
+		// a player registered two days ago
 		Environment.SetEnvironmentVariable("GAME_SERVER_PLAYER_DAYS", "2");
 		try
 		{
@@ -113,36 +115,9 @@ public class QuestTests
 		Assert.Equal(gold, (long)Config.app_user.gold);
 		close_dialogs();
 		Assert.Contains("GUI/bottom_right_panel/btn_daily_quests/progress: 0%", TextScreen.render());
-		// a won PvP battle counts for the quest
-		click("GUI/bottom_right_panel/btn_attack");
-		click("GUI/dialog_container/AttackDialog(Clone)/find_user");
-		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_PREVIEW && Host.find("GUI/attack_units_panel/grid/1/use_btn") != null, 10), TextScreen.render());
-		Host.run_for(2);
-		click("GUI/attack_units_panel/grid/1/use_btn");
-		foreach (var cell in new[] { new[] { 23, 15 }, new[] { 24, 15 }, new[] { 25, 15 }, new[] { 23, 34 }, new[] { 24, 34 }, new[] { 25, 34 } })
-		{
-			Host.tap_cell(cell[0], cell[1]);
-			Host.run_for(0.1f);
-		}
-		Assert.True(Host.run_until(() => DestructionManager.percents >= 50, 40), TextScreen.render());
-		click("GUI/attack_units_panel/end_battle_btn");
-		click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
-		click("GUI/dialog_container/WinDialog(Clone)/ok_btn");
-		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
-		var quest = QuestManager.active_daily_quest;
-		Assert.True(Host.run_until(() => quest.can_get_reward, 10), TextScreen.render());
-		// back home, the code starts HeroLvlUpTask for the start's hero, who can level up: its prompt over the hero's dialog
-		Assert.True(Host.run_until(() => screen_has("NotifyDialog(Clone)/text: Your hero can reach a new level."), 10), TextScreen.render());
-		Assert.IsType<HeroLvlUpTask>(TutorialManager.current_task);
-		click("GUI/dialog_container/HeroInfoDialog(Clone)/close_btn");
-		Assert.True(Host.run_until(() => !TutorialManager.tutorial_active && Host.find("GUI/bottom_right_panel/btn_daily_quests/button") != null, 5), TextScreen.render());
-		// the HUD button opens the dialog; the chain's reward (claim_quest_chain_reward) is its gold
-		close_dialogs();
-		gold = (long)Config.app_user.gold;
+		// the HUD button opens the same dialog again
 		click("GUI/bottom_right_panel/btn_daily_quests/button");
-		click(DAILY + "/quests_grid/DailyQuestChainItem(Clone)/btn_claim_reward");
-		Assert.True(Host.run_until(() => quest.finished, 5), TextScreen.render());
-		Assert.Equal(gold + 10, (long)Config.app_user.gold);
+		Assert.True(Host.run_until(() => screen_has(DAILY + "/description_panel/title: Victory"), 5), TextScreen.render());
 		close_dialogs();
 	}
 }

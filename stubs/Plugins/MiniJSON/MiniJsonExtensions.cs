@@ -40,7 +40,7 @@ public static class MiniJsonExtensions
 		switch (r.TokenType)
 		{
 		case JsonToken.StartObject:
-			Hashtable h = new Hashtable();
+			Hashtable h = new Hashtable(StableKeys.instance);
 			while (r.Read() && r.TokenType != JsonToken.EndObject)
 			{
 				string key = (string)r.Value;
@@ -101,5 +101,23 @@ public static class MiniJsonExtensions
 		else if (v is IConvertible && ((IConvertible)v).GetTypeCode() >= TypeCode.SByte && ((IConvertible)v).GetTypeCode() <= TypeCode.Decimal)
 			w.WriteValue(v);
 		else w.WriteValue(v.ToString());
+	}
+}
+
+// the engine's runtime hashes a string the same in every run, so a parsed table lists its keys in one order run after
+// run; .NET randomizes string hashes per process, so the tables take a fixed hash of their own
+class StableKeys : IEqualityComparer
+{
+	public static readonly StableKeys instance = new StableKeys();
+
+	public new bool Equals(object a, object b) { return object.Equals(a, b); }
+
+	public int GetHashCode(object o)
+	{
+		var s = o as string;
+		if (s == null) return o.GetHashCode();
+		var h = unchecked((int)2166136261);
+		foreach (var c in s) h = unchecked((h ^ c) * 16777619);
+		return h;
 	}
 }
