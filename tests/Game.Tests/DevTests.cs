@@ -349,3 +349,36 @@ public class EditorTests
 		click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
 	}
 }
+
+// A tester in the tutorial: the tutorial's task binds the skip-tutorials button
+public class TesterTutorialFixture : GameFixture, IDisposable
+{
+	static TesterTutorialFixture()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_TESTER", "1");
+		Environment.SetEnvironmentVariable("GAME_SERVER_TUTORIAL", "1");
+	}
+
+	public new void Dispose()
+	{
+		base.Dispose();
+		Environment.SetEnvironmentVariable("GAME_SERVER_TESTER", null);
+		Environment.SetEnvironmentVariable("GAME_SERVER_TUTORIAL", null);
+	}
+}
+
+[CollectionDefinition("dev-tutorial")]
+public class DevTutorialCollection : ICollectionFixture<TesterTutorialFixture> { }
+
+[Collection("dev-tutorial")]
+public class SkipTutorialTests
+{
+	[Fact]
+	public void the_skip_button_ends_the_tutorial()
+	{
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("NotifyDialog(Clone)/text: "), 10), TextScreen.render());
+		Assert.True(TutorialManager.tutorial_active);
+		Assert.True(Host.click("GUI/resources_panel/skip_tutorials_bt"), TextScreen.render());
+		Assert.True(Host.run_until(() => !TutorialManager.tutorial_active && !TextScreen.render().Contains("NotifyDialog(Clone)"), 10), TextScreen.render());
+	}
+}
