@@ -171,6 +171,28 @@ namespace GameServer
 			return opponent_answer(account, full_user((JObject)bot["user"].DeepClone()), (JArray)bot["field"]);
 		}
 
+		// a training attack on a friend's or a clan mate's base: the base as it stands; nothing is lost or won
+		JObject cmd_training_attack(Dictionary<string, string> form, Account account)
+		{
+			string id;
+			form.TryGetValue("attacked_user_id", out id);
+			var player = find_player(id);
+			if (account == null || player == null) return new JObject { { "error", "no such user" } };
+			var user = full_user((JObject)player["user"].DeepClone());
+			user["last_training_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			return opponent_answer(account, user, (JArray)player["field"]);
+		}
+
+		// a training attack's end: kept with its replay, no loot
+		JObject cmd_end_training_attack(Dictionary<string, string> form, Account account)
+		{
+			if (account == null) return new JObject();
+			string binary;
+			var replay = form.TryGetValue("binary", out binary) ? System.Text.Encoding.Latin1.GetBytes(binary) : null;
+			keep_battle(account, "training", form, 0, replay);
+			return new JObject();
+		}
+
 		// the client has counted these itself; the account follows
 		// one item (item_id, item_count) or, stacked, several ("ids": "id:count,id:count")
 		void turbo_use_item(Dictionary<string, string> data, Account account)

@@ -93,6 +93,11 @@ public class BattleTests
 		if (Host.run_until(() => Host.find(DIALOG + "OpenBoxDialog(Clone)/open_btn") != null || Host.find(DIALOG + "WinDialog(Clone)/ok_btn") != null, 10)
 			&& Host.find(DIALOG + "OpenBoxDialog(Clone)/open_btn") != null)
 		{
+			// (a box without a dropped chest closes by itself at once)
+			Host.run_for(0.5f);
+		}
+		if (Host.find(DIALOG + "OpenBoxDialog(Clone)/open_btn") != null)
+		{
 			opened_box = true;
 			click(DIALOG + "OpenBoxDialog(Clone)/open_btn");
 			Host.run_for(4);
@@ -185,6 +190,28 @@ public class BattleTests
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
 	}
 
+	// the training button shows on a friend's or a clan mate's base (no friends nor clan at the start): the visit
+	// (Scene.view_user) and the button's own call (AttackManager.train_attack) are made as the code makes them
+	[Fact]
+	public void a_training_attack_loses_no_units()
+	{
+		Config.scene.view_user("101");
+		see("field: HumanHg #101001 at 24,24 level 1 hp");
+		var units = ItemsManager.count_by_id(1101);
+		AttackManager.Instance.train_attack(Config.current_user.user_id);
+		Assert.True(Host.run_until(() => game.server.log.Contains("training_attack") && Host.home_base_loaded && Config.mode == StageMode.MODE_FRIEND_TRAINING, 10), TextScreen.render());
+		see("field: HumanStorage #2 at 24,19 level 1 hp 500/500");
+		deploy(new[] { 23, 15 }, new[] { 24, 15 }, new[] { 25, 15 });
+		see("HumanGunner unit at");
+		Assert.True(Host.run_until(() => game.server.log.Contains("flush") && Regex.IsMatch(TextScreen.render(), @"HumanStorage #2 at 24,19 level 1 hp [1-4]\d\d/500"), 20), TextScreen.render());
+		end_and_return_home(DestructionManager.percents >= 50 ? "win_dialog_title_win" : "win_dialog_title_lose");
+		Assert.Contains("end_training_attack", game.server.log);
+		// the units used come back
+		Assert.Equal(units, ItemsManager.count_by_id(1101));
+		Assert.Equal("training", account.battles.Last().type);
+		Assert.Equal(0, account.battles.Last().stolen);
+	}
+
 	static int searches(GameServer.Server server)
 	{
 		return server.log.Count(c => c == "get_random_user" || c == "get_fake_pvp_user");
@@ -260,6 +287,9 @@ public class BattleTests
 		relogin_with("money", 5);
 		try
 		{
+			// (a quest's reward the client gives itself after the login may come on top: the client's money then as well)
+			Host.run_for(2);
+			Config.app_user.money = 5;
 			var count = searches(game.server);
 			open_map();
 			click(MAP + "find_user");
