@@ -111,4 +111,103 @@ public class ChatTests
 		ClanSteps.click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
 		Assert.True(ClanSteps.on_screen("common_chat_panel/ChatLine(Clone)*/player_name: Kestrel"), TextScreen.render());
 	}
+
+	[Fact]
+	public void a_chat_posters_pop_up_visits_the_posters_base_and_back_home()
+	{
+		open_chat();
+		ClanSteps.click(PANEL + "btn_common_chat");
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)*/player_name: Kestrel");
+		click_name_of("Kestrel");
+		ClanSteps.click(popup_button("Visit"));
+		ClanSteps.see("attack_player_panel/player_name: Kestrel", 10);
+		ClanSteps.click("GUI/attack_units_panel/end_battle_btn");
+		Assert.True(Host.run_until(() => Config.is_player_user() && Host.home_base_loaded, 10), TextScreen.render());
+	}
+}
+
+[CollectionDefinition("social")]
+public class SocialCollection : ICollectionFixture<ClanFixture> { }
+
+// The account links of the settings with nobody signed in to the platform services
+[Collection("social")]
+public class SocialTests
+{
+	const string SETTINGS = "GUI/dialog_container/SettingsDialogMobile(Clone)/";
+	readonly ClanFixture game;
+
+	public SocialTests(ClanFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void the_facebook_link_ends_with_the_codes_warning_when_nobody_is_signed_in()
+	{
+		ClanSteps.click("GUI/screen_panel/settings");
+		ClanSteps.see("SettingsDialogMobile(Clone)/m_b_fb: settiong_menu_integration_off");
+		ClanSteps.click(SETTINGS + "m_b_fb");
+		ClanSteps.see("AlertDialog(Clone)/text: fb_connect_error_warn");
+		Assert.Equal("", Singleton<IntegrationManager>.Instance.get_account("fb"));
+		ClanSteps.click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+	}
+
+	[Fact]
+	public void the_friends_tab_of_the_rating_has_no_friends_with_nobody_signed_in_and_asks_the_server_nothing()
+	{
+		var sent = game.server.log.Count;
+		ClanSteps.click("GUI/player_panel/btn_tops");
+		ClanSteps.click("GUI/dialog_container/RatingDialog(Clone)/tabs_btns_0");
+		Host.run_for(1f);
+		Assert.True(socialapi.FriendsAppList.appFriends == null || socialapi.FriendsAppList.appFriends.Count == 0);
+		Assert.False(ClanSteps.on_screen("RatingDialog(Clone)/friends_panel/*Item(Clone)"), TextScreen.render());
+		Assert.DoesNotContain("load_friends", game.server.log.Skip(sent));
+		ClanSteps.click("GUI/dialog_container/RatingDialog(Clone)/close_btn");
+	}
+}
+
+// A new player that the server stand-in makes a chat moderator (GAME_SERVER_MODERATOR=1, the role bit 2)
+public class ModeratorFixture : ClanFixture
+{
+	// set before the start (a field initializer runs before the base constructor), read at check_user
+	readonly bool moderator = set(true);
+
+	public ModeratorFixture()
+	{
+		set(false);
+	}
+
+	static bool set(bool on)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_MODERATOR", on ? "1" : null);
+		return on;
+	}
+}
+
+[CollectionDefinition("moderator")]
+public class ModeratorCollection : ICollectionFixture<ModeratorFixture> { }
+
+[Collection("moderator")]
+public class ModeratorTests
+{
+	readonly ModeratorFixture game;
+
+	public ModeratorTests(ModeratorFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void a_moderator_bans_a_poster_from_the_chat_line()
+	{
+		Assert.Equal(2, Config.app_user.role & 2);
+		if (Config.gui_manager.chat_panel.closed) ClanSteps.click("GUI/chat_panel/btn_toggle_chat");
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)*/player_name: Rook");
+		var line = Config.gui_manager.chat_panel.GetComponentsInChildren<ChatLine>().First(l => l.player_name.text == "Rook");
+		UICamera.HostClick(line.name_btn.gameObject);
+		ClanSteps.see("text: friend_popup_ban");
+		var ban = EngineHost.AllObjects.First(o => o.activeInHierarchy && TextScreen.path(o).StartsWith("GUI/user_popup/buttons") && o.GetComponents<UILabel>().Any(l => l.text == "friend_popup_ban"));
+		ClanSteps.click(TextScreen.path(ban.transform.parent.gameObject));
+		Assert.True(Host.run_until(() => game.server.log.Contains("chat_ban"), 5));
+	}
 }
