@@ -10,6 +10,7 @@ public class ReplayCollection : ICollectionFixture<GameFixture> { }
 public class ReplayTests
 {
 	const string LOG = "GUI/dialog_container/InboxDialog(Clone)/";
+	const string HERO = "GUI/dialog_container/HeroInfoDialog(Clone)/";
 	public const string ROW = LOG + "defence_log_panel/grid/*/";
 	readonly GameFixture game;
 
@@ -132,6 +133,9 @@ public class ReplayTests
 		click_when_shown("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
 		click_when_shown("GUI/dialog_container/WinDialog(Clone)/ok_btn");
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded && Config.field._id_to_object.ContainsKey(1), 15), TextScreen.render());
+		// home from a battle, the hero that can rise a level is shown (the game's hero level-up notice): closed
+		if (Host.run_until(() => Host.find(HERO + "close_btn") != null, 8)) click_when_shown(HERO + "close_btn");
+		Host.run_for(1);
 
 		// the log: the defence revenged, the attack on the attacks' tab
 		open_defences();
