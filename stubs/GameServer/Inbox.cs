@@ -40,8 +40,9 @@ namespace GameServer
 
 		// at login, for a player with messages (setting INBOX=on; the default player has none): the inbox, the time of
 		// the newest message (the client loads the inbox again when it moves on) and the unread count
-		void login_inbox(Account account, JObject response)
+		void more_login_inbox(JObject response, Dictionary<string, string> form, Account account)
 		{
+			if (account == null || response["user"] == null) return;
 			// a new version of the game is out (setting UPDATE_MODE=on): the client tells the player once
 			if (setting("UPDATE_MODE") == "on") response["update_mode"] = true;
 			if (setting("INBOX") != "on" || account.inbox != null && account.inbox.Count == 0) return;

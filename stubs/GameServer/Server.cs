@@ -238,8 +238,6 @@ namespace GameServer
 				{ "field", new JObject { { "width", 52 }, { "height", 52 }, { "content", account.field }, { "all", true } } },
 			};
 			foreach (var section in account.sections) response[section.Key] = section.Value;
-			login_actions(account, response);
-			login_inbox(account, response);
 			return response;
 		}
 

@@ -111,9 +111,10 @@ namespace GameServer
 		}
 		// the server-configured actions (data/actions.json) that the setting ACTIONS names ("all", or names with commas),
 		// each with its end time; the user counters of one the server starts itself are set as it starts
-		void login_actions(Account account, JObject response)
+		void more_login_shop(JObject response, Dictionary<string, string> form, Account account)
 		{
 			var names = setting("ACTIONS");
+			if (account == null || response["user"] == null) return;
 			if (string.IsNullOrEmpty(names)) return;
 			var wanted = names.Split(',').Select(n => n.Trim()).ToList();
 			var actions = new JObject();
