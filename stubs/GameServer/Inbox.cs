@@ -13,6 +13,8 @@ namespace GameServer
 		{
 			// the player's inbox, as the server keeps it (null until first sent)
 			public JArray inbox;
+			// the inbox holds the messages of data/ (setting INBOX=on when it was first made)
+			public bool data_inbox;
 		}
 
 		JArray inbox_of(Account account)
@@ -20,7 +22,9 @@ namespace GameServer
 			if (account.inbox == null)
 			{
 				account.inbox = new JArray();
-				foreach (JObject message in (JArray)world["inbox"] ?? new JArray())
+				// the messages of data/ for a player with messages (setting INBOX=on); the others come as they are sent
+				account.data_inbox = setting("INBOX") == "on";
+				foreach (JObject message in account.data_inbox ? (JArray)world["inbox"] ?? new JArray() : new JArray())
 				{
 					var m = new JObject { { "id", message["id"] }, { "sender_id", message["sender_id"] }, { "type", message["type"] },
 						{ "time", now - (long)message["ago"] }, { "new", 1 }, { "data", message["data"] }, { "text", message["text"] } };
@@ -45,8 +49,8 @@ namespace GameServer
 			if (account == null || response["user"] == null) return;
 			// a new version of the game is out (setting UPDATE_MODE=on): the client tells the player once
 			if (setting("UPDATE_MODE") == "on") response["update_mode"] = true;
-			if (setting("INBOX") != "on" || account.inbox != null && account.inbox.Count == 0) return;
 			var inbox = inbox_of(account);
+			if (!account.data_inbox || inbox.Count == 0) return;
 			var user = (JObject)response["user"];
 			user["last_inbox_time"] = inbox.Count == 0 ? 0 : inbox.Max(m => (long)m["time"]);
 			user["msg_count"] = inbox.Count(m => (int)m["new"] == 1);
@@ -55,12 +59,12 @@ namespace GameServer
 
 		JObject cmd_load_inbox(Dictionary<string, string> form, Account account)
 		{
-			if (account.inbox == null && setting("INBOX") != "on") return new JObject { { "inbox", new JArray() } };
 			var admin = new JArray();
-			foreach (JObject message in (JArray)world["admin_messages"] ?? new JArray())
+			var inbox = inbox_of(account);
+			foreach (JObject message in account.data_inbox ? (JArray)world["admin_messages"] ?? new JArray() : new JArray())
 				admin.Add(new JObject { { "id", message["id"] }, { "title", message["title"] }, { "text", message["text"] },
 					{ "time_start", now - (long)message["ago"] }, { "time_end", now + (long)message["duration"] } });
-			return new JObject { { "inbox", inbox_of(account) }, { "admin_messages", admin } };
+			return new JObject { { "inbox", inbox }, { "admin_messages", admin } };
 		}
 
 		JObject cmd_reset_msg_count(Dictionary<string, string> form, Account account)
