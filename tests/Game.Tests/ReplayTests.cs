@@ -131,6 +131,14 @@ public class ReplayTests
 		var destroyed = before.Except(buildings()).ToArray();
 		Assert.True(Host.click("GUI/attack_units_panel/end_battle_btn"));
 		click_when_shown("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+		// a loot chest may drop (a building's try_drop): its box is opened before the WinDialog
+		const string BOX = "GUI/dialog_container/OpenBoxDialog(Clone)/open_btn";
+		if (Host.run_until(() => Host.find(BOX) != null || Host.find("GUI/dialog_container/WinDialog(Clone)/ok_btn") != null, 10) && Host.find(BOX) != null)
+		{
+			click_when_shown(BOX);
+			Host.run_for(4);
+			if (Host.find(BOX) != null) click_when_shown(BOX);
+		}
 		click_when_shown("GUI/dialog_container/WinDialog(Clone)/ok_btn");
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded && Config.field._id_to_object.ContainsKey(1), 15), TextScreen.render());
 		// home from a battle, the hero that can rise a level is shown (the game's hero level-up notice): closed
