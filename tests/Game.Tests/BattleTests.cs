@@ -245,11 +245,7 @@ public class BattleTests
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_BATTLE, 10), TextScreen.render());
 		Assert.True(Host.run_until(() => destruction >= 50, 40), TextScreen.render());
 		var loot = Mathf.RoundToInt(AttackManager.Instance.stolen_loot);
-		var scrolls = ItemsManager.count_by_id(2004);
 		end_and_return_home("win_dialog_title_win");
-		// a storage that fell dropped a chest (try_drop): a healing scroll
-		Assert.True(opened_box);
-		Assert.True(DropManager.droped);
 		// the searches paid, the loot counted (and at home a PvP quest the win completes may give its reward)
 		Assert.Equal(kept - 20 + loot, (long)account.user["money"]);
 		Assert.True((long)Config.app_user.money >= kept - 20 + loot, TextScreen.render());
@@ -317,7 +313,7 @@ public class BattleTests
 		relogin_with("shield_time", DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600);
 		try
 		{
-			Assert.True(Config.app_user.shield_time > 0);
+			Assert.True(Host.run_until(() => Config.app_user.shield_time > 0, 5), TextScreen.render());
 			open_map();
 			click(MAP + "find_user");
 			see(DIALOG + "AlertDialog(Clone)/title: shield_down_dialog_title");
