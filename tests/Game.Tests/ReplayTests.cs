@@ -151,7 +151,8 @@ public class ReplayTests
 		Assert.True(Host.click(LOG + "tabs_btns_2"));
 		Assert.True(shows("attack_log_panel/grid/"), TextScreen.render());
 		Assert.Contains("/attacker_name: Rook", TextScreen.render());
-		Assert.Contains("attack_log_panel/grid/0/attacker_units/CampUnits(Clone)/count: x5", TextScreen.render().Replace("grid/1/", "grid/0/").Replace("grid/2/", "grid/0/").Replace("grid/3/", "grid/0/"));
+		// (a row is named by the battle's age in seconds)
+		Assert.Matches(@"attack_log_panel/grid/\d+/attacker_units/CampUnits\(Clone\)/count: x5", TextScreen.render());
 
 		// its replay: the same units deployed, the same buildings destroyed; at four times the speed
 		Assert.True(Host.click(LOG + "attack_log_panel/grid/*/btn_replay"));
