@@ -43,6 +43,18 @@ namespace GameServer
 				// traps and the cache, which its units do not attack; return_home brings the whole base
 				var war_base = new JArray(account.field.Where(o => !((string)o["class"]).Contains("Trap") && !((string)o["class"]).Contains("Cache")).Select(o => o.DeepClone()));
 				response["field"]["content"] = war_base;
+				// the first defence (Task2) deploys the new player's shockers (tagged unit1), the first attack (Task3) his
+				// tutorial damastors (unit6; hidden until their dropship lands: shared_config's tutorial_exludes_unit_ids)
+				if (!account.items.Any(i => (int)i["item_id"] == 1103)) account.items.Add(new JObject { { "item_id", 1103 }, { "count", 2 } });
+				if (!account.items.Any(i => (int)i["item_id"] == 1104)) account.items.Add(new JObject { { "item_id", 1104 }, { "count", 3 } });
+				response["items"] = account.items.DeepClone();
+				// nor has he won a PvE level yet: the first attack (Task3) is on the first map
+				foreach (JObject level in pve_of(account))
+				{
+					level["stars"] = 0;
+					level["completed"] = 0;
+					level["money"] = data_file("pve").Properties().Select(p => (JObject)p.Value).First(l => (int)l["id"] == (int)level["level_id"])["money"];
+				}
 			}
 		}
 

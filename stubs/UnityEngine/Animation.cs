@@ -11,7 +11,8 @@ namespace UnityEngine
 		public float speed { get; set; } = 1f;
 	}
 
-	// No clip data exists here, so every named clip is a blank one made on first use.
+	// No clip data exists here, so every named clip is a blank one made on first use; a clip's events are
+	// those data/Resources/animation_events.txt lists.
 	public class Animation : Behaviour
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
@@ -36,6 +37,7 @@ namespace UnityEngine
 		public bool Play(string name)
 		{
 			playing = this[name];
+			PlayerLoop.AnimationEvents(this, name, playing.speed);
 			return true;
 		}
 

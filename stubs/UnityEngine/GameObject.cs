@@ -11,6 +11,7 @@ namespace UnityEngine
 		internal bool _asset;   // a loaded asset (prefab): in no scene
 		internal bool _blank;   // a placeholder: GetComponent adds, added components get their fields filled
 		internal bool _fill;    // a host scene object: added components get their fields filled
+		internal bool _spot;    // a placeholder for a Transform field (a container, an anchor): holds only what the code puts under it
 		internal bool _keep;    // DontDestroyOnLoad
 		internal int _depth;
 
@@ -133,7 +134,7 @@ namespace UnityEngine
 		{
 			T[] all = GetComponentsInChildren<T>(false);
 			if (all.Length > 0) return all[0];
-			return _blank ? (T)GetComponent(typeof(T)) : null;
+			return _blank && !_spot ? (T)GetComponent(typeof(T)) : null;
 		}
 
 		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
@@ -142,7 +143,7 @@ namespace UnityEngine
 		{
 			List<T> list = new List<T>();
 			Collect(transform, includeInactive, list);
-			if (list.Count == 0 && _blank && GetComponent(typeof(T)) is T added) list.Add(added);
+			if (list.Count == 0 && _blank && !_spot && GetComponent(typeof(T)) is T added) list.Add(added);
 			return list.ToArray();
 		}
 

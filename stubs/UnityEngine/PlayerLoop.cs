@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	internal static class PlayerLoop
 	{
-		internal class Invocation { public MonoBehaviour owner; public string method; public float due, rate; public int frame; }
+		internal class Invocation { public MonoBehaviour owner; public string method; public float due, rate; public int frame; public bool send; }
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -37,7 +37,7 @@ namespace UnityEngine
 			foreach (Invocation i in invokes.ToArray()) {
 				if (i.frame >= Time.frameCount || Time.time < i.due || !invokes.Contains(i)) continue;
 				if (i.rate >= 0f) i.due += Math.Max(i.rate, 0.0001f); else invokes.Remove(i);
-				if (!i.owner._destroyed) Call(i.owner, i.method, null, false);
+				if (!i.owner._destroyed) { if (i.send) Send(i.owner._go, i.method, null); else Call(i.owner, i.method, null, false); }
 			}
 			ForEach(b => { if (Start(b)) Call(b, "Update", null, false); });
 			ResumeCoroutines(false);
@@ -347,6 +347,33 @@ namespace UnityEngine
 			}
 		}
 
+		// ---- animation events ----
+
+		// The clips' events (data/Resources/animation_events.txt, "clip time function" a line): a played clip
+		// sends each function to the object's scripts at its time, scaled by the state's speed.
+		static Dictionary<string, List<KeyValuePair<float, string>>> clipEvents;
+
+		internal static void AnimationEvents(Animation a, string clip, float speed)
+		{
+			if (clipEvents == null) {
+				clipEvents = new Dictionary<string, List<KeyValuePair<float, string>>>();
+				string file = EngineHost.ResourcesFolder == null ? null : System.IO.Path.Combine(EngineHost.ResourcesFolder, "animation_events.txt");
+				if (file != null && System.IO.File.Exists(file))
+					foreach (string line in System.IO.File.ReadAllLines(file)) {
+						string[] p = line.Split(' ');
+						if (p.Length != 3 || line.StartsWith("#")) continue;
+						if (!clipEvents.ContainsKey(p[0])) clipEvents[p[0]] = new List<KeyValuePair<float, string>>();
+						clipEvents[p[0]].Add(new KeyValuePair<float, string>(float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture), p[2]));
+					}
+			}
+			List<KeyValuePair<float, string>> events;
+			MonoBehaviour owner = null;
+			foreach (Component c in a._go._components) if (owner == null && c is MonoBehaviour b && !b._destroyed) owner = b;
+			if (owner == null || !clipEvents.TryGetValue(clip, out events)) return;
+			foreach (KeyValuePair<float, string> e in events)
+				invokes.Add(new Invocation { owner = owner, method = e.Value, due = Time.time + e.Key / Math.Max(speed, 0.0001f), rate = -1f, frame = Time.frameCount, send = true });
+		}
+
 		// ---- placeholders ----
 
 		static bool Serialized(FieldInfo f)
@@ -374,7 +401,7 @@ namespace UnityEngine
 					// a part's field of one of the game's classes that an object above it or in its prefab carries points there (a panel's dialog)
 					Component above = ft.Assembly == c.GetType().Assembly ? Above(go, ft) : null;
 					if (above != null) { f.SetValue(c, above); continue; }
-					GameObject child = new GameObject(f.Name) { _blank = true, _depth = go._depth + 1 };
+					GameObject child = new GameObject(f.Name) { _blank = true, _spot = ft == typeof(Transform), _depth = go._depth + 1 };
 					child.transform.SetParent(go.transform, false);
 					object v = ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(FieldType(f.Name, ft));
 					f.SetValue(c, v);
@@ -499,7 +526,7 @@ namespace UnityEngine
 
 		static GameObject CopyObject(GameObject src, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
 		{
-			GameObject go = new GameObject(src.name) { _active = src._active, _blank = src._blank, _fill = src._fill, _depth = src._depth };
+			GameObject go = new GameObject(src.name) { _active = src._active, _blank = src._blank, _spot = src._spot, _fill = src._fill, _depth = src._depth };
 			go.layer = src.layer;
 			go.tag = src.tag;
 			go.hideFlags = src.hideFlags;

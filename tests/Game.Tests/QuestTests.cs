@@ -89,7 +89,7 @@ public class QuestTests
 	}
 
 	[Fact]
-	public void a_player_registered_days_ago_gets_a_daily_quest_whose_chain_reward_waits_for_it()
+	public void a_daily_quest_is_won_in_a_pvp_battle_and_its_chain_reward_claimed()
 	{
 		close_dialogs();
 		// the new player of the start has no daily quests yet
@@ -102,22 +102,41 @@ public class QuestTests
 			Assert.True(Host.run_until(() => Host.home_base_loaded && QuestManager.is_daily_quests_active, 20), TextScreen.render());
 		}
 		finally { Environment.SetEnvironmentVariable("GAME_SERVER_PLAYER_DAYS", null); }
-		// DailyQuestsSubManager starts the chain's quest and shows the dialog by itself
-		Assert.True(Host.run_until(() => screen_has(DAILY + "/description_panel/title: Victory"), 10), TextScreen.render());
+		close_dialogs();
+		// the HUD button opens the dialog: DailyQuestsSubManager has started the chain's quest
+		click("GUI/bottom_right_panel/btn_daily_quests/button");
+		Assert.True(Host.run_until(() => screen_has(DAILY + "/description_panel/title: Victory"), 5), TextScreen.render());
 		Assert.Contains(DAILY + "/description_panel/completed_counter_label: 0/1", TextScreen.render());
 		Assert.Contains("DailyQuestChainItem(Clone)/reward_label: 10", TextScreen.render());
-		click(DAILY + "/quests_grid/DailyQuestChainItem(Clone)/grid/DailyQuestItem(Clone)/button");
-		Assert.Contains("SimpleQuestDescription(Clone)/description: Win 1 battle(s) against other players", TextScreen.render());
 		// the chain's reward waits for its quest: a claim now takes nothing
 		var gold = (long)Config.app_user.gold;
 		click(DAILY + "/quests_grid/DailyQuestChainItem(Clone)/btn_claim_reward");
 		Host.run_for(0.5f);
 		Assert.Equal(gold, (long)Config.app_user.gold);
 		close_dialogs();
-		Assert.Contains("GUI/bottom_right_panel/btn_daily_quests/progress: 0%", TextScreen.render());
-		// the HUD button opens the same dialog again
+		// a won PvP battle (another player's base: the next opponent of a search) counts its goal
+		click("GUI/bottom_right_panel/btn_attack");
+		click("GUI/dialog_container/AttackDialog(Clone)/find_user");
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_PREVIEW && Host.home_base_loaded, 10), TextScreen.render());
+		click("GUI/attack_rb_panel/next_user_btn");
+		Host.run_for(4);
+		click("GUI/attack_units_panel/grid/1/use_btn");
+		foreach (var x in new[] { 23, 24, 25 }) { Host.tap_cell(x, 15); Host.tap_cell(x, 34); Host.run_for(0.1f); }
+		Assert.True(Host.run_until(() => DestructionManager.percents >= 50, 40), TextScreen.render());
+		click("GUI/attack_units_panel/end_battle_btn");
+		click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+		click("GUI/dialog_container/WinDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
+		Assert.True(Host.run_until(() => screen_has("GUI/bottom_right_panel/btn_daily_quests/progress: 100%"), 5), TextScreen.render());
+		// the hero the battle gave experience to offers his new level (HeroLvlUpTask over the HeroInfoDialog) a few seconds later
+		if (Host.run_until(() => Host.find("GUI/dialog_container/HeroInfoDialog(Clone)/close_btn") != null, 8))
+			click("GUI/dialog_container/HeroInfoDialog(Clone)/close_btn");
+		close_dialogs();
+		// the chain's reward: claim_quest_chain_reward, gold +10, then the chain is rewarded
 		click("GUI/bottom_right_panel/btn_daily_quests/button");
-		Assert.True(Host.run_until(() => screen_has(DAILY + "/description_panel/title: Victory"), 5), TextScreen.render());
+		click(DAILY + "/quests_grid/DailyQuestChainItem(Clone)/btn_claim_reward");
+		Assert.True(Host.run_until(() => (long)Config.app_user.gold == gold + 10, 5), TextScreen.render());
+		Assert.True(Host.run_until(() => screen_has("DailyQuestChainItem(Clone)/reward_label: daily_quests_dialog_already_rewarded"), 5), TextScreen.render());
 		close_dialogs();
 	}
 }

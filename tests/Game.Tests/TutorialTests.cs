@@ -77,5 +77,26 @@ public class TutorialTests
 		click("GUI/dialog_container/BuildsShopDialog(Clone)/grid_items_container/turret1/buy_btn");
 		prompt("Place the turret on the marked cells.");
 		Assert.IsType<NBuyTool>(Config.field.tool);
+		click("GUI/game_container/BuyBuildingMenu(Clone)/accept");
+		// its build site: the menu's finish button, the tutorial's gold
+		prompt("Finish the construction.");
+		click("GUI/object_menu_container/ObjectMenu(Clone)/finish_build_btn");
+		// Task2: the camp's defence
+		prompt("Tap the camp: its troops defend the base.");
+		Assert.IsType<Task2>(TutorialManager.current_task);
+		Host.tap_cell(35, 21);
+		click("GUI/object_menu_container/ObjectMenu(Clone)/deploy_btn");
+		prompt("Choose the shockers and place them on the marked spot.");
+		click("GUI/deploy_conteiner/deploy_units_panel/grid/3/use_btn");
+		Host.tap_cell(32, 26);
+		Host.run_for(0.5f);
+		Host.tap_cell(32, 27);
+		prompt("Press Done to keep the defence.");
+		click("GUI/deploy_conteiner/deploy_right_panel/end_deploy");
+		// Task3: raiders at the base
+		prompt("Raiders! Our defenders will meet them.");
+		Assert.IsType<Task3>(TutorialManager.current_task);
+		// the two shockers meet the three raiders (the tutorial's berserkers, 40 hit points each)
+		prompt("Well fought! A dropship brings reinforcements.", 30);
 	}
 }
