@@ -55,6 +55,9 @@ namespace GameServer
 					level["completed"] = 0;
 					level["money"] = data_file("pve").Properties().Select(p => (JObject)p.Value).First(l => (int)l["id"] == (int)level["level_id"])["money"];
 				}
+				// his PvE progress comes with the login: Task3 opens the attack map over its own prompt, and a map still
+				// loading its levels shows again only if it is the top dialog
+				response["pve"] = pve_of(account).DeepClone();
 			}
 		}
 

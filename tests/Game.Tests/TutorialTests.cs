@@ -26,7 +26,7 @@ public class TutorialFixture : GameFixture
 [CollectionDefinition("tutorial")]
 public class TutorialCollection : ICollectionFixture<TutorialFixture> { }
 
-// The tutorial: TutorialManager's first-run tasks, from WarTask1's scripted battle to the base's first turret.
+// The tutorial: TutorialManager's first-run tasks, from WarTask1's scripted battle to Task4's storage.
 [Collection("tutorial")]
 public class TutorialTests
 {
@@ -47,12 +47,14 @@ public class TutorialTests
 	static void click(string path)
 	{
 		Assert.True(Host.run_until(() => Host.find(path) != null, 5), "no " + path + "\n" + TextScreen.render());
+		// a new dialog's buttons are set up in its Start, on the next frames
+		Host.run_for(0.3f);
 		Host.click(path);
 		Host.run_for(0.3f);
 	}
 
 	[Fact]
-	public void a_tutorial_player_is_walked_from_the_scripted_battle_to_the_first_turret()
+	public void a_tutorial_player_is_walked_from_the_scripted_battle_through_his_first_defence_and_attack_to_the_storage()
 	{
 		Assert.True(TutorialManager.tutorial_active);
 		Assert.True(TutorialManager.is_first_war_task);
@@ -98,5 +100,32 @@ public class TutorialTests
 		Assert.IsType<Task3>(TutorialManager.current_task);
 		// the two shockers meet the three raiders (the tutorial's berserkers, 40 hit points each)
 		prompt("Well fought! A dropship brings reinforcements.", 30);
+		// its landing (the clip's event) rebinds the attack button to on_tutorial_attack: the map of the first level only
+		Assert.True(Host.run_until(() => Host.find("GUI/bottom_right_panel/btn_attack") != null, 10), TextScreen.render());
+		Assert.Equal("on_tutorial_attack", Host.find("GUI/bottom_right_panel/btn_attack").GetComponents<UIButtonMessage>()[0].functionName);
+		click("GUI/bottom_right_panel/btn_attack");
+		prompt("Now it is our turn. Choose the first map.");
+		click("GUI/dialog_container/AttackDialog(Clone)/panel/PveDialogItem(Clone)#5/show_btn");
+		click("GUI/dialog_container/AttackDialog(Clone)/attack");
+		// in the battle: the reinforcements' damastors (tag unit6) landed on the marked spot
+		prompt("Choose the unit and land it on the marked spot.", 15);
+		var damastors = Config.gui_manager.attack_units_panel.get_unit_cell_by_tag("unit6");
+		Host.run_for(2);
+		click(TextScreen.path(damastors.use_btn.gameObject));
+		Host.run_for(1);
+		foreach (var cell in new[] { new[] { 16, 23 }, new[] { 16, 24 }, new[] { 17, 23 } })
+		{
+			Host.tap_cell(cell[0], cell[1]);
+			Host.run_for(0.1f);
+		}
+		Assert.True(Host.run_until(() => Host.find("GUI/dialog_container/WinDialog(Clone)/ok_btn") != null, 90), TextScreen.render());
+		Assert.Contains("WinDialog(Clone)/damage_value: 100%", TextScreen.render());
+		click("GUI/dialog_container/WinDialog(Clone)/ok_btn");
+		// back home (on_return_home): Task4 keeps the defence and sends the player to the shop for a storage
+		prompt("Victory! Our defence is kept.", 15);
+		Assert.IsType<Task4>(TutorialManager.current_task);
+		click(NOTIFY + "/ok_btn");
+		prompt("Open the shop to buy a storage.");
+		Assert.Equal("on_tutorial_shop2", Host.find("GUI/shop_panel/btn_shop").GetComponents<UIButtonMessage>()[0].functionName);
 	}
 }
