@@ -15,6 +15,30 @@ namespace GameServer
 			public JArray inbox;
 			// the inbox holds the messages of data/ (setting INBOX=on when it was first made)
 			public bool data_inbox;
+			// the PvP battles fought before this run (setting PVP_BATTLES=N at the first login; -1 until then)
+			public int pvp_before = -1;
+		}
+
+		// a player who played before: his rating (setting RATING=N) and the PvP battles he fought (setting
+		// PVP_BATTLES=N), both read at his first login; the login's count_battles adds those of this run
+		void more_login_ratings(JObject response, Dictionary<string, string> form, Account account)
+		{
+			if (account == null || response["user"] == null || account.pvp_before >= 0) return;
+			int rating;
+			if (int.TryParse(setting("RATING"), out rating)) account.user["rating"] = rating;
+			int.TryParse(setting("PVP_BATTLES"), out account.pvp_before);
+			count_pvp_battles(account);
+		}
+
+		void more_end_attack_ratings(JObject response, Dictionary<string, string> form, Account account)
+		{
+			if (account != null) count_pvp_battles(account);
+		}
+
+		// the client counts them too (RateGameDialog asks for more than 3); each answer's user carries the count
+		void count_pvp_battles(Account account)
+		{
+			account.user["count_battles"] = account.pvp_before + account.battles.Count(b => b.type == "attack");
 		}
 
 		JArray inbox_of(Account account)

@@ -328,3 +328,73 @@ public class UpdateNoticeTests
 		Assert.DoesNotContain("game_update_title", TextScreen.render());
 	}
 }
+
+// A player who fought 3 PvP battles before (setting GAME_SERVER_PVP_BATTLES=3) and has no hero yet (GAME_SERVER_HERO=none:
+// no hero level-up task runs when he comes home, which would hold the rate dialog back as a tutorial does).
+public class RateGameFixture : GameFixture
+{
+	readonly bool rate_set = set_player("3", "none");
+	public RateGameFixture() { set_player(null, null); }
+
+	static bool set_player(string battles, string hero)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_PVP_BATTLES", battles);
+		Environment.SetEnvironmentVariable("GAME_SERVER_HERO", hero);
+		return battles != null;
+	}
+}
+
+[CollectionDefinition("rate game")]
+public class RateGameCollection : ICollectionFixture<RateGameFixture> { }
+
+[Collection("rate game")]
+public class RateGameTests
+{
+	const string RATE = "GUI/dialog_container/RateGameDialog(Clone)/";
+	readonly RateGameFixture game;
+
+	public RateGameTests(RateGameFixture game)
+	{
+		this.game = game;
+	}
+
+	static void click(string path)
+	{
+		Assert.True(Host.click(path), "no " + path + " on\n" + TextScreen.render());
+		Host.run_for(0.5f);
+	}
+
+	[Fact]
+	public void after_the_fourth_pvp_battle_the_game_asks_to_be_rated_and_opens_the_store()
+	{
+		Assert.True(game.loaded, TextScreen.render());
+		Assert.Equal(3, Config.app_user.pvp_battles_number);
+		Config.gui_manager.close_all_dialogs();
+		Host.run_for(0.3f);
+		click("GUI/bottom_right_panel/btn_attack");
+		click("GUI/dialog_container/AttackDialog(Clone)/find_user");
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_PREVIEW && Config.current_user.user_id != Config.app_user.user_id && Host.home_base_loaded, 10), TextScreen.render());
+		// the base's load screen opens first
+		Host.run_for(2);
+		click("GUI/attack_units_panel/grid/1/use_btn");
+		Host.tap_cell(23, 15);
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_BATTLE, 10), TextScreen.render());
+		// ended at once: a lost battle counts as well
+		click("GUI/attack_units_panel/end_battle_btn");
+		click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => Host.find("GUI/dialog_container/WinDialog(Clone)/ok_btn") != null, 10), TextScreen.render());
+		click("GUI/dialog_container/WinDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => TextScreen.render().Contains(RATE + "title: Rate the game"), 10), TextScreen.render());
+		Assert.Equal(4, Config.app_user.pvp_battles_number);
+		var old = Console.Out;
+		var log = new System.IO.StringWriter();
+		Console.SetOut(System.IO.TextWriter.Synchronized(log));
+		try { click(RATE + "rate_now_btn"); }
+		finally { Console.SetOut(old); }
+		Assert.Contains("OpenURL: " + SharedConfig.app_url, log.ToString());
+		Assert.DoesNotContain(RATE, TextScreen.render());
+		// the flag (rate_game_flag) is the server's too, so the dialog is not offered again
+		var account = game.server.account_of(Config.app_user.user_id);
+		Assert.True(Host.run_until(() => ((int)account.user["tutorial_flag"] & SharedConfig.rate_game_flag) != 0, 10), string.Join(" ", game.server.log));
+	}
+}
