@@ -398,3 +398,46 @@ public class RateGameTests
 		Assert.True(Host.run_until(() => ((int)account.user["tutorial_flag"] & SharedConfig.rate_game_flag) != 0, 10), string.Join(" ", game.server.log));
 	}
 }
+
+// A player whose rating is 1005 (setting GAME_SERVER_RATING=1005): the start's defence report (+12) took him over 1000, into the second league.
+public class LeagueFixture : GameFixture
+{
+	readonly bool rating_set = set_rating("1005");
+	public LeagueFixture() { set_rating(null); }
+
+	static bool set_rating(string value)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_RATING", value);
+		return value != null;
+	}
+}
+
+[CollectionDefinition("league")]
+public class LeagueCollection : ICollectionFixture<LeagueFixture> { }
+
+[Collection("league")]
+public class LeagueChangeTests
+{
+	readonly LeagueFixture game;
+
+	public LeagueChangeTests(LeagueFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void a_defence_that_raises_the_league_opens_the_leagues_tab()
+	{
+		Assert.True(game.loaded, TextScreen.render());
+		Assert.True(Host.run_until(() => Host.find("GUI/dialog_container/NewBattleDialog(Clone)/ok_btn") != null, 5), TextScreen.render());
+		Assert.Equal(0, User.league_by_rating((int)Config.app_user.rating - 12));
+		Assert.Equal(1, Config.app_user.league);
+		Assert.True(Host.click("GUI/dialog_container/NewBattleDialog(Clone)/ok_btn"));
+		Host.run_for(0.5f);
+		var screen = TextScreen.render();
+		Assert.Contains("RatingDialog(Clone)/leagues_panel/need_scores_1: 1000", screen);
+		Assert.DoesNotContain("RatingDialog(Clone)/players_panel", screen);
+		// the battle log the report's ok opens otherwise waits (check_league_changes said the league changed)
+		Assert.DoesNotContain("InboxDialog(Clone)", screen);
+	}
+}
