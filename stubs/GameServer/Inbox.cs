@@ -110,6 +110,17 @@ namespace GameServer
 				apply_reward(account.user, shared_config["tournament_prizes"][((string)message["data"]).Split(':')[2]]["reward"], "pick");
 				level_up(account);
 			}
+			else if (type == 10)
+			{
+				// the clan tournament's prize for the place ("key:place"; the smallest prize place at or after it, else
+				// 100 gold), times the player's share (the message's text), as the client shows it
+				var parts = ((string)message["data"]).Split(':');
+				var place = int.Parse(parts[1]);
+				var prize = ((JObject)shared_config["clan_tournaments"][parts[0]]["prizes"]).Properties()
+					.Where(p => int.Parse(p.Name) >= place).OrderBy(p => int.Parse(p.Name)).FirstOrDefault();
+				var gold = prize == null ? 100 : (int)prize.Value["reward"]["pick"][0]["items"][0]["q"];
+				account.user["gold"] = (long)account.user["gold"] + (long)System.Math.Floor(gold * double.Parse((string)message["text"], System.Globalization.CultureInfo.InvariantCulture));
+			}
 			else if (type == 11)
 			{
 				int gold;

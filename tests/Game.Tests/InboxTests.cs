@@ -25,6 +25,8 @@ public class InboxCollection : ICollectionFixture<InboxFixture> { }
 public class InboxTests
 {
 	const string INBOX = "GUI/dialog_container/InboxDialog(Clone)/inbox_panel/grid/";
+	// the clan tournament's second place (50 gold of shared_config's clan_tournaments) times the player's share 1
+	const string CLAN_PRIZE = "Your clan took place 2 in the clan tournament: 50 gold for you.";
 	readonly InboxFixture game;
 
 	public InboxTests(InboxFixture game)
@@ -59,7 +61,7 @@ public class InboxTests
 	{
 		show_inbox();
 		foreach (var text in new[] { "inbox_type_request_open_map_text", "inbox_type_request_join_clan_text_candidate", "inbox_type_request_join_clan_text_leader",
-			"Good luck, Commander!", "inbox_tournament_win_text", "inbox_clan_user_bought_gold", "inbox_type_clan_request_accepted_text", "The servers rest on Sunday night." })
+			"Good luck, Commander!", "inbox_tournament_win_text", "inbox_clan_user_bought_gold", "inbox_type_clan_request_accepted_text", CLAN_PRIZE, "The servers rest on Sunday night." })
 			row(text);
 		Assert.Equal(0, Config.app_user.msg_count);
 	}
@@ -90,6 +92,16 @@ public class InboxTests
 		var gold = (int)Config.app_user.gold;
 		Assert.True(Host.click(row("inbox_clan_user_bought_gold") + "/btn_accept"));
 		Assert.True(Host.run_until(() => (int)Config.app_user.gold == gold + 20, 5), TextScreen.render());
+	}
+
+	[Fact]
+	public void a_clan_tournament_prize_is_given_by_the_server()
+	{
+		show_inbox();
+		var gold = (int)Config.app_user.gold;
+		Assert.True(Host.click(row(CLAN_PRIZE) + "/btn_accept"));
+		Assert.True(Host.run_until(() => (int)Config.app_user.gold == gold + 50, 5), TextScreen.render());
+		Assert.DoesNotContain(CLAN_PRIZE, TextScreen.render());
 	}
 
 	[Fact]
