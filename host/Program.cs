@@ -27,7 +27,8 @@ public static class Program
 				var arg = words.Length > 1 ? words[1] : "";
 				switch (words[0])
 				{
-					case "quit": EngineHost.Reset(); return 0;
+					// the engine's quit: OnApplicationQuit, and the prefs saved
+					case "quit": Application.Quit(); Host.frame(); EngineHost.Reset(); return 0;
 					case "show": Console.Write(TextScreen.render()); break;
 					case "wait": Host.run_for(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
 					case "click":
