@@ -10,10 +10,14 @@ public class LanguageManager
 {
 	const string FALLBACK_LANG = "en";
 
+	// the language the player switched to; the user's lang becomes it when set_lang is processed
+	static string _chosen_lang;
+
 	public static string current_lang
 	{
 		get
 		{
+			if (!string.IsNullOrEmpty(_chosen_lang)) return _chosen_lang;
 			if (Config.app_user != null && !string.IsNullOrEmpty(Config.app_user.lang)) return Config.app_user.lang;
 			return fix_lang(current_locale);
 		}
@@ -62,7 +66,8 @@ public class LanguageManager
 	{
 		string[] langs = SharedConfig.avaliable_language;
 		string lang = langs[(Array.IndexOf(langs, current_lang) + 1) % langs.Length];
-		Config.app_user.lang = lang;
+		// the user's lang is left to set_lang's turbo, which sends only a changed language
+		_chosen_lang = lang;
 		Config.request_queue.add_queued_command("set_lang", new Hashtable { { "lang", lang } });
 		Config.gui_manager.update_gui_language();
 	}

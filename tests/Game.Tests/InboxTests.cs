@@ -213,16 +213,22 @@ public class SettingsTests
 	[Fact]
 	public void the_language_switch_changes_the_huds_texts()
 	{
-		var sent = game.server.log.Count;
 		click("GUI/screen_panel/settings");
 		click(SETTINGS + "m_b_lang");
 		try
 		{
 			Assert.Equal("ru", Config.app_user.lang);
 			Assert.Contains("GUI/shop_panel/label_shop: Магазин", TextScreen.render());
+			// the server keeps the player's language (set_lang): the game's restart logs in with it
+			Assert.True(Host.run_until(() => (string)game.server.account_of(Config.app_user.user_id).user["lang"] == "ru", 10), string.Join(" ", game.server.log));
+			Config.scene.restart_game();
+			Assert.True(Host.run_until(() => Host.home_base_loaded && TextScreen.render().Contains("GUI/shop_panel/label_shop: Магазин"), 60), TextScreen.render());
 		}
 		finally
 		{
+			Config.gui_manager.close_all_dialogs();
+			Host.run_for(0.3f);
+			click("GUI/screen_panel/settings");
 			click(SETTINGS + "m_b_lang");
 		}
 		Assert.Contains("GUI/shop_panel/label_shop: Shop", TextScreen.render());
