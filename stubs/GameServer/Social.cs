@@ -33,7 +33,7 @@ namespace GameServer
 			}
 		}
 
-		// the lines of the other players for a chat channel: "common_en" (their language) or "clan7"
+		// the lines of the other players for a chat channel: "common_en" (the line's language, else the poster's) or "clan7"
 		public List<JObject> chat_lines(string channel)
 		{
 			var lines = new List<JObject>();
@@ -41,10 +41,10 @@ namespace GameServer
 				foreach (JObject player in world["players"])
 				{
 					var user = (JObject)player["user"];
-					var own = channel.StartsWith("common_") ? "common_" + ((string)user["lang"] ?? "en") : "clan" + clan_of((string)user["user_id"]);
-					if (own != channel || player["chat"] == null) continue;
+					if (player["chat"] == null) continue;
 					foreach (JObject line in player["chat"])
-						if (((string)line["chanel"] == "common") == channel.StartsWith("common_"))
+						if ((string)line["chanel"] == "common" ? channel == "common_" + ((string)line["lang"] ?? (string)user["lang"] ?? "en")
+							: channel == "clan" + clan_of((string)user["user_id"]))
 						{
 							var l = (JObject)line.DeepClone();
 							l["user"] = user;

@@ -90,6 +90,30 @@ public class ChatTests
 	}
 
 	[Fact]
+	public void the_common_chat_follows_the_language_of_the_settings()
+	{
+		const string LANG = "GUI/dialog_container/SettingsDialogMobile(Clone)/m_b_lang";
+		open_chat();
+		ClanSteps.click(PANEL + "btn_common_chat");
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)*/text: Good morning, commanders!");
+		ClanSteps.click("GUI/screen_panel/settings");
+		ClanSteps.click(LANG);
+		try
+		{
+			// the chat's change_lang: the common channel of the new language, its own history only
+			ClanSteps.see("common_chat_panel/ChatLine(Clone)*/text: Лисы набирают бойцов.");
+			Assert.Equal(1, lines("common_chat_panel"));
+		}
+		finally
+		{
+			ClanSteps.click(LANG);
+		}
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)*/text: Good morning, commanders!");
+		Assert.False(ClanSteps.on_screen("text: Лисы набирают бойцов."), TextScreen.render());
+		ClanSteps.click("GUI/dialog_container/SettingsDialogMobile(Clone)/close_btn");
+	}
+
+	[Fact]
 	public void a_poster_is_hidden_for_an_hour_and_another_reported()
 	{
 		open_chat();
