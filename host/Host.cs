@@ -83,6 +83,7 @@ public static class Host
 		gui.AddComponent<UIRoot>();
 		var gui_manager = gui.AddComponent<GuiManager>();
 		hide_other_modes_panels(gui_manager);
+		wire_chat_arrow(gui_manager.chat_panel);
 		// the one pop-up of actions on another player (visit, clan), a part of the GUI that the game finds by itself
 		var user_popup = EngineHost.SceneObject("user_popup");
 		user_popup.transform.SetParent(gui.transform, false);
@@ -118,6 +119,22 @@ public static class Host
 			panel.SetActive(false);
 		// the tutorial's skip button, which a tutorial task shows
 		gui.resources_panel.skip_tutorials_bt.gameObject.SetActive(false);
+	}
+
+	// the chat's arrow as the main scene holds it (the code wires it nowhere): a tap toggles the chat, a press
+	// starts a swipe and the release ends it; the chat is closed at x 16 (NewChatPanel's chat_start_pos)
+	static void wire_chat_arrow(NewChatPanel chat)
+	{
+		chat.btn_toggle_chat.target = chat.gameObject;
+		chat.btn_toggle_chat.functionName = "on_toggle_chat";
+		foreach (var trigger in new[] { UIButtonMessage.Trigger.OnPress, UIButtonMessage.Trigger.OnRelease })
+		{
+			var message = chat.btn_toggle_chat.gameObject.AddComponent<UIButtonMessage>();
+			message.target = chat.gameObject;
+			message.functionName = trigger == UIButtonMessage.Trigger.OnPress ? "on_swipe_chat" : "on_release_swipe";
+			message.trigger = trigger;
+		}
+		chat.anchor.localPosition = new Vector3(16f, 0f, 0f);
 	}
 
 	public static bool home_base_loaded
@@ -235,6 +252,26 @@ public static class Host
 		frame();
 		EngineHost.SetMouse(screen, false);
 		frame();
+	}
+
+	// a swipe on the UI object at PATH: pressed, the pointer moved dx pixels across (negative: left) over some frames, released
+	public static bool swipe(string path, float dx)
+	{
+		const int STEPS = 10;
+		var target = find(path);
+		if (target == null) return false;
+		var start = UICamera.currentCamera.WorldToScreenPoint(target.transform.position);
+		EngineHost.SetMouse(start, false);
+		frame();
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		for (var i = 1; i <= STEPS; i++)
+		{
+			EngineHost.SetMouse(start + new Vector3(dx * i / STEPS, 0, 0), false);
+			frame();
+		}
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		frame();
+		return true;
 	}
 
 	// a drag on the field from one cell to another: pressed, moved over some frames, released

@@ -49,11 +49,15 @@ public static class Program
 						var c = Array.ConvertAll(arg.Split(' '), int.Parse);
 						Host.drag_cell(c[0], c[1], c[2], c[3]);
 						break;
+					case "swipe":
+						var path_dx = arg.Split(' ');
+						if (!Host.swipe(path_dx[0], float.Parse(path_dx[1], System.Globalization.CultureInfo.InvariantCulture))) Console.WriteLine("no such object: " + path_dx[0]);
+						break;
 					case "type":
 						var path_text = arg.Split(' ', 2);
 						if (!Host.type(path_text[0], path_text.Length > 1 ? path_text[1] : "")) Console.WriteLine("no such input: " + path_text[0]);
 						break;
-					default: Console.WriteLine("commands: click PATH | press PATH SECONDS | key NAME | tap X Y | drag X1 Y1 X2 Y2 | type PATH TEXT | wait SECONDS | show | quit"); break;
+					default: Console.WriteLine("commands: click PATH | press PATH SECONDS | key NAME | tap X Y | drag X1 Y1 X2 Y2 | swipe PATH DX | type PATH TEXT | wait SECONDS | show | quit"); break;
 				}
 			}
 			EngineHost.Reset();

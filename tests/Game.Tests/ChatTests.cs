@@ -89,6 +89,33 @@ public class ChatTests
 		ClanSteps.click(PANEL + "btn_common_chat");
 	}
 
+	// the chat's frame: open at x -323, closed at 16 (a slide ends within 0.2 of it)
+	static void assert_chat(bool closed)
+	{
+		Host.run_for(1f);
+		var chat = Config.gui_manager.chat_panel;
+		Assert.Equal(closed, chat.closed);
+		Assert.InRange(chat.anchor.localPosition.x, closed ? 15.5f : -323f, closed ? 16f : -322.5f);
+	}
+
+	[Fact]
+	public void the_chat_opens_and_closes_by_a_tap_on_its_arrow_or_a_swipe_past_half_its_width()
+	{
+		const string ARROW = PANEL + "btn_toggle_chat";
+		if (!Config.gui_manager.chat_panel.closed) ClanSteps.click(ARROW);
+		assert_chat(true);
+		ClanSteps.click(ARROW);
+		assert_chat(false);
+		Assert.True(Host.swipe(ARROW, 250));
+		assert_chat(true);
+		// a swipe short of half the width slides back
+		Assert.True(Host.swipe(ARROW, -100));
+		assert_chat(true);
+		Assert.True(Host.swipe(ARROW, -250));
+		assert_chat(false);
+		Assert.True(Config.gui_manager.chat_panel.resizer.content_transform.gameObject.activeSelf);
+	}
+
 	[Fact]
 	public void the_common_chat_follows_the_language_of_the_settings()
 	{

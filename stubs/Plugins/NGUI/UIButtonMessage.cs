@@ -1,9 +1,9 @@
-// Stand-in for the NGUI UI plug-in: UIButtonMessage (sends a message on a click or hover) and UIButton's isEnabled.
+// Stand-in for the NGUI UI plug-in: UIButtonMessage (sends a message on a click, hover, press or release) and UIButton's isEnabled.
 using UnityEngine;
 
 public class UIButtonMessage : MonoBehaviour
 {
-	public enum Trigger { OnClick, OnMouseOver, OnMouseOut }
+	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease }
 
 	public GameObject target;
 	public string functionName;
@@ -12,6 +12,11 @@ public class UIButtonMessage : MonoBehaviour
 	void OnHover(bool isOver)
 	{
 		if (enabled && ((isOver && trigger == Trigger.OnMouseOver) || (!isOver && trigger == Trigger.OnMouseOut))) Send();
+	}
+
+	void OnPress(bool isPressed)
+	{
+		if (enabled && ((isPressed && trigger == Trigger.OnPress) || (!isPressed && trigger == Trigger.OnRelease))) Send();
 	}
 
 	void OnClick()
