@@ -172,6 +172,8 @@ public class ChatTests
 		click_name_of("Kestrel");
 		ClanSteps.click(popup_button("Visit"));
 		ClanSteps.see("attack_player_panel/player_name: Kestrel", 10);
+		// no app friends with nobody signed in to the social network: a visit, not a friend's
+		Assert.Equal(StageMode.MODE_USER_VIEW, Config.mode);
 		ClanSteps.click("GUI/attack_units_panel/end_battle_btn");
 		Assert.True(Host.run_until(() => Config.is_player_user() && Host.home_base_loaded, 10), TextScreen.render());
 	}
