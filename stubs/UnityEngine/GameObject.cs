@@ -13,6 +13,7 @@ namespace UnityEngine
 		internal bool _fill;    // a host scene object: added components get their fields filled
 		internal bool _keep;    // DontDestroyOnLoad
 		internal int _depth;
+		internal string _prefab; // a copy of a prefab: the prefab's name (the code may rename the copy)
 
 		public GameObject() : this("New Game Object") { }
 
@@ -113,6 +114,7 @@ namespace UnityEngine
 			// a placeholder stands in for a prefab, which has the components that are asked of it
 			if (_blank && type != typeof(Transform) && typeof(Component).IsAssignableFrom(type)) {
 				Type pick = typeof(MonoBehaviour).IsAssignableFrom(type) ? PlayerLoop.PrefabType(name, type) : type;
+				if (pick == type && _prefab != null) pick = PlayerLoop.PrefabType(_prefab, type);
 				if (pick.IsAbstract) return null;
 				Component added = AddComponent(pick);
 				if (added is Renderer r) r.sharedMaterial = new Material((Shader)null) { name = name };
@@ -126,6 +128,10 @@ namespace UnityEngine
 			List<T> list = new List<T>();
 			foreach (Component c in _components)
 				if (!c._destroyed && c is T t) list.Add(t);
+			// a copy of a prefab holds as many of a kind as its .prefab file names (a cell's three buttons)
+			string[] named;
+			if (_blank && _prefab != null && PlayerLoop.prefabComponents.TryGetValue(_prefab, out named))
+				while (list.Count < Array.FindAll(named, l => l.Trim() == typeof(T).Name).Length) list.Add((T)AddComponent(typeof(T)));
 			return list.ToArray();
 		}
 

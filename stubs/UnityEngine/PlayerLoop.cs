@@ -382,15 +382,17 @@ namespace UnityEngine
 			}
 		}
 
-		// the component of a type on the object of the field that prefab_arrays.txt names for c's field ("Class.field @otherfield")
+		// the component of a type on the object of the field that prefab_arrays.txt names for c's field ("Class.field @otherfield";
+		// "Class.field @": on c's own object)
 		static Component Linked(Component c, string field, Type type)
 		{
 			string other;
 			PrefabArrays();
 			if (!same_object.TryGetValue(c.GetType().Name + "." + field, out other)) return null;
 			FieldInfo of = null;
-			for (Type ot = c.GetType(); of == null && ot != null; ot = ot.BaseType) of = ot.GetField(other, All);
-			GameObject host = of == null ? null : of.GetValue(c) is Component hc ? hc.gameObject : of.GetValue(c) as GameObject;
+			for (Type ot = c.GetType(); of == null && ot != null && other != ""; ot = ot.BaseType) of = ot.GetField(other, All);
+			// "@" alone: the part sits on the component's own object
+			GameObject host = other == "" ? c.gameObject : of == null ? null : of.GetValue(c) is Component hc ? hc.gameObject : of.GetValue(c) as GameObject;
 			if (host == null || host._destroyed) return null;
 			return type == typeof(Transform) ? host.transform : (host.GetComponent(type) ?? host.AddComponent(type));
 		}
@@ -493,6 +495,7 @@ namespace UnityEngine
 			ct.localRotation = ot.rotation;
 			ct.localScale = ot.localScale;
 			copy.name = original.name + "(Clone)";
+			copy._prefab = original._asset ? original.name : original._prefab;
 			if (copy.activeInHierarchy) Activate(copy, true);
 			return copy;
 		}

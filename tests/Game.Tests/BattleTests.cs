@@ -154,6 +154,12 @@ public class BattleTests
 	[Fact]
 	public void a_map_needing_a_friend_is_unlocked_with_a_bot_for_gold()
 	{
+		// (the healing scroll's test may have bought the bot already: the server's level as at the start, brought by a relogin)
+		if (account.pve != null && PveManager.can_start_friends(PveManager.pve_by_id(5)))
+		{
+			account.pve.Cast<Newtonsoft.Json.Linq.JObject>().First(l => (int)l["level_id"] == 5)["friends"] = "";
+			relogin();
+		}
 		var gold = (int)Config.app_user.gold;
 		open_map();
 		// pve5 needs a friend: its item opens the request dialog
@@ -170,7 +176,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void a_hero_is_deployed_and_fights()
+	public void a_hero_is_deployed_and_sent_to_a_target()
 	{
 		open_map();
 		click(MAP + "panel/PveDialogItem(Clone)#2/show_btn");
@@ -182,12 +188,44 @@ public class BattleTests
 		Host.tap_cell(12, 25);
 		see("field: HumanHero unit at");
 		Assert.Equal(StageMode.MODE_PVE_BATTLE, Config.mode);
-		Assert.True(Host.run_until(() => Regex.IsMatch(TextScreen.render(), @"HumanStorage #2 at 19,25 level 1 hp [1-4]\d\d/500"), 20), TextScreen.render());
+		// the deployed hero's cell again selects him (the unit tool); a tap on the far storage makes it his target:
+		// he passes the near one
+		click("GUI/attack_units_panel/grid/0/use_btn");
+		see("ObjectTitle(Clone)/title: Hero");
+		Assert.IsType<UnitTool>(Config.field.tool);
+		Host.tap_cell(30, 26);
+		Assert.True(Host.run_until(() => Regex.IsMatch(TextScreen.render(), @"HumanStorage #3 at 29,25 level 1 hp [1-4]\d\d/500"), 30), TextScreen.render());
+		Assert.Contains("HumanStorage #2 at 19,25 level 1 hp 500/500", TextScreen.render());
 		click("GUI/attack_units_panel/end_battle_btn");
 		click(DIALOG + "AlertDialog(Clone)/ok_btn");
 		see(DIALOG + "WinDialog(Clone)/title: win_dialog_title_lose");
 		click(DIALOG + "WinDialog(Clone)/ok_btn");
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
+	}
+
+	// level pve5 (a friend's, unlocked with a bot) has a gun turret: it hits the gunners, a healing scroll heals them
+	[Fact]
+	public void a_healing_scroll_heals_the_units_around_the_cell_tapped()
+	{
+		open_map();
+		click(MAP + "panel/PveDialogItem(Clone)/show_btn");
+		if (Host.run_until(() => Host.find(DIALOG + "OpenMapReqeustDialog(Clone)/buy_btn") != null || Host.find(MAP + "attack") != null, 10)
+			&& Host.find(DIALOG + "OpenMapReqeustDialog(Clone)/buy_btn") != null)
+			click(DIALOG + "OpenMapReqeustDialog(Clone)/buy_btn");
+		click(MAP + "attack");
+		see("field: HumanGunTurret #4 at 16,21 level 1 hp 400/400");
+		deploy(new[] { 12, 22 }, new[] { 12, 23 });
+		var hurt = new Regex(@"HumanGunner unit at \d+,\d+ hp ([1-9]\d|1[01]\d)/120");
+		Assert.True(Host.run_until(() => hurt.IsMatch(TextScreen.render()), 15), TextScreen.render());
+		var scrolls = ItemsManager.count_by_id(2004);
+		// the scroll's cell arms the scroll tool; a tap near the gunners casts its aura there
+		click("GUI/attack_units_panel/grid/3");
+		Assert.IsType<MScrollTool>(Config.field.tool);
+		Host.tap_cell(14, 23);
+		see("FloatTextWorld(Clone)/label: +20", 5);
+		Assert.Equal(scrolls - 1, ItemsManager.count_by_id(2004));
+		Assert.True(Host.run_until(() => (int)account.items.Cast<Newtonsoft.Json.Linq.JObject>().First(i => (int)i["item_id"] == 2004)["count"] == scrolls - 1, 15));
+		end_and_return_home(DestructionManager.percents >= 50 ? "win_dialog_title_win" : "win_dialog_title_lose");
 	}
 
 	// the training button shows on a friend's or a clan mate's base (no friends nor clan at the start): the visit
