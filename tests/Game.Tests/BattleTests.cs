@@ -228,28 +228,6 @@ public class BattleTests
 		end_and_return_home(DestructionManager.percents >= 50 ? "win_dialog_title_win" : "win_dialog_title_lose");
 	}
 
-	// the training button shows on a friend's or a clan mate's base (no friends nor clan at the start): the visit
-	// (Scene.view_user) and the button's own call (AttackManager.train_attack) are made as the code makes them
-	[Fact]
-	public void a_training_attack_loses_no_units()
-	{
-		Config.scene.view_user("101");
-		see("field: HumanHg #101001 at 24,24 level 1 hp");
-		var units = ItemsManager.count_by_id(1101);
-		AttackManager.Instance.train_attack(Config.current_user.user_id);
-		Assert.True(Host.run_until(() => game.server.log.Contains("training_attack") && Host.home_base_loaded && Config.mode == StageMode.MODE_FRIEND_TRAINING, 10), TextScreen.render());
-		see("field: HumanStorage #2 at 24,19 level 1 hp 500/500");
-		deploy(new[] { 23, 15 }, new[] { 24, 15 }, new[] { 25, 15 });
-		see("HumanGunner unit at");
-		Assert.True(Host.run_until(() => game.server.log.Contains("flush") && Regex.IsMatch(TextScreen.render(), @"HumanStorage #2 at 24,19 level 1 hp [1-4]\d\d/500"), 20), TextScreen.render());
-		end_and_return_home(DestructionManager.percents >= 50 ? "win_dialog_title_win" : "win_dialog_title_lose");
-		Assert.Contains("end_training_attack", game.server.log);
-		// the units used come back
-		Assert.Equal(units, ItemsManager.count_by_id(1101));
-		Assert.Equal("training", account.battles.Last().type);
-		Assert.Equal(0, account.battles.Last().stolen);
-	}
-
 	static int searches(GameServer.Server server)
 	{
 		return server.log.Count(c => c == "get_random_user" || c == "get_fake_pvp_user");
@@ -364,5 +342,122 @@ public class BattleTests
 			Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
 		}
 		finally { relogin_with("shield_time", 0); }
+	}
+}
+
+[CollectionDefinition("battle_clan")]
+public class BattleClanCollection : ICollectionFixture<ClanFixture> { }
+
+// Battle jobs of a player in a clan (the Iron Wolves of data/, joined as the clan area does): the clan hall's
+// donated units in a battle, the training attack on a clan mate's base.
+[Collection("battle_clan")]
+public class BattleClanTests
+{
+	const string DIALOG = "GUI/dialog_container/";
+	readonly ClanFixture game;
+
+	public BattleClanTests(ClanFixture game)
+	{
+		this.game = game;
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded && !Host.dialog_shown, 20), TextScreen.render());
+		// an army of 20 for the attack map, the hero's tutorials seen (as in BattleTests): the server's state, by a relogin
+		var hero_tutorials = SharedConfig.tutorial_heal_hero_flag | SharedConfig.tutorial_lvl_up_hero_flag | SharedConfig.tutorial_hero_control_flag;
+		if (ItemsManager.count_by_id(1101) < 26 || (Config.app_user.tutorial_flag & hero_tutorials) != hero_tutorials)
+		{
+			account.items.Cast<Newtonsoft.Json.Linq.JObject>().First(i => (int)i["item_id"] == 1101)["count"] = 40;
+			account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] | hero_tutorials;
+			relogin();
+		}
+		ClanSteps.join_iron_wolves();
+	}
+
+	GameServer.Server.Account account { get { return game.server.account_of(Config.app_user.user_id); } }
+
+	void relogin()
+	{
+		var logins = game.server.log.Count(c => c == "login");
+		Config.scene.relogin();
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && Host.home_base_loaded && !Host.dialog_shown, 20), TextScreen.render());
+	}
+
+	static void click(string path)
+	{
+		Assert.True(Host.run_until(() => Host.find(path) != null, 10), "no " + path + "\n" + TextScreen.render());
+		Host.run_for(0.3f);
+		Host.click(path);
+	}
+
+	static void see(string text, float seconds = 10)
+	{
+		Assert.True(Host.run_until(() => TextScreen.render().Contains(text), seconds), "no " + text + "\n" + TextScreen.render());
+	}
+
+	void end_and_return_home()
+	{
+		click("GUI/attack_units_panel/end_battle_btn");
+		click(DIALOG + "AlertDialog(Clone)/ok_btn");
+		click(DIALOG + "WinDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
+	}
+
+	[Fact]
+	public void the_clan_halls_donated_units_join_a_battle()
+	{
+		// a call for help, answered by Rook of data/ with a gunner
+		ClanSteps.open_clan_hall_menu();
+		ClanSteps.click(ClanSteps.MENU + "call_help_btn");
+		ClanSteps.click(DIALOG + "ClanHelpInputDialog(Clone)/send_btn");
+		Assert.True(Host.run_until(() => Config.app_user.ClanUser.donate_data.Count > 0, 10), TextScreen.render());
+		click("GUI/bottom_right_panel/btn_attack");
+		click(DIALOG + "AttackDialog(Clone)/panel/PveDialogItem(Clone)#2/show_btn");
+		click(DIALOG + "AttackDialog(Clone)/attack");
+		see("field: HumanStorage #2 at 19,25 level 1 hp 500/500");
+		Host.run_for(2);
+		// the clan's cell (AttackClanItem) arms the clan attack tool; a tap drops the hall's units there
+		see("GUI/attack_units_panel/grid/999/count: 1x");
+		click("GUI/attack_units_panel/grid/999/use_btn");
+		Assert.IsType<ClanAttackTool>(Config.field.tool);
+		Host.tap_cell(12, 25);
+		see("field: HumanGunner unit at");
+		Assert.Equal(StageMode.MODE_PVE_BATTLE, Config.mode);
+		Assert.Empty(Config.app_user.ClanUser.donate_data);
+		Assert.DoesNotContain("grid/999", TextScreen.render());
+		end_and_return_home();
+		// the server has emptied the hall too (use_clan_attack): a new login brings none
+		relogin();
+		Assert.Empty(Config.app_user.ClanUser.donate_data);
+	}
+
+	[Fact]
+	public void a_clan_mates_base_offers_the_training_attack()
+	{
+		var units = ItemsManager.count_by_id(1101);
+		// Rook, a clan mate, from the battle log's pop-up: his base in view mode
+		click("GUI/bottom_right_panel/btn_log");
+		click(DIALOG + "InboxDialog(Clone)/tabs_btns_1");
+		click(DIALOG + "InboxDialog(Clone)/defence_log_panel/grid/*/btn_show_popup");
+		click("GUI/user_popup/buttons_0");
+		see("field: HumanHg #101001 at 24,24 level 1 hp");
+		click("GUI/attack_rb_panel/training_btn");
+		// the first time, the training's hint comes first; its ok starts the training
+		if (Host.run_until(() => Host.find(DIALOG + "NotifyDialog(Clone)/ok_btn") != null, 2)) click(DIALOG + "NotifyDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => game.server.log.Contains("training_attack") && Host.home_base_loaded && Config.mode == StageMode.MODE_FRIEND_TRAINING, 10), TextScreen.render());
+		see("field: HumanStorage #2 at 24,19 level 1 hp 500/500");
+		Host.run_for(2);
+		click("GUI/attack_units_panel/grid/1/use_btn");
+		foreach (var x in new[] { 23, 24, 25 }) { Host.tap_cell(x, 15); Host.run_for(0.1f); }
+		see("HumanGunner unit at");
+		Assert.True(Host.run_until(() => Regex.IsMatch(TextScreen.render(), @"HumanStorage #2 at 24,19 level 1 hp [1-4]\d\d/500"), 20), TextScreen.render());
+		click("GUI/attack_units_panel/end_battle_btn");
+		click(DIALOG + "AlertDialog(Clone)/ok_btn");
+		see(DIALOG + "WinDialog(Clone)/training_label: training_dialog_text");
+		click(DIALOG + "WinDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
+		Assert.Contains("end_training_attack", game.server.log);
+		// the units used come back; the server keeps the training with its replay, no loot
+		Assert.Equal(units, ItemsManager.count_by_id(1101));
+		Assert.Equal("training", account.battles.Last().type);
+		Assert.Equal(0, account.battles.Last().stolen);
+		Assert.NotNull(account.battles.Last().replay);
 	}
 }
