@@ -89,6 +89,12 @@ public class BattleTests
 	{
 		click("GUI/attack_units_panel/end_battle_btn");
 		click(DIALOG + "AlertDialog(Clone)/ok_btn");
+		win_dialog_and_home(title);
+	}
+
+	// a battle's loot chest (OpenBoxDialog) opened, then WinDialog, and back at the home base
+	void win_dialog_and_home(string title)
+	{
 		// a PvP battle's loot chest (a building's try_drop): OpenBoxDialog first, its box opened, then closed
 		if (Host.run_until(() => Host.find(DIALOG + "OpenBoxDialog(Clone)/open_btn") != null || Host.find(DIALOG + "WinDialog(Clone)/ok_btn") != null, 10)
 			&& Host.find(DIALOG + "OpenBoxDialog(Clone)/open_btn") != null)
@@ -226,6 +232,43 @@ public class BattleTests
 		Assert.Equal(scrolls - 1, ItemsManager.count_by_id(2004));
 		Assert.True(Host.run_until(() => (int)account.items.Cast<Newtonsoft.Json.Linq.JObject>().First(i => (int)i["item_id"] == 2004)["count"] == scrolls - 1, 15));
 		end_and_return_home(DestructionManager.percents >= 50 ? "win_dialog_title_win" : "win_dialog_title_lose");
+	}
+
+	// a battle ends by itself (Scene.end_attack_user): when every building has fallen (100 %, three stars), or when
+	// its time (player_attack_time, 300 s) runs out
+	[Fact]
+	public void a_battle_ends_by_itself_at_full_destruction_or_when_its_time_runs_out()
+	{
+		open_map();
+		click(MAP + "panel/PveDialogItem(Clone)#2/show_btn");
+		click(MAP + "attack");
+		see("field: HumanStorage #2 at 19,25 level 1 hp 500/500");
+		var cells = Enumerable.Range(20, 10).SelectMany(y => new[] { new[] { 12, y }, new[] { 37, y } }).ToArray();
+		deploy(cells);
+		Assert.True(Host.run_until(() => destruction == 100, 60), TextScreen.render());
+		Assert.Equal(3, DestructionManager.stars);
+		// the level's first three stars drop a chest (try_drop: a healing scroll), then WinDialog
+		var scrolls = ItemsManager.count_by_id(2004);
+		win_dialog_and_home("win_dialog_title_win");
+		Assert.True(opened_box);
+		Assert.True(ItemsManager.count_by_id(2004) > scrolls);
+		Assert.True(Host.run_until(() => (int)account.pve.First(l => (int)l["level_id"] == 4)["stars"] == 3, 15), account.pve.ToString());
+		// a PvP battle with one gunner: the time runs out before he has taken a storage
+		open_map();
+		click(MAP + "find_user");
+		see("field: HumanStorage #2 at 24,19 level 1 hp 500/500");
+		var battles = account.battles.Count;
+		deploy(new[] { 23, 15 });
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_BATTLE, 10), TextScreen.render());
+		// the battle's clock runs on the wall clock (server_time, 300 s a battle): the time left is cut to a second
+		Assert.True(Config.current_user.attack_time > SharedConfig.player_attack_time - 10);
+		Config.current_user.attack_time = 1;
+		see(DIALOG + "WinDialog(Clone)/title: win_dialog_title_lose");
+		Assert.True(destruction < 50);
+		Assert.True(Host.run_until(() => account.battles.Count == battles + 1, 10));
+		Assert.Equal("attack", account.battles.Last().type);
+		click(DIALOG + "WinDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
 	}
 
 	static int searches(GameServer.Server server)
