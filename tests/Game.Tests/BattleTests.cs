@@ -89,6 +89,12 @@ public class BattleTests
 	{
 		click("GUI/attack_units_panel/end_battle_btn");
 		click(DIALOG + "AlertDialog(Clone)/ok_btn");
+		win_dialog_and_home(title);
+	}
+
+	// a battle's loot chest (OpenBoxDialog) opened, then WinDialog, and back at the home base
+	void win_dialog_and_home(string title)
+	{
 		// a PvP battle's loot chest (a building's try_drop): OpenBoxDialog first, its box opened, then closed
 		if (Host.run_until(() => Host.find(DIALOG + "OpenBoxDialog(Clone)/open_btn") != null || Host.find(DIALOG + "WinDialog(Clone)/ok_btn") != null, 10)
 			&& Host.find(DIALOG + "OpenBoxDialog(Clone)/open_btn") != null)
@@ -154,6 +160,12 @@ public class BattleTests
 	[Fact]
 	public void a_map_needing_a_friend_is_unlocked_with_a_bot_for_gold()
 	{
+		// (the healing scroll's test may have bought the bot already: the server's level as at the start, brought by a relogin)
+		if (account.pve != null && PveManager.can_start_friends(PveManager.pve_by_id(5)))
+		{
+			account.pve.Cast<Newtonsoft.Json.Linq.JObject>().First(l => (int)l["level_id"] == 5)["friends"] = "";
+			relogin();
+		}
 		var gold = (int)Config.app_user.gold;
 		open_map();
 		// pve5 needs a friend: its item opens the request dialog
@@ -170,7 +182,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void a_hero_is_deployed_and_fights()
+	public void a_hero_is_deployed_and_sent_to_a_target()
 	{
 		open_map();
 		click(MAP + "panel/PveDialogItem(Clone)#2/show_btn");
@@ -182,7 +194,14 @@ public class BattleTests
 		Host.tap_cell(12, 25);
 		see("field: HumanHero unit at");
 		Assert.Equal(StageMode.MODE_PVE_BATTLE, Config.mode);
-		Assert.True(Host.run_until(() => Regex.IsMatch(TextScreen.render(), @"HumanStorage #2 at 19,25 level 1 hp [1-4]\d\d/500"), 20), TextScreen.render());
+		// the deployed hero's cell again selects him (the unit tool); a tap on the far storage makes it his target:
+		// he passes the near one
+		click("GUI/attack_units_panel/grid/0/use_btn");
+		see("ObjectTitle(Clone)/title: Hero");
+		Assert.IsType<UnitTool>(Config.field.tool);
+		Host.tap_cell(30, 26);
+		Assert.True(Host.run_until(() => Regex.IsMatch(TextScreen.render(), @"HumanStorage #3 at 29,25 level 1 hp [1-4]\d\d/500"), 30), TextScreen.render());
+		Assert.Contains("HumanStorage #2 at 19,25 level 1 hp 500/500", TextScreen.render());
 		click("GUI/attack_units_panel/end_battle_btn");
 		click(DIALOG + "AlertDialog(Clone)/ok_btn");
 		see(DIALOG + "WinDialog(Clone)/title: win_dialog_title_lose");
@@ -190,26 +209,66 @@ public class BattleTests
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
 	}
 
-	// the training button shows on a friend's or a clan mate's base (no friends nor clan at the start): the visit
-	// (Scene.view_user) and the button's own call (AttackManager.train_attack) are made as the code makes them
+	// level pve5 (a friend's, unlocked with a bot) has a gun turret: it hits the gunners, a healing scroll heals them
 	[Fact]
-	public void a_training_attack_loses_no_units()
+	public void a_healing_scroll_heals_the_units_around_the_cell_tapped()
 	{
-		Config.scene.view_user("101");
-		see("field: HumanHg #101001 at 24,24 level 1 hp");
-		var units = ItemsManager.count_by_id(1101);
-		AttackManager.Instance.train_attack(Config.current_user.user_id);
-		Assert.True(Host.run_until(() => game.server.log.Contains("training_attack") && Host.home_base_loaded && Config.mode == StageMode.MODE_FRIEND_TRAINING, 10), TextScreen.render());
-		see("field: HumanStorage #2 at 24,19 level 1 hp 500/500");
-		deploy(new[] { 23, 15 }, new[] { 24, 15 }, new[] { 25, 15 });
-		see("HumanGunner unit at");
-		Assert.True(Host.run_until(() => game.server.log.Contains("flush") && Regex.IsMatch(TextScreen.render(), @"HumanStorage #2 at 24,19 level 1 hp [1-4]\d\d/500"), 20), TextScreen.render());
+		open_map();
+		click(MAP + "panel/PveDialogItem(Clone)/show_btn");
+		if (Host.run_until(() => Host.find(DIALOG + "OpenMapReqeustDialog(Clone)/buy_btn") != null || Host.find(MAP + "attack") != null, 10)
+			&& Host.find(DIALOG + "OpenMapReqeustDialog(Clone)/buy_btn") != null)
+			click(DIALOG + "OpenMapReqeustDialog(Clone)/buy_btn");
+		click(MAP + "attack");
+		see("field: HumanGunTurret #4 at 16,21 level 1 hp 400/400");
+		deploy(new[] { 12, 22 }, new[] { 12, 23 });
+		var hurt = new Regex(@"HumanGunner unit at \d+,\d+ hp ([1-9]\d|1[01]\d)/120");
+		Assert.True(Host.run_until(() => hurt.IsMatch(TextScreen.render()), 15), TextScreen.render());
+		var scrolls = ItemsManager.count_by_id(2004);
+		// the scroll's cell arms the scroll tool; a tap near the gunners casts its aura there
+		click("GUI/attack_units_panel/grid/3");
+		Assert.IsType<MScrollTool>(Config.field.tool);
+		Host.tap_cell(14, 23);
+		see("FloatTextWorld(Clone)/label: +20", 5);
+		Assert.Equal(scrolls - 1, ItemsManager.count_by_id(2004));
+		Assert.True(Host.run_until(() => (int)account.items.Cast<Newtonsoft.Json.Linq.JObject>().First(i => (int)i["item_id"] == 2004)["count"] == scrolls - 1, 15));
 		end_and_return_home(DestructionManager.percents >= 50 ? "win_dialog_title_win" : "win_dialog_title_lose");
-		Assert.Contains("end_training_attack", game.server.log);
-		// the units used come back
-		Assert.Equal(units, ItemsManager.count_by_id(1101));
-		Assert.Equal("training", account.battles.Last().type);
-		Assert.Equal(0, account.battles.Last().stolen);
+	}
+
+	// a battle ends by itself (Scene.end_attack_user): when every building has fallen (100 %, three stars), or when
+	// its time (player_attack_time, 300 s) runs out
+	[Fact]
+	public void a_battle_ends_by_itself_at_full_destruction_or_when_its_time_runs_out()
+	{
+		open_map();
+		click(MAP + "panel/PveDialogItem(Clone)#2/show_btn");
+		click(MAP + "attack");
+		see("field: HumanStorage #2 at 19,25 level 1 hp 500/500");
+		var cells = Enumerable.Range(20, 10).SelectMany(y => new[] { new[] { 12, y }, new[] { 37, y } }).ToArray();
+		deploy(cells);
+		Assert.True(Host.run_until(() => destruction == 100, 60), TextScreen.render());
+		Assert.Equal(3, DestructionManager.stars);
+		// the level's first three stars drop a chest (try_drop: a healing scroll), then WinDialog
+		var scrolls = ItemsManager.count_by_id(2004);
+		win_dialog_and_home("win_dialog_title_win");
+		Assert.True(opened_box);
+		Assert.True(ItemsManager.count_by_id(2004) > scrolls);
+		Assert.True(Host.run_until(() => (int)account.pve.First(l => (int)l["level_id"] == 4)["stars"] == 3, 15), account.pve.ToString());
+		// a PvP battle with one gunner: the time runs out before he has taken a storage
+		open_map();
+		click(MAP + "find_user");
+		see("field: HumanStorage #2 at 24,19 level 1 hp 500/500");
+		var battles = account.battles.Count;
+		deploy(new[] { 23, 15 });
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_BATTLE, 10), TextScreen.render());
+		// the battle's clock runs on the wall clock (server_time, 300 s a battle): the time left is cut to a second
+		Assert.True(Config.current_user.attack_time > SharedConfig.player_attack_time - 10);
+		Config.current_user.attack_time = 1;
+		see(DIALOG + "WinDialog(Clone)/title: win_dialog_title_lose");
+		Assert.True(destruction < 50);
+		Assert.True(Host.run_until(() => account.battles.Count == battles + 1, 10));
+		Assert.Equal("attack", account.battles.Last().type);
+		click(DIALOG + "WinDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
 	}
 
 	static int searches(GameServer.Server server)
@@ -326,5 +385,122 @@ public class BattleTests
 			Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
 		}
 		finally { relogin_with("shield_time", 0); }
+	}
+}
+
+[CollectionDefinition("battle_clan")]
+public class BattleClanCollection : ICollectionFixture<ClanFixture> { }
+
+// Battle jobs of a player in a clan (the Iron Wolves of data/, joined as the clan area does): the clan hall's
+// donated units in a battle, the training attack on a clan mate's base.
+[Collection("battle_clan")]
+public class BattleClanTests
+{
+	const string DIALOG = "GUI/dialog_container/";
+	readonly ClanFixture game;
+
+	public BattleClanTests(ClanFixture game)
+	{
+		this.game = game;
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded && !Host.dialog_shown, 20), TextScreen.render());
+		// an army of 20 for the attack map, the hero's tutorials seen (as in BattleTests): the server's state, by a relogin
+		var hero_tutorials = SharedConfig.tutorial_heal_hero_flag | SharedConfig.tutorial_lvl_up_hero_flag | SharedConfig.tutorial_hero_control_flag;
+		if (ItemsManager.count_by_id(1101) < 26 || (Config.app_user.tutorial_flag & hero_tutorials) != hero_tutorials)
+		{
+			account.items.Cast<Newtonsoft.Json.Linq.JObject>().First(i => (int)i["item_id"] == 1101)["count"] = 40;
+			account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] | hero_tutorials;
+			relogin();
+		}
+		ClanSteps.join_iron_wolves();
+	}
+
+	GameServer.Server.Account account { get { return game.server.account_of(Config.app_user.user_id); } }
+
+	void relogin()
+	{
+		var logins = game.server.log.Count(c => c == "login");
+		Config.scene.relogin();
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && Host.home_base_loaded && !Host.dialog_shown, 20), TextScreen.render());
+	}
+
+	static void click(string path)
+	{
+		Assert.True(Host.run_until(() => Host.find(path) != null, 10), "no " + path + "\n" + TextScreen.render());
+		Host.run_for(0.3f);
+		Host.click(path);
+	}
+
+	static void see(string text, float seconds = 10)
+	{
+		Assert.True(Host.run_until(() => TextScreen.render().Contains(text), seconds), "no " + text + "\n" + TextScreen.render());
+	}
+
+	void end_and_return_home()
+	{
+		click("GUI/attack_units_panel/end_battle_btn");
+		click(DIALOG + "AlertDialog(Clone)/ok_btn");
+		click(DIALOG + "WinDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
+	}
+
+	[Fact]
+	public void the_clan_halls_donated_units_join_a_battle()
+	{
+		// a call for help, answered by Rook of data/ with a gunner
+		ClanSteps.open_clan_hall_menu();
+		ClanSteps.click(ClanSteps.MENU + "call_help_btn");
+		ClanSteps.click(DIALOG + "ClanHelpInputDialog(Clone)/send_btn");
+		Assert.True(Host.run_until(() => Config.app_user.ClanUser.donate_data.Count > 0, 10), TextScreen.render());
+		click("GUI/bottom_right_panel/btn_attack");
+		click(DIALOG + "AttackDialog(Clone)/panel/PveDialogItem(Clone)#2/show_btn");
+		click(DIALOG + "AttackDialog(Clone)/attack");
+		see("field: HumanStorage #2 at 19,25 level 1 hp 500/500");
+		Host.run_for(2);
+		// the clan's cell (AttackClanItem) arms the clan attack tool; a tap drops the hall's units there
+		see("GUI/attack_units_panel/grid/999/count: 1x");
+		click("GUI/attack_units_panel/grid/999/use_btn");
+		Assert.IsType<ClanAttackTool>(Config.field.tool);
+		Host.tap_cell(12, 25);
+		see("field: HumanGunner unit at");
+		Assert.Equal(StageMode.MODE_PVE_BATTLE, Config.mode);
+		Assert.Empty(Config.app_user.ClanUser.donate_data);
+		Assert.DoesNotContain("grid/999", TextScreen.render());
+		end_and_return_home();
+		// the server has emptied the hall too (use_clan_attack): a new login brings none
+		relogin();
+		Assert.Empty(Config.app_user.ClanUser.donate_data);
+	}
+
+	[Fact]
+	public void a_clan_mates_base_offers_the_training_attack()
+	{
+		var units = ItemsManager.count_by_id(1101);
+		// Rook, a clan mate, from the battle log's pop-up: his base in view mode
+		click("GUI/bottom_right_panel/btn_log");
+		click(DIALOG + "InboxDialog(Clone)/tabs_btns_1");
+		click(DIALOG + "InboxDialog(Clone)/defence_log_panel/grid/*/btn_show_popup");
+		click("GUI/user_popup/buttons_0");
+		see("field: HumanHg #101001 at 24,24 level 1 hp");
+		click("GUI/attack_rb_panel/training_btn");
+		// the first time, the training's hint comes first; its ok starts the training
+		if (Host.run_until(() => Host.find(DIALOG + "NotifyDialog(Clone)/ok_btn") != null, 2)) click(DIALOG + "NotifyDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => game.server.log.Contains("training_attack") && Host.home_base_loaded && Config.mode == StageMode.MODE_FRIEND_TRAINING, 10), TextScreen.render());
+		see("field: HumanStorage #2 at 24,19 level 1 hp 500/500");
+		Host.run_for(2);
+		click("GUI/attack_units_panel/grid/1/use_btn");
+		foreach (var x in new[] { 23, 24, 25 }) { Host.tap_cell(x, 15); Host.run_for(0.1f); }
+		see("HumanGunner unit at");
+		Assert.True(Host.run_until(() => Regex.IsMatch(TextScreen.render(), @"HumanStorage #2 at 24,19 level 1 hp [1-4]\d\d/500"), 20), TextScreen.render());
+		click("GUI/attack_units_panel/end_battle_btn");
+		click(DIALOG + "AlertDialog(Clone)/ok_btn");
+		see(DIALOG + "WinDialog(Clone)/training_label: training_dialog_text");
+		click(DIALOG + "WinDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
+		Assert.Contains("end_training_attack", game.server.log);
+		// the units used come back; the server keeps the training with its replay, no loot
+		Assert.Equal(units, ItemsManager.count_by_id(1101));
+		Assert.Equal("training", account.battles.Last().type);
+		Assert.Equal(0, account.battles.Last().stolen);
+		Assert.NotNull(account.battles.Last().replay);
 	}
 }
