@@ -225,7 +225,7 @@ public class Field : MonoBehaviour
 			tool = new HeroAttackTool();
 			break;
 		case "deploy_tool":
-			if(Config.mode == StageMode.EDIT_CURRENT_FIELD) {
+			if(Config.mode == StageMode.MODE_PVE_EDITOR) {
 				tool = new EditorDeployTool();
 			} else {
 				tool = new DeployTool();

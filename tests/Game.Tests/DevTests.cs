@@ -318,15 +318,18 @@ public class EditorTests
 	}
 
 	[Fact]
-	public void the_editors_units_arm_the_deploy_tool_with_the_chosen_unit_class()
+	public void the_editors_units_place_the_chosen_unit_by_a_tap()
 	{
 		in_editor();
 		click(PANEL + "units");
 		Assert.Contains("UnitSelectDialog(Clone)/title: Units", TextScreen.render());
 		Assert.True(Host.press("GUI/dialog_container/UnitSelectDialog(Clone)/items_container/UpgradeUnitCell(Clone)", 0.1f));
 		Host.run_for(0.3f);
-		Assert.IsType<DeployTool>(Config.field.tool);
+		Assert.IsType<EditorDeployTool>(Config.field.tool);
 		Assert.False(Host.dialog_shown);
+		Host.tap_cell(20, 20);
+		Host.run_for(0.3f);
+		Assert.Contains("field: HumanTank unit at 20,20", TextScreen.render());
 	}
 
 	[Fact]
