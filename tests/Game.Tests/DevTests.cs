@@ -182,6 +182,44 @@ public class DevTests
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
 	}
 
+	// DailyQuestDescriptionPanel's cheats (a player registered two days ago has the daily quests)
+	[Fact]
+	public void the_daily_quest_cheats_change_skip_and_complete_the_quest()
+	{
+		const string PANEL = "GUI/dialog_container/DailyQuestsDialog(Clone)/description_panel/";
+		Action daily_quests = () =>
+		{
+			Environment.SetEnvironmentVariable("GAME_SERVER_PLAYER_DAYS", "2");
+			try
+			{
+				Config.scene.relogin();
+				Assert.True(Host.run_until(() => Host.home_base_loaded && QuestManager.is_daily_quests_active, 20), TextScreen.render());
+			}
+			finally { Environment.SetEnvironmentVariable("GAME_SERVER_PLAYER_DAYS", null); }
+			// the login's answer through (DailyQuestsSubManager starts the chain's quest), the HUD's button opens the dialog
+			Host.run_for(3);
+			Config.gui_manager.close_all_dialogs();
+			Host.click("GUI/bottom_right_panel/btn_daily_quests/button");
+			Host.run_for(0.5f);
+			Assert.Contains(PANEL + "completed_counter_label: 0/1", TextScreen.render());
+		};
+		daily_quests();
+		// on_change: replace_quest with the quest chosen in the list (its group's: Victory) starts a new one
+		var quest = QuestManager.active_daily_quest;
+		Host.click(PANEL + "change");
+		Assert.True(Host.run_until(() => QuestManager.active_daily_quest != quest, 5), TextScreen.render());
+		Assert.True(((DailyQuestBase)QuestManager.active_daily_quest).db_id < ((DailyQuestBase)quest).db_id);
+		// on_skip: quest_skip marks it done
+		Host.click(PANEL + "skip");
+		Assert.True(Host.run_until(() => shown(PANEL + "completed_counter_label: 1/1"), 3), TextScreen.render());
+		Assert.True(QuestManager.active_daily_quest.complited);
+		// on_complete (a fresh quest): the forced quest_complete
+		daily_quests();
+		Host.click(PANEL + "complete");
+		Assert.True(Host.run_until(() => shown(PANEL + "completed_counter_label: 1/1") && shown("btn_daily_quests/progress: 100%"), 3), TextScreen.render());
+		Config.gui_manager.close_all_dialogs();
+	}
+
 	// HeroInfoDialog's dev button (a hero not ready for its next level): lvlup_hero fills the hero's experience
 	[Fact]
 	public void the_hero_dev_button_makes_the_hero_ready_for_its_next_level()
