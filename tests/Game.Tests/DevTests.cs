@@ -169,15 +169,19 @@ public class DevTests
 		Assert.True(Host.run_until(() => Host.home_base_loaded && Config.field._id_to_object.ContainsKey(id) && Config.field._id_to_object[id].base_class.item_name == "HumanExtractorLevel3", 20), TextScreen.render());
 	}
 
-	// AttackDialog's on_attack_by_id calls Scene.attack_user with the typed id (the attack map itself is called here,
-	// since opening it logs the PvE items' error first)
+	// AttackDialog's on_attack_by_id (a tester's id field and button on the attack map): attack_user with the typed id
 	[Fact]
 	public void attack_by_id_previews_that_players_base()
 	{
 		at_home();
-		Config.scene.attack_user("102");
+		Host.click("GUI/bottom_right_panel/btn_attack");
+		Assert.True(Host.run_until(() => shown("AttackDialog(Clone)/attack_by_id"), 5), TextScreen.render());
+		Host.run_for(0.5f);
+		Assert.True(Host.type("GUI/dialog_container/AttackDialog(Clone)/attack_id", "102"), TextScreen.render());
+		Host.click("GUI/dialog_container/AttackDialog(Clone)/attack_by_id");
 		Assert.True(Host.run_until(() => game.server.log.Contains("attack_user") && Config.mode == StageMode.MODE_PVP_PREVIEW
 			&& Config.current_user.user_id == "102" && Host.home_base_loaded, 10), TextScreen.render());
+		Assert.True(Host.run_until(() => shown("GUI/attack_player_panel/player_name: Vesna"), 5), TextScreen.render());
 		Config.scene.return_home();
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
 	}
