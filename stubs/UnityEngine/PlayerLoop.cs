@@ -374,20 +374,24 @@ namespace UnityEngine
 					// a part's field of one of the game's classes that an object above it or in its prefab carries points there (a panel's dialog)
 					Component above = ft.Assembly == c.GetType().Assembly ? Above(go, ft) : null;
 					if (above != null) { f.SetValue(c, above); continue; }
-					GameObject child = new GameObject(f.Name) { _blank = true, _depth = go._depth + 1 };
-					child.transform.SetParent(go.transform, false);
+					// under another field's object ("Class.field ^otherfield": a dev panel's buttons), else under c's
+					Transform parent = (Transform)Linked(c, f.Name, typeof(Transform), under_object) ?? go.transform;
+					GameObject child = new GameObject(f.Name) { _blank = true, _depth = parent._go._depth + 1 };
+					child.transform.SetParent(parent, false);
 					object v = ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(FieldType(f.Name, ft));
 					f.SetValue(c, v);
+					// hidden until the code shows it ("Class.field off")
+					if (starts_off.Contains(c.GetType().Name + "." + f.Name)) child.SetActive(false);
 				}
 			}
 		}
 
 		// the component of a type on the object of the field that prefab_arrays.txt names for c's field ("Class.field @otherfield")
-		static Component Linked(Component c, string field, Type type)
+		static Component Linked(Component c, string field, Type type, Dictionary<string, string> links = null)
 		{
 			string other;
 			PrefabArrays();
-			if (!same_object.TryGetValue(c.GetType().Name + "." + field, out other)) return null;
+			if (!(links ?? same_object).TryGetValue(c.GetType().Name + "." + field, out other)) return null;
 			FieldInfo of = null;
 			for (Type ot = c.GetType(); of == null && ot != null; ot = ot.BaseType) of = ot.GetField(other, All);
 			GameObject host = of == null ? null : of.GetValue(c) is Component hc ? hc.gameObject : of.GetValue(c) as GameObject;
@@ -449,6 +453,8 @@ namespace UnityEngine
 		static Dictionary<string, int> prefab_arrays;
 		static readonly Dictionary<string, string[]> element_components = new Dictionary<string, string[]>();
 		static readonly Dictionary<string, string> same_object = new Dictionary<string, string>();
+		static readonly Dictionary<string, string> under_object = new Dictionary<string, string>();
+		static readonly HashSet<string> starts_off = new HashSet<string>();
 
 		static Dictionary<string, int> PrefabArrays()
 		{
@@ -456,6 +462,8 @@ namespace UnityEngine
 			prefab_arrays = new Dictionary<string, int>();
 			element_components.Clear();
 			same_object.Clear();
+			under_object.Clear();
+			starts_off.Clear();
 			string file = EngineHost.ResourcesFolder == null ? null : System.IO.Path.Combine(EngineHost.ResourcesFolder, "prefab_arrays.txt");
 			if (file != null && System.IO.File.Exists(file))
 				foreach (string line in System.IO.File.ReadAllLines(file)) {
@@ -464,6 +472,8 @@ namespace UnityEngine
 					int n;
 					if (parts.Length == 2 && int.TryParse(parts[1], out n)) prefab_arrays[parts[0]] = n;
 					else if (parts.Length == 2 && parts[1].StartsWith("@")) same_object[parts[0]] = parts[1].Substring(1);
+					else if (parts.Length == 2 && parts[1].StartsWith("^")) under_object[parts[0]] = parts[1].Substring(1);
+					else if (parts.Length == 2 && parts[1] == "off") starts_off.Add(parts[0]);
 					else element_components[parts[0]] = parts[1..];
 				}
 			return prefab_arrays;

@@ -208,9 +208,10 @@ public class DevTests
 			Assert.Contains(PANEL + "completed_counter_label: 0/1", TextScreen.render());
 		};
 		daily_quests();
+		Assert.Contains(PANEL + "skip", TextScreen.render());
 		// on_change: replace_quest with the quest chosen in the list (its group's: Victory) starts a new one
 		var quest = QuestManager.active_daily_quest;
-		Host.click(PANEL + "change");
+		Host.click(PANEL + "cheats/change");
 		Assert.True(Host.run_until(() => QuestManager.active_daily_quest != quest, 5), TextScreen.render());
 		Assert.True(((DailyQuestBase)QuestManager.active_daily_quest).db_id < ((DailyQuestBase)quest).db_id);
 		// on_skip: quest_skip marks it done
@@ -219,7 +220,7 @@ public class DevTests
 		Assert.True(QuestManager.active_daily_quest.complited);
 		// on_complete (a fresh quest): the forced quest_complete
 		daily_quests();
-		Host.click(PANEL + "complete");
+		Host.click(PANEL + "cheats/complete");
 		Assert.True(Host.run_until(() => shown(PANEL + "completed_counter_label: 1/1") && shown("btn_daily_quests/progress: 100%"), 3), TextScreen.render());
 		Config.gui_manager.close_all_dialogs();
 	}
@@ -297,6 +298,11 @@ public class NoDevTests
 		Assert.DoesNotContain("m_b_dev", screen);
 		Assert.DoesNotContain("m_b_editor", screen);
 		Assert.DoesNotContain("skip_tutorials_bt", screen);
+		Config.gui_manager.close_all_dialogs();
+		// nor the attack map's attack by id
+		Host.click("GUI/bottom_right_panel/btn_attack");
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("AttackDialog(Clone)/stars_value"), 5), TextScreen.render());
+		Assert.DoesNotContain("attack_by_id", TextScreen.render());
 		Config.gui_manager.close_all_dialogs();
 	}
 }
