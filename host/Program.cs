@@ -27,7 +27,8 @@ public static class Program
 				var arg = words.Length > 1 ? words[1] : "";
 				switch (words[0])
 				{
-					case "quit": EngineHost.Reset(); return 0;
+					// the engine's quit: OnApplicationQuit, and the prefs saved
+					case "quit": Application.Quit(); Host.frame(); EngineHost.Reset(); return 0;
 					case "show": Console.Write(TextScreen.render()); break;
 					case "wait": Host.run_for(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
 					case "click":
@@ -49,11 +50,15 @@ public static class Program
 						var c = Array.ConvertAll(arg.Split(' '), int.Parse);
 						Host.drag_cell(c[0], c[1], c[2], c[3]);
 						break;
+					case "swipe":
+						var path_dx = arg.Split(' ');
+						if (!Host.swipe(path_dx[0], float.Parse(path_dx[1], System.Globalization.CultureInfo.InvariantCulture))) Console.WriteLine("no such object: " + path_dx[0]);
+						break;
 					case "type":
 						var path_text = arg.Split(' ', 2);
 						if (!Host.type(path_text[0], path_text.Length > 1 ? path_text[1] : "")) Console.WriteLine("no such input: " + path_text[0]);
 						break;
-					default: Console.WriteLine("commands: click PATH | press PATH SECONDS | key NAME | tap X Y | drag X1 Y1 X2 Y2 | type PATH TEXT | wait SECONDS | show | quit"); break;
+					default: Console.WriteLine("commands: click PATH | press PATH SECONDS | key NAME | tap X Y | drag X1 Y1 X2 Y2 | swipe PATH DX | type PATH TEXT | wait SECONDS | show | quit"); break;
 				}
 			}
 			EngineHost.Reset();

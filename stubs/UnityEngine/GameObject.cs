@@ -14,6 +14,7 @@ namespace UnityEngine
 		internal bool _spot;    // a placeholder for a Transform field (a container, an anchor): holds only what the code puts under it
 		internal bool _keep;    // DontDestroyOnLoad
 		internal int _depth;
+		internal string _prefab; // a copy of a prefab: the prefab's name (the code may rename the copy)
 
 		public GameObject() : this("New Game Object") { }
 
@@ -114,6 +115,7 @@ namespace UnityEngine
 			// a placeholder stands in for a prefab, which has the components that are asked of it
 			if (_blank && type != typeof(Transform) && typeof(Component).IsAssignableFrom(type)) {
 				Type pick = typeof(MonoBehaviour).IsAssignableFrom(type) ? PlayerLoop.PrefabType(name, type) : type;
+				if (pick == type && _prefab != null) pick = PlayerLoop.PrefabType(_prefab, type);
 				if (pick.IsAbstract) return null;
 				Component added = AddComponent(pick);
 				if (added is Renderer r) r.sharedMaterial = new Material((Shader)null) { name = name };
@@ -127,6 +129,10 @@ namespace UnityEngine
 			List<T> list = new List<T>();
 			foreach (Component c in _components)
 				if (!c._destroyed && c is T t) list.Add(t);
+			// a copy of a prefab holds as many of a kind as its .prefab file names (a cell's three buttons)
+			string[] named;
+			if (_blank && _prefab != null && PlayerLoop.prefabComponents.TryGetValue(_prefab, out named))
+				while (list.Count < Array.FindAll(named, l => l.Trim() == typeof(T).Name).Length) list.Add((T)AddComponent(typeof(T)));
 			return list.ToArray();
 		}
 

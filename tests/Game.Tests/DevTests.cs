@@ -169,17 +169,60 @@ public class DevTests
 		Assert.True(Host.run_until(() => Host.home_base_loaded && Config.field._id_to_object.ContainsKey(id) && Config.field._id_to_object[id].base_class.item_name == "HumanExtractorLevel3", 20), TextScreen.render());
 	}
 
-	// AttackDialog's on_attack_by_id calls Scene.attack_user with the typed id (the attack map itself is called here,
-	// since opening it logs the PvE items' error first)
+	// AttackDialog's on_attack_by_id (a tester's id field and button on the attack map): attack_user with the typed id
 	[Fact]
 	public void attack_by_id_previews_that_players_base()
 	{
 		at_home();
-		Config.scene.attack_user("102");
+		Host.click("GUI/bottom_right_panel/btn_attack");
+		Assert.True(Host.run_until(() => shown("AttackDialog(Clone)/attack_by_id"), 5), TextScreen.render());
+		Host.run_for(0.5f);
+		Assert.True(Host.type("GUI/dialog_container/AttackDialog(Clone)/attack_id", "102"), TextScreen.render());
+		Host.click("GUI/dialog_container/AttackDialog(Clone)/attack_by_id");
 		Assert.True(Host.run_until(() => game.server.log.Contains("attack_user") && Config.mode == StageMode.MODE_PVP_PREVIEW
 			&& Config.current_user.user_id == "102" && Host.home_base_loaded, 10), TextScreen.render());
+		Assert.True(Host.run_until(() => shown("GUI/attack_player_panel/player_name: Vesna"), 5), TextScreen.render());
 		Config.scene.return_home();
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
+	}
+
+	// DailyQuestDescriptionPanel's cheats (a player registered two days ago has the daily quests)
+	[Fact]
+	public void the_daily_quest_cheats_change_skip_and_complete_the_quest()
+	{
+		const string PANEL = "GUI/dialog_container/DailyQuestsDialog(Clone)/description_panel/";
+		Action daily_quests = () =>
+		{
+			Environment.SetEnvironmentVariable("GAME_SERVER_PLAYER_DAYS", "2");
+			try
+			{
+				Config.scene.relogin();
+				Assert.True(Host.run_until(() => Host.home_base_loaded && QuestManager.is_daily_quests_active, 20), TextScreen.render());
+			}
+			finally { Environment.SetEnvironmentVariable("GAME_SERVER_PLAYER_DAYS", null); }
+			// the login's answer through (DailyQuestsSubManager starts the chain's quest), the HUD's button opens the dialog
+			Host.run_for(3);
+			Config.gui_manager.close_all_dialogs();
+			Host.click("GUI/bottom_right_panel/btn_daily_quests/button");
+			Host.run_for(0.5f);
+			Assert.Contains(PANEL + "completed_counter_label: 0/1", TextScreen.render());
+		};
+		daily_quests();
+		Assert.Contains(PANEL + "skip", TextScreen.render());
+		// on_change: replace_quest with the quest chosen in the list (its group's: Victory) starts a new one
+		var quest = QuestManager.active_daily_quest;
+		Host.click(PANEL + "cheats/change");
+		Assert.True(Host.run_until(() => QuestManager.active_daily_quest != quest, 5), TextScreen.render());
+		Assert.True(((DailyQuestBase)QuestManager.active_daily_quest).db_id < ((DailyQuestBase)quest).db_id);
+		// on_skip: quest_skip marks it done
+		Host.click(PANEL + "skip");
+		Assert.True(Host.run_until(() => shown(PANEL + "completed_counter_label: 1/1"), 3), TextScreen.render());
+		Assert.True(QuestManager.active_daily_quest.complited);
+		// on_complete (a fresh quest): the forced quest_complete
+		daily_quests();
+		Host.click(PANEL + "cheats/complete");
+		Assert.True(Host.run_until(() => shown(PANEL + "completed_counter_label: 1/1") && shown("btn_daily_quests/progress: 100%"), 3), TextScreen.render());
+		Config.gui_manager.close_all_dialogs();
 	}
 
 	// HeroInfoDialog's dev button (a hero not ready for its next level): lvlup_hero fills the hero's experience
@@ -256,6 +299,11 @@ public class NoDevTests
 		Assert.DoesNotContain("m_b_editor", screen);
 		Assert.DoesNotContain("skip_tutorials_bt", screen);
 		Config.gui_manager.close_all_dialogs();
+		// nor the attack map's attack by id
+		Host.click("GUI/bottom_right_panel/btn_attack");
+		Assert.True(Host.run_until(() => TextScreen.render().Contains("AttackDialog(Clone)/stars_value"), 5), TextScreen.render());
+		Assert.DoesNotContain("attack_by_id", TextScreen.render());
+		Config.gui_manager.close_all_dialogs();
 	}
 }
 
@@ -318,15 +366,18 @@ public class EditorTests
 	}
 
 	[Fact]
-	public void the_editors_units_arm_the_deploy_tool_with_the_chosen_unit_class()
+	public void the_editors_units_place_the_chosen_unit_by_a_tap()
 	{
 		in_editor();
 		click(PANEL + "units");
 		Assert.Contains("UnitSelectDialog(Clone)/title: Units", TextScreen.render());
 		Assert.True(Host.press("GUI/dialog_container/UnitSelectDialog(Clone)/items_container/UpgradeUnitCell(Clone)", 0.1f));
 		Host.run_for(0.3f);
-		Assert.IsType<DeployTool>(Config.field.tool);
+		Assert.IsType<EditorDeployTool>(Config.field.tool);
 		Assert.False(Host.dialog_shown);
+		Host.tap_cell(20, 20);
+		Host.run_for(0.3f);
+		Assert.Contains("field: HumanTank unit at 20,20", TextScreen.render());
 	}
 
 	[Fact]

@@ -25,6 +25,8 @@ public class InboxCollection : ICollectionFixture<InboxFixture> { }
 public class InboxTests
 {
 	const string INBOX = "GUI/dialog_container/InboxDialog(Clone)/inbox_panel/grid/";
+	// the clan tournament's second place (50 gold of shared_config's clan_tournaments) times the player's share 1
+	const string CLAN_PRIZE = "Your clan took place 2 in the clan tournament: 50 gold for you.";
 	readonly InboxFixture game;
 
 	public InboxTests(InboxFixture game)
@@ -59,7 +61,7 @@ public class InboxTests
 	{
 		show_inbox();
 		foreach (var text in new[] { "inbox_type_request_open_map_text", "inbox_type_request_join_clan_text_candidate", "inbox_type_request_join_clan_text_leader",
-			"Good luck, Commander!", "inbox_tournament_win_text", "inbox_clan_user_bought_gold", "inbox_type_clan_request_accepted_text", "The servers rest on Sunday night." })
+			"Good luck, Commander!", "inbox_tournament_win_text", "inbox_clan_user_bought_gold", "inbox_type_clan_request_accepted_text", CLAN_PRIZE, "The servers rest on Sunday night." })
 			row(text);
 		Assert.Equal(0, Config.app_user.msg_count);
 	}
@@ -90,6 +92,16 @@ public class InboxTests
 		var gold = (int)Config.app_user.gold;
 		Assert.True(Host.click(row("inbox_clan_user_bought_gold") + "/btn_accept"));
 		Assert.True(Host.run_until(() => (int)Config.app_user.gold == gold + 20, 5), TextScreen.render());
+	}
+
+	[Fact]
+	public void a_clan_tournament_prize_is_given_by_the_server()
+	{
+		show_inbox();
+		var gold = (int)Config.app_user.gold;
+		Assert.True(Host.click(row(CLAN_PRIZE) + "/btn_accept"));
+		Assert.True(Host.run_until(() => (int)Config.app_user.gold == gold + 50, 5), TextScreen.render());
+		Assert.DoesNotContain(CLAN_PRIZE, TextScreen.render());
 	}
 
 	[Fact]
@@ -201,16 +213,22 @@ public class SettingsTests
 	[Fact]
 	public void the_language_switch_changes_the_huds_texts()
 	{
-		var sent = game.server.log.Count;
 		click("GUI/screen_panel/settings");
 		click(SETTINGS + "m_b_lang");
 		try
 		{
 			Assert.Equal("ru", Config.app_user.lang);
 			Assert.Contains("GUI/shop_panel/label_shop: Магазин", TextScreen.render());
+			// the server keeps the player's language (set_lang): the game's restart logs in with it
+			Assert.True(Host.run_until(() => (string)game.server.account_of(Config.app_user.user_id).user["lang"] == "ru", 10), string.Join(" ", game.server.log));
+			Config.scene.restart_game();
+			Assert.True(Host.run_until(() => Host.home_base_loaded && TextScreen.render().Contains("GUI/shop_panel/label_shop: Магазин"), 60), TextScreen.render());
 		}
 		finally
 		{
+			Config.gui_manager.close_all_dialogs();
+			Host.run_for(0.3f);
+			click("GUI/screen_panel/settings");
 			click(SETTINGS + "m_b_lang");
 		}
 		Assert.Contains("GUI/shop_panel/label_shop: Shop", TextScreen.render());
@@ -326,5 +344,118 @@ public class UpdateNoticeTests
 		Assert.True(Host.click("GUI/dialog_container/AlertDialog(Clone)/ok_btn"));
 		Host.run_for(0.5f);
 		Assert.DoesNotContain("game_update_title", TextScreen.render());
+	}
+}
+
+// A player who fought 3 PvP battles before (setting GAME_SERVER_PVP_BATTLES=3) and has no hero yet (GAME_SERVER_HERO=none:
+// no hero level-up task runs when he comes home, which would hold the rate dialog back as a tutorial does).
+public class RateGameFixture : GameFixture
+{
+	readonly bool rate_set = set_player("3", "none");
+	public RateGameFixture() { set_player(null, null); }
+
+	static bool set_player(string battles, string hero)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_PVP_BATTLES", battles);
+		Environment.SetEnvironmentVariable("GAME_SERVER_HERO", hero);
+		return battles != null;
+	}
+}
+
+[CollectionDefinition("rate game")]
+public class RateGameCollection : ICollectionFixture<RateGameFixture> { }
+
+[Collection("rate game")]
+public class RateGameTests
+{
+	const string RATE = "GUI/dialog_container/RateGameDialog(Clone)/";
+	readonly RateGameFixture game;
+
+	public RateGameTests(RateGameFixture game)
+	{
+		this.game = game;
+	}
+
+	static void click(string path)
+	{
+		Assert.True(Host.click(path), "no " + path + " on\n" + TextScreen.render());
+		Host.run_for(0.5f);
+	}
+
+	[Fact]
+	public void after_the_fourth_pvp_battle_the_game_asks_to_be_rated_and_opens_the_store()
+	{
+		Assert.True(game.loaded, TextScreen.render());
+		Assert.Equal(3, Config.app_user.pvp_battles_number);
+		Config.gui_manager.close_all_dialogs();
+		Host.run_for(0.3f);
+		click("GUI/bottom_right_panel/btn_attack");
+		click("GUI/dialog_container/AttackDialog(Clone)/find_user");
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_PREVIEW && Config.current_user.user_id != Config.app_user.user_id && Host.home_base_loaded, 10), TextScreen.render());
+		// the base's load screen opens first
+		Host.run_for(2);
+		click("GUI/attack_units_panel/grid/1/use_btn");
+		Host.tap_cell(23, 15);
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_BATTLE, 10), TextScreen.render());
+		// ended at once: a lost battle counts as well
+		click("GUI/attack_units_panel/end_battle_btn");
+		click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => Host.find("GUI/dialog_container/WinDialog(Clone)/ok_btn") != null, 10), TextScreen.render());
+		click("GUI/dialog_container/WinDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => TextScreen.render().Contains(RATE + "title: Rate the game"), 10), TextScreen.render());
+		Assert.Equal(4, Config.app_user.pvp_battles_number);
+		var old = Console.Out;
+		var log = new System.IO.StringWriter();
+		Console.SetOut(System.IO.TextWriter.Synchronized(log));
+		try { click(RATE + "rate_now_btn"); }
+		finally { Console.SetOut(old); }
+		Assert.Contains("OpenURL: " + SharedConfig.app_url, log.ToString());
+		Assert.DoesNotContain(RATE, TextScreen.render());
+		// the flag (rate_game_flag) is the server's too, so the dialog is not offered again
+		var account = game.server.account_of(Config.app_user.user_id);
+		Assert.True(Host.run_until(() => ((int)account.user["tutorial_flag"] & SharedConfig.rate_game_flag) != 0, 10), string.Join(" ", game.server.log));
+	}
+}
+
+// A player whose rating is 1005 (setting GAME_SERVER_RATING=1005): the start's defence report (+12) took him over 1000, into the second league.
+public class LeagueFixture : GameFixture
+{
+	readonly bool rating_set = set_rating("1005");
+	public LeagueFixture() { set_rating(null); }
+
+	static bool set_rating(string value)
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_RATING", value);
+		return value != null;
+	}
+}
+
+[CollectionDefinition("league")]
+public class LeagueCollection : ICollectionFixture<LeagueFixture> { }
+
+[Collection("league")]
+public class LeagueChangeTests
+{
+	readonly LeagueFixture game;
+
+	public LeagueChangeTests(LeagueFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void a_defence_that_raises_the_league_opens_the_leagues_tab()
+	{
+		Assert.True(game.loaded, TextScreen.render());
+		Assert.True(Host.run_until(() => Host.find("GUI/dialog_container/NewBattleDialog(Clone)/ok_btn") != null, 5), TextScreen.render());
+		Assert.Equal(0, User.league_by_rating((int)Config.app_user.rating - 12));
+		Assert.Equal(1, Config.app_user.league);
+		Assert.True(Host.click("GUI/dialog_container/NewBattleDialog(Clone)/ok_btn"));
+		Host.run_for(0.5f);
+		var screen = TextScreen.render();
+		Assert.Contains("RatingDialog(Clone)/leagues_panel/need_scores_1: 1000", screen);
+		Assert.DoesNotContain("RatingDialog(Clone)/players_panel", screen);
+		// the battle log the report's ok opens otherwise waits (check_league_changes said the league changed)
+		Assert.DoesNotContain("InboxDialog(Clone)", screen);
 	}
 }
