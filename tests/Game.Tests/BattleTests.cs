@@ -161,9 +161,12 @@ public class BattleTests
 	public void a_map_needing_a_friend_is_unlocked_with_a_bot_for_gold()
 	{
 		// (the healing scroll's test may have bought the bot already: the server's level as at the start, brought by a relogin)
-		if (account.pve != null && PveManager.can_start_friends(PveManager.pve_by_id(5)))
+		var pve5 = account.pve == null ? null : account.pve.Cast<Newtonsoft.Json.Linq.JObject>().First(l => (int)l["level_id"] == 5);
+		if (pve5 != null && ((string)pve5["friends"] != "" || (int)pve5["completed"] != 0))
 		{
-			account.pve.Cast<Newtonsoft.Json.Linq.JObject>().First(l => (int)l["level_id"] == 5)["friends"] = "";
+			pve5["friends"] = "";
+			pve5["stars"] = 0;
+			pve5["completed"] = 0;
 			relogin();
 		}
 		var gold = (int)Config.app_user.gold;
@@ -247,12 +250,18 @@ public class BattleTests
 		deploy(cells);
 		Assert.True(Host.run_until(() => destruction == 100, 60), TextScreen.render());
 		Assert.Equal(3, DestructionManager.stars);
-		// the level's first three stars drop a chest (try_drop: a healing scroll), then WinDialog
-		var scrolls = ItemsManager.count_by_id(2004);
+		// the level's first three stars drop a chest (try_drop: an ancient hero scroll), then WinDialog
+		var scrolls = ItemsManager.count_by_id(2001);
 		win_dialog_and_home("win_dialog_title_win");
 		Assert.True(opened_box);
-		Assert.True(ItemsManager.count_by_id(2004) > scrolls);
+		Assert.True(ItemsManager.count_by_id(2001) > scrolls);
 		Assert.True(Host.run_until(() => (int)account.pve.First(l => (int)l["level_id"] == 4)["stars"] == 3, 15), account.pve.ToString());
+		// (the level as at the start again, for the other tests: no stars, its money)
+		var pve4 = account.pve.Cast<Newtonsoft.Json.Linq.JObject>().First(l => (int)l["level_id"] == 4);
+		pve4["stars"] = 0;
+		pve4["completed"] = 0;
+		pve4["money"] = 1500;
+		relogin();
 		// a PvP battle with one gunner: the time runs out before he has taken a storage
 		open_map();
 		click(MAP + "find_user");
