@@ -89,6 +89,57 @@ public class ChatTests
 		ClanSteps.click(PANEL + "btn_common_chat");
 	}
 
+	// the chat's frame: open at x -323, closed at 16 (a slide ends within 0.2 of it)
+	static void assert_chat(bool closed)
+	{
+		Host.run_for(1f);
+		var chat = Config.gui_manager.chat_panel;
+		Assert.Equal(closed, chat.closed);
+		Assert.InRange(chat.anchor.localPosition.x, closed ? 15.5f : -323f, closed ? 16f : -322.5f);
+	}
+
+	[Fact]
+	public void the_chat_opens_and_closes_by_a_tap_on_its_arrow_or_a_swipe_past_half_its_width()
+	{
+		const string ARROW = PANEL + "btn_toggle_chat";
+		if (!Config.gui_manager.chat_panel.closed) ClanSteps.click(ARROW);
+		assert_chat(true);
+		ClanSteps.click(ARROW);
+		assert_chat(false);
+		Assert.True(Host.swipe(ARROW, 250));
+		assert_chat(true);
+		// a swipe short of half the width slides back
+		Assert.True(Host.swipe(ARROW, -100));
+		assert_chat(true);
+		Assert.True(Host.swipe(ARROW, -250));
+		assert_chat(false);
+		Assert.True(Config.gui_manager.chat_panel.resizer.content_transform.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void the_common_chat_follows_the_language_of_the_settings()
+	{
+		const string LANG = "GUI/dialog_container/SettingsDialogMobile(Clone)/m_b_lang";
+		open_chat();
+		ClanSteps.click(PANEL + "btn_common_chat");
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)*/text: Good morning, commanders!");
+		ClanSteps.click("GUI/screen_panel/settings");
+		ClanSteps.click(LANG);
+		try
+		{
+			// the chat's change_lang: the common channel of the new language, its own history only
+			ClanSteps.see("common_chat_panel/ChatLine(Clone)*/text: Лисы набирают бойцов.");
+			Assert.Equal(1, lines("common_chat_panel"));
+		}
+		finally
+		{
+			ClanSteps.click(LANG);
+		}
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)*/text: Good morning, commanders!");
+		Assert.False(ClanSteps.on_screen("text: Лисы набирают бойцов."), TextScreen.render());
+		ClanSteps.click("GUI/dialog_container/SettingsDialogMobile(Clone)/close_btn");
+	}
+
 	[Fact]
 	public void a_poster_is_hidden_for_an_hour_and_another_reported()
 	{
@@ -121,6 +172,8 @@ public class ChatTests
 		click_name_of("Kestrel");
 		ClanSteps.click(popup_button("Visit"));
 		ClanSteps.see("attack_player_panel/player_name: Kestrel", 10);
+		// no app friends with nobody signed in to the social network: a visit, not a friend's
+		Assert.Equal(StageMode.MODE_USER_VIEW, Config.mode);
 		ClanSteps.click("GUI/attack_units_panel/end_battle_btn");
 		Assert.True(Host.run_until(() => Config.is_player_user() && Host.home_base_loaded, 10), TextScreen.render());
 	}
