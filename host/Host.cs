@@ -39,6 +39,9 @@ public static class Host
 		// a start in a process that ran the game before (the tests' fixtures): no listener of the old scenes is left
 		// on the social API's static dispatcher, as in a new process (a stale one would take the new scene's INIT_OK)
 		socialapi.DORDAVIOSocApi.GLOBAL_DISPATCHER.clear();
+		// and no shop department of the old start's data: the data parser adds each class to them again (a unit
+		// listed twice in the donate dialog counts each donation twice)
+		ObjectsList.departments.Clear();
 		EngineHost.HostMap["sb.gameserver.example"] = "127.0.0.1:" + SERVER_PORT;
 		EngineHost.PrefsFolder = prefs_folder;
 		EngineHost.ResourcesFolder = Path.Combine(data_folder, "Resources");
