@@ -23,7 +23,8 @@ public class ItemsManager
 	}
 
 	/// <summary>
-	/// Counts are absolute. A count of 0 removes the item, except countless scrolls.
+	/// Counts are absolute. A count of 0 removes the item, except units (kept at 0, as the
+	/// tutorial tasks read them) and countless scrolls.
 	/// </summary>
 	public static void load_items(object data)
 	{
@@ -48,7 +49,7 @@ public class ItemsManager
 			_items[id] = ui;
 		}
 		ui.count = count;
-		if (count <= 0 && !ui.baseclass.get_param<bool>("_countless", false))
+		if (count <= 0 && !ui.is_unit && !ui.baseclass.get_param<bool>("_countless", false))
 		{
 			_items.Remove(id);
 		}

@@ -151,11 +151,12 @@ public class Task2 : TutorialTask
 
     /// <summary>
     /// Runs on every deploy_unit request. It only moves on once no HumanShoker items are left, so
-    /// the step ends after all of them have been placed (ItemsManager drops a used-up item, so its count is read).
+    /// the step ends after all of them have been placed.
     /// </summary>
     void on_finish_units(SimpleEvent ev)
     {
-        if (ItemsManager.count_by_id(ObjectBase.class_baseclass_from_name("HumanShoker").class_id) == 0)
+        UserItem item = ItemsManager.by_id(ObjectBase.class_baseclass_from_name("HumanShoker").class_id);
+        if (item.count == 0)
         {
             Config.gui_manager.deploy_conteiner.SetActive(true);
             Config.field.lock_field();

@@ -233,8 +233,9 @@ public class Task3 : TutorialTask
 
     void on_unit_deployed(SimpleEvent ev)
     {
-        // Ends the attack step once the TutorialHumanDamastor stock reaches zero (ItemsManager drops a used-up item).
-        if (ItemsManager.count_by_id(ObjectBase.class_baseclass_from_name("TutorialHumanDamastor").class_id) <= 0)
+        UserItem item = ItemsManager.by_id(ObjectBase.class_baseclass_from_name("TutorialHumanDamastor").class_id);
+        // Ends the attack step once the TutorialHumanDamastor stock reaches zero.
+        if (item.count <= 0)
         {
             Config.request_queue.dispatcher.removeEventListener("use_item", on_unit_deployed);
             end_attack();
