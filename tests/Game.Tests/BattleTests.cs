@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static BattleTests;
 
 [CollectionDefinition("battle")]
 public class BattleCollection : ICollectionFixture<GameFixture> { }
@@ -45,7 +46,7 @@ public class BattleTests
 
 	GameServer.Server.Account account { get { return game.server.account_of(Config.app_user.user_id); } }
 
-	static void click(string path)
+	internal static void click(string path)
 	{
 		Assert.True(Host.run_until(() => Host.find(path) != null, 10), "no " + path + "\n" + TextScreen.render());
 		// a new dialog's buttons are set up in its Start, on the next frames
@@ -53,7 +54,7 @@ public class BattleTests
 		Host.click(path);
 	}
 
-	static void see(string text, float seconds = 10)
+	internal static void see(string text, float seconds = 10)
 	{
 		Assert.True(Host.run_until(() => TextScreen.render().Contains(text), seconds), "no " + text + "\n" + TextScreen.render());
 	}
@@ -430,18 +431,6 @@ public class BattleClanTests
 		var logins = game.server.log.Count(c => c == "login");
 		Config.scene.relogin();
 		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && Host.home_base_loaded && !Host.dialog_shown, 20), TextScreen.render());
-	}
-
-	static void click(string path)
-	{
-		Assert.True(Host.run_until(() => Host.find(path) != null, 10), "no " + path + "\n" + TextScreen.render());
-		Host.run_for(0.3f);
-		Host.click(path);
-	}
-
-	static void see(string text, float seconds = 10)
-	{
-		Assert.True(Host.run_until(() => TextScreen.render().Contains(text), seconds), "no " + text + "\n" + TextScreen.render());
 	}
 
 	void end_and_return_home()
