@@ -161,6 +161,8 @@ public class TutorialManager
 
 	private static void on_quest_event(SimpleEvent e)
 	{
+		// The quests' tasks walk a player who has not finished the tutorial; one who has (tutorial_finish) knows them.
+		if ((Config.app_user.tutorial_flag & SharedConfig.tutorial_finish) != 0) return;
 		TutorialTask task = null;
 		switch (e.type)
 		{

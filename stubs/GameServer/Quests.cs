@@ -16,7 +16,7 @@ namespace GameServer
 		{
 			// the quests as the client loads them ({id, complited, c1..cN, end_time}); none at the start, the client starts them
 			public JArray quests = new JArray();
-			public bool registered_before;
+			public bool registered_before, new_to_tutorial;
 		}
 
 		// what the login answer carries for the quests and the tutorial
@@ -32,7 +32,13 @@ namespace GameServer
 				account.registered_before = true;
 			}
 			response["user"]["register_time"] = account.user["register_time"];
-			// a new player in the tutorial (setting TUTORIAL=1) until the client says the tutorial is done
+			// a new player (setting TUTORIAL=1 or tasks): no tutorial done yet (the start's flag is a player's past it)
+			if ((setting("TUTORIAL") == "1" || setting("TUTORIAL") == "tasks") && !account.new_to_tutorial)
+			{
+				account.user["tutorial_flag"] = 0;
+				account.new_to_tutorial = true;
+			}
+			// in the tutorial (TUTORIAL=1) until the client says the tutorial is done; with tasks he has left its first run
 			if (setting("TUTORIAL") == "1" && ((int)account.user["tutorial_flag"] & tutorial_bit("tutorial_finish")) == 0)
 			{
 				response["start_tutorial"] = true;
@@ -74,6 +80,12 @@ namespace GameServer
 			if (account != null && form.TryGetValue("tutorial_flag", out name))
 				account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] | tutorial_bit(name);
 			return new JObject();
+		}
+
+		// the end of the first-run tutorial (Task5): the flag's tutorial_finish bit, so a later login is a plain player's
+		void turbo_tutorial_complite(Dictionary<string, string> data, Account account)
+		{
+			account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] | tutorial_bit("tutorial_finish");
 		}
 
 		JObject cmd_training_attack_tutorial_flag(Dictionary<string, string> form, Account account)
