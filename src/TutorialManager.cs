@@ -179,7 +179,8 @@ public class TutorialManager
 	private static IEnumerator start_single_task_later(TutorialTask task)
 	{
 		yield return null;
-		start_single_task(task);
+		// not over the first-run chain (a new player's quests start at its login too)
+		if (_task == null) start_single_task(task);
 	}
 
 	private static void on_pve3_started(SimpleEvent e)

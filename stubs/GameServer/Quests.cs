@@ -49,6 +49,9 @@ namespace GameServer
 				// traps and the cache, which its units do not attack; return_home brings the whole base
 				var war_base = new JArray(account.field.Where(o => !((string)o["class"]).Contains("Trap") && !((string)o["class"]).Contains("Cache")).Select(o => o.DeepClone()));
 				response["field"]["content"] = war_base;
+				// his army is the tutorial's alone: the start's gunners and tanks are a player's past it (Task5 trains
+				// shockers up to the camp's room)
+				foreach (var unit in account.items.Where(i => (int)i["item_id"] == 1101 || (int)i["item_id"] == 1102).ToList()) unit.Remove();
 				// the first defence (Task2) deploys the new player's shockers (tagged unit1), the first attack (Task3) his
 				// tutorial damastors (unit6; hidden until their dropship lands: shared_config's tutorial_exludes_unit_ids)
 				if (!account.items.Any(i => (int)i["item_id"] == 1103)) account.items.Add(new JObject { { "item_id", 1103 }, { "count", 2 } });

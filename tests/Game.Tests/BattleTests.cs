@@ -158,6 +158,27 @@ public class BattleTests
 		Assert.Equal("pve", account.battles.Last().type);
 	}
 
+	// the third level's own start event (after its scenario) starts PVE3StartTask for a player who has not seen its
+	// turret (tutorial_pve3_flag clear; the start's player has seen it), once
+	[Fact]
+	public void the_third_level_shows_its_turret_to_a_player_new_to_it()
+	{
+		account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] & ~SharedConfig.tutorial_pve3_flag;
+		relogin();
+		open_map();
+		click(MAP + "panel/PveDialogItem(Clone)#3/show_btn");
+		click(MAP + "attack");
+		see(DIALOG + "NotifyDialog(Clone)/text: Their base has a stronger turret.");
+		click(DIALOG + "NotifyDialog(Clone)/ok_btn");
+		see(DIALOG + "NotifyDialog(Clone)/text: Mind this turret, Commander.");
+		Assert.IsType<PVE3StartTask>(TutorialManager.current_task);
+		click(DIALOG + "NotifyDialog(Clone)/ok_btn");
+		Assert.Null(TutorialManager.current_task);
+		Assert.True(Host.run_until(() => ((int)account.user["tutorial_flag"] & SharedConfig.tutorial_pve3_flag) != 0, 10));
+		deploy(new[] { 12, 25 });
+		end_and_return_home(DestructionManager.percents >= 50 ? "win_dialog_title_win" : "win_dialog_title_lose");
+	}
+
 	[Fact]
 	public void a_map_needing_a_friend_is_unlocked_with_a_bot_for_gold()
 	{

@@ -63,6 +63,25 @@ public class QuestTests
 		Assert.True(Host.run_until(() => Host.find("GUI/quest_panel/grid/*/counter@Build two turrets").GetComponents<UILabel>()[0].text == "1/2", 5), TextScreen.render());
 	}
 
+	// a quest's start event starts its task for a player short of the tutorial's end (tutorial_finish clear; the
+	// start's player has it and sees none): the pvp branch quest's Task6 walks him to it in the quest panel
+	[Fact]
+	public void the_pvp_quests_task_walks_a_new_player_to_it()
+	{
+		var account = game.server.account_of(Config.app_user.user_id);
+		account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] & ~SharedConfig.tutorial_finish;
+		try
+		{
+			Config.scene.relogin();
+			Assert.True(Host.run_until(() => screen_has("NotifyDialog(Clone)/text: Here are your quests. Open this one."), 20), TextScreen.render());
+			Assert.IsType<Task6>(TutorialManager.current_task);
+			click("GUI/quest_panel/grid/*/button@PvpBranchBuyGold1Quest_name");
+			Assert.Null(TutorialManager.current_task);
+			Assert.True(screen_has("QuestDialog(Clone)"), TextScreen.render());
+		}
+		finally { account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] | SharedConfig.tutorial_finish; }
+	}
+
 	[Fact]
 	public void an_achievements_reward_is_taken_once_from_the_achievements_list()
 	{

@@ -31,6 +31,7 @@ public class TutorialCollection : ICollectionFixture<TutorialFixture> { }
 public class TutorialTests
 {
 	const string NOTIFY = "GUI/dialog_container/NotifyDialog(Clone)";
+	const string GOLDS = "GUI/dialog_container/GoldsShopDialog(Clone)/grid_items_container/";
 
 	readonly TutorialFixture game;
 
@@ -127,5 +128,78 @@ public class TutorialTests
 		click(NOTIFY + "/ok_btn");
 		prompt("Open the shop to buy a storage.");
 		Assert.Equal("on_tutorial_shop2", Host.find("GUI/shop_panel/btn_shop").GetComponents<UIButtonMessage>()[0].functionName);
+		click("GUI/shop_panel/btn_shop");
+		click("GUI/dialog_container/BuildsShopDialog(Clone)/grid_items_container/storage/buy_btn");
+		click("GUI/game_container/BuyBuildingMenu(Clone)/accept");
+		// its build site's finish is within the tutorial's gold; the extractor's essence, then a worker
+		click("GUI/object_menu_container/ObjectMenu(Clone)/finish_build_btn");
+		prompt("The storage keeps our money. Now the essence.");
+		click(NOTIFY + "/ok_btn");
+		prompt("Tap the extractor's essence to collect it.");
+		Host.tap_cell(13, 24);
+		prompt("Well done. More workers build faster.");
+		click(NOTIFY + "/ok_btn");
+		prompt("Tap the worker button to hire one.");
+		click("GUI/top_panel/buy_worker");
+		// the gold shop of the tutorial: its free gold pack (add_gold), then the worker it pays for
+		prompt("Take the tutorial's gold first.");
+		var gold = (int)Config.app_user.gold;
+		click(GOLDS + "TutorialGoldsShopItem(Clone)/buy_btn");
+		Assert.True(Host.run_until(() => (int)Config.app_user.gold == gold + 50, 5), TextScreen.render());
+		click(GOLDS + "worker_3/buy_btn");
+		click("GUI/dialog_container/BuyDialog(Clone)/buy_btn");
+		// Task5: barracks, ten shockers, an attack, the achievement's reward, a name, the quests
+		prompt("Now the barracks: open the shop.");
+		Assert.IsType<Task5>(TutorialManager.current_task);
+		Assert.Equal(3, (int)Config.app_user.max_workers);
+		click("GUI/shop_panel/btn_shop");
+		click("GUI/dialog_container/BuildsShopDialog(Clone)/grid_items_container/barraks/buy_btn");
+		click("GUI/game_container/BuyBuildingMenu(Clone)/accept");
+		prompt("The barracks are ready. Tap them.");
+		var barracks = Config.field.get_object_buy_item_name("HumanBarraks");
+		Host.tap_cell(barracks.x + 1, barracks.y + 1);
+		prompt("Train ten shockers.");
+		click("GUI/object_menu_container/ObjectMenu(Clone)/train_btn");
+		Host.press("GUI/dialog_container/BuyUnitsDialog(Clone)/items_container/UnitCell(Clone)#3", 3);
+		click("GUI/dialog_container/BuyUnitsDialog(Clone)/end_btn");
+		prompt("Our army is ready, Commander.");
+		click(NOTIFY + "/ok_btn");
+		prompt("Press Attack to lead it into battle.");
+		click("GUI/bottom_right_panel/btn_attack");
+		prompt("Choose the map and attack.");
+		click("GUI/dialog_container/AttackDialog(Clone)/panel/PveDialogItem(Clone)#4/show_btn");
+		click("GUI/dialog_container/AttackDialog(Clone)/attack");
+		// the shockers (tag unit1), landed by the marked spot, take the second map's base
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVE_BATTLE && Config.gui_manager.attack_units_panel.get_unit_cell_by_tag("unit1") != null, 15), TextScreen.render());
+		Host.run_for(3);
+		click(TextScreen.path(Config.gui_manager.attack_units_panel.get_unit_cell_by_tag("unit1").use_btn.gameObject));
+		Host.run_for(1);
+		foreach (var x in new[] { 17, 18, 19, 20 })
+			foreach (var y in new[] { 22, 23, 24 })
+			{
+				Host.tap_cell(x, y);
+				Host.run_for(0.1f);
+			}
+		Assert.True(Host.run_until(() => Host.find("GUI/dialog_container/WinDialog(Clone)/ok_btn") != null, 90), TextScreen.render());
+		click("GUI/dialog_container/WinDialog(Clone)/ok_btn");
+		// back home: tutorial_complite, the achievement's gold, a name, the build quest
+		prompt("Victory! Take your reward in the achievements.", 15);
+		click("GUI/shop_panel/btn_achievments");
+		click("GUI/dialog_container/QuestListDialog(Clone)/items_container/0/get_reward_btn");
+		prompt("You are a true commander now. Choose your name.");
+		click(NOTIFY + "/ok_btn");
+		Host.type("GUI/dialog_container/ChangeNameDialog(Clone)/input", "Marshal");
+		click("GUI/dialog_container/ChangeNameDialog(Clone)/save_btn");
+		prompt("Your quests are here. Open the build quest.");
+		click("GUI/quest_panel/grid/*/button@Build a turret");
+		// the chain's end (the hero's level-up task may follow it, as after any battle)
+		Assert.True(Host.run_until(() => TutorialManager.is_after_tutorial_time, 5), TextScreen.render());
+		Assert.Equal(SharedConfig.tutorial_finish, (int)game.server.account_of(Config.app_user.user_id).user["tutorial_flag"] & SharedConfig.tutorial_finish);
+		// a later login of the run (the server keeps the flag): the plain home base, no tutorial
+		Config.gui_manager.close_all_dialogs();
+		Config.scene.relogin();
+		Assert.True(Host.run_until(() => Host.home_base_loaded && Host.find("GUI/bottom_right_panel/btn_attack") != null, 20), TextScreen.render());
+		Assert.False(TutorialManager.tutorial_active);
+		Assert.Equal("on_attack", Host.find("GUI/bottom_right_panel/btn_attack").GetComponents<UIButtonMessage>()[0].functionName);
 	}
 }
