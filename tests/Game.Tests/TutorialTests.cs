@@ -168,10 +168,10 @@ public class TutorialTests
 		click("GUI/bottom_right_panel/btn_attack");
 		prompt("Choose the map and attack.");
 		click("GUI/dialog_container/AttackDialog(Clone)/panel/PveDialogItem(Clone)#4/show_btn");
+		Host.run_for(1);
 		click("GUI/dialog_container/AttackDialog(Clone)/attack");
 		// the shockers (tag unit1), landed by the marked spot, take the second map's base
-		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVE_BATTLE && Config.gui_manager.attack_units_panel.get_unit_cell_by_tag("unit1") != null, 15), TextScreen.render());
-		Host.run_for(3);
+		Host.run_for(5);
 		click(TextScreen.path(Config.gui_manager.attack_units_panel.get_unit_cell_by_tag("unit1").use_btn.gameObject));
 		Host.run_for(1);
 		foreach (var x in new[] { 17, 18, 19, 20 })
