@@ -66,8 +66,8 @@ public static class TextScreen
 			foreach (var pair in Config.field._id_to_object)
 				screen.Append("field: ").Append(pair.Value.GetType().Name).Append(" #").Append(pair.Key)
 					.Append(" at ").Append(pair.Value.x).Append(',').Append(pair.Value.y).Append(state(pair.Value)).Append(hit_points(pair.Value)).Append('\n');
-		// in a battle (and the level editor) the units too (they are kept apart from the field's objects)
-		if ((battle_shown || Config.mode == StageMode.MODE_PVE_EDITOR) && Config.object_manager != null)
+		// in a battle the units too (they are kept apart from the field's objects; the level editor keeps them among them)
+		if (battle_shown && Config.object_manager != null)
 			foreach (UnitBase unit in Config.object_manager.all_units())
 				screen.Append("field: ").Append(unit.GetType().Name).Append(" unit at ").Append((int)(unit.transform.position.x / Config.CELL_SIZE)).Append(',')
 					.Append((int)(unit.transform.position.z / Config.CELL_SIZE)).Append(hit_points(unit)).Append('\n');

@@ -188,7 +188,7 @@ public class Field : MonoBehaviour
 				tool = new BuyTool();
 				break;
 			case "nbuy":
-				if(Config.mode == StageMode.EDIT_CURRENT_FIELD) {
+				if(Config.mode == StageMode.MODE_PVE_EDITOR) {
 					tool = new EditorBuyTool();
 				}
 				else if (!Config.is_mobile) //Web Version
@@ -245,7 +245,7 @@ public class Field : MonoBehaviour
 			break;
 			case "none":
 			default:
-				if(Config.mode == StageMode.EDIT_CURRENT_FIELD) {
+				if(Config.mode == StageMode.MODE_PVE_EDITOR) {
 					tool = new EditorMoveTool();
 				} else {
 					tool = new NMoveTool();
@@ -787,7 +787,7 @@ public class Field : MonoBehaviour
 		obj.load_prefab();
 		obj.init();
 		// Units enter the id map only in edit mode.
-		if(Config.mode == StageMode.EDIT_CURRENT_FIELD) {
+		if(Config.mode == StageMode.MODE_PVE_EDITOR) {
 			_id_to_object[obj.id] = obj;
 		}
 		if(EditorApplication.isPlaying) {

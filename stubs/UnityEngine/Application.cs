@@ -40,7 +40,7 @@ namespace UnityEngine
 		public static void ExternalCall(string functionName, params object[] args)
 		{
 			string text = string.Join(", ", System.Array.ConvertAll(args ?? new object[0], a => a == null ? "null" : a.ToString()));
-			Debug.Log("ExternalCall: " + functionName + "(" + (text.Length > 200 ? text.Substring(0, 200) + "…" : text) + ")");
+			Debug.Log("ExternalCall: " + functionName + "(" + (text.Length > 2000 ? text.Substring(0, 2000) + "…" : text) + ")");
 		}
 
 		public static void ExternalEval(string script) { }
