@@ -44,6 +44,13 @@ namespace GameServer
 			return full;
 		}
 
+		// a searched opponent's view phase (User.tick): shared_config's player_view_time from now, then the attack's time
+		JObject searched(JObject user)
+		{
+			user["view_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + (int)data_file("shared_config")["player_view_time"];
+			return user;
+		}
+
 		static JObject field_of(JArray content)
 		{
 			var copy = (JArray)content.DeepClone();
@@ -145,7 +152,7 @@ namespace GameServer
 			add_money(account.user, -cost);
 			var players = world["players"].Where(p => (bool?)p["opponent"] == true).ToList();
 			var player = (JObject)players[account.next_opponent++ % players.Count];
-			return opponent_answer(account, full_user((JObject)player["user"].DeepClone()), (JArray)player["field"]);
+			return opponent_answer(account, searched(full_user((JObject)player["user"].DeepClone())), (JArray)player["field"]);
 		}
 
 		// a PvP battle's end: the loot, the rating; the battle with its replay is kept
@@ -168,7 +175,7 @@ namespace GameServer
 			if ((long)account.user["money"] < cost) return new JObject { { "error", "not enough money" } };
 			add_money(account.user, -cost);
 			var bot = (JObject)world["bots"][0];
-			return opponent_answer(account, full_user((JObject)bot["user"].DeepClone()), (JArray)bot["field"]);
+			return opponent_answer(account, searched(full_user((JObject)bot["user"].DeepClone())), (JArray)bot["field"]);
 		}
 
 		// a training attack on a friend's or a clan mate's base: the base as it stands; nothing is lost or won
