@@ -142,6 +142,10 @@ public class ArmyTests
 		press(LAB + "items_container/UpgradeUnitCell(Clone)");
 		click("GUI/dialog_container/UnitInfoDialog(Clone)/buy_btn");
 		shows(LAB + "upgrade_value: Gunner to level " + (level + 1));
+		// a second research while the laboratory is busy is refused
+		press(LAB + "items_container/UpgradeUnitCell(Clone)#2");
+		shows("FloatText(Clone)/label: The laboratory is busy");
+		Assert.DoesNotContain("UnitInfoDialog(Clone)", TextScreen.render());
 		Assert.True(Host.run_until(() => UpgradesManager.get_unit_level(gunner) == level + 1, 8), TextScreen.render());
 	}
 
@@ -355,8 +359,7 @@ public class ArmyTests
 	}
 
 	// the skills are chosen in the attack's preview (a PvP search), which a player with an army of 20 reaches: the
-	// account gets 16 gunners for it. The preview's view time from the server stand-in is 0, so the dialog closes
-	// in the second it opens: the choice is made in that second
+	// account gets 16 gunners for it. The dialog lives as long as the preview's view time, which the search gives
 	[Fact]
 	public void the_attack_preview_chooses_a_units_skill()
 	{
@@ -370,10 +373,11 @@ public class ArmyTests
 		shows("GUI/attack_bottom_panel/select_skills");
 		var upgrade = UpgradesManager.get_upgrade(3001);
 		Assert.Equal(0, upgrade.skill_index);
-		Assert.True(Host.click("GUI/attack_bottom_panel/select_skills"));
+		click("GUI/attack_bottom_panel/select_skills");
+		Host.run_for(2);
 		Assert.Contains("SelectSkillsDialog(Clone)/skill_items_1/name_label: Armored body", TextScreen.render());
-		Assert.True(Host.click("GUI/dialog_container/SelectSkillsDialog(Clone)/skill_items_1/select_btn"));
-		Assert.True(Host.click("GUI/dialog_container/SelectSkillsDialog(Clone)/accept"));
+		click("GUI/dialog_container/SelectSkillsDialog(Clone)/skill_items_1/select_btn");
+		click("GUI/dialog_container/SelectSkillsDialog(Clone)/accept");
 		Assert.True(Host.run_until(() => game.server.log.Contains("update_selected_skills"), 5), TextScreen.render());
 		Assert.Equal(1, upgrade.skill_index);
 		click("GUI/attack_units_panel/end_battle_btn");

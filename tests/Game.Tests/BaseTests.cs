@@ -165,6 +165,19 @@ public class BaseTests : IDisposable
 	}
 
 	[Fact]
+	public void a_barracks_is_built_and_then_its_limit_is_reached()
+	{
+		var barracks = count<HumanBarraks>();
+		buy("army", "barraks");
+		click(BUY_MENU + "accept");
+		Assert.Equal(1, count<HumanBarraksBuildsite>());
+		Assert.True(Host.run_until(() => count<HumanBarraks>() == barracks + 1, 8), screen());
+		click("GUI/shop_panel/btn_shop");
+		click("GUI/dialog_container/ShopDialog(Clone)/button_army");
+		Assert.Contains(SHOP + "barraks/counter: 2/2", screen());
+	}
+
+	[Fact]
 	public void a_building_cannot_be_placed_over_another()
 	{
 		var before = Config.field._id_to_object.Count;
@@ -385,11 +398,18 @@ public class BaseTests : IDisposable
 		Assert.Equal(before - 20 - 30, money);
 	}
 
+	// the debris' daily bonus (bonus_1 of daily_bonuses) is paid once; a second pick is refused (can_get_bonus)
 	[Fact]
-	public void debris_offers_its_bonus_which_the_code_never_sets()
+	public void debris_gives_its_bonus_once()
 	{
+		var before = money;
 		tap(find<Derbis1>());
-		Assert.Contains(MENU + "collect_bonus_btn/count: 0", screen());
+		Assert.Contains(MENU + "collect_bonus_btn/count: 100", screen());
+		click(MENU + "collect_bonus_btn");
+		Assert.Equal(before + 100, money);
+		tap(find<Derbis1>());
+		click(MENU + "collect_bonus_btn");
+		Assert.Equal(before + 100, money);
 	}
 
 	// a long construction: short of money (gold buys the rest), no worker left (a worker is bought), short of gold, cancelled

@@ -350,17 +350,37 @@ public class EditorTests
 		Assert.DoesNotContain(Config.field._id_to_object.Values, o => o is HumanExtractor);
 	}
 
+	// a building of the editor's shop, placed by a tap (where it can stand)
+	static void place(string tag, int x, int y)
+	{
+		click(PANEL + "buildings");
+		click("GUI/dialog_container/ShopDialog(Clone)/button_resources");
+		click("GUI/dialog_container/BuildsShopDialog(Clone)/grid_items_container/" + tag + "/buy_btn");
+		Host.tap_cell(x, y);
+		Host.run_for(0.3f);
+	}
+
 	[Fact]
-	public void the_editors_shop_places_a_headquarters_without_the_server()
+	public void the_editor_saves_a_headquarters_a_cache_and_a_unit_without_the_server()
 	{
 		in_editor();
 		var requests = game.server.log.Count;
-		click(PANEL + "buildings");
-		click("GUI/dialog_container/ShopDialog(Clone)/button_resources");
-		click("GUI/dialog_container/BuildsShopDialog(Clone)/grid_items_container/hg/buy_btn");
-		click("GUI/game_container/BuyBuildingMenu(Clone)/accept");
-		Assert.True(Host.run_until(() => Config.field._id_to_object.Values.Any(o => o is HumanHg), 3), TextScreen.render());
-		Host.run_for(6);
+		place("hg", 25, 25);
+		place("cache", 25, 25);
+		Assert.DoesNotContain(Config.field._id_to_object.Values, o => o is HumanCache);
+		Host.tap_cell(30, 30);
+		Host.run_for(0.3f);
+		click(PANEL + "units");
+		Assert.True(Host.press("GUI/dialog_container/UnitSelectDialog(Clone)/items_container/UpgradeUnitCell(Clone)", 0.1f));
+		Host.run_for(0.3f);
+		Host.tap_cell(20, 20);
+		Host.run_for(0.3f);
+		var old = Console.Out;
+		var writer = new System.IO.StringWriter();
+		Console.SetOut(writer);
+		try { click(PANEL + "save"); } finally { Console.SetOut(old); }
+		foreach (var saved in new[] { "\"class\":\"HumanHg\"", "\"class\":\"HumanCache\"", "\"class\":\"HumanTank\"", "\"upgrades\":[" })
+			Assert.Contains(saved, writer.ToString());
 		// the request queue is off: nothing went to the server
 		Assert.Equal(requests, game.server.log.Count);
 	}
@@ -377,7 +397,7 @@ public class EditorTests
 		Assert.False(Host.dialog_shown);
 		Host.tap_cell(20, 20);
 		Host.run_for(0.3f);
-		Assert.Contains("field: HumanTank unit at 20,20", TextScreen.render());
+		Assert.Matches(@"field: HumanTank #\d+ at 20,20", TextScreen.render());
 	}
 
 	[Fact]
