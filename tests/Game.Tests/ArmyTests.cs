@@ -371,6 +371,8 @@ public class ArmyTests
 		click("GUI/dialog_container/AttackDialog(Clone)/find_user");
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_PVP_PREVIEW, 5), TextScreen.render());
 		shows("GUI/attack_bottom_panel/select_skills");
+		// the base's load ends by closing the dialogs
+		Host.run_for(2);
 		var upgrade = UpgradesManager.get_upgrade(3001);
 		Assert.Equal(0, upgrade.skill_index);
 		click("GUI/attack_bottom_panel/select_skills");
