@@ -29,7 +29,7 @@ public class ChatTests
 	}
 
 	// the pop-up's button that carries a text (the pop-up lays out only the buttons it shows)
-	static string popup_button(string text)
+	public static string popup_button(string text)
 	{
 		ClanSteps.see("text: " + text);
 		var label = EngineHost.AllObjects.First(o => o.activeInHierarchy && TextScreen.path(o).StartsWith("GUI/user_popup/buttons") && o.GetComponents<UILabel>().Any(l => l.text == text));

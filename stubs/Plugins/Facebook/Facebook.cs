@@ -1,6 +1,11 @@
-// Stand-in for Prime31's Facebook plug-in (Facebook, FacebookCombo, FacebookManager, Prime31.P31Error): nobody is signed in.
+// Stand-in for Prime31's Facebook plug-in (Facebook, FacebookCombo, FacebookManager, Prime31.P31Error): nobody is signed in,
+// unless the setting GAME_FACEBOOK_ID names the signed-in account's id; his friends are then the other players of
+// data/players.json that carry a social id (`soc_id`).
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
 
 namespace Prime31
 {
@@ -49,7 +54,7 @@ public class FacebookCombo
 {
 	public static void init() { }
 
-	public static bool isSessionValid() { return false; }
+	public static bool isSessionValid() { return Facebook.account != null; }
 
 	public static string getAccessToken() { return string.Empty; }
 
@@ -72,13 +77,26 @@ public class Facebook
 	public static Facebook instance { get; } = new Facebook();
 	public string accessToken;
 
-	public void getMe(Action<string, FacebookMeResult> completionHandler)
+	// the setting GAME_FACEBOOK_ID: the signed-in account's id (unset: nobody is signed in)
+	internal static string account
 	{
-		PluginCallbacks.Later(() => completionHandler("Not signed in", null));
+		get { var id = Environment.GetEnvironmentVariable("GAME_FACEBOOK_ID"); return string.IsNullOrEmpty(id) ? null : id; }
 	}
 
+	public void getMe(Action<string, FacebookMeResult> completionHandler)
+	{
+		var id = account;
+		PluginCallbacks.Later(() => completionHandler(id == null ? "Not signed in" : null, id == null ? null : new FacebookMeResult { id = id }));
+	}
+
+	// the other players of data/players.json (beside the engine's Resources folder) that carry a social id
 	public void getFriends(Action<string, FacebookFriendsResult> completionHandler)
 	{
-		PluginCallbacks.Later(() => completionHandler(null, new FacebookFriendsResult()));
+		var result = new FacebookFriendsResult();
+		if (account != null)
+			foreach (var player in JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(EngineHost.ResourcesFolder), "players.json")))["players"])
+				if (player["soc_id"] != null && (string)player["soc_id"] != account)
+					result.data.Add(new FacebookFriend { id = (string)player["soc_id"], name = (string)player["user"]["name"] });
+		PluginCallbacks.Later(() => completionHandler(null, result));
 	}
 }

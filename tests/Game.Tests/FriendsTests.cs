@@ -1,0 +1,101 @@
+using System;
+using System.Linq;
+using Xunit;
+
+// The program started with a signed-in Facebook account (GAME_FACEBOOK_ID): his friends are the players of data/
+// with a social id, Kestrel and Moss
+public class FacebookFixture : ClanFixture
+{
+	// set before the start (a field initializer runs before the base constructor), read while the scenes start
+	readonly bool signed_in = set(true);
+
+	public FacebookFixture()
+	{
+		set(false);
+	}
+
+	static bool set(bool on)
+	{
+		Environment.SetEnvironmentVariable("GAME_FACEBOOK_ID", on ? "fb_1" : null);
+		return on;
+	}
+}
+
+[CollectionDefinition("friends")]
+public class FriendsCollection : ICollectionFixture<FacebookFixture> { }
+
+// The friends list of the rating, a gift to a friend, a friend's visit and a pick on his extractor
+[Collection("friends")]
+public class FriendsTests
+{
+	const string FRIENDS = "GUI/dialog_container/RatingDialog(Clone)*/friends_panel/grid/";
+	readonly FacebookFixture game;
+
+	public FriendsTests(FacebookFixture game)
+	{
+		this.game = game;
+	}
+
+	// from the home base, the rating's friends tab and the pop-up of a friend's row
+	static void open_friend(string name)
+	{
+		if (Config.mode != StageMode.MODE_BUILDER) Config.scene.return_home();
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 15), TextScreen.render());
+		ClanSteps.click("GUI/player_panel/btn_tops");
+		ClanSteps.click("GUI/dialog_container/RatingDialog(Clone)*/tabs_btns_0");
+		ClanSteps.click(FRIENDS + "*/show_user_popup@" + name);
+	}
+
+	static void visit_moss()
+	{
+		open_friend("Moss");
+		ClanSteps.click(ChatTests.popup_button("Visit"));
+		ClanSteps.see("attack_player_panel/player_name: Moss", 10);
+	}
+
+	[Fact]
+	public void the_friends_tab_lists_the_friends_that_load_friends_brings()
+	{
+		open_friend("Kestrel");
+		Assert.Contains("load_friends", game.server.log);
+		Assert.True(ClanSteps.on_screen(FRIENDS + "RatingItem(Clone)/player_name: Kestrel"), TextScreen.render());
+		Assert.True(ClanSteps.on_screen(FRIENDS + "RatingItem(Clone)/clan_name: Sky Foxes"), TextScreen.render());
+		Assert.True(ClanSteps.on_screen(FRIENDS + "RatingItem(Clone)#2/player_name: Moss"), TextScreen.render());
+		Assert.DoesNotContain("no_fb_label", TextScreen.render());
+	}
+
+	[Fact]
+	public void a_gift_to_a_friend_is_sent_once_a_day()
+	{
+		open_friend("Moss");
+		ClanSteps.click(ChatTests.popup_button("friend_popup_make_gift"));
+		ClanSteps.click("GUI/dialog_container/DailyGiftsDialog(Clone)/grid_items_container/DailyGiftDialogItem(Clone)/buy_btn");
+		Assert.True(Host.run_until(() => game.server.account_of(Config.app_user.user_id).gift_times.ContainsKey("104"), 5));
+		Config.gui_manager.close_all_dialogs();
+		// Moss has his gift of today; Kestrel can still get the day's second
+		open_friend("Moss");
+		Assert.DoesNotContain("text: friend_popup_make_gift", TextScreen.render());
+		open_friend("Kestrel");
+		ClanSteps.see("text: friend_popup_make_gift");
+	}
+
+	[Fact]
+	public void a_friends_base_is_visited_in_friend_view_with_the_training_button()
+	{
+		visit_moss();
+		Assert.Equal(StageMode.MODE_FRIEND_VIEW, Config.mode);
+		ClanSteps.see("GUI/attack_rb_panel/training_btn/text: hud_btn_training");
+	}
+
+	[Fact]
+	public void a_pick_on_a_friends_extractor_pays_the_friend_pick_reward()
+	{
+		visit_moss();
+		ClanSteps.see("field: HumanExtractor #104002 at 24,19 level 1 stock 500");
+		var money = Config.app_user.money;
+		Host.tap_cell(25, 20);
+		Assert.True(Host.run_until(() => Config.app_user.money == money + 50, 3), TextScreen.render());
+		// the pick goes in the next flush: the server keeps it, the next visit offers no pick
+		Assert.True(Host.run_until(() => game.server.account_of(Config.app_user.user_id).friend_picks.Contains("104002"), 10));
+	}
+}
