@@ -83,6 +83,14 @@ namespace GameServer
 			return new JObject { { "clan", clan_item(clan) }, { "clan_members", members } };
 		}
 
+		// the player's member record at login (Scene.before_load_field reads clan_user with the user's clan_id)
+		void more_login_clans(JObject response, Dictionary<string, string> form, Account account)
+		{
+			JObject clan;
+			if (account != null && response["user"] != null && all_clans().TryGetValue(clan_of((string)account.user["user_id"]), out clan))
+				response["clan_user"] = clan_member(clan, member(clan, (string)account.user["user_id"]));
+		}
+
 		// keys for the next answer to the account
 		void clan_news(Account account, JObject keys)
 		{

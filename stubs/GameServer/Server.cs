@@ -137,9 +137,10 @@ namespace GameServer
 				ctx.Response.OutputStream.Write(body, 0, body.Length);
 				ctx.Response.Close();
 			}
-			// the program ended (the listener closed) while the answer was made: the client's last request (exit)
+			// the program ended (the listener closed, ending the response) while the answer was made: the client's last request (exit)
 			catch (ObjectDisposedException) { }
 			catch (HttpListenerException) { }
+			catch (InvalidOperationException) { }
 		}
 
 		public string handle(Dictionary<string, string> form)
