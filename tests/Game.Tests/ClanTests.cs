@@ -134,6 +134,19 @@ public class ClanTests
 	}
 
 	[Fact]
+	public void a_clan_member_keeps_his_clan_over_a_restart()
+	{
+		ClanSteps.join_iron_wolves();
+		var logins = game.server.log.Count(c => c == "login");
+		Config.scene.restart_game();
+		// the login's clan_user: the member's record, and the hall's call for help
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && Host.home_base_loaded, 60), TextScreen.render());
+		Assert.Equal(ClanUserBase.clan_posts.member, Config.app_user.ClanUser.PostValue);
+		ClanSteps.open_clan_hall_menu();
+		ClanSteps.see("ObjectMenu(Clone)/call_help_btn");
+	}
+
+	[Fact]
 	public void a_call_for_help_is_answered_by_a_clan_mate_and_the_unit_shows_in_the_clan_hall()
 	{
 		ClanSteps.join_iron_wolves();

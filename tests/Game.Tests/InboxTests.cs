@@ -105,6 +105,16 @@ public class InboxTests
 	}
 
 	[Fact]
+	public void an_accepted_clan_invite_joins_its_clan()
+	{
+		show_inbox();
+		// Rook's invite to the Iron Wolves (clan 7)
+		Assert.True(Host.click(row("inbox_type_request_join_clan_text_leader") + "/btn_accept"));
+		Assert.True(Host.run_until(() => Config.app_user.clan_id == 7 && Config.app_user.ClanUser != null, 5), TextScreen.render());
+		Assert.Equal(7, game.server.clan_of(Config.app_user.user_id));
+	}
+
+	[Fact]
 	public void an_admin_message_opens_in_its_own_view()
 	{
 		show_inbox();
