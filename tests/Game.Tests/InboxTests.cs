@@ -287,6 +287,8 @@ public class SettingsTests
 		finally { Console.SetOut(old); }
 		Assert.Contains("OpenURL: " + SharedConfig.faq_url, log.ToString());
 		Assert.Contains("OpenURL: mailto:" + SharedConfig.support_email, log.ToString());
+		// the template's ids filled in
+		Assert.Contains("Player%20id%3A%20" + Config.app_user.user_id, log.ToString());
 	}
 }
 
@@ -317,6 +319,8 @@ public class RestoreTests
 		Assert.True(Host.run_until(() => Config.app_user.user_id == "101" && Host.home_base_loaded, 15), TextScreen.render());
 		Assert.True(Host.run_until(() => TextScreen.render().Contains("GUI/player_panel/player_name: Rook"), 5), TextScreen.render());
 		Assert.Equal("101", SettingsManager.user_id);
+		// the login's clan_user: Rook leads the Iron Wolves
+		Assert.Equal(ClanUserBase.clan_posts.master, Config.app_user.ClanUser.PostValue);
 	}
 }
 
