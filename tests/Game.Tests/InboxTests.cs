@@ -105,6 +105,16 @@ public class InboxTests
 	}
 
 	[Fact]
+	public void an_accepted_clan_invite_joins_its_clan()
+	{
+		show_inbox();
+		// Rook's invite to the Iron Wolves (clan 7)
+		Assert.True(Host.click(row("inbox_type_request_join_clan_text_leader") + "/btn_accept"));
+		Assert.True(Host.run_until(() => Config.app_user.clan_id == 7 && Config.app_user.ClanUser != null, 5), TextScreen.render());
+		Assert.Equal(7, game.server.clan_of(Config.app_user.user_id));
+	}
+
+	[Fact]
 	public void an_admin_message_opens_in_its_own_view()
 	{
 		show_inbox();
@@ -277,6 +287,8 @@ public class SettingsTests
 		finally { Console.SetOut(old); }
 		Assert.Contains("OpenURL: " + SharedConfig.faq_url, log.ToString());
 		Assert.Contains("OpenURL: mailto:" + SharedConfig.support_email, log.ToString());
+		// the template's ids filled in
+		Assert.Contains("Player%20id%3A%20" + Config.app_user.user_id, log.ToString());
 	}
 }
 
@@ -307,6 +319,8 @@ public class RestoreTests
 		Assert.True(Host.run_until(() => Config.app_user.user_id == "101" && Host.home_base_loaded, 15), TextScreen.render());
 		Assert.True(Host.run_until(() => TextScreen.render().Contains("GUI/player_panel/player_name: Rook"), 5), TextScreen.render());
 		Assert.Equal("101", SettingsManager.user_id);
+		// the login's clan_user: Rook leads the Iron Wolves
+		Assert.Equal(ClanUserBase.clan_posts.master, Config.app_user.ClanUser.PostValue);
 	}
 }
 
