@@ -36,7 +36,7 @@ namespace UnityEngine
 
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 
-		// Calls into the web page that hosts a web player: there is none here, the call is logged (its arguments cut at 200 characters).
+		// Calls into the web page that hosts a web player: there is none here, the call is logged (its arguments cut at 2000 characters).
 		public static void ExternalCall(string functionName, params object[] args)
 		{
 			string text = string.Join(", ", System.Array.ConvertAll(args ?? new object[0], a => a == null ? "null" : a.ToString()));

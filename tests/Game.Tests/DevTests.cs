@@ -414,7 +414,7 @@ public class EditorTests
 		var writer = new System.IO.StringWriter();
 		Console.SetOut(writer);
 		try { click(PANEL + "save"); } finally { Console.SetOut(old); }
-		Assert.Contains("ExternalCall: saveFile({\"field\":", writer.ToString());
+		Assert.Matches("ExternalCall: saveFile\\(\\{.*\"field\":\\{", writer.ToString());
 		click(PANEL + "attack");
 		Assert.Contains("AlertDialog(Clone)/text: Comming soon", TextScreen.render());
 		click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
