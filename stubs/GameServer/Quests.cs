@@ -36,6 +36,7 @@ namespace GameServer
 			if ((setting("TUTORIAL") == "1" || setting("TUTORIAL") == "tasks") && !account.new_to_tutorial)
 			{
 				account.user["tutorial_flag"] = 0;
+				response["user"]["tutorial_flag"] = 0;
 				account.new_to_tutorial = true;
 			}
 			// in the tutorial (TUTORIAL=1) until the client says the tutorial is done; with tasks he has left its first run

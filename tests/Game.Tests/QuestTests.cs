@@ -75,7 +75,7 @@ public class QuestTests
 			Config.scene.relogin();
 			Assert.True(Host.run_until(() => screen_has("NotifyDialog(Clone)/text: Here are your quests. Open this one."), 20), TextScreen.render());
 			Assert.IsType<Task6>(TutorialManager.current_task);
-			click("GUI/quest_panel/grid/*/button@PvpBranchBuyGold1Quest_name");
+			click("GUI/quest_panel/grid/*/button@Buy gold");
 			Assert.Null(TutorialManager.current_task);
 			Assert.True(screen_has("QuestDialog(Clone)"), TextScreen.render());
 		}

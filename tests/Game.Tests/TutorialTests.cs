@@ -26,7 +26,7 @@ public class TutorialFixture : GameFixture
 [CollectionDefinition("tutorial")]
 public class TutorialCollection : ICollectionFixture<TutorialFixture> { }
 
-// The tutorial: TutorialManager's first-run tasks, from WarTask1's scripted battle to Task4's storage.
+// The tutorial: TutorialManager's first-run tasks, from WarTask1's scripted battle to Task5's end, then a plain login.
 [Collection("tutorial")]
 public class TutorialTests
 {
@@ -55,7 +55,7 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void a_tutorial_player_is_walked_from_the_scripted_battle_through_his_first_defence_and_attack_to_the_storage()
+	public void a_tutorial_player_is_walked_from_the_scripted_battle_to_the_chains_end_and_logs_in_again_as_a_plain_player()
 	{
 		Assert.True(TutorialManager.tutorial_active);
 		Assert.True(TutorialManager.is_first_war_task);
@@ -198,8 +198,9 @@ public class TutorialTests
 		// a later login of the run (the server keeps the flag): the plain home base, no tutorial
 		Config.gui_manager.close_all_dialogs();
 		Config.scene.relogin();
-		Assert.True(Host.run_until(() => Host.home_base_loaded && Host.find("GUI/bottom_right_panel/btn_attack") != null, 20), TextScreen.render());
+		Assert.True(Host.run_until(() => Host.home_base_loaded && Host.find("GUI/bottom_right_panel/btn_log") != null, 20), TextScreen.render());
+		Host.run_for(2);
 		Assert.False(TutorialManager.tutorial_active);
-		Assert.Equal("on_attack", Host.find("GUI/bottom_right_panel/btn_attack").GetComponents<UIButtonMessage>()[0].functionName);
+		Assert.DoesNotContain(NOTIFY, TextScreen.render());
 	}
 }
