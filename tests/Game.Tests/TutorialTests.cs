@@ -80,6 +80,11 @@ public class TutorialTests
 		click("GUI/dialog_container/BuildsShopDialog(Clone)/grid_items_container/turret1/buy_btn");
 		prompt("Place the turret on the marked cells.");
 		Assert.IsType<NBuyTool>(Config.field.tool);
+		// off the marked cells it is not built (the build is locked to them); back on them it is
+		Host.drag_cell(30, 25, 26, 21);
+		click("GUI/game_container/BuyBuildingMenu(Clone)/accept");
+		Assert.Contains("Can't build here", TextScreen.render());
+		Host.drag_cell(26, 21, 30, 25);
 		click("GUI/game_container/BuyBuildingMenu(Clone)/accept");
 		// its build site: the menu's finish button, the tutorial's gold
 		prompt("Finish the construction.");
@@ -195,10 +200,10 @@ public class TutorialTests
 		// the chain's end (the hero's level-up task may follow it, as after any battle)
 		Assert.True(Host.run_until(() => TutorialManager.is_after_tutorial_time, 5), TextScreen.render());
 		Assert.Equal(SharedConfig.tutorial_finish, (int)game.server.account_of(Config.app_user.user_id).user["tutorial_flag"] & SharedConfig.tutorial_finish);
-		// a later login of the run (the server keeps the flag): the plain home base, no tutorial
+		// a restart of the run (as the reconnect does; the server keeps the flag): the plain home base, no tutorial
 		Config.gui_manager.close_all_dialogs();
-		Config.scene.relogin();
-		Assert.True(Host.run_until(() => Host.home_base_loaded && Host.find("GUI/bottom_right_panel/btn_log") != null, 20), TextScreen.render());
+		Config.scene.restart_game();
+		Assert.True(Host.run_until(() => Host.home_base_loaded && Host.find("GUI/bottom_right_panel/btn_log") != null, 30), TextScreen.render());
 		Host.run_for(2);
 		Assert.False(TutorialManager.tutorial_active);
 		Assert.DoesNotContain(NOTIFY, TextScreen.render());
