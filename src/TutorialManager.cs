@@ -161,6 +161,8 @@ public class TutorialManager
 
 	private static void on_quest_event(SimpleEvent e)
 	{
+		// The quests' tasks walk a player who has not finished the tutorial; one who has (tutorial_finish) knows them.
+		if ((Config.app_user.tutorial_flag & SharedConfig.tutorial_finish) != 0) return;
 		TutorialTask task = null;
 		switch (e.type)
 		{
@@ -177,7 +179,8 @@ public class TutorialManager
 	private static IEnumerator start_single_task_later(TutorialTask task)
 	{
 		yield return null;
-		start_single_task(task);
+		// not over the first-run chain (a new player's quests start at its login too)
+		if (_task == null) start_single_task(task);
 	}
 
 	private static void on_pve3_started(SimpleEvent e)

@@ -16,7 +16,7 @@ namespace GameServer
 		{
 			// the quests as the client loads them ({id, complited, c1..cN, end_time}); none at the start, the client starts them
 			public JArray quests = new JArray();
-			public bool registered_before;
+			public bool registered_before, new_to_tutorial;
 		}
 
 		// what the login answer carries for the quests and the tutorial
@@ -32,7 +32,14 @@ namespace GameServer
 				account.registered_before = true;
 			}
 			response["user"]["register_time"] = account.user["register_time"];
-			// a new player in the tutorial (setting TUTORIAL=1) until the client says the tutorial is done
+			// a new player (setting TUTORIAL=1 or tasks): no tutorial done yet (the start's flag is a player's past it)
+			if ((setting("TUTORIAL") == "1" || setting("TUTORIAL") == "tasks") && !account.new_to_tutorial)
+			{
+				account.user["tutorial_flag"] = 0;
+				response["user"]["tutorial_flag"] = 0;
+				account.new_to_tutorial = true;
+			}
+			// in the tutorial (TUTORIAL=1) until the client says the tutorial is done; with tasks he has left its first run
 			if (setting("TUTORIAL") == "1" && ((int)account.user["tutorial_flag"] & tutorial_bit("tutorial_finish")) == 0)
 			{
 				response["start_tutorial"] = true;
@@ -43,6 +50,9 @@ namespace GameServer
 				// traps and the cache, which its units do not attack; return_home brings the whole base
 				var war_base = new JArray(account.field.Where(o => !((string)o["class"]).Contains("Trap") && !((string)o["class"]).Contains("Cache")).Select(o => o.DeepClone()));
 				response["field"]["content"] = war_base;
+				// his army is the tutorial's alone: the start's gunners and tanks are a player's past it (Task5 trains
+				// shockers up to the camp's room)
+				foreach (var unit in account.items.Where(i => (int)i["item_id"] == 1101 || (int)i["item_id"] == 1102).ToList()) unit.Remove();
 				// the first defence (Task2) deploys the new player's shockers (tagged unit1), the first attack (Task3) his
 				// tutorial damastors (unit6; hidden until their dropship lands: shared_config's tutorial_exludes_unit_ids)
 				if (!account.items.Any(i => (int)i["item_id"] == 1103)) account.items.Add(new JObject { { "item_id", 1103 }, { "count", 2 } });
@@ -74,6 +84,12 @@ namespace GameServer
 			if (account != null && form.TryGetValue("tutorial_flag", out name))
 				account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] | tutorial_bit(name);
 			return new JObject();
+		}
+
+		// the end of the first-run tutorial (Task5): the flag's tutorial_finish bit, so a later login is a plain player's
+		void turbo_tutorial_complite(Dictionary<string, string> data, Account account)
+		{
+			account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] | tutorial_bit("tutorial_finish");
 		}
 
 		JObject cmd_training_attack_tutorial_flag(Dictionary<string, string> form, Account account)
