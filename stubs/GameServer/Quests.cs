@@ -38,6 +38,8 @@ namespace GameServer
 				account.user["tutorial_flag"] = 0;
 				response["user"]["tutorial_flag"] = 0;
 				account.new_to_tutorial = true;
+				// with tasks he has won the tutorial's two maps, not the third (its quest and task wait for it)
+				if (setting("TUTORIAL") == "tasks") not_won(account, 3);
 			}
 			// in the tutorial (TUTORIAL=1) until the client says the tutorial is done; with tasks he has left its first run
 			if (setting("TUTORIAL") == "1" && ((int)account.user["tutorial_flag"] & tutorial_bit("tutorial_finish")) == 0)
@@ -59,15 +61,21 @@ namespace GameServer
 				if (!account.items.Any(i => (int)i["item_id"] == 1104)) account.items.Add(new JObject { { "item_id", 1104 }, { "count", 3 } });
 				response["items"] = account.items.DeepClone();
 				// nor has he won a PvE level yet: the first attack (Task3) is on the first map
-				foreach (JObject level in pve_of(account))
-				{
-					level["stars"] = 0;
-					level["completed"] = 0;
-					level["money"] = data_file("pve").Properties().Select(p => (JObject)p.Value).First(l => (int)l["id"] == (int)level["level_id"])["money"];
-				}
+				not_won(account, 1);
 				// his PvE progress comes with the login: Task3 opens the attack map over its own prompt, and a map still
 				// loading its levels shows again only if it is the top dialog
 				response["pve"] = pve_of(account).DeepClone();
+			}
+		}
+
+		// the PvE levels from the first given on not won yet, their loot whole
+		void not_won(Account account, int first)
+		{
+			foreach (JObject level in pve_of(account).Where(l => (int)l["level_id"] >= first))
+			{
+				level["stars"] = 0;
+				level["completed"] = 0;
+				level["money"] = data_file("pve").Properties().Select(p => (JObject)p.Value).First(l => (int)l["id"] == (int)level["level_id"])["money"];
 			}
 		}
 
