@@ -79,7 +79,12 @@ public class QuestTests
 			Assert.Null(TutorialManager.current_task);
 			Assert.True(screen_has("QuestDialog(Clone)"), TextScreen.render());
 		}
-		finally { account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] | SharedConfig.tutorial_finish; }
+		finally
+		{
+			// the client's flag too: a later quest's task would start for him (the next test's home base)
+			account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] | SharedConfig.tutorial_finish;
+			Config.scene.relogin();
+		}
 	}
 
 	[Fact]
