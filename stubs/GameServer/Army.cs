@@ -1,6 +1,6 @@
 // Stand-in for the game's server, army part: the new player's heroes and scroll cooldowns, and the army commands
 // whose answers the client reads (a new hero). Training, research, defence, skills and the inventory are computed
-// by the client itself (turbo commands); the stand-in answers those plainly.
+// by the client itself (turbo commands); the stand-in answers those plainly and keeps the saved defence.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,6 +53,21 @@ namespace GameServer
 			return new JObject();
 		}
 
+		// the defence the client saved ("item_id:x:y,..."; a revert is saved as the units left): the old units back into
+		// the inventory, the new ones out of it
+		void turbo_save_defence(Dictionary<string, string> data, Account account)
+		{
+			foreach (var unit in ((string)account.user["defence_units"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries)) add_item(account, unit, 1);
+			foreach (var unit in data["units"].Split(',', StringSplitOptions.RemoveEmptyEntries)) add_item(account, unit, -1);
+			account.user["defence_units"] = data["units"];
+		}
+
+		void add_item(Account account, string unit, int count)
+		{
+			var item = account.items.FirstOrDefault(i => (string)i["item_id"] == unit.Split(':')[0]);
+			if (item != null) item["count"] = (int)item["count"] + count;
+		}
+
 		JObject objects_data()
 		{
 			return JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "objects.json")));
@@ -67,8 +82,6 @@ namespace GameServer
 			if (heroes == null) account.sections["heroes"] = heroes = new JArray();
 			if (hero_class == null || heroes.Any(h => (int)h["hero_id"] == hero_id)) return new JObject { { "error", "no such hero" } };
 			long money;
-			if (form.ContainsKey("user_money")) account.user["money"] = long.Parse(form["user_money"]);
-			if (form.ContainsKey("user_exp")) account.user["exp"] = int.Parse(form["user_exp"]);
 			foreach (var item in hero_class["_costs"]["create"][0]["items"])
 				if ((string)item["item"] == "money" || (string)item["item"] == "gold")
 				{

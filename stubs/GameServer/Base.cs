@@ -1,7 +1,9 @@
-// Stand-in for the game's server, base building: the commands the client does not compute itself.
-// (create, move, upgrade, pick, boost, remove, charge... are computed by the client, TurboProcessor.process_local_*,
-// and need only the plain answer.)
+// Stand-in for the game's server, base building: the commands the client does not compute itself, and the base
+// kept in step with those it does (create, move, the end of a build or upgrade, cancel, an obstacle cleared, finish,
+// speed-up and boost with gold: TurboProcessor.process_local_*), so that a later login or return_home brings it.
+// The money and experience they cost or give come with each request (Server.take_user); the gold is counted here.
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -21,6 +23,127 @@ namespace GameServer
 				{ "user", account.user },
 				{ "field", new JObject { { "content", new JArray(prop) } } },
 			};
+		}
+	
+		// the object a command names (object_id), as the account keeps it
+		JObject field_object(Account account, Dictionary<string, string> data)
+		{
+			return account.field.Cast<JObject>().FirstOrDefault(o => (string)o["id"] == data["object_id"]);
+		}
+
+		// a new object has the id the client gives it from its cell (ObjectBase.calc_id_from_coordinates, the field 52 wide);
+		// a class that produces another starts building it
+		void turbo_create(Dictionary<string, string> data, Account account)
+		{
+			int x = int.Parse(data["x"]), y = int.Parse(data["y"]);
+			var objects = objects_json();
+			var bc = objects[data["class"]];
+			var obj = new JObject { { "class", data["class"] }, { "x", x }, { "y", y }, { "player", 1 }, { "id", -x * 52 - y },
+				{ "input", 0 }, { "end_time", now + ((int?)bc["_stage_length"] ?? 0) } };
+			var produce = (string)bc["_produce"] == null ? null : objects[(string)bc["_produce"]];
+			if (produce != null)
+			{
+				obj["end_time"] = now + (int)produce["_stage_length"];
+				if ((int)produce["_stage_length"] != 0) obj["input"] = produce["_class_id"];
+			}
+			account.field.Add(obj);
+		}
+
+		// a local object (id 0 or below) takes the id of its new cell
+		void turbo_move(Dictionary<string, string> data, Account account)
+		{
+			var obj = field_object(account, data);
+			if (obj == null) return;
+			int x = int.Parse(data["new_x"]), y = int.Parse(data["new_y"]);
+			obj["x"] = x;
+			obj["y"] = y;
+			if ((int)obj["id"] <= 0) obj["id"] = -x * 52 - y;
+		}
+
+		// an upgrade starts building the class's "_produce" (one of no stage at once)
+		void turbo_upgrade(Dictionary<string, string> data, Account account)
+		{
+			var obj = field_object(account, data);
+			if (obj == null) return;
+			var objects = objects_json();
+			var name = (string)objects[(string)obj["class"]]["_produce"];
+			var stage = (int)objects[name]["_stage_length"];
+			obj["input"] = stage != 0 ? objects[name]["_class_id"] : 0;
+			obj["end_time"] = now + stage;
+			if (stage == 0) obj["class"] = name;
+		}
+
+		void turbo_mass_upgrade_walls(Dictionary<string, string> data, Account account)
+		{
+			foreach (var id in data["objects_ids"].Split(','))
+				turbo_upgrade(new Dictionary<string, string> { { "object_id", id } }, account);
+		}
+
+		// the end of a build or upgrade: the object becomes the class it was building
+		void turbo_try_upgrade(Dictionary<string, string> data, Account account)
+		{
+			var obj = field_object(account, data);
+			if (obj == null || ((int?)obj["input"] ?? 0) == 0) return;
+			obj["class"] = objects_json().Properties().First(p => (int?)p.Value["_class_id"] == (int)obj["input"]).Name;
+			obj["input"] = 0;
+			obj["end_time"] = now;
+		}
+
+		// finished with gold: a build or upgrade ends, an obstacle being cleared goes with its reward
+		void turbo_finish_build(Dictionary<string, string> data, Account account)
+		{
+			account.user["gold"] = (long)account.user["gold"] - long.Parse(data["gold"]);
+			var obj = field_object(account, data);
+			if (obj != null && clearing(obj)) clear_obstacle(account, obj);
+			else turbo_try_upgrade(data, account);
+		}
+
+		void turbo_cancel_construction(Dictionary<string, string> data, Account account)
+		{
+			var obj = field_object(account, data);
+			if (obj == null) return;
+			obj["input"] = 0;
+			obj["end_time"] = now;
+			if (data["upgrade"] == "0") obj.Remove();
+		}
+
+		// an obstacle's clearing starts; its timer's end (tick) clears it
+		void turbo_remove(Dictionary<string, string> data, Account account)
+		{
+			var obj = field_object(account, data);
+			if (obj == null) return;
+			obj["extra_input"] = 1;
+			obj["end_time"] = now + (int)objects_json()[(string)obj["class"]]["_stage_length"];
+		}
+
+		void turbo_tick(Dictionary<string, string> data, Account account)
+		{
+			var obj = data.ContainsKey("object_id") ? field_object(account, data) : null;
+			if (obj != null && clearing(obj)) clear_obstacle(account, obj);
+		}
+
+		bool clearing(JObject obj)
+		{
+			return obj["extra_input"] != null && (string)objects_json()[(string)obj["class"]]["_race"] == "nature";
+		}
+
+		void clear_obstacle(Account account, JObject obj)
+		{
+			add_reward_gold(account, objects_json()[(string)obj["class"]]["_costs"], "finish_remove");
+			obj.Remove();
+		}
+
+		// a speed-up spends all the gold (the client takes the time it buys off the timer)
+		void turbo_speedup(Dictionary<string, string> data, Account account)
+		{
+			account.user["gold"] = 0;
+		}
+
+		// a boost's gold: the class's "boost" cost
+		void turbo_boost(Dictionary<string, string> data, Account account)
+		{
+			var obj = field_object(account, data);
+			if (obj != null) add_reward_gold(account, objects_json()[(string)obj["class"]]["_costs"], "boost");
 		}
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for the game's server: the developer's commands (cheat_action, add_gold) on the account's state,
-// and the tester setting (GAME_SERVER_TESTER=1 makes the new player a tester: role 1, the client's Config.is_dev).
+// Stand-in for the game's server: the developer's commands (cheat_action; add_gold, a turbo command, in Shop.cs) on
+// the account's state, and the tester setting (GAME_SERVER_TESTER=1 makes the new player a tester: role 1, the client's Config.is_dev).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,8 +25,9 @@ namespace GameServer
 			switch (action)
 			{
 				case "lvlup":
+					// the experience the new level starts at (shared_config's "levels": the experience each level ends at)
+					account.user["exp"] = System.Math.Max((long)account.user["exp"], (long)shared_config["levels"][(int)account.user["level"]]);
 					account.user["level"] = (int)account.user["level"] + 1;
-					account.user["exp"] = 0;
 					return new JObject { { "user", account.user.DeepClone() } };
 				case "reset":
 					// the player's account starts again from data/start.json (the client asks to restart)
@@ -80,21 +81,6 @@ namespace GameServer
 			var player = ((JArray)world["players"]).FirstOrDefault(p => (string)p["user"]["user_id"] == id);
 			if (player == null) return new JObject { { "error", "no such user " + id } };
 			return opponent_answer(account, full_user((JObject)player["user"].DeepClone()), (JArray)player["field"]);
-		}
-
-		// a pack of goods given for free (the client adds its reward itself); the account gets the gold too
-		JObject cmd_add_gold(Dictionary<string, string> form, Account account)
-		{
-			if (account == null) return new JObject { { "relogin", true } };
-			var goods = JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "shared_config.json")))["goods"];
-			string key;
-			form.TryGetValue("key", out key);
-			var pack = key == null ? null : goods[key];
-			if (pack == null) return new JObject();
-			foreach (var item in pack["reward"]["create"][0]["items"])
-				if ((string)item["item"] == "gold" || (string)item["item"] == "money")
-					account.user[(string)item["item"]] = (long)account.user[(string)item["item"]] + (long)item["q"];
-			return new JObject();
 		}
 	}
 }

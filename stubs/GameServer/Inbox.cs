@@ -20,7 +20,8 @@ namespace GameServer
 		}
 
 		// a player who played before: his rating (setting RATING=N) and the PvP battles he fought (setting
-		// PVP_BATTLES=N), both read at his first login; the login's count_battles adds those of this run
+		// PVP_BATTLES=N), both read at his first login; the login's count_battles adds those of this run. The login's
+		// answer holds a copy of the user: it gets them too
 		void more_login_ratings(JObject response, Dictionary<string, string> form, Account account)
 		{
 			if (account == null || response["user"] == null || account.pvp_before >= 0) return;
@@ -28,6 +29,8 @@ namespace GameServer
 			if (int.TryParse(setting("RATING"), out rating)) account.user["rating"] = rating;
 			int.TryParse(setting("PVP_BATTLES"), out account.pvp_before);
 			count_pvp_battles(account);
+			response["user"]["rating"] = account.user["rating"];
+			response["user"]["count_battles"] = account.user["count_battles"];
 		}
 
 		void more_end_attack_ratings(JObject response, Dictionary<string, string> form, Account account)

@@ -1,7 +1,7 @@
 // Stand-in for the game's server: the quest and tutorial commands. The client computes the quests itself
 // (quest_accept, inc_quest, quest_complete, quest_skip, quest_reward, reset_quest, claim_quest_chain_reward and
 // tutorial_complite are TurboProcessor.process_local_* and reach the server in a flush), so the server keeps
-// only what it decides: the quests it hands the player at login (none saved: the client keeps them for the run), whether a new player is in the tutorial (setting TUTORIAL),
+// the gold of their rewards (their money and experience come with each request) and what it decides: the quests it hands the player at login (none saved: the client keeps them for the run), whether a new player is in the tutorial (setting TUTORIAL),
 // how long ago he registered (setting PLAYER_DAYS) and the tutorial flags.
 using System.Collections.Generic;
 using System.IO;
@@ -81,6 +81,21 @@ namespace GameServer
 			if (account != null)
 				account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] | tutorial_bit("training_attack_tutorial_flag");
 			return new JObject();
+		}
+	
+		// a quest's "complete" reward (data/quests.json)
+		void turbo_quest_reward(Dictionary<string, string> data, Account account)
+		{
+			var quest = data_file("quests").Properties().Select(p => p.Value).FirstOrDefault(q => (string)q["_class_id"] == data["quest_id"]);
+			if (quest != null) add_reward_gold(account, quest["_rewards"], "complete");
+		}
+
+		// a chain's reward for the player's league (its number from 1, as the client keys it by the quests' difficulty)
+		void turbo_claim_quest_chain_reward(Dictionary<string, string> data, Account account)
+		{
+			var chain = shared_config["quest_chains_order"].FirstOrDefault(c => (string)c["quest_group"] == data["quest_group"]);
+			var league = shared_config["leagues_ratings"].Count(r => (int)account.user["rating"] >= (int)r);
+			if (chain != null) add_reward_gold(account, chain["reward"], league.ToString());
 		}
 	}
 }

@@ -157,6 +157,7 @@ namespace GameServer
 			{
 				var account = find(form);
 				if (account != null) run_turbo(form, account);
+				if (account != null && command != "login") take_user(form, account);
 				Func<Dictionary<string, string>, Account, JObject> handler;
 				response = commands.TryGetValue(command ?? "", out handler) ? handler(form, account) : new JObject();
 				// an area's file may add its news of the account to every answer, as a method named news_<area>
@@ -192,6 +193,16 @@ namespace GameServer
 				try { if (m != null) m.Invoke(this, new object[] { data, account }); }
 				catch (TargetInvocationException e) { Console.Error.WriteLine("server: turbo " + data["command"] + ": " + e.InnerException); }
 			}
+		}
+
+		// each request after the login carries the client's money and experience, the turbo commands' outcome with
+		// them; the account takes them (the levels they reach with their rewards, then the money as the client has it)
+		void take_user(Dictionary<string, string> form, Account account)
+		{
+			string value;
+			if (form.TryGetValue("user_exp", out value)) account.user["exp"] = long.Parse(value);
+			level_up(account);
+			if (form.TryGetValue("user_money", out value)) account.user["money"] = long.Parse(value);
 		}
 
 		// what only the server decides (maintenance, ban, update required…), put in an answer by a setting (Session.cs)

@@ -50,6 +50,13 @@ namespace GameServer
 			return user;
 		}
 
+		// the gold of a reward: each request brings the client's money and experience (Server.take_user), not its gold
+		static void add_reward_gold(Account account, JToken reward, string action)
+		{
+			foreach (var item in reward?[action]?.SelectMany(roll => roll["items"]) ?? Enumerable.Empty<JToken>())
+				if ((string)item["item"] == "gold") account.user["gold"] = (long)account.user["gold"] + (long)item["q"];
+		}
+
 		// the store's purchase starts only once the server has the transaction
 		JObject cmd_create_transaction(Dictionary<string, string> form, Account account)
 		{
@@ -103,11 +110,12 @@ namespace GameServer
 			if (premium != null) apply_reward(account.user, premium["reward"], data.TryGetValue("action_key", out action) ? action : "create");
 		}
 
-		// a tutorial gold pack (a good with "tutorial"), given without a payment
+		// a tutorial gold pack (a good with "tutorial"), or any pack for a tester (the dev dialog's add gold), given
+		// without a payment
 		void turbo_add_gold(Dictionary<string, string> data, Account account)
 		{
 			var good = shared_config["goods"][data["key"]];
-			if (good != null && good["tutorial"] != null) apply_reward(account.user, good["reward"], "create");
+			if (good != null && (good["tutorial"] != null || (int?)account.user["role"] == 1)) add_reward_gold(account, good["reward"], "create");
 		}
 		// the server-configured actions (data/actions.json) that the setting ACTIONS names ("all", or names with commas),
 		// each with its end time; the user counters of one the server starts itself are set as it starts
@@ -144,6 +152,15 @@ namespace GameServer
 		JObject action_config(string name)
 		{
 			return (JObject)shared_config["actions"][name];
+		}
+
+		// a blitzkrieg step's reward (the client counts it as taken in the user's counters)
+		void turbo_reward_blitzkrieg_action(Dictionary<string, string> data, Account account)
+		{
+			add_reward_gold(account, action_config("blitzkrieg_action")["reward"], data["reward"]);
+			var counter = (string)action_config("blitzkrieg_action")["user_counter_name"];
+			var taken = (string)JObject.Parse((string)account.user["counters"] ?? "{}")[counter];
+			set_counters(account, new JObject { { counter, string.IsNullOrEmpty(taken) ? data["reward"] : taken + "," + data["reward"] } });
 		}
 
 		// hot discounts: the next offer after a bought pack, for an hour
