@@ -245,6 +245,28 @@ public class BaseTests : IDisposable
 		Assert.Equal(before - 1, gold);
 	}
 
+	// the server keeps what the client computed: after a new login (its answer carries the user and the whole base)
+	// a turret placed and finished with gold stands, and the money and gold are as the client had them
+	[Fact]
+	public void a_turret_finished_with_gold_and_the_purse_stand_after_a_new_login()
+	{
+		buy("defence", "turret1");
+		click(BUY_MENU + "accept");
+		var site = find<BuildingBase>(b => b.base_class.item_name == "HumanGunTurretBuildsite" && b.is_upgrading);
+		var id = site.id;
+		open_menu(site);
+		click(MENU + "finish_build_btn");
+		Assert.True(Host.run_until(() => reached(id, "HumanGunTurret"), 1), screen());
+		long before_money = money;
+		var before_gold = gold;
+		var logins = game.server.log.Count(c => c == "login");
+		Config.scene.relogin();
+		Assert.True(Host.run_until(() => Host.home_base_loaded && game.server.log.Count(c => c == "login") > logins, 20), screen());
+		Assert.True(reached(id, "HumanGunTurret"), screen());
+		Assert.Equal(before_money, money);
+		Assert.Equal(before_gold, gold);
+	}
+
 	[Fact]
 	public void a_time_box_used_on_an_upgrade_finishes_it()
 	{

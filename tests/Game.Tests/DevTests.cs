@@ -82,6 +82,9 @@ public class DevTests
 		Host.click(DEV + "btn_lvlup");
 		Assert.True(Host.run_until(() => shown("GUI/player_panel/level: " + (level + 1)), 5), TextScreen.render());
 		Assert.Contains("LevelupDialog(Clone)/level_label: " + (level + 1), TextScreen.render());
+		// the experience the new level starts at
+		Assert.True(Config.app_user.exp >= User.get_exp_for_level(level), Config.app_user.exp.ToString());
+		Assert.DoesNotContain("GUI/player_panel/exp: -", TextScreen.render());
 	}
 
 	[Fact]
@@ -92,6 +95,11 @@ public class DevTests
 		Host.click(DEV + "btn_add_gold");
 		Assert.True(Host.run_until(() => (int)Config.app_user.gold == gold + 1000, 5));
 		Assert.True(Host.run_until(() => shown("GUI/resources_panel/resource2: " + StringHelper.format_cost(gold + 1000, " ")), 5), TextScreen.render());
+		// the server keeps it: a later answer with the user (a new login) has it too
+		var logins = game.server.log.Count(c => c == "login");
+		Config.scene.relogin();
+		Assert.True(Host.run_until(() => Host.home_base_loaded && game.server.log.Count(c => c == "login") > logins, 20), TextScreen.render());
+		Assert.Equal(gold + 1000, (int)Config.app_user.gold);
 	}
 
 	[Fact]

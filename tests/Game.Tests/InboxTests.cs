@@ -418,14 +418,16 @@ public class RateGameTests
 }
 
 // A player whose rating is 1005 (setting GAME_SERVER_RATING=1005): the start's defence report (+12) took him over 1000, into the second league.
+// He registered two days ago (GAME_SERVER_PLAYER_DAYS=2): the daily quests start at his first login.
 public class LeagueFixture : GameFixture
 {
-	readonly bool rating_set = set_rating("1005");
-	public LeagueFixture() { set_rating(null); }
+	readonly bool rating_set = set_rating("1005", "2");
+	public LeagueFixture() { set_rating(null, null); }
 
-	static bool set_rating(string value)
+	static bool set_rating(string value, string days)
 	{
 		Environment.SetEnvironmentVariable("GAME_SERVER_RATING", value);
+		Environment.SetEnvironmentVariable("GAME_SERVER_PLAYER_DAYS", days);
 		return value != null;
 	}
 }
@@ -457,5 +459,13 @@ public class LeagueChangeTests
 		Assert.DoesNotContain("RatingDialog(Clone)/players_panel", screen);
 		// the battle log the report's ok opens otherwise waits (check_league_changes said the league changed)
 		Assert.DoesNotContain("InboxDialog(Clone)", screen);
+	}
+
+	// the first login's answer carries the rating: the daily chain it starts is of his league (Silver), not Bronze
+	[Fact]
+	public void the_daily_chain_starts_in_the_league_of_the_first_login()
+	{
+		Assert.True(Host.run_until(() => QuestManager.is_daily_quests_active && QuestManager.get_quests_by_group("daily").Length > 0, 10), TextScreen.render());
+		Assert.Equal(1, ((DailyQuestBase)QuestManager.get_quests_by_group("daily")[0]).difficulty);
 	}
 }
