@@ -24,7 +24,7 @@ namespace GameServer
 				{ "field", new JObject { { "content", new JArray(prop) } } },
 			};
 		}
-	
+
 		// the object a command names (object_id), as the account keeps it
 		JObject field_object(Account account, Dictionary<string, string> data)
 		{

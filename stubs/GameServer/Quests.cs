@@ -1,8 +1,9 @@
 // Stand-in for the game's server: the quest and tutorial commands. The client computes the quests itself
 // (quest_accept, inc_quest, quest_complete, quest_skip, quest_reward, reset_quest, claim_quest_chain_reward and
 // tutorial_complite are TurboProcessor.process_local_* and reach the server in a flush), so the server keeps
-// the gold of their rewards (their money and experience come with each request) and what it decides: the quests it hands the player at login (none saved: the client keeps them for the run), whether a new player is in the tutorial (setting TUTORIAL),
-// how long ago he registered (setting PLAYER_DAYS) and the tutorial flags.
+// the gold of their rewards (their money and experience come with each request) and what it decides: the quests it
+// hands the player at login (none saved: the client keeps them for the run), whether a new player is in the tutorial
+// (setting TUTORIAL), how long ago he registered (setting PLAYER_DAYS) and the tutorial flags.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -82,7 +83,7 @@ namespace GameServer
 				account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] | tutorial_bit("training_attack_tutorial_flag");
 			return new JObject();
 		}
-	
+
 		// a quest's "complete" reward (data/quests.json)
 		void turbo_quest_reward(Dictionary<string, string> data, Account account)
 		{
