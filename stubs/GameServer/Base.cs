@@ -1,6 +1,6 @@
 // Stand-in for the game's server, base building: the commands the client does not compute itself, and the base
-// kept in step with those it does (create, move, the end of a build or upgrade, cancel, an obstacle cleared, finish,
-// speed-up and boost with gold: TurboProcessor.process_local_*), so that a later login or return_home brings it.
+// kept in step with those it does (create, move, the end of a build or upgrade, cancel, an obstacle cleared, a pick,
+// finish, speed-up and boost with gold: TurboProcessor.process_local_*), so that a later login or return_home brings it.
 // The money and experience they cost or give come with each request (Server.take_user); the gold is counted here.
 using System.Collections.Generic;
 using System.Linq;
@@ -131,6 +131,20 @@ namespace GameServer
 		{
 			add_reward_gold(account, objects_json()[(string)obj["class"]]["_costs"], "finish_remove");
 			obj.Remove();
+		}
+
+		// a pick: an extractor's timer moves on by the time the stock taken had filled for (its output per hour, up to
+		// its capacity); a loot stash is emptied
+		void turbo_pick(Dictionary<string, string> data, Account account)
+		{
+			var obj = field_object(account, data);
+			var bc = obj == null ? null : objects_json()[(string)obj["class"]];
+			if (bc?["_output_per_hour"] != null && data.ContainsKey("count"))
+			{
+				var seconds = 3600.0 / (double)bc["_output_per_hour"];
+				obj["end_time"] = (long)(System.Math.Max((long?)obj["end_time"] ?? 0, now - (long)bc["_capacity"] * seconds) + long.Parse(data["count"]) * seconds);
+			}
+			else if (obj?["output"] != null) obj["output"] = 0;
 		}
 
 		// a speed-up spends all the gold (the client takes the time it buys off the timer)
