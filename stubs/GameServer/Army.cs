@@ -1,6 +1,7 @@
 // Stand-in for the game's server, army part: the new player's heroes and scroll cooldowns, and the army commands
 // whose answers the client reads (a new hero). Training, research, defence, skills and the inventory are computed
-// by the client itself (turbo commands); the stand-in answers those plainly and keeps the saved defence.
+// by the client itself (turbo commands); the stand-in answers those plainly and keeps the saved defence and the gold
+// of a finish.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,6 +61,12 @@ namespace GameServer
 			foreach (var unit in ((string)account.user["defence_units"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries)) add_item(account, unit, 1);
 			foreach (var unit in data["units"].Split(',', StringSplitOptions.RemoveEmptyEntries)) add_item(account, unit, -1);
 			account.user["defence_units"] = data["units"];
+		}
+
+		// a training, a research or a call for help finished with gold: its gold
+		void turbo_finish_produce(Dictionary<string, string> data, Account account)
+		{
+			account.user["gold"] = (long)account.user["gold"] - long.Parse(data["gold"]);
 		}
 
 		void add_item(Account account, string unit, int count)
