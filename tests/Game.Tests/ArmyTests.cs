@@ -338,11 +338,13 @@ public class ArmyTests
 	}
 
 	// the tank's research takes weeks: finishing it costs more gold than the player has, so the no-gold dialog
-	// offers to spend it all on the time left; a login then brings back the account's gold and laboratory
+	// offers to spend it all on the time left; the server keeps the gold spent. The account then gets its gold back
+	// for the other tests, and a login brings it and the laboratory
 	[Fact]
 	public void a_research_short_of_gold_speeds_up_with_all_the_gold()
 	{
 		login_with("HERO", null);
+		var gold = (int)Config.app_user.gold;
 		open(31, 29, "research_btn");
 		press(LAB + "items_container/UpgradeUnitCell(Clone)#2");
 		click("GUI/dialog_container/UnitInfoDialog(Clone)/buy_btn");
@@ -355,6 +357,9 @@ public class ArmyTests
 		Assert.True(Host.run_until(() => (int)Config.app_user.gold == 0, 3), TextScreen.render());
 		Assert.True(lab.calced_end_time < left - 1000000);
 		Config.gui_manager.close_all_dialogs();
+		var account = game.server.account_of(Config.app_user.user_id);
+		Assert.True(Host.run_until(() => (int)account.user["gold"] == 0, 8), TextScreen.render());
+		account.user["gold"] = gold;
 		login_with("HERO", null);
 	}
 
