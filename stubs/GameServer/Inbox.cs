@@ -218,6 +218,13 @@ namespace GameServer
 		{
 			var player = ((JArray)world["players"]).FirstOrDefault(p => (string)p["restore_key"] == form["key"]);
 			if (player == null) return new JObject { { "alert", "account_restore_wrong_key" } };
+			var restored = player_account((JObject)player);
+			return new JObject { { "auth_data", new JObject { { "user_id", (string)player["user"]["user_id"] }, { "auth_key", restored.auth_key } } }, { "relogin", true } };
+		}
+
+		// the account of one of the other players of data/players.json, made the first time from data/start.json, his user and his base
+		Account player_account(JObject player)
+		{
 			var user_id = (string)player["user"]["user_id"];
 			Account restored;
 			if (!accounts.TryGetValue(user_id, out restored))
@@ -233,7 +240,7 @@ namespace GameServer
 				army_start(restored);
 				accounts[user_id] = restored;
 			}
-			return new JObject { { "auth_data", new JObject { { "user_id", user_id }, { "auth_key", restored.auth_key } } }, { "relogin", true } };
+			return restored;
 		}
 	}
 }

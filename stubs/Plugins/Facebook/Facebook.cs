@@ -1,6 +1,6 @@
 // Stand-in for Prime31's Facebook plug-in (Facebook, FacebookCombo, FacebookManager, Prime31.P31Error): nobody is signed in,
 // unless the setting GAME_FACEBOOK_ID names the signed-in account's id; his friends are then the other players of
-// data/players.json that carry a social id (`soc_id`).
+// data/players.json that carry a social id (`soc_id`). A logout ends his session, a login opens it again.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,6 +39,11 @@ public class FacebookManager
 	public static event Action reauthorizationSucceededEvent;
 	public static event Action<Prime31.P31Error> reauthorizationFailedEvent;
 
+	internal static void SessionOpened()
+	{
+		if (sessionOpenedEvent != null) sessionOpenedEvent();
+	}
+
 	internal static void LoginFailed(string m)
 	{
 		if (loginFailedEvent != null) loginFailedEvent(new Prime31.P31Error { message = m });
@@ -58,9 +63,12 @@ public class FacebookCombo
 
 	public static string getAccessToken() { return string.Empty; }
 
+	// with the setting, the login opens the session of its account
 	public static void loginWithReadPermissions(string[] permissions)
 	{
-		PluginCallbacks.Later(() => FacebookManager.LoginFailed("Facebook is not available"));
+		Facebook.signed_out = false;
+		if (Facebook.account != null) PluginCallbacks.Later(FacebookManager.SessionOpened);
+		else PluginCallbacks.Later(() => FacebookManager.LoginFailed("Facebook is not available"));
 	}
 
 	public static void reauthorizeWithReadPermissions(string[] permissions)
@@ -68,7 +76,7 @@ public class FacebookCombo
 		PluginCallbacks.Later(() => FacebookManager.ReauthorizationFailed("Facebook is not available"));
 	}
 
-	public static void logout() { }
+	public static void logout() { Facebook.signed_out = true; }
 }
 
 // Graph requests: with nobody signed in, "me" fails and the friends list is empty.
@@ -77,10 +85,13 @@ public class Facebook
 	public static Facebook instance { get; } = new Facebook();
 	public string accessToken;
 
-	// the setting GAME_FACEBOOK_ID: the signed-in account's id (unset: nobody is signed in)
+	// the session was ended by a logout
+	internal static bool signed_out;
+
+	// the setting GAME_FACEBOOK_ID: the signed-in account's id (unset or signed out: nobody is signed in)
 	internal static string account
 	{
-		get { var id = Environment.GetEnvironmentVariable("GAME_FACEBOOK_ID"); return string.IsNullOrEmpty(id) ? null : id; }
+		get { var id = Environment.GetEnvironmentVariable("GAME_FACEBOOK_ID"); return string.IsNullOrEmpty(id) || signed_out ? null : id; }
 	}
 
 	public void getMe(Action<string, FacebookMeResult> completionHandler)
