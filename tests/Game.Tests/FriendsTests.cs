@@ -98,4 +98,62 @@ public class FriendsTests
 		// the pick goes in the next flush: the server keeps it, the next visit offers no pick
 		Assert.True(Host.run_until(() => game.server.account_of(Config.app_user.user_id).friend_picks.Contains("104002"), 10));
 	}
+
+	// the settings' Facebook button, clicked while the setting names the account the plug-in signs in (kept while the
+	// game asks for it: the link's success asks for the friends again)
+	public static void with_facebook(string id, Action run)
+	{
+		Environment.SetEnvironmentVariable("GAME_FACEBOOK_ID", id);
+		try { run(); }
+		finally { Environment.SetEnvironmentVariable("GAME_FACEBOOK_ID", null); }
+	}
+
+	public static void click_facebook_button(int clicks)
+	{
+		ClanSteps.click("GUI/screen_panel/settings");
+		for (var i = 0; i < clicks; i++) ClanSteps.click("GUI/dialog_container/SettingsDialogMobile(Clone)/m_b_fb");
+	}
+
+	[Fact]
+	public void the_settings_facebook_button_links_the_account_and_the_next_login_carries_it()
+	{
+		with_facebook("fb_1", () => {
+			// the start's session is no link of the server's: the first click signs it out, the second links it
+			click_facebook_button(2);
+			ClanSteps.see("SettingsDialogMobile(Clone)/m_b_fb: settiong_menu_integration_on");
+			Assert.Contains("try_integrate", game.server.log);
+			Config.gui_manager.close_all_dialogs();
+			Config.scene.relogin();
+			Assert.True(Host.run_until(() => Singleton<IntegrationManager>.Instance.is_full_integrated("fb") && Host.home_base_loaded, 15), TextScreen.render());
+		});
+	}
+}
+
+[CollectionDefinition("facebook link")]
+public class FacebookLinkCollection : ICollectionFixture<GameFixture> { }
+
+// A Facebook account that another player of data/ holds: its link offers his base, and its accept gives this device his account
+[Collection("facebook link")]
+public class FacebookLinkTests
+{
+	const string DIALOG = "GUI/dialog_container/IntegrationChangeDialog(Clone)/";
+	readonly GameFixture game;
+
+	public FacebookLinkTests(GameFixture game)
+	{
+		this.game = game;
+	}
+
+	[Fact]
+	public void kestrels_account_offers_his_base_and_its_accept_plays_it()
+	{
+		FriendsTests.with_facebook("fb_103", () => {
+			FriendsTests.click_facebook_button(1);
+			ClanSteps.see(DIALOG + "base2/title: Kestrel");
+		});
+		ClanSteps.see(DIALOG + "base2/level_value: 4");
+		ClanSteps.click(DIALOG + "accept_btn");
+		Assert.True(Host.run_until(() => Config.app_user.user_id == "103" && Host.home_base_loaded, 15), TextScreen.render());
+		ClanSteps.see("GUI/player_panel/player_name: Kestrel");
+	}
 }
