@@ -296,14 +296,17 @@ namespace GameServer
 
 		// ---- the inbox: requests (6), invites (7), accepted requests (12) ----
 
-		// a request or an invite accepted (Inbox.cs's accept_inbox hands them on)
+		// a request or an invite accepted (Inbox.cs's accept_inbox hands them on); a request is to the accepting
+		// leader's clan (the client sends only the message's id), an invite to the clan of its data
 		JObject accept_clan_message(JObject message, Account account)
 		{
 			JObject clan;
 			var type = (int)message["type"];
-			if (!all_clans().TryGetValue(int.Parse((string)message["data"] ?? "0"), out clan) || (bool?)clan["is_deleted"] == true) return new JObject();
+			var clan_id = type == 6 ? clan_of((string)account.user["user_id"]) : int.Parse((string)message["data"] ?? "0");
+			if (!all_clans().TryGetValue(clan_id, out clan) || (bool?)clan["is_deleted"] == true) return new JObject();
 			var sender = (string)message["sender_id"];
-			if (type == 6 && clan_of(sender) == 0)
+			if (type == 6 && clan_of(sender) != 0) return new JObject { { "error", "already in a clan" } };
+			if (type == 6)
 			{
 				((JArray)clan["members"]).Add(new JObject { { "user_id", sender }, { "post", "member" }, { "troops_send", 0 }, { "troops_recieved", 0 }, { "donate_data", "" } });
 				touch(clan);
