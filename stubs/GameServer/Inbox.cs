@@ -94,11 +94,11 @@ namespace GameServer
 			return new JObject { { "inbox", inbox }, { "admin_messages", admin } };
 		}
 
-		JObject cmd_reset_msg_count(Dictionary<string, string> form, Account account)
+		// the inbox read (computed by the client): no message is new at the next login
+		void turbo_reset_msg_count(Dictionary<string, string> data, Account account)
 		{
 			foreach (var m in inbox_of(account)) m["new"] = 0;
 			account.user["msg_count"] = 0;
-			return new JObject();
 		}
 
 		// a message accepted: its reward (a tournament prize, a clan mate's gold bonus), and it leaves the inbox
