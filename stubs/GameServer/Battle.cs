@@ -168,6 +168,12 @@ namespace GameServer
 			return new JObject { { "user", account.user }, { "last_attack", battle.record() } };
 		}
 
+		// the attack drops the player's shield (AttackDialog's shield_down_dialog said so); the next answer's user carries it
+		void turbo_start_attack(Dictionary<string, string> data, Account account)
+		{
+			account.user["shield_time"] = 0;
+		}
+
 		// a bot to attack while the PvP branch quest runs (the fake PvP: data/players.json "bots"), for the search's cost
 		JObject cmd_get_fake_pvp_user(Dictionary<string, string> form, Account account)
 		{
