@@ -15,6 +15,7 @@ public class ChatLine : BaseGuiElement
 	public float margin = 30f;
 
 	public string user_id;
+	public int clan_id;
 	public int post_id;
 	public bool is_help;
 	// Donor user id -> list of [item_id, level, size].
@@ -50,6 +51,7 @@ public class ChatLine : BaseGuiElement
 	{
 		user_id = data["user_id"].ToString();
 		post_id = RtsHash.get_parse_int(data, "post_id", 0);
+		clan_id = RtsHash.get_parse_int(data, "clan_id", 0);
 		player_name.text = data.get_string("name", user_id);
 		is_help = data.ContainsKey("capacity");
 
@@ -125,7 +127,11 @@ public class ChatLine : BaseGuiElement
 	{
 		if (user_id == Config.app_user.user_id)
 			return;
-		UserPopup popup = UserPopup.show_at(player_name.transform, user_id);
+		// The poster's clan goes with him: the pop-up offers the view of his clan, or the invite.
+		User user = new User();
+		user.user_id = user_id;
+		user.clan_id = clan_id;
+		UserPopup popup = UserPopup.show_at(player_name.transform, user);
 		if (popup != null)
 			popup.add_chat_buttons(this);
 	}
