@@ -417,6 +417,27 @@ public class BattleTests
 		}
 		finally { relogin_with("shield_time", 0); }
 	}
+
+	[Fact]
+	public void an_attack_drops_the_shield()
+	{
+		relogin_with("shield_time", DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600);
+		try
+		{
+			Assert.True(Host.run_until(() => Config.app_user.shield_time > 0, 5), TextScreen.render());
+			open_map();
+			click(MAP + "find_user");
+			click(DIALOG + "AlertDialog(Clone)/ok_btn");
+			see("field: HumanHg #1 at 24,24 level 1 hp");
+			// the first unit starts the attack (start_attack): the server drops the shield
+			deploy(new[] { 23, 15 });
+			Assert.True(Host.run_until(() => (long)account.user["shield_time"] == 0, 10), TextScreen.render());
+			end_and_return_home("win_dialog_title_lose");
+			// the end's answer carries the user: no shield
+			Assert.True(Config.app_user.shield_time <= 0, TextScreen.render());
+		}
+		finally { relogin_with("shield_time", 0); }
+	}
 }
 
 [CollectionDefinition("battle_clan")]

@@ -177,6 +177,20 @@ public class ChatTests
 		ClanSteps.click("GUI/attack_units_panel/end_battle_btn");
 		Assert.True(Host.run_until(() => Config.is_player_user() && Host.home_base_loaded, 10), TextScreen.render());
 	}
+
+	[Fact]
+	public void a_clan_posters_pop_up_opens_his_clan()
+	{
+		open_chat();
+		ClanSteps.click(PANEL + "btn_common_chat");
+		ClanSteps.see("common_chat_panel/ChatLine(Clone)*/player_name: Kestrel");
+		// Kestrel leads the Sky Foxes: the post's clan_id
+		click_name_of("Kestrel");
+		ClanSteps.click(popup_button("friend_popup_view_clan"));
+		ClanSteps.see("info_panel/clan_name: Sky Foxes");
+		Assert.Contains("get_clan_info", game.server.log);
+		ClanSteps.close_clan_window();
+	}
 }
 
 [CollectionDefinition("social")]

@@ -483,3 +483,80 @@ public class LeagueChangeTests
 		Assert.Equal(1, ((DailyQuestBase)QuestManager.get_quests_by_group("daily")[0]).difficulty);
 	}
 }
+
+[CollectionDefinition("inbox requests")]
+public class InboxRequestsCollection : ICollectionFixture<InboxFixture> { }
+
+// The inbox of data/ as a clan's leader sees it, and its read mark kept by the server
+[Collection("inbox requests")]
+public class InboxRequestTests
+{
+	const string INBOX = "GUI/dialog_container/InboxDialog(Clone)/inbox_panel/grid/";
+	readonly InboxFixture game;
+
+	public InboxRequestTests(InboxFixture game)
+	{
+		this.game = game;
+		Assert.True(game.loaded, TextScreen.render());
+	}
+
+	// the inbox's rows of join requests (Moss's of data/, and the one a new clan brings)
+	static string[] requests()
+	{
+		return TextScreen.render().Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith(INBOX) && l.EndsWith("/text: inbox_type_request_join_clan_text_candidate"))
+			.Select(l => l.Substring(0, l.LastIndexOf("/text: "))).ToArray();
+	}
+
+	static void open_inbox()
+	{
+		ClanSteps.close_dialogs();
+		ClanSteps.click("GUI/bottom_right_panel/btn_log");
+		ClanSteps.see("/text: inbox_type_request_join_clan_text_candidate");
+	}
+
+	[Fact]
+	public void a_join_request_is_accepted_into_the_leaders_clan_and_one_from_a_clan_member_refused()
+	{
+		open_inbox();
+		// not a clan's leader: the code's own alert, nothing sent
+		ClanSteps.click(requests()[0] + "/btn_accept");
+		ClanSteps.see("AlertDialog(Clone)/text: clan_accept_invite_no_right");
+		ClanSteps.click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+		Assert.DoesNotContain("accept_inbox", game.server.log);
+		// the leader of a new clan (its creation brings Moss's second request)
+		ClanSteps.close_dialogs();
+		ClanSteps.open_clan_window();
+		ClanSteps.type(ClanSteps.DIALOG + "create_clan_panel/name_input", "Red Hawks");
+		ClanSteps.click(ClanSteps.DIALOG + "create_clan_panel/save_btn");
+		ClanSteps.see("info_panel/clan_name: Red Hawks");
+		open_inbox();
+		Assert.True(Host.run_until(() => requests().Length == 2, 5), TextScreen.render());
+		ClanSteps.click(requests()[0] + "/btn_accept");
+		Assert.True(Host.run_until(() => game.server.clan_of("104") == Config.app_user.clan_id, 5), TextScreen.render());
+		// Moss is in a clan by then: the server refuses the second (its answer's error, which the client reports)
+		ClanSteps.click(requests()[0] + "/btn_accept");
+		Assert.True(Host.run_until(() => game.server.log.Contains("log_client_error"), 5), TextScreen.render());
+		Assert.Equal(2, game.server.log.Count(c => c == "accept_inbox"));
+		ClanSteps.close_dialogs();
+		ClanSteps.open_clan_window();
+		ClanSteps.see("info_panel/clan_members_cnt: 2/20");
+		Assert.True(ClanSteps.on_screen("ClanUserItem(Clone)*/name_label: Moss"), TextScreen.render());
+		ClanSteps.close_clan_window();
+	}
+
+	[Fact]
+	public void the_inbox_read_is_kept_over_a_restart()
+	{
+		open_inbox();
+		// the client's reset_msg_count, in the next flush
+		var account = game.server.account_of(Config.app_user.user_id);
+		Assert.True(Host.run_until(() => account.inbox.All(m => (int)m["new"] == 0), 10), TextScreen.render());
+		ClanSteps.close_dialogs();
+		var logins = game.server.log.Count(c => c == "login");
+		Config.scene.restart_game();
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && Host.home_base_loaded, 60), TextScreen.render());
+		Host.run_for(2);
+		Assert.Equal(0, Config.app_user.msg_count);
+		Assert.Null(Host.find("GUI/dialog_container/InboxDialog(Clone)/title"));
+	}
+}
