@@ -484,17 +484,17 @@ public class LeagueChangeTests
 	}
 }
 
-[CollectionDefinition("inbox requests")]
-public class InboxRequestsCollection : ICollectionFixture<InboxFixture> { }
+[CollectionDefinition("inbox leader")]
+public class InboxLeaderCollection : ICollectionFixture<InboxFixture> { }
 
 // The inbox of data/ as a clan's leader sees it, and its read mark kept by the server
-[Collection("inbox requests")]
-public class InboxRequestTests
+[Collection("inbox leader")]
+public class InboxLeaderTests
 {
 	const string INBOX = "GUI/dialog_container/InboxDialog(Clone)/inbox_panel/grid/";
 	readonly InboxFixture game;
 
-	public InboxRequestTests(InboxFixture game)
+	public InboxLeaderTests(InboxFixture game)
 	{
 		this.game = game;
 		Assert.True(game.loaded, TextScreen.render());
