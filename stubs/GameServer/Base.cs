@@ -120,6 +120,7 @@ namespace GameServer
 		{
 			var obj = data.ContainsKey("object_id") ? field_object(account, data) : null;
 			if (obj != null && clearing(obj)) clear_obstacle(account, obj);
+			else if (obj != null) army_tick(obj, data, account);
 		}
 
 		bool clearing(JObject obj)
@@ -150,6 +151,7 @@ namespace GameServer
 		// a speed-up spends all the gold (the client takes the time it buys off the timer)
 		void turbo_speedup(Dictionary<string, string> data, Account account)
 		{
+			speedup_research(data, account);
 			account.user["gold"] = 0;
 		}
 
