@@ -360,6 +360,8 @@ public class ArmyTests
 		var account = game.server.account_of(Config.app_user.user_id);
 		Assert.True(Host.run_until(() => (int)account.user["gold"] == 0, 8), TextScreen.render());
 		account.user["gold"] = gold;
+		kept("HumanLab")["extra_input"] = "";
+		account.sections["upgrades"].First(u => (int)u["upgrade_id"] == 3001)["level"] = 1;
 		login_with("HERO", null);
 	}
 
@@ -390,6 +392,95 @@ public class ArmyTests
 		click("GUI/attack_units_panel/end_battle_btn");
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
 		game.server.account_of(Config.app_user.user_id).items.Cast<Newtonsoft.Json.Linq.JObject>().First(i => (int)i["item_id"] == 1101)["count"] = 5;
+		login_with("HERO", null);
+	}
+
+	Newtonsoft.Json.Linq.JObject kept(string building)
+	{
+		return game.server.account_of(Config.app_user.user_id).field.Cast<Newtonsoft.Json.Linq.JObject>().First(o => (string)o["class"] == building);
+	}
+
+	// the tester's restart (ErrorDialog's refresh): the game starts again and logs in
+	void restart()
+	{
+		var logins = game.server.log.Count(c => c == "login");
+		Config.scene.restart_game();
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && Host.home_base_loaded, 60), TextScreen.render());
+		Config.gui_manager.close_all_dialogs();
+		Host.run_for(0.5f);
+	}
+
+	// a gunner finished with gold and two in the queue: after a restart the camp and the queue hold them, the gold and
+	// the money as spent (a login first: the gold of other tests' purchases is not all kept yet)
+	[Fact]
+	public void the_barracks_keeps_its_queue_and_its_units_over_a_restart()
+	{
+		login_with("HERO", null);
+		var gunners = count("HumanGunner") + barracks.get_total_queue_count();
+		open(31, 21, "train_btn");
+		press(UNITS + "items_container/UnitCell(Clone)");
+		click(UNITS + "end_btn");
+		press(UNITS + "items_container/UnitCell(Clone)");
+		press(UNITS + "items_container/UnitCell(Clone)");
+		long gold = Config.app_user.gold, money = Config.app_user.money;
+		var account = game.server.account_of(Config.app_user.user_id);
+		Func<int> trained = () => (int)account.items.First(i => (int)i["item_id"] == 1101)["count"]
+			+ ((string)kept("HumanBarraks")["extra_input"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries).Sum(e => int.Parse(e.Split(':')[1]));
+		Assert.True(Host.run_until(() => trained() == gunners + 3 && (long)account.user["gold"] == gold, 8), TextScreen.render());
+		restart();
+		Assert.Equal(gunners + 3, count("HumanGunner") + barracks.get_total_queue_count());
+		Assert.Equal(gold, (long)Config.app_user.gold);
+		Assert.Equal(money, (long)Config.app_user.money);
+	}
+
+	// the Gunner's research ends by its timer, the Tank's is sped up with all the gold: after a restart the Gunner's
+	// level, the Tank's research and its end, the gold as spent. Then the account gets its gold, a free laboratory and
+	// the Gunner's first level back
+	[Fact]
+	public void the_laboratory_keeps_its_research_over_a_restart()
+	{
+		var account = game.server.account_of(Config.app_user.user_id);
+		account.sections["upgrades"].First(u => (int)u["upgrade_id"] == 3001)["level"] = 1;
+		login_with("HERO", null);
+		var gunner = ObjectBase.class_baseclass_from_name("HumanGunner");
+		var level = UpgradesManager.get_unit_level(gunner);
+		var gold = (int)Config.app_user.gold;
+		open(31, 29, "research_btn");
+		press(LAB + "items_container/UpgradeUnitCell(Clone)");
+		click("GUI/dialog_container/UnitInfoDialog(Clone)/buy_btn");
+		Assert.True(Host.run_until(() => UpgradesManager.get_unit_level(gunner) == level + 1, 8), TextScreen.render());
+		press(LAB + "items_container/UpgradeUnitCell(Clone)#2");
+		click("GUI/dialog_container/UnitInfoDialog(Clone)/buy_btn");
+		click(LAB + "finish_btn");
+		click("GUI/dialog_container/NoGoldDialog(Clone)/speed_up_btn");
+		var lab = (UpgradesLaboratoryBase)Config.field._id_to_object.Values.First(o => o is HumanLab);
+		Assert.True(Host.run_until(() => (int)Config.app_user.gold == 0, 3), TextScreen.render());
+		var end = (int)lab.to_json_data()["end_time"];
+		var money = (long)Config.app_user.money;
+		Assert.True(Host.run_until(() => (long?)kept("HumanLab")["end_time"] == end && (int)account.user["gold"] == 0, 8), TextScreen.render());
+		restart();
+		lab = (UpgradesLaboratoryBase)Config.field._id_to_object.Values.First(o => o is HumanLab);
+		Assert.Equal(level + 1, UpgradesManager.get_unit_level(gunner));
+		Assert.Equal("3002", lab.extra_input);
+		Assert.Equal(end, (int)lab.to_json_data()["end_time"]);
+		Assert.Equal(0, (int)Config.app_user.gold);
+		Assert.Equal(money, (long)Config.app_user.money);
+		account.user["gold"] = gold;
+		kept("HumanLab")["extra_input"] = "";
+		account.sections["upgrades"].First(u => (int)u["upgrade_id"] == 3001)["level"] = 1;
+		login_with("HERO", null);
+	}
+
+	// the skill chosen in the attack's preview comes back with a restart; then the first again for the other tests
+	[Fact]
+	public void the_chosen_skill_stays_over_a_restart()
+	{
+		var upgrade = game.server.account_of(Config.app_user.user_id).sections["upgrades"].First(u => (int)u["upgrade_id"] == 3001);
+		upgrade["skill_index"] = 0;
+		the_attack_preview_chooses_a_units_skill();
+		restart();
+		Assert.Equal(1, UpgradesManager.get_upgrade(3001).skill_index);
+		upgrade["skill_index"] = 0;
 		login_with("HERO", null);
 	}
 }
