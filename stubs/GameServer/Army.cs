@@ -171,24 +171,25 @@ namespace GameServer
 			obj["extra_input"] = string.Join(",", queue.Select(q => q[0] + ":" + q[1]));
 		}
 
-		// a timer's end (tick, from Base.cs): a research is done; a barracks' units whose time has come go into the
-		// camp while the room the client counted (current_size of total_capacity) takes them, each the next one's start
+		// a timer's end (tick, from Base.cs): a research is done; a barracks' first unit is (the client sends the tick
+		// when it ends, a boost's sooner), and the next ones whose time has come: into the camp while the room the client
+		// counted (current_size of total_capacity) takes them, each the next one's start
 		void army_tick(JObject obj, Dictionary<string, string> data, Account account)
 		{
 			var tm = long.Parse(data["tm"]);
 			if (research_of((string)obj["extra_input"]) != null) end_research(obj, account, tm);
-			if (!data.ContainsKey("total_capacity")) return;
 			var queue = queue_of(obj);
+			if (!data.ContainsKey("total_capacity") || queue.Count == 0) return;
 			var size = int.Parse(data["current_size"]);
-			while (queue.Count > 0 && (long)obj["end_time"] <= tm)
+			do
 			{
 				size += unit_of(queue[0])["_size"].Value<int>();
 				if (size > int.Parse(data["total_capacity"])) { obj["output"] = 1; obj["end_time"] = tm; break; }
+				var end = Math.Min((long)obj["end_time"], tm);
 				train(account, queue);
-				if (queue.Count > 0)
-					obj["end_time"] = ((int?)obj["output"] == 1 ? tm : (long)obj["end_time"]) + (int)unit_of(queue[0])["_stage_length"];
+				if (queue.Count > 0) obj["end_time"] = ((int?)obj["output"] == 1 ? tm : end) + (int)unit_of(queue[0])["_stage_length"];
 				obj["output"] = 0;
-			}
+			} while (queue.Count > 0 && (long)obj["end_time"] <= tm);
 			obj["extra_input"] = string.Join(",", queue.Select(q => q[0] + ":" + q[1]));
 		}
 
