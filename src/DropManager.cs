@@ -118,12 +118,12 @@ public class DropManager
     {
         Hashtable h = SharedConfig.items_drop_config["rarity_level" + rarity_level] as Hashtable;
         RewardData ReW = h["reward"] as RewardData;
-        System.Collections.Hashtable reward = Config.reward_manager.process_reward(group, ReW, json);
+        System.Collections.Hashtable reward = Config.reward_manager.process_reward(group, ReW, json, 1f, false);
         // While "relic_abundance" is active, an empty first roll gets one reroll.
         if(Singleton<ActionsManager>.Instance.is_active("relic_abundance"))
         {
             if(reward.Count == 0)
-                reward = Config.reward_manager.process_reward(group, ReW, json);
+                reward = Config.reward_manager.process_reward(group, ReW, json, 1f, false);
         }
         StatisticsManager.track_relics_droped_in_battle(reward);
         process_drop_item(reward, json);

@@ -27,15 +27,16 @@ namespace GameServer
 		}
 
 		// the settings read at a login (added to the login's answer): HERO "none" (the player has no hero: none hired yet) or "resting" (the hero
-		// rests for a minute from now); INVENTORY "overfull" (this login brings two healing scrolls more than the
+		// rests for a minute from now), read at the player's first login; INVENTORY "overfull" (this login brings two healing scrolls more than the
 		// inventory holds)
 		void more_login_army(JObject response, Dictionary<string, string> form, Account account)
 		{
 			if (account == null) return;
 			var heroes = account.sections["heroes"] as JArray;
-			if (heroes != null && setting("HERO") == "none") heroes.Clear();
-			if (heroes != null && setting("HERO") == "resting")
+			if (heroes != null && !account.hero_set && setting("HERO") == "none") heroes.Clear();
+			if (heroes != null && !account.hero_set && setting("HERO") == "resting")
 				foreach (JObject hero in heroes) hero["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 60;
+			account.hero_set = true;
 			if (heroes != null) response["heroes"] = heroes.DeepClone();
 			if (setting("INVENTORY") == "overfull")
 			{

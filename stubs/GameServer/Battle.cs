@@ -235,6 +235,7 @@ namespace GameServer
 			var win = percents >= 50 || hq == 1;
 			var stars = (win ? 1 : 0) + (percents >= 50 && hq == 1 ? 1 : 0) + (percents >= 100 ? 1 : 0);
 			level["money"] = Math.Max(0, (int)level["money"] - stolen);
+			if (stars == 3 && (int)level["stars"] < 3) turbo_try_drop(data, account);	// the client's drop of a first three stars (Items.cs)
 			level["stars"] = Math.Max((int)level["stars"], stars);
 			if (win) level["completed"] = 1;
 		}

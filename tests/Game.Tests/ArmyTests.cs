@@ -290,7 +290,9 @@ public class ArmyTests
 	[Fact]
 	public void the_altar_hires_a_hero_for_money()
 	{
-		login_with("HERO", "none");
+		// the player's hero gone, as the setting HERO=none gives it a new player at his first login
+		((Newtonsoft.Json.Linq.JArray)game.server.account_of(Config.app_user.user_id).sections["heroes"]).Clear();
+		login_with("HERO", null);
 		Assert.Empty(HeroesManager.user_heroes());
 		var money = (long)Config.app_user.money;
 		open(35, 29, "train_hero_btn");
@@ -305,7 +307,10 @@ public class ArmyTests
 	[Fact]
 	public void the_altar_heals_the_resting_hero_for_gold()
 	{
-		login_with("HERO", "resting");
+		// the hero resting for a minute, as the setting HERO=resting gives it a new player at his first login
+		foreach (var h in (Newtonsoft.Json.Linq.JArray)game.server.account_of(Config.app_user.user_id).sections["heroes"])
+			h["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 60;
+		login_with("HERO", null);
 		var hero = HeroesManager.user_hero_by_id(1150);
 		Assert.True(hero.is_resting);
 		var gold = (int)Config.app_user.gold;
@@ -323,6 +328,10 @@ public class ArmyTests
 	[Fact]
 	public void an_overfull_inventory_drops_the_extra_items()
 	{
+		// twelve slots and ten healing scrolls on the account (the server keeps the slots and relics of the other tests)
+		var account = game.server.account_of(Config.app_user.user_id);
+		account.user["inventory_size"] = 12;
+		account.items.First(i => (int)i["item_id"] == 2004)["count"] = 10;
 		login_with("INVENTORY", "overfull");
 		// a defence report of the login stands over it: its ok opens the battle log, whose close shows the no-space dialog
 		if (Host.find("GUI/dialog_container/NewBattleDialog(Clone)/ok_btn") != null)
@@ -391,5 +400,68 @@ public class ArmyTests
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
 		game.server.account_of(Config.app_user.user_id).items.Cast<Newtonsoft.Json.Linq.JObject>().First(i => (int)i["item_id"] == 1101)["count"] = 5;
 		login_with("HERO", null);
+	}
+
+	// the hero's state and the items as the client has them, and the money and gold
+	static string hero_and_items()
+	{
+		var hero = HeroesManager.user_hero_by_id(1150);
+		return string.Join(" ", hero.Level, hero.Exp, hero.PowerUp, hero.UpgradesSpent, hero.is_resting, (long)Config.app_user.money, (int)Config.app_user.gold,
+			(int)Config.app_user.inventory_size, ScrollManager.Instance.cooldown_active(3), string.Join(",", ItemsManager.all_items().Select(i => i.item_id + ":" + (int)i.count)));
+	}
+
+	// the hero's commands are the client's (HeroesManager), sent as the dialogs send them: the server follows them, so a
+	// login (as the tester's restart makes) brings the hero back as he was, the money and gold as spent
+	[Fact]
+	public void the_heros_level_power_up_and_heal_stay_over_a_login()
+	{
+		// a resting hero at level 1, three ancient hero scrolls
+		var account = game.server.account_of(Config.app_user.user_id);
+		var rex = (Newtonsoft.Json.Linq.JObject)((Newtonsoft.Json.Linq.JArray)account.sections["heroes"]).First();
+		rex["level"] = 1;
+		rex["powerup"] = 0;
+		rex["upgrades_spent"] = 0;
+		rex["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 60;
+		account.items.First(i => (int)i["item_id"] == 2001)["count"] = 3;
+		login_with("HERO", null);
+		var hero = HeroesManager.user_hero_by_id(1150);
+		var (money, gold) = ((long)Config.app_user.money, (int)Config.app_user.gold);
+		Config.request_queue.add_queued_command("lvlup_hero", new System.Collections.Hashtable { { "hero_id", 1150 } });
+		Config.request_queue.add_queued_command("upgrade_hero", new System.Collections.Hashtable { { "hero_id", 1150 } });
+		Config.request_queue.add_queued_command("powerup_hero", new System.Collections.Hashtable { { "item_id", 2001 }, { "hero_id", 1150 }, { "force", 0 } });
+		Config.request_queue.add_queued_command("heal_hero", new System.Collections.Hashtable { { "hero_id", 1150 }, { "gold", 1 } });
+		Assert.True(Host.run_until(() => (int)account.user["gold"] == gold - 1 && (int)rex["level"] == 2, 10), TextScreen.render());
+		Assert.Equal(money - 500, (long)Config.app_user.money);
+		Assert.False(hero.is_resting);
+		Assert.Equal(1, hero.UpgradesSpent + hero.PowerUp);
+		var before = hero_and_items();
+		login_with("HERO", null);
+		Assert.Equal(before, hero_and_items());
+	}
+
+	// likewise the items: a relic bought, a cooldown removed, slots bought, a relic pack opened
+	[Fact]
+	public void the_items_slots_and_cooldowns_stay_over_a_login()
+	{
+		// twelve slots, the relic pack, the rage scroll on its cooldown
+		var account = game.server.account_of(Config.app_user.user_id);
+		account.user["inventory_size"] = 12;
+		account.items.First(i => (int)i["item_id"] == 2015)["count"] = 1;
+		account.sections["items_cooldown"]["3"] = new Newtonsoft.Json.Linq.JObject { { "item_id", 3 }, { "end_time", DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 600 } };
+		login_with("HERO", null);
+		var gold = (int)Config.app_user.gold;
+		// the pack's draws from seed 0 are three ancient hero scrolls (a countless relic drawn would need its level,
+		// items_drop_config's "levels", which data/ does not have)
+		Config.reward_manager.seed = 0;
+		Config.request_queue.add_queued_command("open_booster", new System.Collections.Hashtable { { "item_id", 2015 } });
+		Config.request_queue.add_queued_command("buy_scroll", new System.Collections.Hashtable { { "item_id", 2004 }, { "item_amount", 1 } });
+		Config.request_queue.add_queued_command("remove_scroll_cooldown", new System.Collections.Hashtable { { "item_id", 2003 } });
+		Config.request_queue.add_queued_command("buy_inventory_slots", new System.Collections.Hashtable { { "itemscount", 12 } });
+		Assert.True(Host.run_until(() => (int)account.user["gold"] == gold - 33 && (int)account.items.First(i => (int)i["item_id"] == 2015)["count"] == 0, 10), TextScreen.render());
+		Assert.Equal(24, (int)Config.app_user.inventory_size);
+		Assert.False(ScrollManager.Instance.cooldown_active(3));
+		var before = hero_and_items();
+		login_with("HERO", null);
+		Assert.Equal(before, hero_and_items());
 	}
 }

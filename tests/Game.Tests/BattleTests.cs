@@ -276,7 +276,7 @@ public class BattleTests
 		var scrolls = ItemsManager.count_by_id(2001);
 		win_dialog_and_home("win_dialog_title_win");
 		Assert.True(opened_box);
-		Assert.True(ItemsManager.count_by_id(2001) > scrolls);
+		Assert.Equal(scrolls + 1, ItemsManager.count_by_id(2001));
 		Assert.True(Host.run_until(() => (int)account.pve.First(l => (int)l["level_id"] == 4)["stars"] == 3, 15), account.pve.ToString());
 		// (the level as at the start again, for the other tests: no stars, its money)
 		var pve4 = account.pve.Cast<Newtonsoft.Json.Linq.JObject>().First(l => (int)l["level_id"] == 4);
@@ -284,6 +284,7 @@ public class BattleTests
 		pve4["completed"] = 0;
 		pve4["money"] = 1500;
 		relogin();
+		Assert.Equal(scrolls + 1, ItemsManager.count_by_id(2001));
 		// a PvP battle with one gunner: the time runs out before he has taken a storage
 		open_map();
 		click(MAP + "find_user");
