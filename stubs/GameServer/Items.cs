@@ -141,17 +141,10 @@ namespace GameServer
 			if (item != null) take(account, roll(account, item["_costs"], "create", int.Parse(data["item_amount"])));
 		}
 
-		// the ancient hero's offer: its reward (gold for the scrolls); its end time, which the client sends after it
+		// the ancient hero's offer: its reward (gold for the scrolls)
 		void turbo_reward_ancient_hero_action(Dictionary<string, string> data, Account account)
 		{
 			take(account, roll(account, action_config("ancient_hero_action")["reward"], "give_reward"));
-		}
-
-		void turbo_update_ancient_hero_action_time(Dictionary<string, string> data, Account account)
-		{
-			var counters = JObject.Parse((string)account.user["counters"] ?? "{}");
-			counters[(string)action_config("ancient_hero_action")["user_counter_name"]] = long.Parse(data["time"]);
-			account.user["counters"] = counters.ToString(Newtonsoft.Json.Formatting.None);
 		}
 
 		// an item used on a building: one less, and the building's timer shorter by the item's "_stage_length"
