@@ -158,7 +158,9 @@ namespace GameServer
 			{
 				var account = find(form);
 				if (account != null) run_turbo(form, account);
-				if (account != null && command != "login") take_user(form, account);
+				// a login takes the client's purse only when it carries turbo commands (a relogin's): the first login
+				// of a start has none yet
+				if (account != null && (command != "login" || form.ContainsKey("turbo[0][command]"))) take_user(form, account);
 				Func<Dictionary<string, string>, Account, JObject> handler;
 				response = commands.TryGetValue(command ?? "", out handler) ? handler(form, account) : new JObject();
 				// an area's file may add its news of the account to every answer, as a method named news_<area>

@@ -274,7 +274,8 @@ public class BaseTests : IDisposable
 		var before_gold = gold;
 		var logins = game.server.log.Count(c => c == "login");
 		Config.scene.relogin();
-		Assert.True(Host.run_until(() => Host.home_base_loaded && game.server.log.Count(c => c == "login") > logins, 20), screen());
+		// the login's answer handled (the server logs the login before the client has its answer)
+		Assert.True(Host.run_until(() => Host.home_base_loaded && game.server.log.Count(c => c == "login") > logins && Config.request_queue.get_command_count("login") == 0, 20), screen());
 		Assert.True(reached(id, "HumanGunTurret"), screen());
 		Assert.Equal(before_money, money);
 		Assert.Equal(before_gold, gold);
