@@ -1,6 +1,7 @@
 // Stand-in for the game's server, base building: the commands the client does not compute itself, and the base
 // kept in step with those it does (create, move, the end of a build or upgrade, cancel, an obstacle cleared, a pick,
-// finish, speed-up and boost with gold: TurboProcessor.process_local_*), so that a later login or return_home brings it.
+// finish, speed-up and boost with gold, a charge, a worker bought, a daily bonus: TurboProcessor.process_local_*), so
+// that a later login or return_home brings it.
 // The money and experience they cost or give come with each request (Server.take_user); the gold is counted here.
 using System.Collections.Generic;
 using System.Linq;
@@ -60,14 +61,14 @@ namespace GameServer
 			if ((int)obj["id"] <= 0) obj["id"] = -x * 52 - y;
 		}
 
-		// an upgrade starts building the class's "_produce" (one of no stage at once)
+		// an upgrade starts building the class's "_produce" (one of no stage, or none given, at once)
 		void turbo_upgrade(Dictionary<string, string> data, Account account)
 		{
 			var obj = field_object(account, data);
 			if (obj == null) return;
 			var objects = objects_json();
 			var name = (string)objects[(string)obj["class"]]["_produce"];
-			var stage = (int)objects[name]["_stage_length"];
+			var stage = (int?)objects[name]["_stage_length"] ?? 0;
 			obj["input"] = stage != 0 ? objects[name]["_class_id"] : 0;
 			obj["end_time"] = now + stage;
 			if (stage == 0) obj["class"] = name;
@@ -147,17 +148,52 @@ namespace GameServer
 			else if (obj?["output"] != null) obj["output"] = 0;
 		}
 
-		// a speed-up spends all the gold (the client takes the time it buys off the timer)
+		// a speed-up spends all the gold; the time it buys comes off the timer (CostsManager.get_seconds_for_gold, on
+		// the class's "_produce_time_costs" where it has them)
 		void turbo_speedup(Dictionary<string, string> data, Account account)
 		{
+			var gold = (int)account.user["gold"];
 			account.user["gold"] = 0;
+			var obj = field_object(account, data);
+			if (obj == null) return;
+			var times = shared_config["time_ranges"].Values<int>().ToArray();
+			var golds = (objects_json()[(string)obj["class"]]["_produce_time_costs"] ?? shared_config["time_gold_ranges"]).Values<int>().ToArray();
+			var id = System.Array.FindIndex(golds, g => g > gold) - 1;
+			if (id == -2) id = golds.Length - 2;
+			var seconds = id == -1 ? times[0] : (int)System.Math.Round((gold + 1 - golds[id]) * ((float)(times[id + 1] - times[id]) / (golds[id + 1] - golds[id])) + times[id] - 1);
+			obj["end_time"] = (long)obj["end_time"] - seconds;
 		}
 
-		// a boost's gold: the class's "boost" cost
+		// a boost's gold (the class's "boost" cost), and its end a day after the command (as the client sets it)
 		void turbo_boost(Dictionary<string, string> data, Account account)
 		{
 			var obj = field_object(account, data);
-			if (obj != null) add_reward_gold(account, objects_json()[(string)obj["class"]]["_costs"], "boost");
+			if (obj == null) return;
+			add_reward_gold(account, objects_json()[(string)obj["class"]]["_costs"], "boost");
+			obj["extra_input"] = (long.Parse(data["tm"]) + 24 * 3600).ToString();
+		}
+
+		// a turret's or a mine's charges (the money comes with the request)
+		void turbo_charge(Dictionary<string, string> data, Account account)
+		{
+			var obj = field_object(account, data);
+			if (obj != null) obj["output"] = ((int?)obj["output"] ?? 0) + int.Parse(data["count"]);
+		}
+
+		// a worker bought: shared_config's "workers" reward (its gold and max_workers)
+		void turbo_add_workers(Dictionary<string, string> data, Account account)
+		{
+			var worker = shared_config["workers"][data["key"]];
+			if (worker != null) apply_reward(account.user, worker["reward"], "create");
+		}
+
+		// a daily bonus taken: its gold (daily_bonuses' "pick"; the money comes with the request) and its time spent
+		void turbo_pick_daily_bonus(Dictionary<string, string> data, Account account)
+		{
+			var bonus = shared_config["daily_bonuses"][data["key"]];
+			if (bonus == null) return;
+			add_reward_gold(account, bonus["reward"], "pick");
+			account.user["bonus_time_" + data["key"].Substring("bonus_".Length)] = 0;
 		}
 	}
 }

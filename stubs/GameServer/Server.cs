@@ -193,6 +193,8 @@ namespace GameServer
 				var prefix = "turbo[" + i + "][";
 				var data = form.Where(p => p.Key.StartsWith(prefix)).ToDictionary(p => p.Key.Substring(prefix.Length, p.Key.Length - prefix.Length - 1), p => p.Value);
 				var m = GetType().GetMethod("turbo_" + data["command"], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				// money bought with gold on the way (NoMoneyDialog's force_buy_money: TurboProcessor.prepare_turbo_cmd)
+				if (data.ContainsKey("force_buy_money")) turbo_buy_money(new Dictionary<string, string> { { "money", data["force_buy_money"] } }, account);
 				try { if (m != null) m.Invoke(this, new object[] { data, account }); }
 				catch (TargetInvocationException e) { Console.Error.WriteLine("server: turbo " + data["command"] + ": " + e.InnerException); }
 			}
