@@ -478,4 +478,38 @@ public class BaseTests : IDisposable
 		Assert.Equal(before_cancel + 5050, money);
 		Config.app_user.money = saved;
 	}
+
+	// the base's commands the client computes stand after a new login: a charge, a boost, the debris' bonus taken,
+	// a worker bought (SpeedAndBuyWorkerDialog's add_workers), and the gold they cost
+	[Fact]
+	public void a_charge_a_boost_the_bonus_and_a_worker_stand_after_a_new_login()
+	{
+		var turret = find<HumanGaussTurret>();
+		open_menu(turret);
+		if (screen().Contains(MENU + "charge_btn")) click(MENU + "charge_btn");
+		var extractor = find<ExtractorBase>(e => e.can_boost);
+		if (extractor != null)
+		{
+			open_menu(extractor);
+			click(MENU + "boost_btn");
+			click("GUI/dialog_container/GoldActionDialog(Clone)/button");
+		}
+		tap(find<Derbis1>());
+		if (screen().Contains(MENU + "collect_bonus_btn")) click(MENU + "collect_bonus_btn");
+		Config.request_queue.add_queued_command("add_workers", new System.Collections.Hashtable { { "key", "worker_3" } });
+		Host.run_for(0.5f);
+		var charges = (int)by_id(turret.id).output;
+		var boosted = Config.field._id_to_object.Values.OfType<ExtractorBase>().Where(e => e.boosted).Select(e => e.id).ToList();
+		int workers = (int)Config.app_user.max_workers, before_gold = gold;
+		Assert.False(Config.app_user.can_get_bonus("bonus_1"));
+		var logins = game.server.log.Count(c => c == "login");
+		Config.scene.relogin();
+		Assert.True(Host.run_until(() => Host.home_base_loaded && game.server.log.Count(c => c == "login") > logins && Config.request_queue.get_command_count("login") == 0, 20), screen());
+		Assert.Equal(charges, (int)by_id(turret.id).output);
+		Assert.NotEmpty(boosted);
+		Assert.All(boosted, id => Assert.True(((ExtractorBase)by_id(id)).boosted, screen()));
+		Assert.False(Config.app_user.can_get_bonus("bonus_1"));
+		Assert.Equal(workers, (int)Config.app_user.max_workers);
+		Assert.Equal(before_gold, gold);
+	}
 }
