@@ -1,9 +1,9 @@
 // Stand-in for the game's server: the quest and tutorial commands. The client computes the quests itself
 // (quest_accept, inc_quest, quest_complete, quest_skip, quest_reward, reset_quest, claim_quest_chain_reward and
-// tutorial_complite are TurboProcessor.process_local_* and reach the server in a flush), so the server keeps
-// the gold of their rewards (their money and experience come with each request) and what it decides: the quests it
-// hands the player at login (none saved: the client keeps them for the run), whether a new player is in the tutorial
-// (setting TUTORIAL), how long ago he registered (setting PLAYER_DAYS) and the tutorial flags.
+// replace_quest, tutorial_complite are TurboProcessor.process_local_* and reach the server in a flush), so the server
+// keeps the quests as they send them (the login hands them back), the gold of a reward once (their money and
+// experience come with each request) and what it decides: whether a new player is in the tutorial (setting TUTORIAL),
+// how long ago he registered (setting PLAYER_DAYS) and the tutorial flags.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -15,7 +15,8 @@ namespace GameServer
 	{
 		public partial class Account
 		{
-			// the quests as the client loads them ({id, complited, c1..cN, end_time}); none at the start, the client starts them
+			// the quests as the client loads them ({id, complited, c1..cN, end_time}, a daily one's db_id, difficulty and
+			// data too); none at the start, the client starts them
 			public JArray quests = new JArray();
 			public bool registered_before, new_to_tutorial;
 		}
@@ -108,11 +109,96 @@ namespace GameServer
 			return new JObject();
 		}
 
-		// a quest's "complete" reward (data/quests.json)
+		// a quest of data/quests.json by its class id
+		JToken quest_class(string id)
+		{
+			return data_file("quests").Properties().Select(p => p.Value).FirstOrDefault(q => (string)q["_class_id"] == id);
+		}
+
+		// the account's quest a command names (the last of its id; a daily one's db_id where the command gives it)
+		JObject account_quest(Account account, Dictionary<string, string> data)
+		{
+			string db_id;
+			data.TryGetValue("db_id", out db_id);
+			return account.quests.Cast<JObject>().LastOrDefault(q => (string)q["id"] == data["quest_id"] && (db_id == null || (string)q["db_id"] == db_id));
+		}
+
+		// the same, started here if the client never sent its start (a quest skipped as done at its start)
+		JObject kept_quest(Account account, Dictionary<string, string> data)
+		{
+			if (account_quest(account, data) == null) turbo_quest_accept(data, account);
+			return account_quest(account, data);
+		}
+
+		// a quest started: its counters at 0; a daily one (type 2) with the client's db_id and data, its chain's difficulty
+		// (else the league's) and its end a "_duration" after the last daily quest's end (else after the command)
+		void turbo_quest_accept(Dictionary<string, string> data, Account account)
+		{
+			var quest = quest_class(data["quest_id"]);
+			if (quest == null || account_quest(account, data) != null || ((int)quest["_type"] == 2 && !data.ContainsKey("db_id"))) return;
+			var entry = new JObject { { "id", int.Parse(data["quest_id"]) }, { "complited", 0 }, { "end_time", 0 } };
+			var goals = quest["_goals"] as JArray;
+			for (var i = 1; i <= (goals == null ? 1 : goals.Count); i++) entry["c" + i] = 0;
+			if ((int)quest["_type"] == 2)
+			{
+				var daily = account.quests.Cast<JObject>().Where(q => q["db_id"] != null).ToList();
+				var chain = daily.LastOrDefault(q => (string)quest_class((string)q["id"])["_group"] == (string)quest["_group"]);
+				var last = daily.Select(q => (long)q["end_time"]).DefaultIfEmpty(0).Max();
+				string text;
+				entry["db_id"] = int.Parse(data["db_id"]);
+				entry["difficulty"] = chain != null ? chain["difficulty"] : shared_config["leagues_ratings"].Count(r => (int)account.user["rating"] >= (int)r) - 1;
+				entry["data"] = data.TryGetValue("data", out text) ? text : "{}";
+				entry["end_time"] = (last > 0 ? last : long.Parse(data["tm"])) + (long)quest["_duration"];
+			}
+			account.quests.Add(entry);
+		}
+
+		// a goal's counter ("counter": the goal's number from 1) takes the count ("add") or rises to it ("set")
+		void turbo_inc_quest(Dictionary<string, string> data, Account account)
+		{
+			var quest = kept_quest(account, data);
+			if (quest == null) return;
+			var key = "c" + data["counter"];
+			var count = int.Parse(data["count"]);
+			quest[key] = data["inc_type"] == "add" ? (int)quest[key] + count : System.Math.Max((int)quest[key], count);
+		}
+
+		void turbo_reset_quest(Dictionary<string, string> data, Account account)
+		{
+			var quest = kept_quest(account, data);
+			if (quest != null)
+				foreach (var counter in quest.Properties().Where(p => p.Name.StartsWith("c") && p.Name != "complited").ToList()) counter.Value = 0;
+		}
+
+		void turbo_quest_complete(Dictionary<string, string> data, Account account)
+		{
+			var quest = kept_quest(account, data);
+			if (quest != null) quest["complited"] = 1;
+		}
+
+		// a skipped quest is done; a daily one is completed, ending now
+		void turbo_quest_skip(Dictionary<string, string> data, Account account)
+		{
+			var quest = kept_quest(account, data);
+			if (quest == null) return;
+			quest["complited"] = quest["db_id"] == null ? 2 : 1;
+			if (quest["db_id"] != null) quest["end_time"] = long.Parse(data["tm"]);
+		}
+
+		// the dev's replacement of a daily quest: the first one of the old id not completed goes (the new one's accept follows)
+		void turbo_replace_quest(Dictionary<string, string> data, Account account)
+		{
+			account.quests.Cast<JObject>().FirstOrDefault(q => (string)q["id"] == data["old_quest_id"] && (int)q["complited"] == 0)?.Remove();
+		}
+
+		// a quest's "complete" reward (data/quests.json), paid once: the quest is then done
 		void turbo_quest_reward(Dictionary<string, string> data, Account account)
 		{
-			var quest = data_file("quests").Properties().Select(p => p.Value).FirstOrDefault(q => (string)q["_class_id"] == data["quest_id"]);
-			if (quest != null) add_reward_gold(account, quest["_rewards"], "complete");
+			var quest = quest_class(data["quest_id"]);
+			var entry = kept_quest(account, data);
+			if (quest == null || (int)entry["complited"] == 2) return;
+			add_reward_gold(account, quest["_rewards"], "complete");
+			entry["complited"] = 2;
 		}
 
 		// a chain's reward for the player's league (its number from 1, as the client keys it by the quests' difficulty)
@@ -121,6 +207,8 @@ namespace GameServer
 			var chain = shared_config["quest_chains_order"].FirstOrDefault(c => (string)c["quest_group"] == data["quest_group"]);
 			var league = shared_config["leagues_ratings"].Count(r => (int)account.user["rating"] >= (int)r);
 			if (chain != null) add_reward_gold(account, chain["reward"], league.ToString());
+			// the chain's quests are done
+			foreach (var quest in account.quests.Cast<JObject>().Where(q => (string)quest_class((string)q["id"])["_group"] == data["quest_group"])) quest["complited"] = 2;
 		}
 	}
 }

@@ -202,6 +202,10 @@ public class DevTests
 		Action daily_quests = () =>
 		{
 			Environment.SetEnvironmentVariable("GAME_SERVER_PLAYER_DAYS", "2");
+			// a new day's chain: the daily quests the server keeps are dropped (once it has the client's last commands)
+			Config.request_queue.flush(true);
+			Assert.True(Host.run_until(() => Config.request_queue.get_command_count("flush") == 0, 5));
+			foreach (var kept in game.server.account_of(Config.app_user.user_id).quests.Where(q => q["db_id"] != null).ToList()) kept.Remove();
 			try
 			{
 				Config.scene.relogin();

@@ -70,6 +70,10 @@ public class QuestTests
 	{
 		var account = game.server.account_of(Config.app_user.user_id);
 		account.user["tutorial_flag"] = (int)account.user["tutorial_flag"] & ~SharedConfig.tutorial_finish;
+		// nor has he started a quest yet (the server keeps the quests the client started; once it has its last commands)
+		Config.request_queue.flush(true);
+		Assert.True(Host.run_until(() => Config.request_queue.get_command_count("flush") == 0, 5));
+		account.quests.Clear();
 		try
 		{
 			Config.scene.relogin();
@@ -162,5 +166,32 @@ public class QuestTests
 		Assert.True(Host.run_until(() => (long)Config.app_user.gold == gold + 10, 5), TextScreen.render());
 		Assert.True(Host.run_until(() => screen_has("DailyQuestChainItem(Clone)/reward_label: daily_quests_dialog_already_rewarded"), 5), TextScreen.render());
 		close_dialogs();
+	}
+
+	// the server keeps the quests as the client sends them: after a restart the done "Buy gold" (the free tutorial
+	// pack bought from its dialog) is handed back done, and its reward is not paid again
+	[Fact]
+	public void a_done_quest_stays_done_over_a_restart_and_its_reward_is_paid_once()
+	{
+		close_dialogs();
+		var quest = QuestManager.get_quest_by_id(3065);
+		if (!quest.finished)
+		{
+			// the gold shop lists the free pack while the quest runs
+			click("GUI/resources_panel/buy_resource2");
+			click("GUI/dialog_container/GoldsShopDialog(Clone)/grid_items_container/gold_2147483597/buy_btn");
+			Assert.True(Host.run_until(() => quest.finished, 5), TextScreen.render());
+		}
+		var gold = (long)Config.app_user.gold;
+		var logins = game.server.log.Count(c => c == "login");
+		// the error dialog's refresh, after its report has carried the client's last commands: the game starts again
+		Config.request_queue.flush(true);
+		Assert.True(Host.run_until(() => Config.request_queue.get_command_count("flush") == 0, 5));
+		socialapi.DORDAVIOSocApi.reload_game();
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && Host.home_base_loaded && Config.request_queue.get_command_count("login") == 0, 30), TextScreen.render());
+		Assert.True(QuestManager.get_quest_by_id(3065).finished);
+		// the quests the login brings start nothing that completes it again
+		Host.run_for(2);
+		Assert.Equal(gold, (long)Config.app_user.gold);
 	}
 }
