@@ -10,6 +10,13 @@ namespace GameServer
 {
 	public partial class Server
 	{
+		public partial class Account
+		{
+			// the dev's reset rebuilt the account: the client's requests speak of the old player (his money and
+			// experience) until it logs in again (Server.take_user)
+			public bool reset;
+		}
+
 		// a new player (check_user's auth_data) is a tester while the setting holds
 		void make_tester(string command, JObject response)
 		{
@@ -43,6 +50,8 @@ namespace GameServer
 					foreach (var section in start.Properties().Where(p => p.Name != "user" && p.Name != "field")) account.sections[section.Name] = section.Value;
 					account.items = (JArray)(account.sections["items"] ?? (account.sections["items"] = new JArray()));
 					army_start(account);
+					account.quests = new JArray();
+					account.reset = true;
 					return new JObject();
 				case "unlock_all_pve":
 					// every PvE level of the account (Battle.cs) completed with three stars
@@ -54,6 +63,12 @@ namespace GameServer
 					return new JObject { { "pve", pve_of(account).DeepClone() } };
 			}
 			return new JObject { { "error", "unknown cheat " + action } };
+		}
+
+		// the client's login after the reset: its requests speak of the new player again
+		void more_login_dev(JObject response, Dictionary<string, string> form, Account account)
+		{
+			if (account != null) account.reset = false;
 		}
 
 		// set_object_level is computed by the client (a turbo command): the account's base takes the level's class

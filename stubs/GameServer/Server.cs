@@ -201,10 +201,12 @@ namespace GameServer
 		}
 
 		// each request after the login carries the client's money and experience, the turbo commands' outcome with
-		// them; the account takes them (the levels they reach with their rewards, then the money as the client has it)
+		// them; the account takes them (the levels they reach with their rewards, then the money as the client has it),
+		// except between the dev's reset and the next login (Dev.cs)
 		void take_user(Dictionary<string, string> form, Account account)
 		{
 			string value;
+			if (account.reset) return;
 			if (form.TryGetValue("user_exp", out value)) account.user["exp"] = long.Parse(value);
 			level_up(account);
 			if (form.TryGetValue("user_money", out value)) account.user["money"] = long.Parse(value);

@@ -292,6 +292,31 @@ public class DevTests
 		Config.scene.relogin();
 		Assert.True(Host.run_until(() => Host.home_base_loaded && (int)Config.app_user.level == 1, 20), TextScreen.render());
 	}
+
+	// the reset holds over the tester's restart: the error's report still carries the old player's money and
+	// experience, which the server leaves until the next login
+	[Fact]
+	public void a_reset_player_is_the_starts_after_the_restart()
+	{
+		open_dev_dialog();
+		Host.click(DEV + "btn_lvlup");
+		Assert.True(Host.run_until(() => (int)Config.app_user.level > 1, 5));
+		at_home();
+		open_dev_dialog();
+		Host.click(DEV + "btn_reset");
+		Host.click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+		Assert.True(Host.run_until(() => shown("AlertDialog(Clone)/text: Please restart game"), 5), TextScreen.render());
+		open_dev_dialog();
+		var logins = game.server.log.Count(c => c == "login");
+		var errors = game.server.log.Count(c => c == "log_client_error");
+		Host.click(DEV + "btn_make_error");
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "log_client_error") > errors && Host.find("GUI/dialog_container/ErrorDialog(Clone)/refresh_btn") != null, 3), TextScreen.render());
+		Host.click("GUI/dialog_container/ErrorDialog(Clone)/refresh_btn");
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && Host.home_base_loaded && Config.request_queue.get_command_count("login") == 0, 20), TextScreen.render());
+		Assert.Equal(1, (int)Config.app_user.level);
+		Assert.Equal(100, (int)Config.app_user.gold);
+		Assert.Equal(5000, (long)Config.app_user.money);
+	}
 }
 
 // Without the tester setting (the session's program): no dev button shows.
