@@ -148,8 +148,7 @@ namespace GameServer
 			else if (obj?["output"] != null) obj["output"] = 0;
 		}
 
-		// a speed-up spends all the gold; the time it buys comes off the timer (CostsManager.get_seconds_for_gold, on
-		// the class's "_produce_time_costs" where it has them)
+		// a speed-up spends all the gold; the time it buys comes off the timer (CostsManager.get_seconds_for_gold)
 		void turbo_speedup(Dictionary<string, string> data, Account account)
 		{
 			var gold = (int)account.user["gold"];
@@ -157,7 +156,7 @@ namespace GameServer
 			var obj = field_object(account, data);
 			if (obj == null) return;
 			var times = shared_config["time_ranges"].Values<int>().ToArray();
-			var golds = (objects_json()[(string)obj["class"]]["_produce_time_costs"] ?? shared_config["time_gold_ranges"]).Values<int>().ToArray();
+			var golds = shared_config["time_gold_ranges"].Values<int>().ToArray();
 			var id = System.Array.FindIndex(golds, g => g > gold) - 1;
 			if (id == -2) id = golds.Length - 2;
 			var seconds = id == -1 ? times[0] : (int)System.Math.Round((gold + 1 - golds[id]) * ((float)(times[id + 1] - times[id]) / (golds[id + 1] - golds[id])) + times[id] - 1);

@@ -142,7 +142,7 @@ namespace GameServer
 			if ((int)quest["_type"] == 2)
 			{
 				var daily = account.quests.Cast<JObject>().Where(q => q["db_id"] != null).ToList();
-				var chain = daily.LastOrDefault(q => (string)quest_class((string)q["id"])["_group"] == (string)quest["_group"]);
+				var chain = daily.LastOrDefault(q => (string)quest_class((string)q["id"])?["_group"] == (string)quest["_group"]);
 				var last = daily.Select(q => (long)q["end_time"]).DefaultIfEmpty(0).Max();
 				string text;
 				entry["db_id"] = int.Parse(data["db_id"]);
@@ -208,7 +208,7 @@ namespace GameServer
 			var league = shared_config["leagues_ratings"].Count(r => (int)account.user["rating"] >= (int)r);
 			if (chain != null) add_reward_gold(account, chain["reward"], league.ToString());
 			// the chain's quests are done
-			foreach (var quest in account.quests.Cast<JObject>().Where(q => (string)quest_class((string)q["id"])["_group"] == data["quest_group"])) quest["complited"] = 2;
+			foreach (var quest in account.quests.Cast<JObject>().Where(q => (string)quest_class((string)q["id"])?["_group"] == data["quest_group"])) quest["complited"] = 2;
 		}
 	}
 }
