@@ -156,8 +156,9 @@ public class SessionTests
 	[Fact]
 	public void the_push_token_goes_to_the_server_and_the_offline_reminders_are_scheduled()
 	{
-		// the GCM registration's token, sent as user_mob_token (a turbo command, in the next flush)
-		Assert.True(Host.run_until(() => Config.app_user.token == GCM.GetRegistrationId() && game.server.log.Contains("flush"), 10));
+		// the GCM registration's token, sent as user_mob_token (a turbo command, with the next request: a flush, or a
+		// relogin's login when an earlier test made one first), kept by the server
+		Assert.True(Host.run_until(() => Config.app_user.token == GCM.GetRegistrationId() && (string)game.server.account_of(Config.app_user.user_id).user["token"] == GCM.GetRegistrationId(), 10));
 		Assert.StartsWith("local-", Config.app_user.token);
 		// the login's local notifications: the offline reminders, each scheduled after its old one was cancelled
 		var texts = EtceteraAndroid.scheduledNotifications.Select(n => n.subtitle).ToList();
