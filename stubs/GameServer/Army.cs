@@ -1,7 +1,7 @@
 // Stand-in for the game's server, army part: the new player's heroes and scroll cooldowns, and the army commands
 // whose answers the client reads (a new hero). Training, research, defence, skills and the inventory are computed
 // by the client itself (turbo commands); the stand-in answers those plainly and keeps the saved defence, the
-// barracks' queues and the units they train, the laboratory's research, the skills chosen and the gold of a finish.
+// barracks' queues and the units they train, the laboratory's research (a speed-up: Base.cs), the skills chosen and the gold of a finish.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -192,21 +192,6 @@ namespace GameServer
 				obj["output"] = 0;
 			} while (queue.Count > 0 && (long)obj["end_time"] <= tm);
 			obj["extra_input"] = string.Join(",", queue.Select(q => q[0] + ":" + q[1]));
-		}
-
-		// a research sped up with all the gold (from Base.cs's speedup, before the gold goes): its end comes sooner by
-		// the seconds the gold buys (CostsManager.get_seconds_for_gold on shared_config's ranges)
-		void speedup_research(Dictionary<string, string> data, Account account)
-		{
-			var obj = field_object(account, data);
-			if (obj == null || ((int?)obj["input"] ?? 0) != 0 || research_of((string)obj["extra_input"]) == null) return;
-			var config = data_file("shared_config");
-			int[] time = config["time_ranges"].ToObject<int[]>(), gold = config["time_gold_ranges"].ToObject<int[]>();
-			var have = (int)account.user["gold"];
-			var i = Array.FindIndex(gold, g => g > have);
-			i = i < 0 ? gold.Length - 2 : i - 1;
-			var seconds = i < 0 ? time[0] : (int)Math.Round((have + 1 - gold[i]) * ((float)(time[i + 1] - time[i]) / (gold[i + 1] - gold[i])) + time[i] - 1);
-			obj["end_time"] = (long)obj["end_time"] - seconds;
 		}
 
 		// the skills chosen for a battle ({"upgrade_id": skill_index}, the client has set them), for the player's upgrades

@@ -158,7 +158,9 @@ namespace GameServer
 			{
 				var account = find(form);
 				if (account != null) run_turbo(form, account);
-				if (account != null && command != "login") take_user(form, account);
+				// a login takes the client's purse only when it carries turbo commands (a relogin's): the first login
+				// of a start has none yet
+				if (account != null && (command != "login" || form.ContainsKey("turbo[0][command]"))) take_user(form, account);
 				Func<Dictionary<string, string>, Account, JObject> handler;
 				response = commands.TryGetValue(command ?? "", out handler) ? handler(form, account) : new JObject();
 				// an area's file may add its news of the account to every answer, as a method named news_<area>
@@ -191,16 +193,20 @@ namespace GameServer
 				var prefix = "turbo[" + i + "][";
 				var data = form.Where(p => p.Key.StartsWith(prefix)).ToDictionary(p => p.Key.Substring(prefix.Length, p.Key.Length - prefix.Length - 1), p => p.Value);
 				var m = GetType().GetMethod("turbo_" + data["command"], BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				// money bought with gold on the way (NoMoneyDialog's force_buy_money: TurboProcessor.prepare_turbo_cmd)
+				if (data.ContainsKey("force_buy_money")) turbo_buy_money(new Dictionary<string, string> { { "money", data["force_buy_money"] } }, account);
 				try { if (m != null) m.Invoke(this, new object[] { data, account }); }
 				catch (TargetInvocationException e) { Console.Error.WriteLine("server: turbo " + data["command"] + ": " + e.InnerException); }
 			}
 		}
 
 		// each request after the login carries the client's money and experience, the turbo commands' outcome with
-		// them; the account takes them (the levels they reach with their rewards, then the money as the client has it)
+		// them; the account takes them (the levels they reach with their rewards, then the money as the client has it),
+		// except between the dev's reset and the next login (Dev.cs)
 		void take_user(Dictionary<string, string> form, Account account)
 		{
 			string value;
+			if (account.reset) return;
 			if (form.TryGetValue("user_exp", out value)) account.user["exp"] = long.Parse(value);
 			level_up(account);
 			if (form.TryGetValue("user_money", out value)) account.user["money"] = long.Parse(value);
