@@ -99,6 +99,9 @@ public class TutorialManager
 		tutorial_active = false;
 		Config.field.unlock_cam();
 		Config.field.unlock_field();
+		// Task5 leaves the attack button on its tutorial map, Task3 the battle's end button hidden
+		Config.gui_manager.bottom_right_panel.setup_button(Config.gui_manager.bottom_right_panel.btn_attack, "on_attack");
+		Config.gui_manager.attack_units_panel.end_battle_btn.gameObject.SetActive(true);
 		Config.gui_manager.refresh_mode();
 		StatisticsManager.track_tutorial_finished((int)(Time.realtimeSinceStartup - _start_time));
 		_end_time = Time.realtimeSinceStartup;

@@ -200,6 +200,18 @@ public class TutorialTests
 		// the chain's end (the hero's level-up task may follow it, as after any battle)
 		Assert.True(Host.run_until(() => TutorialManager.is_after_tutorial_time, 5), TextScreen.render());
 		Assert.Equal(SharedConfig.tutorial_finish, (int)game.server.account_of(Config.app_user.user_id).user["tutorial_flag"] & SharedConfig.tutorial_finish);
+		// after the end the attack is a plain player's: the attack map closes, a battle shows its end button and returns home
+		if (Host.run_until(() => Host.find("GUI/dialog_container/HeroInfoDialog(Clone)/close_btn") != null, 8))
+			click("GUI/dialog_container/HeroInfoDialog(Clone)/close_btn");
+		Config.gui_manager.close_all_dialogs();
+		click("GUI/bottom_right_panel/btn_attack");
+		click("GUI/dialog_container/AttackDialog(Clone)/close_btn");
+		Assert.True(Host.run_until(() => Host.find("GUI/dialog_container/AttackDialog(Clone)") == null, 5), TextScreen.render());
+		click("GUI/bottom_right_panel/btn_attack");
+		click("GUI/dialog_container/AttackDialog(Clone)/panel/PveDialogItem(Clone)#5/show_btn");
+		click("GUI/dialog_container/AttackDialog(Clone)/attack");
+		click("GUI/attack_units_panel/end_battle_btn");
+		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
 		// a restart of the run (as the reconnect does; the server keeps the flag): the plain home base, no tutorial
 		Config.gui_manager.close_all_dialogs();
 		Config.scene.restart_game();
