@@ -162,6 +162,8 @@ public class QuestsPanel : BaseGuiPanel
 		while (quests_to_show.Count > 0 && (item = free_quest_item) != null)
 		{
 			item.init(quests_to_show.Dequeue());
+			// a quest done while it waited is paid in init and its slot freed for the next one
+			if (item.IsFree) continue;
 			item.show(true);
 			grid.add_item(item.gameObject);
 		}

@@ -163,4 +163,41 @@ public class QuestTests
 		Assert.True(Host.run_until(() => screen_has("DailyQuestChainItem(Clone)/reward_label: daily_quests_dialog_already_rewarded"), 5), TextScreen.render());
 		close_dialogs();
 	}
+
+	// a quest done while it waits for a slot is paid when a slot frees, and that slot stays free for the next quest
+	[Fact]
+	public void a_quest_done_while_it_waits_is_paid_and_leaves_its_slot_free()
+	{
+		var account = game.server.account_of(Config.app_user.user_id);
+		// the quests as the client has them now, given back by the last login (the server keeps none)
+		var before = new Newtonsoft.Json.Linq.JArray(QuestsList.quests_list.Select(q => QuestManager.get_quest_by_id(q.class_id))
+			.Where(q => q != null && q.started && !q.IsDailyQuest).Select(q => Newtonsoft.Json.Linq.JObject.FromObject(q.to_json_data())));
+		// the login's quests: "Third map" (pve3, which the player has won) in a slot, "Upgrade the camp" done while it
+		// waits, the rest finished
+		// (the goals' counts at 0: a goal's count outlives the login's new quests)
+		account.quests = Newtonsoft.Json.Linq.JArray.Parse("[{id:3066,complited:0,c1:0},{id:3104,complited:0,c1:0},{id:3065,complited:0,c1:0},{id:3103,complited:1,c1:0},"
+			+ "{id:3015,complited:2,c1:0},{id:3050,complited:2,c1:0},{id:3064,complited:2,c1:0},{id:3001,complited:2,c1:0},{id:3101,complited:2,c1:0},{id:3102,complited:2,c1:0}]");
+		try
+		{
+			Config.scene.relogin();
+			Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded && screen_has("title: Third map"), 20), TextScreen.render());
+			// the attack map loads the PvE progress: "Third map" counts the won level and is paid, its slot frees, and the
+			// waiting quest is paid (the login has made the quests anew)
+			click("GUI/bottom_right_panel/btn_attack");
+			click("GUI/dialog_container/AttackDialog(Clone)/close_btn");
+			Assert.True(Host.run_until(() => QuestManager.get_quest_by_id(3104).finished && QuestManager.get_quest_by_id(3103).finished, 10), TextScreen.render());
+			Host.run_for(2);
+			Assert.DoesNotContain("title: Upgrade the camp", TextScreen.render());
+			Assert.DoesNotContain("title: Third map", TextScreen.render());
+			Assert.Contains("title: Buy gold", TextScreen.render());
+		}
+		finally
+		{
+			account.quests = before;
+			close_dialogs();
+			Config.scene.relogin();
+			Assert.True(Host.run_until(() => Host.home_base_loaded && screen_has("title: Buy gold"), 20), TextScreen.render());
+			account.quests = new Newtonsoft.Json.Linq.JArray();
+		}
+	}
 }
