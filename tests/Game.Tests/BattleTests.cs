@@ -417,6 +417,39 @@ public class BattleTests
 		}
 		finally { relogin_with("shield_time", 0); }
 	}
+
+	// tanks (their priorities in data/objects.json: defence, then any) go for the defences first: deployed north of the
+	// headquarters, they pass it and head west for the gun turret
+	[Fact]
+	public void tanks_go_for_the_defences_first()
+	{
+		var tanks = account.items.Cast<Newtonsoft.Json.Linq.JObject>().First(i => (int)i["item_id"] == 1102);
+		if ((int)tanks["count"] < 2)
+		{
+			tanks["count"] = 2;
+			relogin();
+		}
+		// level pve5 (unlocked with the bot, as above) has a gun turret
+		open_map();
+		click(MAP + "panel/PveDialogItem(Clone)/show_btn");
+		if (Host.run_until(() => Host.find(DIALOG + "OpenMapReqeustDialog(Clone)/buy_btn") != null || Host.find(MAP + "attack") != null, 10)
+			&& Host.find(DIALOG + "OpenMapReqeustDialog(Clone)/buy_btn") != null)
+			click(DIALOG + "OpenMapReqeustDialog(Clone)/buy_btn");
+		click(MAP + "attack");
+		see("field: HumanGunTurret #4 at 16,21 level 1 hp 400/400");
+		Host.run_for(2);
+		click("GUI/attack_units_panel/grid/2/use_btn");
+		Host.tap_cell(26, 17);
+		Host.tap_cell(27, 17);
+		see("HumanTank unit at 2");
+		var west = new Regex(@"HumanTank unit at (1\d|2[0-3]),1\d ");
+		Assert.True(Host.run_until(() => west.IsMatch(TextScreen.render()), 15), TextScreen.render());
+		Assert.Contains("HumanHg #1 at 24,24 level 1 hp 2000/2000", TextScreen.render());
+		Assert.Contains("HumanStorage #3 at 29,25 level 1 hp 500/500", TextScreen.render());
+		click("GUI/attack_units_panel/end_battle_btn");
+		click(DIALOG + "AlertDialog(Clone)/ok_btn");
+		win_dialog_and_home(destruction >= 50 ? "win_dialog_title_win" : "win_dialog_title_lose");
+	}
 }
 
 [CollectionDefinition("battle_clan")]
