@@ -418,10 +418,10 @@ public class BattleTests
 		finally { relogin_with("shield_time", 0); }
 	}
 
-	// tanks (their priorities in data/objects.json: defence, then any) go for the defences first: deployed north of the
-	// headquarters, they pass it and head west for the gun turret
+	// tanks (their priorities in data/objects.json: defence, then any) go for the defences first, then for the rest:
+	// deployed north of the headquarters, they pass it for the gun turret
 	[Fact]
-	public void tanks_go_for_the_defences_first()
+	public void tanks_go_for_the_defences_first_then_for_the_rest()
 	{
 		var tanks = account.items.Cast<Newtonsoft.Json.Linq.JObject>().First(i => (int)i["item_id"] == 1102);
 		if ((int)tanks["count"] < 2)
@@ -441,13 +441,16 @@ public class BattleTests
 		click("GUI/attack_units_panel/grid/2/use_btn");
 		Host.tap_cell(26, 17);
 		Host.tap_cell(27, 17);
-		see("HumanTank unit at 2");
-		var west = new Regex(@"HumanTank unit at (1\d|2[0-3]),1\d ");
-		Assert.True(Host.run_until(() => west.IsMatch(TextScreen.render()), 15), TextScreen.render());
+		see("HumanTank unit at");
+		Assert.True(Host.run_until(() => !TextScreen.render().Contains("HumanGunTurret #4"), 40), TextScreen.render());
 		Assert.Contains("HumanHg #1 at 24,24 level 1 hp 2000/2000", TextScreen.render());
 		Assert.Contains("HumanStorage #3 at 29,25 level 1 hp 500/500", TextScreen.render());
+		// then the rest: the headquarters, nearest to them
+		var hit = new Regex(@"HumanHg #1 at 24,24 level 1 hp 1\d\d\d/2000");
+		Assert.True(Host.run_until(() => hit.IsMatch(TextScreen.render()), 20), TextScreen.render());
 		click("GUI/attack_units_panel/end_battle_btn");
 		click(DIALOG + "AlertDialog(Clone)/ok_btn");
+		see(DIALOG + "WinDialog(Clone)/damage_value: 25%");
 		win_dialog_and_home(destruction >= 50 ? "win_dialog_title_win" : "win_dialog_title_lose");
 	}
 }
