@@ -200,7 +200,7 @@ public class QuestTests
 	public void a_quest_done_while_it_waits_is_paid_and_leaves_its_slot_free()
 	{
 		var account = game.server.account_of(Config.app_user.user_id);
-		// the quests as the client has them now, given back by the last login (the server keeps none)
+		// the quests as the client has them now, given back to the server at the end
 		var before = new Newtonsoft.Json.Linq.JArray(QuestsList.quests_list.Select(q => QuestManager.get_quest_by_id(q.class_id))
 			.Where(q => q != null && q.started && !q.IsDailyQuest).Select(q => Newtonsoft.Json.Linq.JObject.FromObject(q.to_json_data())));
 		// the login's quests: "Third map" (pve3, which the player has won) in a slot, "Upgrade the camp" done while it
@@ -228,7 +228,6 @@ public class QuestTests
 			close_dialogs();
 			Config.scene.relogin();
 			Assert.True(Host.run_until(() => Host.home_base_loaded && screen_has("title: Buy gold"), 20), TextScreen.render());
-			account.quests = new Newtonsoft.Json.Linq.JArray();
 		}
 	}
 }
