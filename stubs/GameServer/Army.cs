@@ -1,7 +1,8 @@
 // Stand-in for the game's server, army part: the new player's heroes and scroll cooldowns, and the army commands
-// whose answers the client reads (a new hero). Training, research, defence, skills and the inventory are computed
-// by the client itself (turbo commands); the stand-in answers those plainly and keeps the saved defence, the
-// barracks' queues and the units they train, the laboratory's research (a speed-up: Base.cs), the skills chosen and the gold of a finish.
+// whose answers the client reads (a new hero). Training, research, defence and skills are computed by the client
+// itself (turbo commands); the stand-in answers those plainly and keeps the saved defence, the barracks' queues and
+// the units they train, the laboratory's research (a speed-up: Base.cs), the skills chosen and the gold of a finish.
+// The heroes' and items' commands: Items.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;
