@@ -365,9 +365,10 @@ namespace GameServer
 			return events;
 		}
 
-		// the player has given a unit to a clan mate's call (the client took it out of its army itself)
+		// the player has given a unit to a clan mate's call: it leaves his army, as the client takes it out
 		void turbo_donate_unit(Dictionary<string, string> data, Account account)
 		{
+			add_count(account, int.Parse(data["item_id"]), -1);
 			JObject clan;
 			if (!all_clans().TryGetValue(clan_of((string)account.user["user_id"]), out clan)) return;
 			var donor = member(clan, (string)account.user["user_id"]);

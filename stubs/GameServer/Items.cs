@@ -134,11 +134,23 @@ namespace GameServer
 			if (spent >= Math.Abs(scrolls)) hero["powerup"] = powerup + 1;
 		}
 
-		// relics bought with gold: the item's "create" cost, item_amount times
+		// relics bought with gold: the item's "create" cost, item_amount times; the offers' counters as the client sets
+		// them: a pack ends the treasure pyramid (TreasurePyramidActionManager: its discounted pack, or any while it is
+		// not running), the discounted relic uses up the familiarity with relics (FamiliarityWithRelicsActionManager)
 		void turbo_buy_scroll(Dictionary<string, string> data, Account account)
 		{
 			var item = class_of(int.Parse(data["item_id"]));
-			if (item != null) take(account, roll(account, item["_costs"], "create", int.Parse(data["item_amount"])));
+			if (item == null) return;
+			take(account, roll(account, item["_costs"], "create", int.Parse(data["item_amount"])));
+			var pyramid = action_config("treasure_pyramid_action");
+			var relics = action_config("familiarity_with_relics");
+			var counters = JObject.Parse((string)account.user["counters"] ?? "{}");
+			var pyramid_running = action_running(account, "treasure_pyramid_action") && now - (long)account.user["register_time"] > (long)pyramid["delay_before_activation"]
+				&& ((long?)counters[(string)pyramid["user_counter_name"]] ?? int.MaxValue) > now;
+			if (account.action_ends.ContainsKey("treasure_pyramid_action") && (bool?)item["_is_pack"] == true && (!pyramid_running || (int)item["_class_id"] == (int)pyramid["discounted_item_id"]))
+				keep_counter(account, (string)pyramid["user_counter_name"], 0);
+			if (action_running(account, "familiarity_with_relics") && (long)account.user["hq_level"] >= (long)relics["required_hq_level"] && (int)item["_class_id"] == (int)relics["discounted_item_id"])
+				keep_counter(account, (string)relics["user_counter_name"], true);
 		}
 
 		// the ancient hero's offer: its reward (gold for the scrolls)

@@ -18,6 +18,8 @@ namespace GameServer
 			public readonly List<string> transactions = new List<string>();
 			// the actions whose start the server has made (their counters set)
 			public readonly List<string> started_actions = new List<string>();
+			// each action's end time, set at the first login that sends it
+			public readonly Dictionary<string, long> action_ends = new Dictionary<string, long>();
 		}
 
 		JObject _shared_config;
@@ -118,7 +120,8 @@ namespace GameServer
 			if (good != null && (good["tutorial"] != null || (int?)account.user["role"] == 1)) add_reward_gold(account, good["reward"], "create");
 		}
 		// the server-configured actions (data/actions.json) that the setting ACTIONS names ("all", or names with commas),
-		// each with its end time; the user counters of one the server starts itself are set as it starts
+		// each with its end time (kept from the first login that sends it); the user counters of one the server starts
+		// itself are set as it starts
 		void more_login_shop(JObject response, Dictionary<string, string> form, Account account)
 		{
 			var names = setting("ACTIONS");
@@ -129,7 +132,8 @@ namespace GameServer
 			foreach (var action in JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "actions.json"))).Properties())
 			{
 				if (action.Name.StartsWith("_") || (!wanted.Contains("all") && !wanted.Contains(action.Name))) continue;
-				actions[action.Name] = new JObject { { "id", action.Value["id"] }, { "end_time", now + (long)action.Value["duration"] } };
+				account.action_ends.TryAdd(action.Name, now + (long)action.Value["duration"]);
+				actions[action.Name] = new JObject { { "id", action.Value["id"] }, { "end_time", account.action_ends[action.Name] } };
 				if (action.Value["counters"] != null && !account.started_actions.Contains(action.Name))
 				{
 					account.started_actions.Add(action.Name);
@@ -152,6 +156,34 @@ namespace GameServer
 		JObject action_config(string name)
 		{
 			return (JObject)shared_config["actions"][name];
+		}
+
+		// a user counter as the client writes it
+		static void keep_counter(Account account, string name, JToken value)
+		{
+			var counters = JObject.Parse((string)account.user["counters"] ?? "{}");
+			counters[name] = value;
+			account.user["counters"] = counters.ToString(Newtonsoft.Json.Formatting.None);
+		}
+
+		// an action sent with the logins whose end time is ahead
+		static bool action_running(Account account, string name)
+		{
+			long end;
+			return account.action_ends.TryGetValue(name, out end) && end > now;
+		}
+
+		// the ancient hero's offer ended (its counter at the action's end time)
+		void turbo_update_ancient_hero_action_time(Dictionary<string, string> data, Account account)
+		{
+			keep_counter(account, (string)action_config("ancient_hero_action")["user_counter_name"], long.Parse(data["time"]));
+		}
+
+		// the treasure pyramid started: its end time, active_time from now
+		void turbo_update_treasure_pyramid_active_time(Dictionary<string, string> data, Account account)
+		{
+			var config = action_config("treasure_pyramid_action");
+			keep_counter(account, (string)config["user_counter_name"], long.Parse(data["tm"]) + (long)config["active_time"]);
 		}
 
 		// a blitzkrieg step's reward (the client counts it as taken in the user's counters)

@@ -223,6 +223,22 @@ public class ClanTests
 		Assert.Equal(new[] { "Iron Wolves", "Sky Foxes" }, clans.Select(c => c.Name).Take(2));
 		ClanSteps.click("GUI/dialog_container/RatingDialog(Clone)/close_btn");
 	}
+
+	// the donated gunner stays out of the camp over a restart (the server takes it out of the army too); xunit runs a
+	// class's tests in the order of their ids: this one after the donation's
+	[Fact]
+	public void the_donated_unit_stays_out_of_the_army_over_a_restart()
+	{
+		if (game.server.clan_of(Config.app_user.user_id) == 0 || Config.app_user.ClanUser.TroopsSent == 0) the_player_donates_a_unit_to_a_clan_mates_call_in_the_clan_chat();
+		var gunners = ItemsManager.count_by_id(1101);
+		// the donation has reached the server (flush)
+		var account = game.server.account_of(Config.app_user.user_id);
+		Assert.True(Host.run_until(() => (int)account.items.First(i => (int)i["item_id"] == 1101)["count"] == gunners, 5));
+		var logins = game.server.log.Count(c => c == "login");
+		Config.scene.restart_game();
+		Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && Host.home_base_loaded, 60), TextScreen.render());
+		Assert.Equal(gunners, ItemsManager.count_by_id(1101));
+	}
 }
 
 [CollectionDefinition("clan_own")]

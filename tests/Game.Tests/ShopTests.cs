@@ -418,4 +418,27 @@ public class RelicsOfferTests
 		Assert.Equal(gold - 3, (int)Config.app_user.gold);
 		Assert.False(Singleton<ActionsManager>.Instance.is_active(10));
 	}
+
+	// the relic bought from the offer: after a restart (its login sending the offer again) the offer stays used, the gold
+	// spent (xunit runs a class's tests in the order of their ids: this one after the purchase's)
+	[Fact]
+	public void the_relics_offer_stays_used_over_a_restart()
+	{
+		if (!Config.app_user.get_counter<bool>("familiarity_with_relics_used", false)) the_relics_offer_sells_its_relic_and_ends();
+		var gold = (int)Config.app_user.gold;
+		// the purchase has reached the server (flush)
+		Assert.True(Host.run_until(() => (long)game.server.account_of(Config.app_user.user_id).user["gold"] == gold, 5));
+		var logins = game.server.log.Count(c => c == "login");
+		Environment.SetEnvironmentVariable("GAME_SERVER_ACTIONS", "familiarity_with_relics");
+		try
+		{
+			Config.scene.restart_game();
+			Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && Host.home_base_loaded, 60), TextScreen.render());
+		}
+		finally { Environment.SetEnvironmentVariable("GAME_SERVER_ACTIONS", null); }
+		Host.run_for(6f);
+		Assert.DoesNotContain("FamiliarityWithRelicsActionDialog(Clone)", TextScreen.render());
+		Assert.False(Singleton<ActionsManager>.Instance.is_active(10));
+		Assert.Equal(gold, (int)Config.app_user.gold);
+	}
 }
