@@ -207,13 +207,23 @@ namespace GameServer
 		}
 
 		// the client has counted these itself; the account follows
-		// one item (item_id, item_count) or, stacked, several ("ids": "id:count,id:count")
+		// one item (item_id, item_count) or, stacked, several ("ids": "id:count,id:count"); a "_countless" scroll keeps
+		// its count and starts its cooldown (items_cooldown, by its "_static_id", "_countdown" seconds from now)
 		void turbo_use_item(Dictionary<string, string> data, Account account)
 		{
 			var ids = data.ContainsKey("ids") ? data["ids"] : data["item_id"] + ":" + (data.ContainsKey("item_count") ? data["item_count"] : "1");
 			foreach (var pair in ids.Split(','))
 			{
 				var id = int.Parse(pair.Split(':')[0]);
+				var scroll = class_of(id);
+				if (scroll != null && (bool?)scroll["_countless"] == true)
+				{
+					var static_id = (int)scroll["_static_id"];
+					var cooldowns = account.sections["items_cooldown"] ?? (account.sections["items_cooldown"] = new JObject());
+					cooldowns[static_id.ToString()] = new JObject { ["item_id"] = static_id,
+						["end_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + (long)scroll["_countdown"] };
+					continue;
+				}
 				var item = account.items.Cast<JObject>().FirstOrDefault(i => (int)i["item_id"] == id);
 				if (item != null) item["count"] = Math.Max(0, (int)item["count"] - int.Parse(pair.Split(':')[1]));
 			}
