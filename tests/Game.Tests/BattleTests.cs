@@ -475,6 +475,31 @@ public class BattleTests
 		see(DIALOG + "WinDialog(Clone)/damage_value: 25%");
 		win_dialog_and_home(destruction >= 50 ? "win_dialog_title_win" : "win_dialog_title_lose");
 	}
+
+	// level pve4: the rage scroll (countless, on its cooldown) bought off for gold, then cast: its aura (RageScrollSkill)
+	// doubles the gunners' attack rate; the cooldown starts again, on the server too
+	[Fact]
+	public void a_rage_scroll_bought_off_its_cooldown_speeds_up_the_units_around_the_cell_tapped()
+	{
+		open_map();
+		click(MAP + "panel/PveDialogItem(Clone)#2/show_btn");
+		click(MAP + "attack");
+		see("field: HumanStorage #2 at 19,25 level 1 hp 500/500");
+		deploy(new[] { 12, 25 });
+		if (ScrollManager.Instance.cooldown_active(3))
+		{
+			click("GUI/attack_units_panel/grid/4/remove_cooldown_bt");
+			click(DIALOG + "GoldActionDialog(Clone)/button");
+			see("GUI/attack_units_panel/grid/4/lock_text: 0s");
+		}
+		click("GUI/attack_units_panel/grid/4");
+		Assert.IsType<MScrollTool>(Config.field.tool);
+		Host.tap_cell(13, 25);
+		Assert.True(Host.run_until(() => Config.object_manager.all_units().Cast<UnitBase>().Any(u => u is HumanGunner && u.attributes.attack_rate.value == 2), 5), TextScreen.render());
+		Assert.True(ScrollManager.Instance.cooldown_active(3));
+		Assert.True(Host.run_until(() => account.sections["items_cooldown"]["3"] != null && (long)account.sections["items_cooldown"]["3"]["end_time"] > DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 500, 15));
+		end_and_return_home(DestructionManager.percents >= 50 ? "win_dialog_title_win" : "win_dialog_title_lose");
+	}
 }
 
 [CollectionDefinition("battle_clan")]
