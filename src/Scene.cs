@@ -836,10 +836,10 @@ public class Scene : BaseScene
 					}
 					
 					WorkerManager.AddWorkersToStage();
-					// each debris (Derbis1, 2, 3) gets its daily bonus (bonus_1, 2, 3) while the user can get it
+					// each debris (Derbis1, 2, 3) gets its daily bonus (bonus_1, 2, 3); the pick of a spent one is refused (process_local_pick_daily_bonus)
 					foreach (ObjectBase o in Config.field._id_to_object.Values) {
 						string key = "bonus_" + o.base_class.item_name.Replace("Derbis", "");
-						if (o is BonusObjectBase && Config.app_user.can_get_bonus(key))
+						if (o is BonusObjectBase)
 							(o as BonusObjectBase).set_bonus_data(key, (RewardData)(SharedConfig.daily_bonuses[key] as Hashtable)["reward"]);
 					}
 				}
