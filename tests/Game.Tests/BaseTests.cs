@@ -512,4 +512,22 @@ public class BaseTests : IDisposable
 		Assert.Equal(workers, (int)Config.app_user.max_workers);
 		Assert.Equal(before_gold, gold);
 	}
+
+	// a spent debris keeps its bonus' key over a new login: its pick is refused (process_local_pick_daily_bonus), no error
+	[Fact]
+	public void a_spent_debris_pick_after_a_new_login_is_refused()
+	{
+		tap(find<Derbis1>());
+		if (screen().Contains(MENU + "collect_bonus_btn")) click(MENU + "collect_bonus_btn");
+		var logins = game.server.log.Count(c => c == "login");
+		Config.scene.relogin();
+		Assert.True(Host.run_until(() => Host.home_base_loaded && game.server.log.Count(c => c == "login") > logins && Config.request_queue.get_command_count("login") == 0, 20), screen());
+		var before = money;
+		tap(find<Derbis1>());
+		click(MENU + "collect_bonus_btn");
+		Assert.True(Host.run_until(() => Config.request_queue.get_command_count("pick_daily_bonus") == 0, 5), screen());
+		Host.run_for(1);
+		Assert.Equal(before, money);
+		Assert.DoesNotContain("ErrorDialog", screen());
+	}
 }
