@@ -120,11 +120,46 @@ public class FriendsTests
 		with_facebook("fb_1", () => {
 			// the start's session is no link of the server's: the first click signs it out, the second links it
 			click_facebook_button(2);
+			// at home a first link completes "Link an account", whose RewardDialog stands over the settings
+			Host.run_for(1);
+			Config.gui_manager.close_all_dialogs(typeof(RewardDialog));
 			ClanSteps.see("SettingsDialogMobile(Clone)/m_b_fb: settiong_menu_integration_on");
 			Assert.Contains("try_integrate", game.server.log);
 			Config.gui_manager.close_all_dialogs();
 			Config.scene.relogin();
 			Assert.True(Host.run_until(() => Singleton<IntegrationManager>.Instance.is_full_integrated("fb") && Host.home_base_loaded, 15), TextScreen.render());
+			// a link made in a friend's view completes it at home
+			Assert.True(Host.run_until(() => QuestManager.get_quest_by_id(3066).finished, 5), TextScreen.render());
+			Config.gui_manager.close_all_dialogs();
+		});
+	}
+
+	// the link completes "Link an account" (IntegrationQuest, whose goal targets "fb"): its 10 gold at once, kept over a new login
+	[Fact]
+	public void the_link_completes_link_an_account_and_pays_its_gold()
+	{
+		var account = game.server.account_of(Config.app_user.user_id);
+		Action relogin = () => {
+			Config.gui_manager.close_all_dialogs();
+			Config.request_queue.flush(true);
+			Assert.True(Host.run_until(() => Config.request_queue.get_command_count("flush") == 0, 5));
+			var logins = game.server.log.Count(c => c == "login");
+			Config.scene.relogin();
+			Assert.True(Host.run_until(() => Host.home_base_loaded && game.server.log.Count(c => c == "login") > logins && Config.request_queue.get_command_count("login") == 0, 15), TextScreen.render());
+		};
+		with_facebook("fb_1", () => {
+			// a player not linked, the quest at 0/1 (whichever test linked first)
+			relogin();
+			account.integrations = new Newtonsoft.Json.Linq.JObject();
+			account.quests = new Newtonsoft.Json.Linq.JArray(account.quests.Where(q => (int)q["id"] != 3066)) { Newtonsoft.Json.Linq.JObject.Parse("{id:3066,complited:0,c1:0}") };
+			relogin();
+			var gold = (long)Config.app_user.gold;
+			click_facebook_button(2);
+			ClanSteps.see("RewardDialog(Clone)/title: mobile_action_reward_title");
+			Assert.Equal(gold + 10, (long)Config.app_user.gold);
+			relogin();
+			Assert.True(QuestManager.get_quest_by_id(3066).finished);
+			Assert.Equal(gold + 10, (long)Config.app_user.gold);
 		});
 	}
 }
