@@ -135,6 +135,8 @@ public class QuestsPanel : BaseGuiPanel
 		if (free_quest_item != null)
 		{
 			item.init(quest);
+			// a quest done before it is shown (at login) is paid in init and its slot freed
+			if (item.IsFree) return;
 			// No show animation while the scene is doing its first request.
 			item.show(!Config.scene.is_first_request);
 			grid.add_item(item.gameObject);
