@@ -102,6 +102,13 @@ public class TutorialManager
 		// Task5 leaves the attack button on its tutorial map, Task3 the battle's end button hidden
 		Config.gui_manager.bottom_right_panel.setup_button(Config.gui_manager.bottom_right_panel.btn_attack, "on_attack");
 		Config.gui_manager.attack_units_panel.end_battle_btn.gameObject.SetActive(true);
+		// WarTask1 hides the screen panel (on desktop its buttons) and the log, tournament and daily quests buttons
+		if (Config.is_mobile) Config.gui_manager.screen_panel.gameObject.SetActive(true);
+		else toggle_screen_panel(true);
+		Config.gui_manager.bottom_right_panel.btn_log.gameObject.SetActive(true);
+		Config.gui_manager.bottom_right_panel.btn_tournament.gameObject.SetActive(true);
+		Config.gui_manager.bottom_right_panel.label_tournament.gameObject.SetActive(true);
+		Config.gui_manager.bottom_right_panel.btn_daily_quests.show();
 		Config.gui_manager.refresh_mode();
 		StatisticsManager.track_tutorial_finished((int)(Time.realtimeSinceStartup - _start_time));
 		_end_time = Time.realtimeSinceStartup;
