@@ -220,4 +220,39 @@ public class TutorialTests
 		Assert.False(TutorialManager.tutorial_active);
 		Assert.DoesNotContain(NOTIFY, TextScreen.render());
 	}
+
+	// the tutorial's end gives back what its first task hid: a new tester's tutorial skipped after the first prompt
+	// (WarTask1 has hidden the screen panel and the log, tournament and daily quests buttons); then the fixture's player again
+	[Fact]
+	public void the_tutorials_end_shows_the_settings_and_the_buttons_the_first_task_hid()
+	{
+		var user_id = SettingsManager.user_id;
+		var auth_key = SettingsManager.auth_key;
+		Environment.SetEnvironmentVariable("GAME_SERVER_TUTORIAL", "1");
+		Environment.SetEnvironmentVariable("GAME_SERVER_TESTER", "1");
+		try
+		{
+			Config.scene.new_account();
+			Assert.True(Host.run_until(() => Config.app_user.user_id != user_id && Host.home_base_loaded, 60), TextScreen.render());
+			prompt("Commander, the enemy is at our gates! Our troops are landing.", 60);
+			click(NOTIFY + "/ok_btn");
+			Assert.Null(Host.find("GUI/screen_panel/settings"));
+			click("GUI/resources_panel/skip_tutorials_bt");
+			foreach (var button in new[] { "btn_log", "btn_tournament", "btn_daily_quests/button" })
+				Assert.NotNull(Host.find("GUI/bottom_right_panel/" + button));
+			click("GUI/screen_panel/settings");
+			Assert.Contains("SettingsDialogMobile(Clone)/m_b_dev", TextScreen.render());
+		}
+		finally
+		{
+			// back to the fixture's player (in his tutorial while the other test has not run)
+			Environment.SetEnvironmentVariable("GAME_SERVER_TESTER", null);
+			Config.gui_manager.close_all_dialogs();
+			SettingsManager.user_id = user_id;
+			SettingsManager.auth_key = auth_key;
+			Config.scene.restart_game();
+			Host.run_until(() => Host.home_base_loaded && Config.app_user.user_id == user_id, 60);
+			Environment.SetEnvironmentVariable("GAME_SERVER_TUTORIAL", null);
+		}
+	}
 }
