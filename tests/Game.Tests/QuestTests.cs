@@ -230,4 +230,37 @@ public class QuestTests
 			Assert.True(Host.run_until(() => Host.home_base_loaded && screen_has("title: Buy gold"), 20), TextScreen.render());
 		}
 	}
+
+	// a quest done before a restart but not yet paid (a PvP win, the restart on its WinDialog) is paid once at the
+	// login that shows it, and its slot is left free
+	[Fact]
+	public void a_quest_done_before_a_restart_is_paid_at_the_login_and_leaves_its_slot()
+	{
+		var account = game.server.account_of(Config.app_user.user_id);
+		var before = new Newtonsoft.Json.Linq.JArray(QuestsList.quests_list.Select(q => QuestManager.get_quest_by_id(q.class_id))
+			.Where(q => q != null && q.started && !q.IsDailyQuest).Select(q => Newtonsoft.Json.Linq.JObject.FromObject(q.to_json_data())));
+		Config.request_queue.flush(true);
+		Assert.True(Host.run_until(() => Config.request_queue.get_command_count("flush") == 0, 5));
+		var money = (long)Config.app_user.money;
+		var logins = game.server.log.Count(c => c == "login");
+		// "Win a battle" completed (1/1) but not paid, after "Link an account" in the panel; the others finished
+		account.quests = Newtonsoft.Json.Linq.JArray.Parse("[{id:3066,complited:0,c1:0},{id:3001,complited:1,c1:1},{id:3065,complited:2,c1:1},{id:3015,complited:2,c1:0},"
+			+ "{id:3050,complited:2,c1:0},{id:3064,complited:2,c1:0},{id:3101,complited:2,c1:0},{id:3102,complited:2,c1:0},{id:3103,complited:2,c1:0},{id:3104,complited:2,c1:0}]");
+		try
+		{
+			Config.scene.relogin();
+			Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && Host.home_base_loaded && QuestManager.get_quest_by_id(3001).finished, 20), TextScreen.render());
+			Host.run_for(2);
+			Assert.DoesNotContain("title: Win a battle", TextScreen.render());
+			Assert.Equal(money + 100, (long)Config.app_user.money);
+		}
+		finally
+		{
+			account.quests = before;
+			close_dialogs();
+			logins = game.server.log.Count(c => c == "login");
+			Config.scene.relogin();
+			Assert.True(Host.run_until(() => game.server.log.Count(c => c == "login") > logins && Host.home_base_loaded, 20), TextScreen.render());
+		}
+	}
 }
