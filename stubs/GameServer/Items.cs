@@ -74,13 +74,30 @@ namespace GameServer
 			item["count"] = Math.Max(0, (int)item["count"] + count);
 		}
 
-		// DropManager.process_drop_item: one of the first item dropped (a countless scroll's level, items_drop_config's
-		// "levels", is not in data/)
-		void take_dropped(Account account, Dictionary<string, int> drop)
+		// DropManager.process_drop_item: one of the first item dropped; a countless scroll, at a level drawn from
+		// items_drop_config's "levels", that the player owns at max_scroll_level (one of its "_static_id") is exchanged
+		// (its "exchange" reward), and the next item is taken
+		void take_dropped(Account account, Dictionary<string, int> drop, ref int seed)
 		{
 			var objects = objects_json();
-			foreach (var item in drop.Keys.Where(k => objects[k] != null).Take(1))
-				add_count(account, (int)objects[item]["_class_id"], 1);
+			foreach (var name in drop.Keys.Where(k => objects[k] != null))
+			{
+				var scroll = objects[name];
+				if ((bool?)scroll["_countless"] == true)
+				{
+					var level = int.Parse(roll(account, shared_config["items_drop_config"]["levels"]["reward"], "pick", ref seed).Keys.First());
+					if (level > 1) scroll = objects[name + "Level" + level];
+					var owned = account.items.Cast<JObject>().Select(i => class_of((int)i["item_id"]))
+						.FirstOrDefault(c => c != null && (string)c["_item_category"] == "inventory" && (int?)c["_static_id"] == (int?)scroll["_static_id"]);
+					if (owned != null && (int?)owned["_level"] >= (int)shared_config["max_scroll_level"])
+					{
+						take(account, roll(account, scroll["_costs"], "exchange", ref seed));
+						continue;
+					}
+				}
+				add_count(account, (int)scroll["_class_id"], 1);
+				return;
+			}
 		}
 
 		// the hero's upgrade: its level's cost (the hero's upgrade class of upgrades.json, "create_<level - 1>"), the
@@ -196,10 +213,10 @@ namespace GameServer
 			var count = (int)pack["_relics_count"];
 			if ((bool?)pack["_drop_epic_scroll"] == true)
 			{
-				take_dropped(account, roll(account, pack["_reward"], "get", ref seed));
+				take_dropped(account, roll(account, pack["_reward"], "get", ref seed), ref seed);
 				count--;
 			}
-			for (var i = 0; i < count; i++) take_dropped(account, roll(account, pack["_reward"], "pick", ref seed));
+			for (var i = 0; i < count; i++) take_dropped(account, roll(account, pack["_reward"], "pick", ref seed), ref seed);
 		}
 
 		// a drop (a chest of a building, or of a PvE level won with three stars): drawn from items_drop_config's rarity
@@ -224,7 +241,7 @@ namespace GameServer
 			}
 			else return;
 			var seed = int.Parse(data["seed"]);
-			take_dropped(account, roll(account, shared_config["items_drop_config"]["rarity_level" + rarity]["reward"], group, ref seed));
+			take_dropped(account, roll(account, shared_config["items_drop_config"]["rarity_level" + rarity]["reward"], group, ref seed), ref seed);
 		}
 	}
 }

@@ -541,8 +541,7 @@ public class ArmyTests
 		account.sections["items_cooldown"]["3"] = new Newtonsoft.Json.Linq.JObject { { "item_id", 3 }, { "end_time", DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 600 } };
 		login_with("HERO", null);
 		var gold = (int)Config.app_user.gold;
-		// the pack's draws from seed 0 are three ancient hero scrolls (a countless relic drawn would need its level,
-		// items_drop_config's "levels", which data/ does not have)
+		// the pack's draws from seed 0 are three ancient hero scrolls
 		Config.reward_manager.seed = 0;
 		Config.request_queue.add_queued_command("open_booster", new System.Collections.Hashtable { { "item_id", 2015 } });
 		Config.request_queue.add_queued_command("buy_scroll", new System.Collections.Hashtable { { "item_id", 2004 }, { "item_amount", 1 } });
@@ -551,6 +550,29 @@ public class ArmyTests
 		Assert.True(Host.run_until(() => (int)account.user["gold"] == gold - 33 && (int)account.items.First(i => (int)i["item_id"] == 2015)["count"] == 0, 10), TextScreen.render());
 		Assert.Equal(24, (int)Config.app_user.inventory_size);
 		Assert.False(ScrollManager.Instance.cooldown_active(3));
+		var before = hero_and_items();
+		login_with("HERO", null);
+		Assert.Equal(before, hero_and_items());
+	}
+
+	// relic packs opened until one draws the rage scroll: the player's own is at its only level (max_scroll_level), so
+	// each one drawn is exchanged for its 10 gold; the server follows the draws, and a login brings the same
+	[Fact]
+	public void a_relic_pack_that_draws_the_rage_scroll_exchanges_it()
+	{
+		var account = game.server.account_of(Config.app_user.user_id);
+		var packs = account.items.First(i => (int)i["item_id"] == 2015);
+		packs["count"] = 10;
+		login_with("HERO", null);
+		var gold = (int)Config.app_user.gold;
+		while ((int)Config.app_user.gold == gold && (int)packs["count"] > 0)
+		{
+			var left = (int)packs["count"] - 1;
+			Config.request_queue.add_queued_command("open_booster", new System.Collections.Hashtable { { "item_id", 2015 } });
+			Assert.True(Host.run_until(() => (int)packs["count"] == left, 10), TextScreen.render());
+		}
+		Assert.True((int)Config.app_user.gold > gold && ((int)Config.app_user.gold - gold) % 10 == 0, TextScreen.render());
+		Assert.Equal((int)Config.app_user.gold, (int)account.user["gold"]);
 		var before = hero_and_items();
 		login_with("HERO", null);
 		Assert.Equal(before, hero_and_items());
