@@ -475,6 +475,31 @@ public class BattleTests
 		see(DIALOG + "WinDialog(Clone)/damage_value: 25%");
 		win_dialog_and_home(destruction >= 50 ? "win_dialog_title_win" : "win_dialog_title_lose");
 	}
+
+	// an opponent's headquarters destroyed in a PvP battle drops a relic (items_drop_config's destroy_hq_bld_chance 100,
+	// its rarity_level1: an ancient hero scroll): the loot chest before WinDialog, the scroll at home and on the server
+	[Fact]
+	public void a_headquarters_destroyed_in_pvp_drops_a_relic()
+	{
+		var scrolls = account.items.Cast<Newtonsoft.Json.Linq.JObject>().First(i => (int)i["item_id"] == 2001);
+		var (count, money) = ((int)scrolls["count"], (long)account.user["money"]);
+		try
+		{
+			open_map();
+			click(MAP + "find_user");
+			see("field: HumanHg #1 at 24,24 level 1 hp");
+			deploy(new[] { 23, 15 }, new[] { 24, 15 }, new[] { 25, 15 }, new[] { 23, 34 }, new[] { 24, 34 }, new[] { 25, 34 });
+			// the game's time passes: the units take the headquarters in about 70 s
+			for (var i = 0; i < 30 && TextScreen.render().Contains("field: HumanHg #1"); i++) Host.pass_time(5);
+			opened_box = false;
+			win_dialog_and_home("win_dialog_title_win");
+			Assert.True(opened_box);
+			Assert.Equal(count + 1, (int)scrolls["count"]);
+			Assert.Equal(count + 1, ItemsManager.count_by_id(2001));
+		}
+		// the loot fills the storages: the money as it was, for the other tests
+		finally { relogin_with("money", money); }
+	}
 }
 
 [CollectionDefinition("battle_clan")]
