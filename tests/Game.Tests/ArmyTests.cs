@@ -564,15 +564,19 @@ public class ArmyTests
 		var packs = account.items.First(i => (int)i["item_id"] == 2015);
 		packs["count"] = 10;
 		login_with("HERO", null);
-		var gold = (int)Config.app_user.gold;
-		while ((int)Config.app_user.gold == gold && (int)packs["count"] > 0)
+		// the exchange's gold is taken off bonus_gold too (the purse's offset): the sign of an exchange
+		var gold = (long)account.user["gold"];
+		Config.app_user.bonus_gold = 0L;
+		while ((long)Config.app_user.bonus_gold == 0 && (int)packs["count"] > 0)
 		{
 			var left = (int)packs["count"] - 1;
 			Config.request_queue.add_queued_command("open_booster", new System.Collections.Hashtable { { "item_id", 2015 } });
 			Assert.True(Host.run_until(() => (int)packs["count"] == left, 10), TextScreen.render());
 		}
-		Assert.True((int)Config.app_user.gold > gold && ((int)Config.app_user.gold - gold) % 10 == 0, TextScreen.render());
-		Assert.Equal((int)Config.app_user.gold, (int)account.user["gold"]);
+		Assert.True((long)Config.app_user.bonus_gold < 0, TextScreen.render());
+		// (the server's thread takes the pack before its draws)
+		Assert.True(Host.run_until(() => (long)account.user["gold"] == gold - (long)Config.app_user.bonus_gold, 10), TextScreen.render());
+		Config.app_user.bonus_gold = 0L;
 		var before = hero_and_items();
 		login_with("HERO", null);
 		Assert.Equal(before, hero_and_items());
