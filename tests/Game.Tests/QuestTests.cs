@@ -153,6 +153,10 @@ public class QuestTests
 		Assert.True(Host.run_until(() => DestructionManager.percents >= 50, 40), TextScreen.render());
 		click("GUI/attack_units_panel/end_battle_btn");
 		click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
+		// a destroyed building drops a relic one time in 100 (destroy_generic_bld_chance 0): its chest comes first
+		const string BOX = "GUI/dialog_container/OpenBoxDialog(Clone)/open_btn";
+		for (var i = 0; i < 2 && Host.run_until(() => Host.find(BOX) != null || Host.find("GUI/dialog_container/WinDialog(Clone)/ok_btn") != null, 10) && Host.find(BOX) != null; i++)
+			{ click(BOX); Host.run_for(4); }
 		click("GUI/dialog_container/WinDialog(Clone)/ok_btn");
 		Assert.True(Host.run_until(() => Config.mode == StageMode.MODE_BUILDER && Host.home_base_loaded, 20), TextScreen.render());
 		Assert.True(Host.run_until(() => screen_has("GUI/bottom_right_panel/btn_daily_quests/progress: 100%"), 5), TextScreen.render());
