@@ -109,6 +109,16 @@ public class TutorialManager
 		Config.gui_manager.bottom_right_panel.btn_tournament.gameObject.SetActive(true);
 		Config.gui_manager.bottom_right_panel.label_tournament.gameObject.SetActive(true);
 		Config.gui_manager.bottom_right_panel.btn_daily_quests.show();
+		// Task1 hides the tops and inventory buttons, Task1, Task4 and Task5 take the shop button, Task4 the worker,
+		// shield and premium buttons: back as their panels set them up
+		Config.gui_manager.player_panel.btn_tops.gameObject.SetActive(true);
+		Config.gui_manager.shop_panel.btn_inventory.gameObject.SetActive(true);
+		Config.gui_manager.shop_panel.label_inventory.gameObject.SetActive(true);
+		Config.gui_manager.shop_panel.setup_button(Config.gui_manager.shop_panel.btn_shop, "on_shop");
+		Config.gui_manager.shop_panel.btn_shop.enabled = true;
+		TopPanel top_panel = Config.gui_manager.top_panel;
+		top_panel.setup_button(top_panel.buy_worker, "show_buy_worker");
+		top_panel.buy_worker.enabled = top_panel.buy_shield.enabled = top_panel.buy_premium.enabled = true;
 		Config.gui_manager.refresh_mode();
 		StatisticsManager.track_tutorial_finished((int)(Time.realtimeSinceStartup - _start_time));
 		_end_time = Time.realtimeSinceStartup;

@@ -496,7 +496,8 @@ public class BattleTests
 		Assert.IsType<MScrollTool>(Config.field.tool);
 		Host.tap_cell(13, 25);
 		Assert.True(Host.run_until(() => Config.object_manager.all_units().Cast<UnitBase>().Any(u => u is HumanGunner && u.attributes.attack_rate.value == 2), 5), TextScreen.render());
-		Assert.True(ScrollManager.Instance.cooldown_active(3));
+		// the cast's use_item starts the cooldown when the request queue processes it (TurboProcessor.process_local_use_item)
+		Assert.True(Host.run_until(() => ScrollManager.Instance.cooldown_active(3), 5));
 		Assert.True(Host.run_until(() => account.sections["items_cooldown"]["3"] != null && (long)account.sections["items_cooldown"]["3"]["end_time"] > DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 500, 15));
 		end_and_return_home(DestructionManager.percents >= 50 ? "win_dialog_title_win" : "win_dialog_title_lose");
 	}

@@ -204,6 +204,15 @@ public class TutorialTests
 		if (Host.run_until(() => Host.find("GUI/dialog_container/HeroInfoDialog(Clone)/close_btn") != null, 8))
 			click("GUI/dialog_container/HeroInfoDialog(Clone)/close_btn");
 		Config.gui_manager.close_all_dialogs();
+		// the buttons the tasks took are a plain player's again (the worker's: the third, bought in Task4, is the last)
+		foreach (var (button, dialog) in new[] { ("shop_panel/btn_shop", "ShopDialog"), ("shop_panel/btn_inventory", "InventoryWnd"), ("player_panel/btn_tops", "RatingDialog"), ("top_panel/buy_shield", "ShieldShopDialog"), ("top_panel/buy_premium", "PremiumShopDialog") })
+		{
+			click("GUI/" + button);
+			Assert.True(Host.run_until(() => Host.find("GUI/dialog_container/" + dialog + "(Clone)") != null, 5), button + "\n" + TextScreen.render());
+			Config.gui_manager.close_all_dialogs();
+		}
+		click("GUI/top_panel/buy_worker");
+		Assert.Contains("FloatText(Clone)/label: max_workres", TextScreen.render());
 		click("GUI/bottom_right_panel/btn_attack");
 		click("GUI/dialog_container/AttackDialog(Clone)/close_btn");
 		Assert.True(Host.run_until(() => Host.find("GUI/dialog_container/AttackDialog(Clone)") == null, 5), TextScreen.render());
