@@ -109,9 +109,10 @@ public class TutorialManager
 		Config.gui_manager.bottom_right_panel.btn_tournament.gameObject.SetActive(true);
 		Config.gui_manager.bottom_right_panel.label_tournament.gameObject.SetActive(true);
 		Config.gui_manager.bottom_right_panel.btn_daily_quests.show();
-		// Task1 hides the tops and inventory buttons, Task1, Task4 and Task5 take the shop button, Task4 the worker,
-		// shield and premium buttons: back as their panels set them up
+		// Task1 hides the tops, achievements and inventory buttons (Task5 shows the achievements', not after a skip),
+		// Task1, Task4 and Task5 take the shop button, Task4 the worker, shield and premium buttons: back as their panels set them up
 		Config.gui_manager.player_panel.btn_tops.gameObject.SetActive(true);
+		Config.gui_manager.shop_panel.btn_achievments.gameObject.SetActive(true);
 		Config.gui_manager.shop_panel.btn_inventory.gameObject.SetActive(true);
 		Config.gui_manager.shop_panel.label_inventory.gameObject.SetActive(true);
 		Config.gui_manager.shop_panel.setup_button(Config.gui_manager.shop_panel.btn_shop, "on_shop");
