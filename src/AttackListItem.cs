@@ -317,6 +317,13 @@ public class AttackListItem : BaseGuiElement
             return;
         }
 
+        if (Config.app_user.clan_id != 0 && _attack.AttackerClanId == Config.app_user.clan_id)
+        {
+            Config.gui_manager.close_all_dialogs();
+            Config.gui_manager.spawn_error_text(LanguageManager.get_key(@"error_cant_attack_user_same_clan"));
+            return;
+        }
+
         // Attacking while shielded drops the shield, so the player confirms first; cancel shows
         // the hidden dialog again.
         if (Config.app_user.shield_time > 0)
@@ -340,14 +347,6 @@ public class AttackListItem : BaseGuiElement
         }
         else
         {
-            // The same-clan check only runs without a shield; the shield path goes straight to
-            // attack on confirm.
-            if (Config.app_user.clan_id != 0 && _attack.AttackerClanId == Config.app_user.clan_id)
-            {
-                Config.gui_manager.close_all_dialogs();
-                Config.gui_manager.spawn_error_text(LanguageManager.get_key(@"error_cant_attack_user_same_clan"));
-                return;
-            }
             attack();
         }
     }
