@@ -39,6 +39,8 @@ public class AttackTool : BaseTool
     {
         _last_x = x;
         _last_y = y;
+        _old_x = x * (float)Config.CELL_SIZE;
+        _old_y = y * (float)Config.CELL_SIZE;
         _deploying = false;
         _mouse_down = true;
         // A hold lasting longer than 0.3 s turns into continuous deploying.
