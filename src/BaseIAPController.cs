@@ -91,6 +91,7 @@ public abstract class BaseIAPController : MonoBehaviour
 		{
 			_init_retry++;
 			RtsDebug.Log("IAP", "Reinit " + _init_retry, null);
+			InitController();
 		}
 		else if (onInitCompleted != null)
 		{
@@ -125,6 +126,7 @@ public abstract class BaseIAPController : MonoBehaviour
 		{
 			_products_retry++;
 			RtsDebug.Log("IAP", "Retry loading inventory " + _products_retry, null);
+			RequestProductData();
 		}
 	}
 
