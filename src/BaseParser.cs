@@ -128,7 +128,7 @@ public abstract class BaseParser {
 
     /// <summary>
     /// Returns true at the first list whose first item is a table with "roll". Any value before it
-    /// that is not a list, or a list starting with a non-table, makes it false.
+    /// that is not a list, or an empty list or one starting with a non-table, makes it false.
     /// </summary>
     private bool is_reward_field(object value) {
         if(value is Hashtable) {
@@ -141,7 +141,7 @@ public abstract class BaseParser {
 
                 ArrayList val = de.Value as ArrayList;
 
-                if(val[0] is Hashtable) {
+                if(val.Count > 0 && val[0] is Hashtable) {
                     if((val[0] as Hashtable).ContainsKey("roll")) return true;
                 } else {
                     return false;
