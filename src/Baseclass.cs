@@ -62,7 +62,7 @@ public class Baseclass : AbstractBaseclass {
     }
 
     public float get_total_speed_in_defence() {
-        if(contains("_defence_damage")) {
+        if(contains("_defence_speed")) {
             return get_param<float>("_defence_speed");
         }
         else {
