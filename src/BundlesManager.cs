@@ -285,10 +285,10 @@ public class BundlesManager : MonoBehaviour
                     if (string.IsNullOrEmpty(bc.asset_name))
                     {
                         bc.callback(www.assetBundle.mainAsset);
-                        // The main asset is cached under the full request string, and named assets
+                        // The main asset is cached under the bundle name, and named assets
                         // under "bundle:asset".
                         if (asset_request.cache_asset)
-                            objects[asset_request.request] = www.assetBundle.mainAsset;
+                            objects[asset_request.bundle_name] = www.assetBundle.mainAsset;
                     }
                     else
                     {
@@ -322,6 +322,7 @@ public class BundlesManager : MonoBehaviour
                 if (www.isDone)
                 {
                     process_asset_request_completed(request, www);
+                    if (callbacks.ContainsKey(request.bundle_name)) callbacks.Remove(request.bundle_name);
                     completed_requests.Add(request);
                 }
             }
