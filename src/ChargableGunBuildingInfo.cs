@@ -23,14 +23,14 @@ public class ChargableGunBuildingInfo : GunBuildingInfo
         // missing building or negative output shows 0.
         int max_charge = Mathf.Max(0, building == null ? 0 : (int)building.output);
 
-        // With an upgrade available the charge bar compares current, next and max-level capacity;
-        // otherwise it shows current charges against this level's capacity.
+        // The charge bar shows current charges: with an upgrade available against the max level's
+        // capacity (the label adds the next level's gain), otherwise against this level's capacity.
         if (dialog.has_upgrade)
         {
             charges_bar = dialog.setup_bar(
                 null,
                 LanguageManager.get_key("building_info_dialog_charges_number", max_charge),
-                base_class.capacity, next_level_baseclass.capacity, 0, max_level_baseclass.capacity,
+                base_class.capacity, next_level_baseclass.capacity, 0, max_charge,
                 max_level_baseclass.capacity,
                 "icon_charges"
                 );
