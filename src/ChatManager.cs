@@ -45,7 +45,7 @@ public class ChatManager : MonoSingleton<ChatManager> {
 			str = "{}";
 		}
 		_hide_users = SettingsManager.chat_hide_data.hashtableFromJson();
-		_queue_messages = new Queue();
+		_queue_messages = Queue.Synchronized(new Queue());
 		socket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
 	}
 
@@ -143,10 +143,11 @@ public class ChatManager : MonoSingleton<ChatManager> {
 					_queue_messages.Enqueue(resp);
 					resp = string.Empty;
 				} else {
-					// ReadByte returns -1 at end of stream; the loop keeps polling until Connected
-					// turns false.
+					// ReadByte returns -1 at end of stream; the loop ends there, and Disconnect clears
+					// Connected so that Update connects again.
 					if (x == -1) {
-						continue;
+						socket.Disconnect(false);
+						break;
 					}
 					// Each byte becomes one char in 0..255, so multi-byte UTF-8 arrives split into
 					// Latin-1 chars; parse_response rejoins them.
