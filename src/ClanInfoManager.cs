@@ -21,8 +21,8 @@ public class ClanInfoManager {
 			Config.gui_manager.refresh_gui();
 		} else {
 			bool is_in_queue = false;
-			// Skips queuing a second request for the same clan. In that case on_loaded is not
-			// stored and is not called by this method.
+			// Skips queuing a second request for the same clan. In that case on_loaded is added
+			// to the callbacks already waiting on that clan's reply.
 			Config.request_queue.with_commands("get_clan_info", delegate(RequestData r) {
 				if (r.data.ContainsKey("clan_id")) {
 					int r_clan_id = int.Parse(r.data["clan_id"].ToString());
@@ -33,8 +33,8 @@ public class ClanInfoManager {
 			});
 			if (!is_in_queue) {
 				Config.request_queue.add_queued_command("get_clan_info", new Hashtable { { "clan_id", clan_id } });
-				_delegates[clan_id] = on_loaded;
 			}
+			_delegates[clan_id] = (_delegates[clan_id] as ClanInfoDelegate) + on_loaded;
 		}
 	}
 
