@@ -122,6 +122,7 @@ public class ClanListPanel : MonoBehaviour
 		// A filter is ignored while a list load is pending, so FillPanel is not subscribed twice.
 		if (is_loading) return;
 		_dialog.is_loading = true;
+		is_loading = true;
 		Fade(false);
 		ClanManager.OnClanListLoaded += FillPanel;
 		ClanManager.update_clan_list(filter_name);
