@@ -37,9 +37,8 @@ public class ClanRatingTab : DialogTab
         {
             GameObject item_prefab = ResourcesManager.GetPrefab(this.ItemPrefabPath) as GameObject;
             
-            // Items are named by their position so alphabetic sorting orders them by that string,
-            // e.g. "10" sorts before "2".
-            grid.sorting = UIGrid.Sorting.Alphabetic;
+            // Items are named by their position and sorted by its numeric value.
+            grid.sorting = UIGrid.Sorting.Numeric;
 
             foreach (System.Collections.DictionaryEntry entry in json)
             {
