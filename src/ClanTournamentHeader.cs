@@ -116,16 +116,15 @@ public class ClanTournamentHeader : BaseGuiElement {
     }
 
     /// <summary>
-    /// Only writes labels when the running or finished state flips, so the time text is not
-    /// refreshed on every frame.
+    /// Refreshes the remaining time while the tournament runs, and only switches the title and
+    /// finished text when the running or finished state flips.
     /// </summary>
     public void Update() {
         int seconds = ClanTournamentManager.seconds_left;
         if (seconds > 0) {
+            time.text = LanguageManager.get_key("tournament_dialog_end_time_text",
+                                                StringHelper.seconds_to_time(seconds, 2, false));
             if (switched == true) {
-                time.text = LanguageManager.get_key("tournament_dialog_end_time_text",
-                                                    StringHelper.seconds_to_time(
-                                                        ClanTournamentManager.seconds_left, 2, false));
                 title.gameObject.SetActive(true);
                 switched = false;
             }
