@@ -169,6 +169,7 @@ public class ClanUserDescriptionPanel : BaseGuiElement
         int k = 0;
         // Expects donation_data to have at most items.Count entries, each a Hashtable whose "time"
         // is a boxed int; more entries make items[k] throw.
+        if (donation_data != null)
         foreach (Hashtable data in donation_data.Values)
         {
             items[k].show(data);
