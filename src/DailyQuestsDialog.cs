@@ -92,7 +92,7 @@ public class DailyQuestsDialog : GenericBaseDialog<DailyQuestsDialog> {
 		foreach (DailyQuestChainItem chain_item in _chain_items) {
 			if (chain_item.quest_group == new_q.group) {
 				for (int j = 0; j < chain_item.quests_number; j++) {
-					if (chain_item [j] != null && chain_item [j].quest.db_id == cur_q_id) {
+					if (chain_item [j] != null && chain_item [j].quest != null && chain_item [j].quest.db_id == cur_q_id) {
 						chain_item[j].init(new_q);
 						on_select_quest(chain_item[j]);
 						return;
