@@ -43,7 +43,7 @@ public class DefenceUnitsManager
                     // unit.
                     if (dud.key == token && dud.do_remove)
                     {
-                        capacity += dud.unit.base_class.capacity;
+                        capacity += dud.unit.base_class.size;
                         dud.do_remove = false;
                         unit_exists = true;
                         break;
