@@ -18,6 +18,7 @@ public class DestructionManager
         _total_buildings_count = 0;
         walls = 0;
         _hq_destroyed = false;
+        _percents = 0;
         _ended = false;
         // A counter preset to 3 suppresses every shield notice on the player's own base and on PvE
         // targets.
