@@ -129,7 +129,7 @@ public class ErrorManager : MonoSingleton<ErrorManager>
 
     public void crash_next_startup()
     {
-        SettingsManager.write_bool("crash", true);
+        SettingsManager.write_bool_global("crash", true);
     }
 
     public void freeze_game()
