@@ -429,7 +429,7 @@ public class Field : MonoBehaviour
 	/// </summary>
 	public Vector2 get_free_position_near_center(BuildingBase _object) {
 		Vector2 center = get_current_center_coords();
-		if(can_place(_object, AddObjectDlag.CHECH_BUILD_ZONE)) {
+		if(can_place((int)center.x, (int)center.y, (int)_object.width, (int)_object.height, AddObjectDlag.CHECH_BUILD_ZONE)) {
 			return center;
 		}
 		int cell_x = 0;
@@ -574,7 +574,7 @@ public class Field : MonoBehaviour
 				Node node = _blds_walls_grid.GetNodeAt(j, i);
 				
 				if(node.penalty == 0) {
-					Vector3 search_point = new Vector3(cell_size * i + node_pos_x, 0, cell_size * (z - r) + node_pos_y) + unit_offset;
+					Vector3 search_point = new Vector3(cell_size * i + node_pos_x, 0, cell_size * j + node_pos_y) + unit_offset;
 					
 					return search_point;
 				}
@@ -583,7 +583,7 @@ public class Field : MonoBehaviour
 				node = _blds_walls_grid.GetNodeAt(j, i);
 				
 				if(node.penalty == 0) {
-					Vector3 search_point = new Vector3(i * cell_size + node_pos_x, 0, (z + r) * cell_size + node_pos_y) + unit_offset;
+					Vector3 search_point = new Vector3(i * cell_size + node_pos_x, 0, j * cell_size + node_pos_y) + unit_offset;
 					
 					return search_point;
 				}
@@ -594,7 +594,7 @@ public class Field : MonoBehaviour
 				Node node = _blds_walls_grid.GetNodeAt(j, i);
 				
 				if(node.penalty == 0) {
-					Vector3 search_point = new Vector3((x + r) * cell_size + node_pos_x, 0, cell_size * j + node_pos_y) + unit_offset;
+					Vector3 search_point = new Vector3(i * cell_size + node_pos_x, 0, cell_size * j + node_pos_y) + unit_offset;
 					
 					return search_point;
 				}
@@ -603,7 +603,7 @@ public class Field : MonoBehaviour
 				node = _blds_walls_grid.GetNodeAt(j, i);
 				
 				if(node.penalty == 0) {
-					Vector3 search_point = new Vector3((x - r) * cell_size + node_pos_x, 0, cell_size * j + node_pos_y) + unit_offset;
+					Vector3 search_point = new Vector3(i * cell_size + node_pos_x, 0, cell_size * j + node_pos_y) + unit_offset;
 					
 					return search_point;
 				}
