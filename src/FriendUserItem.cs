@@ -20,6 +20,8 @@ public class FriendUserItem : BaseGuiElement
         name_label.text = user.first_name;
         // Reset on every init so a reused item starts unlocked.
         used_container.SetActive(false);
+        ask_help_btn.gameObject.SetActive(true);
+        avatar.color = Color.white;
         if (!string.IsNullOrEmpty(_user.photo))
         {
             _loader = new ImageLoader(_user.photo, true);
