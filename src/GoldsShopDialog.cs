@@ -210,7 +210,7 @@ public class GoldsShopDialog : GridShopDialog<GoldsShopDialog> {
         if (content.Count > 0) {
             load_gold_items(content, prefab_name);
         } else {
-            List<DictionaryEntry> lockedContent = get_sorted_items_by_value(goods, sort_field, force);
+            List<DictionaryEntry> lockedContent = get_sorted_items_by_value(goods, sort_field, true);
             load_gold_items(lockedContent, prefab_name, true);
         }
     }
