@@ -304,9 +304,7 @@ public class GuiManager : BaseGuiManager<GuiManager>
 		if(_showed_dialog.Count > 0)
 		{
 			_current_dialog = _showed_dialog[_showed_dialog.Count - 1];
-			_current_dialog.activate();
-			_current_dialog.refresh();
-			toggle_loading(_showed_dialog.Count > 0 && _current_dialog && _current_dialog.is_loading);
+			update_dialog_layers();
 		}
 		else
 		{
