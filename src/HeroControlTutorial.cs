@@ -93,6 +93,7 @@ public class HeroControlTutorial : TutorialTask
         Config.gui_manager.on_dialog_open -= check_open_dialog;
         Config.scene.global_dispatcher.removeEventListener("hero_command", end_task);
         Config.scene.global_dispatcher.removeEventListener("hero_start_controll", on_start_control);
+        Config.scene.global_dispatcher.removeEventListener("hero_died", on_hero_die);
         
         TutorialArraowManager.hide_arrow();
         TutorialManager.end_single_task(this);
