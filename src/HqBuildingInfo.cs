@@ -35,7 +35,7 @@ public class HqBuildingInfo : GenericBuildingInfo
 			
         GameObject item = ResourcesManager.GetPrefab("UIItems/BuildingsUnlockedItem") as GameObject;
 
-        if(next_level_baseclass.get_param<object>("_limitations") != null)
+        if(next_level_baseclass.get_param<object>("_limitations") != null && base_class.get_param<object>("_limitations") != null)
         {
             // Keys come from the current level; each must also exist in the next level's table, or
             // the int cast throws.
