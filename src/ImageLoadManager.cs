@@ -81,7 +81,6 @@ public class ImageLoadManager : MonoBehaviour
 					if (!string.IsNullOrEmpty(www_loader.error))
 					{
 						RtsDebug.Log("IMAGE LOAD MANAGER", www_loader.error + "\n" + loader.url, null);
-						_current_loaders.Remove(loader.url);
 					}
 
 					Texture2D final_texture;
@@ -112,6 +111,7 @@ public class ImageLoadManager : MonoBehaviour
 					if (_current_loaders.ContainsKey(loader.url))
 						for (int i = 0; i < _current_loaders[loader.url].Count; i++)
 							_current_loaders[loader.url][i].loaded(final_texture);
+					_current_loaders.Remove(loader.url);
 
 					// The flag stays held until the next frame after the waiters are served.
 					yield return null;
@@ -192,11 +192,9 @@ public class ImageLoadManager : MonoBehaviour
 		}
 
 		int start = url.LastIndexOf('/') + 1;
-		// This assumes a three-letter extension; for ".../img/pic.png", start points at "p" and
-		// end at the "." plus 4, giving "pic.png".
-		int end = url.LastIndexOf(".") + 4;
-
-		return url.Substring(start, end - start);
+		// The whole last segment is used; for ".../img/pic.png" this gives "pic.png". Characters
+		// other than letters, digits, '.', '-' and '_' (a query's '?', '&', '=') become '_'.
+		return System.Text.RegularExpressions.Regex.Replace(url.Substring(start), @"[^\w.-]", "_");
 	}
 
 	string get_local_load_url(string file_name)
