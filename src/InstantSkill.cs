@@ -44,8 +44,8 @@ public class InstantSkill : SkillBase {
 	protected override void add_effects (Vector3 target) {
 		base.add_effects(target);
 		float _longest_effect = 0;
-		// _effects is not null-checked here, unlike the object overload.
-		for (int i = 0; i < _effects.Length; i++) {
+		// _effects is null-checked here, as in the object overload.
+		for (int i = 0; _effects != null && i < _effects.Length; i++) {
 			_longest_effect = Math.Max(_longest_effect, _effects[i].duration);
 		}
 		
