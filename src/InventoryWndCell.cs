@@ -52,8 +52,8 @@ public class InventoryWndCell : BaseGuiElement
 			{
 				m_displayedItem = null;
 
-				InventoryWnd.m_currentWnd.refresh();
 				refresh(null);
+				InventoryWnd.m_currentWnd.refresh();
 			}
 			else
 			{
@@ -189,6 +189,11 @@ public class InventoryWndCell : BaseGuiElement
 				{
 					countdown_sprite.enabled = false;
 					lock_text.enabled = false;
+				}
+				else
+				{
+					countdown_sprite.enabled = true;
+					lock_text.enabled = true;
 				}
 			}
 
