@@ -10,6 +10,8 @@ public class MoveTool : ObjectSelectTool
     private Transform _cursor;
     private Material _material;
     private BuildingBase _selected_obj;
+    private int _orig_x;
+    private int _orig_y;
     
     public MoveTool () {
         _cursor = ((GameObject) UnityEngine.Object.Instantiate (
@@ -25,6 +27,10 @@ public class MoveTool : ObjectSelectTool
     public override void process_click (float x, float y) {
         if (_last_obj != null) {
             _selected_obj = _last_obj as BuildingBase;
+            if (_selected_obj != null) {
+                _orig_x = (int)_selected_obj.x;
+                _orig_y = (int)_selected_obj.y;
+            }
             // The building is taken off the field while carried, and the hover clone is destroyed.
             Config.field.remove_object (_last_obj);
             _last_obj = null;
@@ -97,6 +103,12 @@ public class MoveTool : ObjectSelectTool
     }
 
     public override void process_destroy () {
+        if (_selected_obj != null) {
+            // A building still carried goes back to where it was lifted from.
+            process_move (_orig_x, _orig_y);
+            Config.field.add_object (_selected_obj, AddObjectDlag.CHECH_BUILD_ZONE);
+            _selected_obj = null;
+        }
         base.process_destroy();
         UnityEngine.Object.Destroy(_cursor.gameObject);
     }
