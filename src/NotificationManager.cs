@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Schedules local reminders through a platform wrapper and tracks each pending one by id with its
-/// delay in seconds.
+/// due time in seconds since startup.
 /// </summary>
 public class NotificationManager : MonoSingleton<NotificationManager> {
     public enum NOTIFICATION_STATE {
@@ -86,15 +86,15 @@ public class NotificationManager : MonoSingleton<NotificationManager> {
                 StartCoroutine(check_notifications());
             }
 
-            // The stored and scheduled value is the delay after moving into the allowed hours, not
-            // the raw delay.
+            // The scheduled value is the delay after moving into the allowed hours, not the raw
+            // delay; the table keeps the matching due time.
             fire_date = get_notification_time(fire_date);
 
             if (_active_notifications.ContainsKey(id)) {
-                _active_notifications[id] = fire_date;
+                _active_notifications[id] = fire_date + (int)Time.realtimeSinceStartup;
             }
             else {
-                _active_notifications.Add(id, fire_date);
+                _active_notifications.Add(id, fire_date + (int)Time.realtimeSinceStartup);
             }
 
             _notification.schedule_local_notification(fire_date, text, id, repeat_interval, notification_group);
@@ -140,7 +140,7 @@ public class NotificationManager : MonoSingleton<NotificationManager> {
                 {
                     int notification_fire_date = _notif.Value;
 
-                    if (notification_fire_date - Config.scene.server_time < 60) {
+                    if (notification_fire_date - (int)Time.realtimeSinceStartup < 60) {
                         cancel_local_notification(_notif.Key);
                         break;
                     }
