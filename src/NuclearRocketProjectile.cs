@@ -78,9 +78,9 @@ public class NuclearRocketProjectile : SkillProjectile
 			}
 			
 			this.cachedTransform.Translate(lookPos.normalized * distanceCanMove,Space.World);
-			// Looks toward the target position as a direction from the origin, then rolls 180
+			// Looks along the rocket-to-target direction, then rolls 180
 			// degrees.
-			this.cachedTransform.rotation = Quaternion.LookRotation(_last_target_position)*Quaternion.Euler(0,0,180);
+			this.cachedTransform.rotation = Quaternion.LookRotation(lookPos)*Quaternion.Euler(0,0,180);
 		}
 	}
 }
