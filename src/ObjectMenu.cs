@@ -65,7 +65,7 @@ public class ObjectMenu : BaseGuiElement {
     /// Runs before Start, so the array is filled by the time Start calls refresh.
     /// </summary>
     public void OnEnable() {
-		_all_buttons = GetComponentsInChildren<UIButtonMessage> ();	
+		_all_buttons = GetComponentsInChildren<UIButtonMessage> (true);	
 	}
 	
 	/// <summary>
