@@ -105,19 +105,19 @@ public class ObjectsInRadiusManager {
 	}
 
 	/// <summary>
-	/// The first collider seeds the maximum, and only a strictly higher value replaces it, so on a
-	/// tie the earlier collider wins. An empty array gives null.
+	/// The first collider with an object seeds the maximum, and only a strictly higher value replaces
+	/// it, so on a tie the earlier collider wins. Colliders without an object are skipped; none gives null.
 	/// </summary>
 	public static ObjectBase get_highest_hp(Collider[] colliders) {
 		float maxhp = 0;
 		ObjectBase ret_value = null;
 		if(colliders.Length > 0) {
 			ret_value = colliders[0].GetComponent<ObjectBase>();
-			maxhp = ret_value.attributes.hitpoints;
+			maxhp = ret_value != null ? ret_value.attributes.hitpoints : 0;
 		}
 		foreach(Collider c in colliders) {
 			ObjectBase o = c.GetComponent<ObjectBase>();
-			if(o.attributes.hitpoints > maxhp) {
+			if(o != null && (ret_value == null || o.attributes.hitpoints > maxhp)) {
 				ret_value = o;
 				maxhp = o.attributes.hitpoints;
 			}
