@@ -135,6 +135,10 @@ public class PVPTask : TutorialTask
                 // Without the "unit1" cell there is nothing to point at, so the task ends.
                 if (button == null)
                 {
+                    unit_dialog.on_close -= on_units_dialog_closed;
+                    unit_dialog.on_hide -= on_not_enough_money;
+                    unit_dialog.on_active -= on_train_opened;
+                    _on_close(dlg);
                     on_end_task();
                     return;
                 }
