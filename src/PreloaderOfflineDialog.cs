@@ -116,6 +116,10 @@ public class PreloaderOfflineDialog : BaseGuiElement
 	
 	public void close()
 	{
+		// An untimed dialog is released at once, so a forced show replaces it; a timed one stays
+		// until destroyed, and its retry's failure opens the next one.
+		if (opened_dialog == this && !_use_timer)
+			opened_dialog = null;
 		// on_reconnect runs only for timed dialogs, however they are closed.
 		if (_use_timer) {
 			reconnect();
