@@ -54,7 +54,7 @@ public class ProlamyvatelScrollSkill : InstantSkill
 
 	private IEnumerator wait_till_effect_finished()
 	{
-		yield return 0.75f;
+		yield return new WaitForSeconds(0.75f);
 
 		// If the caster was destroyed meanwhile, events stay held back for good.
 		if (!(caster_object))
