@@ -43,9 +43,10 @@ public class PropsManager {
 			sum += (int)entry.Value;
 			if(rand_val <= sum) {
 				Baseclass b = ObjectBase.class_baseclass_from_name(entry.Key.ToString());
-				// Retries until a free spot is found. Range excludes its maximum, so x and y keep
-				// two cells clear of every edge.
-				while(true) {
+				// Retries up to once per interior cell until a free spot is found. Range excludes its
+				// maximum, so x and y keep two cells clear of every edge.
+				int max_attempts = (HardConfig.field_width-4) * (HardConfig.field_height-4);
+				for(int attempt = 0; attempt < max_attempts; attempt++) {
 					int x = UnityEngine.Random.Range(2, HardConfig.field_width-2);
 					int y = UnityEngine.Random.Range(2, HardConfig.field_height-2);
 					if(Config.field.can_place(x,y,b.width,b.height, AddObjectDlag.CHECH_BUILD_ZONE)) {
