@@ -54,6 +54,10 @@ public class QuestGoalWinningStreak : DailyQuestGoalBase
 		public override Hashtable get_quest_inc_data(SimpleEvent ev)
 		{
 			AttackEvent attackEvent = ev as AttackEvent;
+			if (attackEvent == null)
+			{
+				return null;
+			}
 			if (!attackEvent.is_win)
 			{
 				Hashtable hashtable = base.get_quest_inc_data(attackEvent);
