@@ -229,7 +229,10 @@ public class QuestsPanel : BaseGuiPanel
 	void wait_for_better_moment_to_show_message()
 	{
 		if (Config.gui_manager.is_open_dialog())
+		{
+			Config.gui_manager.on_dialog_close -= on_dialog_closed;
 			Config.gui_manager.on_dialog_close += on_dialog_closed;
+		}
 
 		if (Config.mode != StageMode.MODE_BUILDER)
 		{
