@@ -112,6 +112,12 @@ public class RewardManager
         int tmp_seed = seed;
 
         var reward_action = reward.get_action(action);
+        if (reward_action == null)
+        {
+            var no_action = new Hashtable();
+            no_action.Add("error", "No such action");
+            return no_action;
+        }
         var drop = process_drop(reward_action, multiplier);
 
 
@@ -201,7 +207,7 @@ public class RewardManager
                 if (!drop.ContainsKey(item.Key.ToString()))
                     drop[item.Key.ToString()] = (int) ((int) item.Value*multiplier);
                 else
-                    drop[item.Key.ToString()] = (int) ((int) item.Value*multiplier);
+                    drop[item.Key.ToString()] = (int) drop[item.Key.ToString()] + (int) ((int) item.Value*multiplier);
             }
         }
 
