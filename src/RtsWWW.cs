@@ -179,8 +179,8 @@ public class RtsWWW : IHTTPRequest {
     get {
       if (_timed_out || _www == null) return string.Empty;
       if (isGZIP) {
-        // The unpacked body is decoded as ASCII, so bytes above 127 become '?'.
-        return System.Text.Encoding.ASCII.GetString(bytes);
+        // The unpacked body is decoded as UTF-8.
+        return System.Text.Encoding.UTF8.GetString(bytes);
       } else {
         return _www.text;
       }
