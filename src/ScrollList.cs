@@ -120,8 +120,12 @@ public class ScrollList : MonoBehaviour
 	public void Reset()
 	{
 		_values.Clear();
-		for (int i = 0; i < _cahed_transform.childCount; i++)
-			Destroy(_cahed_transform.GetChild(i).gameObject);
+		for (int i = _cahed_transform.childCount - 1; i >= 0; i--)
+		{
+			Transform child = _cahed_transform.GetChild(i);
+			child.parent = null;
+			Destroy(child.gameObject);
+		}
 		gameObject.GetComponent<UIGrid>().Reposition(); 
 	}
 	
