@@ -114,7 +114,7 @@ public class SelectSkillsDialog : GenericBaseDialog<SelectSkillsDialog>
         }
         // Rebuilds the skill slots when the selected unit's level differs from the one they were
         // built for.
-        if (is_selected_unit_level_changed) {
+        if (selected_unit_item != null && is_selected_unit_level_changed) {
             init_skills_for_item();
         }
     }
