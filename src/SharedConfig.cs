@@ -123,7 +123,7 @@ public class SharedConfig
     public static string name_ex { get { return _bc.get_param<string>("name_ex");} }
     public static string clan_ex { get { return _bc.get_param<string>("clan_ex");} }
 
-    public static int max_buffs { get { return _bc.get_param<int>("newbie_elo_battles");} }
+    public static int max_buffs { get { return _bc.get_param<int>("max_buffs");} }
 
     public static float steal_extractors_factor { get { return _bc.get_param<float>("steal_extractors_factor");} }
     public static float[] steal_storages_factor { get { return _bc.get_param<float[]>("steal_storages_factor");} }
