@@ -400,13 +400,18 @@ public class SkillBase
 
 	protected virtual IEnumerable skill_targets(ObjectBase seacher, float radius, int target_mask = -1)
 	{
+		ObjectBase yielded_target = null;
 		if ((bool)skill_target && ObjectBase.sqr_distance_to_target(caster_object.object_transform.position, skill_target) <= _range * _range)
 		{
+			yielded_target = skill_target;
 			yield return skill_target;
 		}
 		foreach (ObjectBase item in ObjectsInRadiusManager.objects_in_radius_target_mask(caster_object, _range, _target))
 		{
-			yield return item;
+			if (yielded_target == null || item != yielded_target)
+			{
+				yield return item;
+			}
 		}
 	}
 
