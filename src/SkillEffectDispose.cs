@@ -9,8 +9,8 @@ public class SkillEffectDispose : SkillEffectBase<SkillEffectDispose> {
     }
 
     public override void process_instant_effect(ObjectBase obj) {
-        var positive = true;
-        // Only dispellable effects marked positive are removed, whichever side owns obj.
+        var positive = caster_player != obj.player;
+        // Dispellable positive effects are removed from enemies, dispellable negative ones from allies.
         foreach (var buff in obj.effects()) {
             if (buff.can_be_dispell && (buff.is_positive == positive)) {
                 obj.remove_effect(buff);
