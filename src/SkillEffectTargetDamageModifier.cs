@@ -28,11 +28,11 @@ public class SkillEffectTargetDamageModifier : SkillEffectBase<SkillEffectTarget
 	}
 	
 	/// <summary>
-	/// target_obj is dereferenced for logging before the null check below, so it must not be null
+	/// target_obj is checked before it is dereferenced, so it may be null or destroyed
 	/// here.
 	/// </summary>
 	public override float affect_damage (float input_damage, ObjectBase target_obj) {
-		Debug.Log(target_obj + " " +  target_obj.object_mask(caster_player));
+		if (target_obj) Debug.Log(target_obj + " " +  target_obj.object_mask(caster_player));
 		if (target_obj && (target_obj.object_mask(caster_player) & damage_target) > 0) {
 			input_damage *= value;
 			Debug.Log("Attaking" + target);
