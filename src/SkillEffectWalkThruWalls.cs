@@ -21,7 +21,7 @@ public class SkillEffectWalkThruWalls : SkillEffectBase<SkillEffectWalkThruWalls
 	}
 	
 	public override void end_effect() {
-		if (!obj)
+		if (!obj || obj.is_building)
 			return;
 		
 		var unit = obj as UnitBase;
