@@ -43,8 +43,10 @@ public class TabDialog<T> : GenericBaseDialog<T> where T : BaseDialog
 		for (int i=0; i<this.tabs_btns.Length; i++)
 		{
 			bool on_active = i == index;
-			UISprite bg = this.tabs_btns[i].transform.Find("bg").GetComponent<UISprite>();
-			UISprite btn = this.tabs_btns[i].transform.Find("btn").GetComponent<UISprite>();
+			Transform bg_t = this.tabs_btns[i].transform.Find("bg");
+			Transform btn_t = this.tabs_btns[i].transform.Find("btn");
+			UISprite bg = bg_t != null ? bg_t.GetComponent<UISprite>() : null;
+			UISprite btn = btn_t != null ? btn_t.GetComponent<UISprite>() : null;
 			if (bg != null)
 				bg.cachedGameObject.SetActive(on_active);
 			if (btn != null)
