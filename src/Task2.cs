@@ -214,6 +214,12 @@ public class Task2 : TutorialTask
             menu.on_deploy_clicked = null;
         }
         Config.gui_manager.deploy_units_panel.on_unit_select = null;
+        NMoveTool move_tool = Config.field.tool as NMoveTool;
+        if (move_tool != null)
+            move_tool.on_select -= on_select_camp;
+        Config.request_queue.dispatcher.removeEventListener("deploy_unit", on_finish_units);
+        Config.request_queue.dispatcher.removeEventListener("save_defence", end_deploy);
+        Config.scene.global_dispatcher.removeEventListener("bt_skip_tutorials_clicked", on_skip_Task2);
         hide_current_dialog();
     }
 }
