@@ -602,7 +602,10 @@ public class Task5 : TutorialTask
             TutorialArraowManager.hide_arrow();
             // Destroying the timer's GameObject is what stops the restart_play loop and any
             // pending check_damaged_unit or stop_all_units calls.
-            GameObject.Destroy(timer.gameObject);
+            if (timer)
+            {
+                GameObject.Destroy(timer.gameObject);
+            }
             GameObject.Destroy(attack_target);
             Config.field.unlock_build_coords();
         }
