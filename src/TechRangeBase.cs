@@ -59,7 +59,7 @@ public class TechRangeBase : RangeUnitBase
     protected override void process_dead()
     {
         var effect = EffectsManager.Instance.spawn_effect("Prefubs/Misc/explosion", 3);
-        effect.cachedTransform.position = _gun.position;
+        effect.cachedTransform.position = _gun ? _gun.position : object_transform.position;
         destroy();
     }
 
