@@ -47,7 +47,7 @@ public class TutorialOverlay : MonoBehaviour
         _target = obj.transform;
         _target_rect = size;
         // Reset so Update recomputes the rect on the next frame even if the target has not moved.
-        _last_position = Vector3.zero;
+        _last_position = new Vector3(float.NaN, float.NaN, float.NaN);
     }
 
     public void highlight_rect(Rect rect)
