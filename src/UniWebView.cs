@@ -72,11 +72,11 @@ public class UniWebViewEdgeInsets {
   }
 
   public static bool operator== (UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2) {
-    return inset1.Equals(inset2);
+    return ReferenceEquals(inset1, null) ? ReferenceEquals(inset2, null) : inset1.Equals(inset2);
   }
 
   public static bool operator!= (UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2) {
-    return !inset1.Equals(inset2);
+    return !(inset1 == inset2);
   }
 }
 
