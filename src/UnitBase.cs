@@ -95,6 +95,7 @@ public class UnitBase : ObjectBase
 			return;
 		_path_step = PathPhase.SEARCH_PATH;
 		_force_move = force;
+		_target_build = null;
 		search_path(end,Config.field.grid_builds_walls_mask);
 	}
 	
@@ -195,8 +196,9 @@ public class UnitBase : ObjectBase
 	
 	/// <summary>
 	/// Trims and rewrites path p in place and may set _teleport, _end, _add_end, _target_build and
-	/// the AI target. Returns false only for a defender whose path crosses a wall, and the caller
-	/// then drops the path. True means p, possibly shortened or emptied, should be used.
+	/// the AI target. Returns false for a defender whose path crosses a wall, or when the unit
+	/// steps straight to a free cell instead, and the caller then drops the path. True means p,
+	/// possibly shortened or emptied, should be used.
 	/// </summary>
 	private bool analize_path(Path p)
 	{
@@ -271,9 +273,9 @@ public class UnitBase : ObjectBase
 						{
 							Vector3 end = Config.field.get_nearest_empty_point(object_transform.position);
 							// The wall cannot be attacked, so the unit steps straight to a free
-							// cell without a new search. This still counts as a usable result.
+							// cell without a new search. The searched path is then dropped.
 							go_to_without_pathfinding(end);
-							return true;
+							return false;
 						}
 						//found attack
 						_ai.set_force_target(obj);
@@ -785,6 +787,8 @@ public class UnitBase : ObjectBase
 	//|view
 	public override void on_over (BaseTool tool)
 	{
+		if(_selection != null)
+			return;
 		add_selection_circle();
 	}
 	
