@@ -26,7 +26,7 @@ public class UnitTool : BaseTool
     {
         start_pos_x = x;
         start_pos_y = y;
-        start_time  = Time.deltaTime;
+        start_time  = Time.time;
     }
 
     /// <summary>
@@ -112,7 +112,7 @@ public class UnitTool : BaseTool
 
     public override void process_click(float x, float y)
     {
-        float dt = start_time - Time.deltaTime;
+        float dt = Time.time - start_time;
         if (dt < 0.25f)
         {
             if (Mathf.Abs(start_pos_x - x) > 0.5f || Mathf.Abs(start_pos_y - y) > 0.5f)
