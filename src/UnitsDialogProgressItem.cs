@@ -92,6 +92,7 @@ public class UnitsDialogProgressItem : BaseGuiElement
 
 	public void OnEnable()
 	{
+		_isPressed = false;
 		IsHold = false;
 	}
 
