@@ -1025,7 +1025,7 @@ public class UnitsFactoryBase : BuildingBase
                 float half_boost = length / 2;
 
                 // время в начале
-                boost_time = Mathf.Min(half_boost, produce_start_time + (int)half_boost);
+                boost_time = Mathf.Min(half_boost, end_boost_time - produce_start_time);
             }
 
             return Mathf.Max(0f, end_time - boost_time);
