@@ -183,6 +183,8 @@ public class UnitsShopDialog : GenericBaseDialog<UnitsShopDialog>
 		int comands_size = 0;
 		Config.request_queue.with_commands("start_produce", delegate(RequestData r) 
 		{
+			if ((int)r.data["object_id"] != _factory.id)
+				return;
 			Baseclass unit_class = DataListBase<ObjectsList, Baseclass>.get_by_id((int)r.data["item_id"]);
 			comands_count++;
 			comands_size += unit_class.size;
@@ -400,7 +402,7 @@ public class UnitsShopDialog : GenericBaseDialog<UnitsShopDialog>
 		Config.request_queue.with_commands("start_produce", delegate(RequestData r) 
 		{
 			int obj_id = (int)r.data["object_id"];
-			// Unlike on_buy_unit, only pending commands for this factory are counted here.
+			// As in on_buy_unit, only pending commands for this factory are counted here.
 			if (obj_id == factory.id)
 			{
 				Baseclass unit_class = DataListBase<ObjectsList, Baseclass>.get_by_id((int)r.data["item_id"]);
