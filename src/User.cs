@@ -440,7 +440,7 @@ public class User
 
 	/// <summary>
 	/// Returns the 1-based index of the first threshold at or above level; levels beyond every
-	/// threshold fall back to rank 1.
+	/// threshold get the highest rank.
 	/// </summary>
 	public static int rank_by_level(int level)
 	{
@@ -449,7 +449,7 @@ public class User
 			if (SharedConfig.rangs[i] >= level)
 				return i + 1;
 		}
-		return 1;
+		return SharedConfig.rangs.Length;
 	}
 
 	public int rank
