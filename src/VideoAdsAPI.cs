@@ -85,6 +85,7 @@ public class VideoAdsAPI
         if (Config.is_connected)
         {
             MonoSingleton<SoundManager>.Instance.unmute_all_sounds();
+            Config.scene.service_mode(false);
         }
     }
 
