@@ -20,7 +20,7 @@ public class WallPostManager {
         {
 			if (string.IsNullOrEmpty(tag))
 				return false;
-			if ((posts_showed[post_type] as Hashtable).ContainsKey(tag))
+			if (!(posts_showed[post_type] is Hashtable) || (posts_showed[post_type] as Hashtable).ContainsKey(tag))
 				return false;
 		}
 		
