@@ -37,9 +37,9 @@ public class WorkerManager {
                 });
                 Config.request_queue.with_commands("upgrade",delegate(RequestData req) {
                     int obj_id = int.Parse(req.data["object_id"].ToString());
-                    // Throws if the queued object id is no longer in the field map.
-                    ObjectBase obj = Config.field._id_to_object[obj_id];
-                    if (obj && obj.base_class.stage_length>0)
+                    // Skipped if the queued object id is no longer in the field map.
+                    ObjectBase obj;
+                    if (Config.field._id_to_object.TryGetValue(obj_id, out obj) && obj && obj.base_class.stage_length>0)
                         ++cnt;
                 });
 
@@ -176,7 +176,7 @@ public class WorkerManager {
         public static void StopBuilding(ObjectBase building) {
                 WorkerBase worker = FindWorkerByObject(building);
 
-                if (worker != null) {
+                if (worker != null && _engagedWorkers.Contains(worker)) {
                         // The returning worker becomes free at once, before it reaches the
                         // headquarter.
                         _engagedWorkers.Remove(worker);
