@@ -624,7 +624,10 @@ public class InboxListItem : BaseGuiElement
         if(data.type == 6)
         {
             if(Config.app_user.has_clan && Config.app_user.ClanUser.PostValue == ClanUserBase.clan_posts.master)
+            {
                 on_accept_confirm();
+                return;
+            }
             else
             {
                 Hashtable dt = new Hashtable();
