@@ -46,6 +46,9 @@ namespace socialapi {
 		
 		private static List<SocApiUser > createTempArray(){
 			List<SocApiUser > temp = new List<SocApiUser > ();
+			if (_appFriends == null) {
+				return temp;
+			}
 			foreach(string str in _appFriends){
 				SocApiUser o = FriendsAllList.getFriendById ( str );
 				if (o!=null) {
