@@ -161,14 +161,7 @@ namespace socialapi
 		
 		private void process_loaded_achievements(UnityEngine.SocialPlatforms.IAchievement[] achievements)
 		{
-			if(this.achievements != null) 
-			{
-				this.achievements = null;
-			}
-			else
-			{
-				this.achievements = achievements;
-			}
+			this.achievements = achievements;
 		}
 
 		private bool is_achievement_complete(string achievementID)
