@@ -171,12 +171,12 @@ namespace socialapi {
         
         /// <summary>
         /// Builds profiles from the cache filled by getAppFriends and sends no request. fb_friends
-        /// is null until getAppFriends has run, so Count would throw.
+        /// is null until getAppFriends has run, and then an empty list is returned.
         /// </summary>
         public void getAllFriends(SocApiUserListDelegate callback) {
             List<SocApiUser> users = new List<SocApiUser>();
             
-            if(fb_friends.Count > 0) {
+            if(fb_friends != null && fb_friends.Count > 0) {
                 foreach(FacebookFriend fb_friend in fb_friends) {
                     SocApiUser user = new SocApiUser();
                     // Split() with no arguments splits on whitespace. "Ann Lee Smith" gives first
