@@ -353,6 +353,7 @@ namespace socialapi
 				callback(_friendlist);
 				getProfilesParticaly(str_ids);
 			}, delegate(object data) {
+				callback(new List<SocApiUser>());
 			});
 		}
 		
@@ -415,6 +416,7 @@ namespace socialapi
 			_fapiWrapper.Api(GetRequest(ApiMethodGetUsersProfiles, request_params), delegate(object data) {
 				FetchUserInfo(MiniJsonExtensions.arrayListFromJson(data as string), callback);
 			}, delegate(object data) {
+				callback(new List<SocApiUser>());
 			});
 		}
 		
