@@ -366,7 +366,7 @@ public class VKNetwork : SocApiNetwork {
   /// </summary>
   void onOrderSuccess(SimpleEvent e){
     RtsDebug.Log("SOCIAL API", "Order OK");
-    if (currentOrderItem != null && currentOrderItem.ContainsKey("callback")) {
+    if (currentOrderItem != null && currentOrderItem["callback"] is SimpleDelegate) {
       (currentOrderItem["callback"] as SimpleDelegate)();
     }
     currentOrderItem = null;
@@ -445,7 +445,7 @@ public class VKNetwork : SocApiNetwork {
   public string getLanguage()
   {
     // "0", "1" and "2" map to ru, "3" maps to en, and any other value falls back to ru.
-    string language = _flashvars["language"].ToString();
+    string language = _flashvars["language"] != null ? _flashvars["language"].ToString() : null;
     if (language != null)
     {
       switch (language)
