@@ -1469,7 +1469,7 @@ public class Field : MonoBehaviour
 		
 		// If any item exceeds the HQ limit, only the object fix is queued and the capacity check
 		// is skipped.
-		if(hg_baseclass != null) {
+		if(hg_baseclass != null && hg_baseclass.get_param<Hashtable>("_limitations") != null) {
 			Hashtable limits = hg_baseclass.get_param<Hashtable>("_limitations");
 			
 			foreach (DictionaryEntry e in limits)
