@@ -47,7 +47,7 @@ public class AnnihilatorTurretBase : GunTurretBase
 	{
 		// The replay event is recorded only when the beam was visible, so repeated stops add no
 		// duplicate events.
-		if (_laser_go.activeSelf)
+		if (_laser_go && _laser_go.activeSelf)
 		{
 		    _laser_go.SetActive(false);
 			records_event(new ReplayEvent(ReplayEvent.TYPE_CUSTOM, "stop_attack"));
