@@ -47,7 +47,7 @@ namespace GameServer
 				var index = (int)r["roll"] == 0 ? -1 : random_in_interval(account, ref seed, 0, (int)r["roll"]);
 				foreach (var item in r["items"])
 					if (index < 0 || (index >= ((int?)item["min"] ?? 0) && index <= ((int?)item["max"] ?? 0)))
-						drop[(string)item["item"]] = (int)item["q"] * multiplier;
+						drop[(string)item["item"]] = drop.GetValueOrDefault((string)item["item"]) + (int)item["q"] * multiplier;
 			}
 			return drop;
 		}
