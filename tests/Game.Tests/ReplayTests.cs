@@ -216,4 +216,21 @@ public class ReplayShareTests
 		Assert.True(ReplayTests.shows("сhat_replay_title", 5), TextScreen.render());
 		Config.gui_manager.close_all_dialogs();
 	}
+	[Fact]
+	public void a_shielded_player_gets_no_revenge_on_a_clan_mate()
+	{
+		ClanSteps.join_iron_wolves();
+		ReplayTests.open_defences();
+		Config.gui_manager.close_all_dialogs();
+		foreach (var button in new[] { "top_panel/buy_shield", "dialog_container/ShieldShopDialog(Clone)/grid_items_container/ShieldDialogItem(Clone)/buy_btn", "dialog_container/BuyDialog(Clone)/buy_btn" })
+		{
+			Host.run_for(0.3f);
+			Assert.True(Host.click("GUI/" + button), TextScreen.render());
+		}
+		Assert.True(Host.run_until(() => Config.app_user.shield_time > 0, 5), TextScreen.render());
+		ReplayTests.open_defences();
+		Assert.True(Host.click(ReplayTests.ROW + "btn_revenge"));
+		Assert.True(ReplayTests.shows("FloatText(Clone)/label: error_cant_attack_user_same_clan"), TextScreen.render());
+		Assert.Null(Host.find("GUI/dialog_container/AlertDialog(Clone)"));
+	}
 }
