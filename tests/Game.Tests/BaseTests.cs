@@ -194,12 +194,17 @@ public class BaseTests : IDisposable
 	public void walls_are_laid_one_after_another_with_the_tool_kept_open()
 	{
 		var walls = count<WallBase>();
+		var before = Config.field._id_to_object.Values.OfType<WallBase>().ToList();
 		buy("defence", "wall");
 		click(BUY_MENU + "accept");
 		Assert.True(Host.run_until(() => count<WallBase>() == walls + 1, 2), screen());
 		Assert.True(Config.field.tool is NBuyTool, screen());
 		click(BUY_MENU + "accept");
 		Assert.True(Host.run_until(() => count<WallBase>() == walls + 2, 2), screen());
+		// the third goes on along the line of the first two
+		click(BUY_MENU + "accept");
+		Assert.True(Host.run_until(() => count<WallBase>() == walls + 3, 2), screen());
+		Assert.Single(Config.field._id_to_object.Values.OfType<WallBase>().Except(before).Select(w => w.y).Distinct());
 	}
 
 	[Fact]
