@@ -82,4 +82,17 @@ public class RulesTests
 		// an object without a player is the defender's
 		Assert.Equal(1, Config.field._id_to_object[50].player);
 	}
+	[Fact]
+	public void the_defence_units_kept_count_against_the_camps_capacity()
+	{
+		int capacity = UnitsCapacityManager.get_total_units_protectors_capacity();
+		string units = "";
+		for (int i = 0; i < capacity; i++)
+			units += (i > 0 ? "," : "") + "1101:" + (120 + i * 5) + ":150";
+		DefenceUnitsManager.update_defence_units(units);
+		Assert.Equal(capacity, DefenceUnitsManager.defence_count);
+		// one more gunner does not fit beside the ones kept
+		DefenceUnitsManager.update_defence_units(units + ",1101:120:160");
+		Assert.Equal(capacity, DefenceUnitsManager.defence_count);
+	}
 }
