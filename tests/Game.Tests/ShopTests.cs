@@ -297,10 +297,10 @@ public class EventsTests
 // St. Nicholas' gift and the mobile-app promo only (GAME_SERVER_ACTIONS=st_nikolay,mobile_action)
 public class EventDialogsFixture : GameFixture
 {
-	readonly bool actions_set = EventsFixture_set("st_nikolay,mobile_action");
-	public EventDialogsFixture() { EventsFixture_set(null); }
+	readonly bool actions_set = set_actions("st_nikolay,mobile_action");
+	public EventDialogsFixture() { set_actions(null); }
 
-	static bool EventsFixture_set(string value)
+	static bool set_actions(string value)
 	{
 		Environment.SetEnvironmentVariable("GAME_SERVER_ACTIONS", value);
 		return value != null;
