@@ -365,7 +365,7 @@ public class UpdateNoticeTests
 // no hero level-up task runs when he comes home, which would hold the rate dialog back as a tutorial does).
 public class RateGameFixture : GameFixture
 {
-	readonly bool rate_set = set_player("3", "none");
+	readonly bool player_set = set_player("3", "none");
 	public RateGameFixture() { set_player(null, null); }
 
 	static bool set_player(string battles, string hero)
