@@ -344,7 +344,7 @@ public class EventDialogsTests
 // The premium account gift, for a player registered a day before (GAME_SERVER_ACTIONS=premium_account, GAME_SERVER_PLAYER_DAYS=1).
 public class PremiumGiftFixture : GameFixture
 {
-	readonly bool set = set_env(true);
+	readonly bool actions_set = set_env(true);
 	public PremiumGiftFixture() { set_env(false); }
 
 	static bool set_env(bool on)
@@ -382,7 +382,7 @@ public class PremiumGiftTests
 // Familiarity with relics (GAME_SERVER_ACTIONS=familiarity_with_relics).
 public class RelicsOfferFixture : GameFixture
 {
-	readonly bool set = set_env(true);
+	readonly bool actions_set = set_env(true);
 	public RelicsOfferFixture() { set_env(false); }
 
 	static bool set_env(bool on)

@@ -8,7 +8,7 @@ public class TutorialFixture : GameFixture
 {
 	// set before GameFixture's constructor starts the program (a field initializer runs first)
 	static readonly bool tutorial = set_tutorial();
-	readonly bool set = tutorial;
+	readonly bool tutorial_set = tutorial;
 
 	// the first login is over: later starts in this process are plain players again
 	public TutorialFixture()
