@@ -307,12 +307,12 @@ public class BaseTests : IDisposable
 		var cost = -(int)Config.reward_manager.get_drop("create", ObjectBase.class_baseclass_from_name(extractor.base_class.produce).costs)["money"];
 		start_upgrade(extractor);
 		open_menu(by_id(id));
-		var upgrading = money;
+		var money_while_upgrading = money;
 		click(MENU + "cancel_btn");
 		click("GUI/dialog_container/AlertDialog(Clone)/ok_btn");
 		Assert.True(Host.run_until(() => !by_id(id).is_upgrading, 2), screen());
 		Assert.Equal(level, by_id(id).base_class.level);
-		Assert.True(Host.run_until(() => money == upgrading + cost, 2), upgrading + " + " + cost + " != " + money + "\n" + string.Join(",", game.server.log.Skip(game.server.log.Count - 10)) + "\n" + screen());
+		Assert.True(Host.run_until(() => money == money_while_upgrading + cost, 2), money_while_upgrading + " + " + cost + " != " + money + "\n" + string.Join(",", game.server.log.Skip(game.server.log.Count - 10)) + "\n" + screen());
 	}
 
 	[Fact]
