@@ -263,8 +263,8 @@ public class ArmyTests
 			click("GUI/dialog_container/InventoryNoSpaceDialog(Clone)/buy_btn");
 			click("GUI/dialog_container/BuyInventoryDialog(Clone)/buy_btn");
 			Assert.True(Host.run_until(() => Config.app_user.inventory_size == 24, 3), TextScreen.render());
-			click("GUI/dialog_container/InventoryWnd(Clone)/m_tabButtons_1");
-			click("GUI/dialog_container/InventoryWnd(Clone)/m_tabButtons_0");
+			click(INVENTORY + "m_tabButtons_1");
+			click(INVENTORY + "m_tabButtons_0");
 			click(CELL2 + "button");
 		}
 		shows("OpenBoosterDialog(Clone)/title: Relic pack");
