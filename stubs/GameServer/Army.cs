@@ -5,7 +5,6 @@
 // The heroes' and items' commands: Items.cs.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -206,16 +205,11 @@ namespace GameServer
 			return new JObject();
 		}
 
-		JObject objects_data()
-		{
-			return JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "objects.json")));
-		}
-
 		// the hero's "create" cost of objects.json; the money the client reports less the cost, and the new hero
 		JObject cmd_create_hero(Dictionary<string, string> form, Account account)
 		{
 			var hero_id = int.Parse(form["hero_id"]);
-			var hero_class = objects_data().Properties().Select(p => (JObject)p.Value).FirstOrDefault(o => (int?)o["_class_id"] == hero_id);
+			var hero_class = objects_json().Properties().Select(p => (JObject)p.Value).FirstOrDefault(o => (int?)o["_class_id"] == hero_id);
 			var heroes = account.sections["heroes"] as JArray;
 			if (heroes == null) account.sections["heroes"] = heroes = new JArray();
 			if (hero_class == null || heroes.Any(h => (int)h["hero_id"] == hero_id)) return new JObject { { "error", "no such hero" } };
