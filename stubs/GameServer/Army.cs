@@ -35,7 +35,7 @@ namespace GameServer
 			var heroes = account.sections["heroes"] as JArray;
 			if (heroes != null && !account.hero_set && setting("HERO") == "none") heroes.Clear();
 			if (heroes != null && !account.hero_set && setting("HERO") == "resting")
-				foreach (JObject hero in heroes) hero["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 60;
+				foreach (JObject hero in heroes) hero["time"] = now + 60;
 			account.hero_set = true;
 			if (heroes != null) response["heroes"] = heroes.DeepClone();
 			if (setting("INVENTORY") == "overfull")

@@ -19,7 +19,7 @@ namespace GameServer
 				{ "player", 1 }, { "id", account.next_object_id++ },
 			};
 			account.field.Add(prop);
-			account.user["props_time"] = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600;
+			account.user["props_time"] = now + 3600;
 			return new JObject {
 				{ "user", account.user },
 				{ "field", new JObject { { "content", new JArray(prop) } } },

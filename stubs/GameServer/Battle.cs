@@ -47,7 +47,7 @@ namespace GameServer
 		// a searched opponent's view phase (User.tick): shared_config's player_view_time from now, then the attack's time
 		JObject searched(JObject user)
 		{
-			user["view_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + (int)data_file("shared_config")["player_view_time"];
+			user["view_time"] = now + (int)data_file("shared_config")["player_view_time"];
 			return user;
 		}
 
@@ -109,7 +109,7 @@ namespace GameServer
 			var battle = new Battle {
 				id = next_battle++, type = type, destroyed = destroyed, stars = stars, stolen = stolen, success = success,
 				rating = type == "attack" ? (success ? 10 * stars : -20) : 0, units = form.GetValueOrDefault("units"),
-				end_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), replay = replay,
+				end_time = now, replay = replay,
 				opponent = new JObject { { "user_id", o["user_id"] }, { "name", o["name"] }, { "level", o["level"] }, { "rating", o["rating"] }, { "clan_id", o["clan_id"] } },
 			};
 			account.battles.Add(battle);
@@ -192,7 +192,7 @@ namespace GameServer
 			var player = find_player(id);
 			if (account == null || player == null) return new JObject { { "error", "no such user" } };
 			var user = full_user((JObject)player["user"].DeepClone());
-			user["last_training_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			user["last_training_time"] = now;
 			return opponent_answer(account, user, (JArray)player["field"]);
 		}
 
@@ -221,7 +221,7 @@ namespace GameServer
 					var static_id = (int)scroll["_static_id"];
 					var cooldowns = account.sections["items_cooldown"] ?? (account.sections["items_cooldown"] = new JObject());
 					cooldowns[static_id.ToString()] = new JObject { ["item_id"] = static_id,
-						["end_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + (long)scroll["_countdown"] };
+						["end_time"] = now + (long)scroll["_countdown"] };
 					continue;
 				}
 				var item = account.items.Cast<JObject>().FirstOrDefault(i => (int)i["item_id"] == id);

@@ -178,7 +178,7 @@ namespace GameServer
 				}
 			}
 			response["version"] = 84;
-			response["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			response["server_time"] = now;
 			decide(command, response);
 			var json = JsonConvert.SerializeObject(response, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii });
 			return md5_hex(Encoding.UTF8.GetBytes(json + RESPONSE_SALT)) + json;
@@ -236,7 +236,7 @@ namespace GameServer
 				account = new Account { auth_key = Guid.NewGuid().ToString("N"), user = (JObject)start["user"], field = (JArray)start["field"] };
 				account.user["id"] = int.Parse(user_id);
 				account.user["user_id"] = user_id;
-				account.user["register_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				account.user["register_time"] = now;
 				foreach (JObject obj in account.field) obj["id"] = account.next_object_id++;
 				foreach (var section in start.Properties().Where(p => p.Name != "user" && p.Name != "field")) account.sections[section.Name] = section.Value;
 				account.items = (JArray)(account.sections["items"] ?? (account.sections["items"] = new JArray()));

@@ -25,7 +25,6 @@ namespace GameServer
 			logged_in |= login;
 			if (string.IsNullOrEmpty(state) || state == state_given || !answer) return;
 			state_given = state;
-			var now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			switch (state)
 			{
 				case "alert": response["alert"] = "server_alert_text"; break;	// a language key
