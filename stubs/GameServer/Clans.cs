@@ -3,7 +3,6 @@
 // tournament and the clan rating. What changes the player's clan comes back in the next answer (news_clans).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -165,7 +164,7 @@ namespace GameServer
 		JObject cmd_create_clan(Dictionary<string, string> form, Account account)
 		{
 			if (clan_of((string)account.user["user_id"]) != 0) return new JObject { { "error", "already in a clan" } };
-			var price = JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "shared_config.json")))["create_clan_price"]["reward"]["create"][0]["items"];
+			var price = data_file("shared_config")["create_clan_price"]["reward"]["create"][0]["items"];
 			foreach (var item in price)
 				account.user[(string)item["item"]] = (long)account.user[(string)item["item"]] + (long)item["q"];
 			var clan = new JObject { { "id", next_clan_id++ }, { "name", form["name"] }, { "description", form["description"] }, { "icon", int.Parse(form["icon"]) },

@@ -5,7 +5,6 @@
 // experience come with each request) and what it decides: whether a new player is in the tutorial (setting TUTORIAL),
 // how long ago he registered (setting PLAYER_DAYS) and the tutorial flags.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -84,7 +83,7 @@ namespace GameServer
 		// a bit of the user's tutorial_flag, as shared_config names it
 		int tutorial_bit(string name)
 		{
-			var config = JObject.Parse(File.ReadAllText(Path.Combine(data_folder, "shared_config.json")));
+			var config = data_file("shared_config");
 			return config[name] == null ? 0 : (int)config[name];
 		}
 
