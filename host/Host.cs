@@ -11,6 +11,8 @@ public static class Host
 	public const int SERVER_PORT = 18080;
 	public const int CHAT_PORT = 18081;
 	const float MAX_STEP = 0.1f;
+	// the frames a swipe or a drag moves the pointer over
+	const int STEPS = 10;
 	static readonly Stopwatch clock = Stopwatch.StartNew();
 	static double last_frame;
 
@@ -260,7 +262,6 @@ public static class Host
 	// a swipe on the UI object at PATH: pressed, the pointer moved dx pixels across (negative: left) over some frames, released
 	public static bool swipe(string path, float dx)
 	{
-		const int STEPS = 10;
 		var target = find(path);
 		if (target == null) return false;
 		var start = UICamera.currentCamera.WorldToScreenPoint(target.transform.position);
@@ -280,7 +281,6 @@ public static class Host
 	// a drag on the field from one cell to another: pressed, moved over some frames, released
 	public static void drag_cell(int x1, int y1, int x2, int y2)
 	{
-		const int STEPS = 10;
 		for (var i = 0; i <= STEPS; i++)
 		{
 			EngineHost.SetMouse(cell_on_screen(x1 + (x2 - x1) * i / (float)STEPS, y1 + (y2 - y1) * i / (float)STEPS), true);
