@@ -429,7 +429,7 @@ public class Field : MonoBehaviour
 	/// </summary>
 	public Vector2 get_free_position_near_center(BuildingBase _object) {
 		Vector2 center = get_current_center_coords();
-		if(can_place((int)center.x, (int)center.y, (int)_object.width, (int)_object.height, AddObjectDlag.CHECH_BUILD_ZONE)) {
+		if(can_place((int)center.x, (int)center.y, _object.width, _object.height, AddObjectDlag.CHECH_BUILD_ZONE)) {
 			return center;
 		}
 		int cell_x = 0;

@@ -28,8 +28,8 @@ public class MoveTool : ObjectSelectTool
         if (_last_obj != null) {
             _selected_obj = _last_obj as BuildingBase;
             if (_selected_obj != null) {
-                _orig_x = (int)_selected_obj.x;
-                _orig_y = (int)_selected_obj.y;
+                _orig_x = _selected_obj.x;
+                _orig_y = _selected_obj.y;
             }
             // The building is taken off the field while carried, and the hover clone is destroyed.
             Config.field.remove_object (_last_obj);
