@@ -190,8 +190,9 @@ public class BuildingBase : ObjectBase, ISpeedUpTarget {
 		if (is_dead) return;
 		base.die(killer);
 		
-		// A building killed by itself, as the editor does through die(null) and on_remove, is
-		// removed quietly. Any other killer triggers the attack destruction path.
+		// A building killed by itself (suicide) is removed quietly. Any other killer, and the null
+		// that the editor's on_remove and a replay's destroy event pass, triggers the attack
+		// destruction path.
 		if (killer == this){
 			destroy();
 		} else {
